@@ -1,0 +1,75 @@
+using System;
+using valleza.Plugins;
+using Infragistics.Windows.Controls;
+
+namespace AlwaysOpenCarousel
+{
+	/// <summary>
+	/// Carousel panel that works out the centred item after each animated scroll and reports its
+	/// position to CarouselMove listeners.
+	/// </summary>
+	internal class AlwaysOpenCarouselPanel : XamCarouselPanel
+	{
+		public int CurrentIndex;
+
+		private CarouselMoveHandler carouselMove;
+
+		public event CarouselMoveHandler CarouselMove
+		{
+			add
+			{
+				valleza.Plugins.CarouselMoveHandler carouselMoveHandler = carouselMove;
+				valleza.Plugins.CarouselMoveHandler carouselMoveHandler2;
+				// Retries until no other thread has swapped the handler between the read and the
+				// exchange, so concurrent subscriptions are not lost.
+				do
+				{
+					carouselMoveHandler2 = carouselMoveHandler;
+					valleza.Plugins.CarouselMoveHandler value2 = (valleza.Plugins.CarouselMoveHandler)Delegate.Combine(carouselMoveHandler2, value);
+					carouselMoveHandler = System.Threading.Interlocked.CompareExchange<valleza.Plugins.CarouselMoveHandler>(ref carouselMove, value2, carouselMoveHandler2);
+				}
+				while ((object)carouselMoveHandler != carouselMoveHandler2);
+			}
+			remove
+			{
+				valleza.Plugins.CarouselMoveHandler carouselMoveHandler = carouselMove;
+				valleza.Plugins.CarouselMoveHandler carouselMoveHandler2;
+				do
+				{
+					carouselMoveHandler2 = carouselMoveHandler;
+					valleza.Plugins.CarouselMoveHandler value2 = (valleza.Plugins.CarouselMoveHandler)Delegate.Remove(carouselMoveHandler2, value);
+					carouselMoveHandler = System.Threading.Interlocked.CompareExchange<valleza.Plugins.CarouselMoveHandler>(ref carouselMove, value2, carouselMoveHandler2);
+				}
+				while ((object)carouselMoveHandler != carouselMoveHandler2);
+			}
+		}
+
+		public int GetTotalItemCount()
+		{
+			return base.TotalItemCount;
+		}
+
+		protected override void OnAnimatedScrollComplete(int a)
+		{
+			UpdateCurrentIndex();
+			if (carouselMove != null)
+			{
+				carouselMove(CurrentIndex);
+			}
+		}
+
+		internal void UpdateCurrentIndex()
+		{
+			// Centre is the first visible index plus half the visible count; with 10 items, first
+			// 8 and 5 per page this gives 10, which wraps to 0 and is reported as 1.
+			CurrentIndex = base.FirstVisibleItemIndex + base.ItemsPerPageResolved / 2;
+			if (CurrentIndex >= base.TotalItemCount)
+			{
+				CurrentIndex -= base.TotalItemCount;
+			}
+			// Reported position is one-based, so listeners get 1 to TotalItemCount rather than a
+			// zero-based index.
+			CurrentIndex++;
+		}
+	}
+}

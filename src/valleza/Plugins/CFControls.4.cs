@@ -1,0 +1,1239 @@
+using System;
+using System.Drawing;
+using System.Collections;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using valleza.Plugins;
+
+namespace valleza.Plugins
+{
+    public partial class CFControls
+    {
+        public partial class CFListView : CFListViewPanel
+        {
+            public class EndofListArgs : EventArgs
+            {
+                private int _selectedindex;
+                public EndofListArgs(int selectedindex)
+                {
+                    this._selectedindex = selectedindex;
+                }
+
+                public int SelectedIndex
+                {
+                    get { return _selectedindex; }
+                }
+            }
+
+            /// <summary>
+            /// Direction to page up or down
+            /// </summary>
+            public enum PagingDirection { UP, DOWN }
+
+            // Functions
+            #region OnResize
+            protected override void OnResize(EventArgs e)
+            {
+                base.OnResize(e);
+                recalcDisplay();
+            }
+
+            private void recalcDisplay()
+            {
+                try
+                {
+                    // Get Height
+                    int nLHeight = this.Height;
+
+
+                    // Calculate lines
+                    eC9l7UOms = e0lXq9ohD;
+                    // A zero row size would divide by zero, so the visible line count is left as
+                    // it was.
+                    if (eC9l7UOms > 0)
+                    {
+                        // Calculate All Visible items
+                        eBu0b0veK = nLHeight / eC9l7UOms;
+                    }
+
+                    // A zero art size would divide by zero, so the grid keeps its old size until a
+                    // real size is set.
+                    if (eleD5HBj6.Width > 0 && eleD5HBj6.Height > 0)
+                    {
+                        // Grid size comes from the control size over the art size, rounded: a
+                        // 640-wide control with 150-wide art gives Round(4.27) = 4 columns.
+                        eLHpWSYp5 = (int)Math.Round((double)this.Width / (double)eleD5HBj6.Width);
+                        e5xCh0w01 = (int)Math.Round((double)this.Height / (double)eleD5HBj6.Height);
+                    }
+
+                    // Subtract to prevent last line from being cut off
+                    if (eBu0b0veK > 1 && nLHeight % eC9l7UOms < eC9l7UOms - 2)
+                        eBu0b0veK--;
+
+                    // Calculate scroller
+                    calcTopLine();
+                }
+                catch (Exception ex)
+                {
+                    CFTools.writeError(ex.Message, ex.StackTrace);
+                }
+            }
+            #endregion
+
+            #region Ok to Search?
+            /// <summary>
+            /// Jumps to the first entry starting at the search letter; returns true when a jump was
+            /// made, false when the list is empty, disabled or an error is logged.
+            /// </summary>
+            private bool okToSearch()
+            {
+                try
+                {
+                    eIReQ8amc = false;
+                    if (eRJY5LPmUp != null)
+                    {
+                        eSWIdul0w = true;
+                        // Turning the timer off and on again restarts its interval, so the
+                        // highlight period counts from this search.
+                        eSLYLcvU7F.Enabled = false;
+                        eSLYLcvU7F.Enabled = true;
+                    }
+
+                    if (ekoQdXkYT.Count > 0 && this.Enabled)
+                    {
+                        for (int x = 0; x < ekoQdXkYT.Count; x++)
+                        {
+                            string sSearchEntry = ((CFListViewItem)ekoQdXkYT[x]).Text;
+                            // Only the first 14 characters are kept, enough to test for the
+                            // 14-character "UNKNOWN ARTIST", which is skipped in the search.
+                            if (sSearchEntry.Length > 14) sSearchEntry = sSearchEntry.Substring(0, 14);
+
+                            // Unknown-artist entries are left out so they never decide where a
+                            // letter jump lands.
+                            if (sSearchEntry.ToUpper() != "UNKNOWN ARTIST")
+                            {
+                                // Leading "THE " is dropped so "The Beatles" files under B; the
+                                // first remaining character is the letter compared with the search
+                                // key. An entry that is empty after this makes Substring throw,
+                                // which the catch below logs and the search returns false.
+                                string cmpStr = sSearchEntry.ToUpper().Replace("THE ", "").Substring(0, 1);
+                                int compareVal = string.Compare(ePfaBCjR2, cmpStr, true);
+                                // Matches at the first entry whose letter is at or past the key,
+                                // or at the last entry when every letter sorts before the key.
+                                if (compareVal <= 0 || (compareVal > 0 && x == ekoQdXkYT.Count - 1))
+                                {
+                                    CFTools.writeLog("CFCONTROLS", "SearchEntry", "3.");
+                                    // The key sorts before this entry's letter, so no entry starts
+                                    // with it; the entry just before is chosen, or 0 when this is
+                                    // the first.
+                                    if (compareVal < 0)
+                                    {
+                                        if (x - 1 >= 0)
+                                            gotoSelectedIndexEvent(x - 1);
+                                        else
+                                            gotoSelectedIndexEvent(0);
+                                    }
+                                    else if (compareVal > 0)
+                                        gotoSelectedIndexEvent(ekoQdXkYT.Count - 1);
+                                    else if (compareVal == 0)
+                                        gotoSelectedIndexEvent(x);
+                                    ex9VqVZej = false;
+                                    return true;
+                                }
+                            }
+                        }
+                    }
+                }
+                catch (Exception ex)
+                {
+                    CFTools.writeError(ex.Message, ex.StackTrace);
+                }
+                return false;
+            }
+            #endregion
+
+            #region SearchEntry
+            private void SearchEntry(int nEntry)
+            {
+                try
+                {
+                    // Digits 0-9 map to '0'-'9' (48 + n); values outside 0-35 leave the key
+                    // unchanged.
+                    if (nEntry >= 0 && nEntry < 10)
+                        ePssrITpU = new string(Convert.ToChar(48 + nEntry), 1);
+                    // 10-35 map to 'A'-'Z': 55 + 10 = 65, the code for 'A'.
+                    if (nEntry >= 10 && nEntry < 36)
+                        ePssrITpU = new string(Convert.ToChar(55 + nEntry), 1);
+                }
+                catch (Exception ex)
+                {
+                    CFTools.writeError(ex.Message, ex.StackTrace);
+                }
+            }
+
+            #endregion
+
+            #region CalcTopLine
+            /// <summary>
+            /// Keeps the selection inside the visible window by moving the top line, then records
+            /// the selection's offset within the window.
+            /// </summary>
+            private void calcTopLine()
+            {
+                try
+                {
+                    int nLines = eBu0b0veK;
+                    // In art mode the window is the whole grid, counted as cells minus one to
+                    // match the last zero-based offset.
+                    if (eYG4RsDpq)
+                        nLines = eLHpWSYp5 * e5xCh0w01 - 1;
+
+                    // If below the bottom
+                    if (e3YwJXYGr > es69ja27u + nLines)
+                    {
+                        if (!eYG4RsDpq)
+                        {
+                            // In these modes the window scrolls one line at a time rather than a
+                            // page at a time.
+                            if (e0CGtMyb5 || ej9zZpjJm)
+                            {
+                                // The top line only advances while another item exists below it.
+                                if (es69ja27u + 1 < Items.Count)
+                                {
+                                    es69ja27u = es69ja27u + 1;
+                                    if (es69ja27u < 0) es69ja27u = 0;
+                                    else if (es69ja27u > Items.Count - 1) es69ja27u = Items.Count - 1;
+
+                                    etD7KFlsr = nLines;
+                                }
+                            }
+                            else
+                            {
+                                // Pages to the block holding the selection: with nLines 9 (10 per
+                                // page) and SelectedIndex 23, Ceiling(24/10)=3, so the top line
+                                // becomes 10*(3-1)=20.
+                                int func0 = (nLines + 1) * ((int)Math.Ceiling(((double)(SelectedIndex + 1)) / ((double)(nLines + 1))) - 1);
+                                es69ja27u = func0;
+
+                                if (epjPa2Cxy && !eyLYbv1X1G)
+                                    SelectedIndex = func0;
+
+                                if (es69ja27u < 0) es69ja27u = 0;
+                                etD7KFlsr = nLines;
+                            }
+                        }
+                        else
+                        {
+                            int func0 = (nLines + 1) * ((int)Math.Ceiling(((double)(SelectedIndex + 1)) / ((double)(nLines + 1))) - 1);
+                            es69ja27u = func0;
+
+                            if (epjPa2Cxy && !eyLYbv1X1G)
+                                SelectedIndex = func0;
+
+                            if (es69ja27u < 0) es69ja27u = 0;
+                            etD7KFlsr = nLines;
+                        }
+                    }
+
+                    // If above the top
+                    if (e3YwJXYGr < es69ja27u && e3YwJXYGr != -1)
+                    {
+                        if (!eYG4RsDpq)
+                        {
+                            if (e0CGtMyb5 || ej9zZpjJm)
+                            {
+                                if (es69ja27u - 1 >= 0)
+                                {
+                                    es69ja27u = es69ja27u - 1;
+                                    if (es69ja27u < 0) es69ja27u = 0;
+                                    else if (es69ja27u > Items.Count - 1) es69ja27u = Items.Count - 1;
+
+                                    etD7KFlsr = 0;
+                                }
+                            }
+                            else
+                            {
+                                int func0 = (nLines + 1) * ((int)Math.Ceiling(((double)(SelectedIndex + 1)) / ((double)(nLines + 1))) - 1);
+                                es69ja27u = func0;
+
+                                if (epjPa2Cxy && !eyLYbv1X1G)
+                                    SelectedIndex = func0;
+
+                                etD7KFlsr = 0;
+                            }
+                        }
+                        else
+                        {
+                            int func0 = (nLines + 1) * ((int)Math.Ceiling(((double)(SelectedIndex + 1)) / ((double)(nLines + 1))) - 1);
+                            es69ja27u = func0;
+
+                            if (epjPa2Cxy && !eyLYbv1X1G)
+                                SelectedIndex = func0;
+
+                            etD7KFlsr = 0;
+                        }
+                    }
+
+                    // Offset of the selection within the visible lines
+                    if (etD7KFlsr >= 0 && etD7KFlsr <= nLines)
+                        etD7KFlsr = e3YwJXYGr - es69ja27u;
+
+                    // The flag only applies to a single recalculation and is cleared each time.
+                    epjPa2Cxy = false;
+                }
+                catch (Exception ex)
+                {
+                    CFTools.writeError(ex.Message, ex.StackTrace);
+                }
+            }
+            #endregion
+
+            #region gotoSelectedIndexEvent
+            /// <summary>
+            /// Selects an item by index; out-of-range values either raise the end-of-list event or
+            /// wrap between the first and last item.
+            /// </summary>
+            private void gotoSelectedIndexEvent(int nValue)
+            {
+                try
+                {
+                    // With an empty list there is nothing to select, and the wrap flag is cleared.
+                    if (ekoQdXkYT.Count <= 0)
+                    {
+                        eyLYbv1X1G = false;
+                        return;
+                    }
+
+                    if (eOVYvDgkRB != null)
+                    {
+                        // With an end-of-list handler attached, an out-of-range index is handed to
+                        // it and the selection does not change.
+                        if (nValue < 0 || nValue >= ekoQdXkYT.Count)
+                        {
+                            eOVYvDgkRB(this, new EndofListArgs(nValue));
+                            if (ekoQdXkYT.Count > eBu0b0veK && eliinDKdm)
+                            {
+                                eyLYbv1X1G = true;
+                            }
+                            return;
+                        }
+                    }
+
+                    if (nValue >= 0 && nValue < ekoQdXkYT.Count)
+                    {
+                        e3YwJXYGr = nValue;
+                        eyLYbv1X1G = false;
+
+                        // Reaching either end of a list longer than one screen arms the wrap, so
+                        // the next step past the end jumps to the other end.
+                        if ((e3YwJXYGr == 0 || e3YwJXYGr == ekoQdXkYT.Count - 1) && (ekoQdXkYT.Count > eBu0b0veK && eliinDKdm))
+                        {
+                            eyLYbv1X1G = true;
+                        }
+                    }
+                    else if (nValue < e3YwJXYGr)
+                    {
+                        // Stepping below the start goes to the first item on the first try and
+                        // wraps to the last once armed.
+                        if (!eyLYbv1X1G)
+                        {
+                            e3YwJXYGr = 0;
+                            if (ekoQdXkYT.Count > eBu0b0veK && eliinDKdm)
+                            {
+                                eyLYbv1X1G = true;
+                            }
+                        }
+                        else
+                        {
+                            e3YwJXYGr = ekoQdXkYT.Count - 1;
+                        }
+                    }
+                    else
+                    {
+                        // Stepping past the end goes to the last item on the first try and wraps
+                        // to the first once armed.
+                        if (!eyLYbv1X1G)
+                        {
+                            e3YwJXYGr = ekoQdXkYT.Count - 1;
+                            if (ekoQdXkYT.Count > eBu0b0veK && eliinDKdm)
+                            {
+                                eyLYbv1X1G = true;
+                            }
+                        }
+                        else
+                        {
+                            e3YwJXYGr = 0;
+                        }
+                    }
+
+                    // The window must be recalculated before repainting so the new selection is
+                    // drawn on screen.
+                    calcTopLine();
+
+                    this.Invalidate();
+
+                    if (eHvYP71k9Y != null)
+                        eHvYP71k9Y(this, new EventArgs());
+
+
+                }
+                catch (Exception ex)
+                {
+                    CFTools.writeError(ex.Message, ex.StackTrace);
+                }
+            }
+            #endregion
+
+            #region backCount
+            /// <summary>
+            /// Number of previous levels that can be gone back to
+            /// </summary>
+            public int backCount()
+            {
+                try
+                {
+                    return e1QqpNYLS.Count;
+                }
+                catch (Exception ex)
+                {
+                    CFTools.writeError(ex.Message, ex.StackTrace);
+                }
+                return 0;
+            }
+            #endregion
+
+            #region goBack
+            /// <summary>
+            /// Goes back a directory level
+            /// </summary>
+            public void goBack()
+            {
+                try
+                {
+                    eIReQ8amc = false;
+                    if (eRJY5LPmUp != null)
+                        eSWIdul0w = false;
+
+                    // Going back with an empty history does nothing.
+                    if (e1QqpNYLS.Count > 0)
+                        e1QqpNYLS.RemoveAt(e1QqpNYLS.Count - 1);
+                }
+                catch (Exception ex)
+                {
+                    CFTools.writeError(ex.Message, ex.StackTrace);
+                }
+            }
+            #endregion
+
+            #region goForward
+            public void goForward()
+            {
+                try
+                {
+                    // Stores the current item so that going back can return to this level.
+                    if (e1QqpNYLS != null) e1QqpNYLS.Add(AbsoluteItem);
+                }
+                catch (Exception ex)
+                {
+                    CFTools.writeError(ex.Message, ex.StackTrace);
+                }
+            }
+            #endregion
+
+            #region clearBack
+            public void clearBack()
+            {
+                try
+                {
+                    e1QqpNYLS.Clear();
+                }
+                catch (Exception ex)
+                {
+                    CFTools.writeError(ex.Message, ex.StackTrace);
+                }
+            }
+            #endregion
+
+            #region addPrevious
+            public void addPrevious(CFListViewItem pitem)
+            {
+                try
+                {
+                    if (e1QqpNYLS != null) e1QqpNYLS.Add(pitem);
+                }
+                catch (Exception ex)
+                {
+                    CFTools.writeError(ex.Message, ex.StackTrace);
+                }
+            }
+            #endregion
+
+
+            // Access Methods
+            public int ArtSpacerSize
+            {
+                get { return eE8cYaO9y; }
+                set { eE8cYaO9y = value; }
+            }
+
+            public new Font Font
+            {
+                get
+                {
+                    return base.Font;
+                }
+                set
+                {
+                    base.Font = value;
+                    recalcDisplay();
+                    this.Invalidate();
+                }
+            }
+
+            public Font ArtFont
+            {
+                get
+                {
+                    return ef25E3b2t;
+                }
+                set
+                {
+                    ef25E3b2t = value;
+                }
+            }
+
+            public int ItemHeight
+            {
+                get
+                {
+                    return eC9l7UOms;
+                }
+            }
+
+            public ArrayList Items
+            {
+                get
+                {
+                    return ekoQdXkYT;
+                }
+            }
+
+            public Color SelectBarColor
+            {
+                get
+                {
+                    return eZRKOPpCy;
+                }
+                set { eZRKOPpCy = value; this.Invalidate(); }
+            }
+
+            public string SelectHighlightText
+            {
+                get
+                {
+                    return emcJ47Fux;
+                }
+                set
+                {
+                    emcJ47Fux = value;
+                }
+            }
+
+            public Color SelectBarFontColor
+            {
+                get
+                {
+                    return eCVSPPQ7x;
+                }
+                set { eCVSPPQ7x = value; }
+            }
+
+            public int SelectBarTransparency
+            {
+                get
+                {
+                    return e6KTcMLX3;
+                }
+                set
+                {
+                    // Values outside the 0-255 alpha range are ignored and the old value is kept.
+                    if (value < 0 || value > 255) return;
+                    e6KTcMLX3 = value;
+                    this.Invalidate();
+                }
+            }
+
+            public int SelectedIndex
+            {
+                get
+                {
+                    return e3YwJXYGr;
+                }
+                set
+                {
+                    // Setting an index outside the list is ignored; wrapping only happens through
+                    // internal navigation.
+                    if (value >= 0 && value < ekoQdXkYT.Count)
+                    {
+                        gotoSelectedIndexEvent(value);
+                    }
+                }
+            }
+
+            public CFListViewItem SelectedItem
+            {
+                get
+                {
+                    // When the last history entry is a folder, it is returned in place of the
+                    // highlighted row.
+                    if (eRJY5LPmUp != null && e1QqpNYLS.Count > 0)
+                    {
+                        if (((CFListViewItem)e1QqpNYLS[e1QqpNYLS.Count - 1]).IsDir) return (CFListViewItem)e1QqpNYLS[e1QqpNYLS.Count - 1];
+                    }
+
+                    // Returns null when nothing is selected or the index is past the end of the
+                    // list.
+                    if (e3YwJXYGr == -1 || e3YwJXYGr >= ekoQdXkYT.Count || ekoQdXkYT.Count == 0) return null;
+                    else return (CFListViewItem)ekoQdXkYT[e3YwJXYGr];
+                }
+            }
+
+            public CFListViewItem AbsoluteItem
+            {
+                get
+                {
+                    if (e3YwJXYGr == -1 || e3YwJXYGr >= ekoQdXkYT.Count || ekoQdXkYT.Count == 0) return null;
+                    else return (CFListViewItem)ekoQdXkYT[e3YwJXYGr];
+                }
+            }
+
+            public bool NewList
+            {
+                get
+                {
+                    return ex9VqVZej;
+                }
+                set
+                {
+                    ex9VqVZej = value;
+                }
+            }
+
+            public bool SingleClickAlways
+            {
+                get
+                {
+                    return emWbvPrxm;
+                }
+                set
+                {
+                    emWbvPrxm = value;
+                }
+            }
+
+            public bool DisableKeyJump
+            {
+                get
+                {
+                    return ePMAQR41K;
+                }
+                set
+                {
+                    ePMAQR41K = value;
+                }
+            }
+
+            public bool ArtBrowse
+            {
+                get
+                {
+                    return eYG4RsDpq;
+                }
+                set
+                {
+                    eYG4RsDpq = value;
+                }
+            }
+            public bool RotatePicture
+            {
+                get
+                {
+                    return emskX8tL9;
+                }
+                set
+                {
+                    emskX8tL9 = value;
+                }
+            }
+
+            public bool PictureMode
+            {
+                get
+                {
+                    return eXndkocAu;
+                }
+                set
+                {
+                    eXndkocAu = value;
+                }
+            }
+
+            public bool HighlightTimerEnabled
+            {
+                get
+                {
+                    if (eSLYLcvU7F != null)
+                        return eSLYLcvU7F.Enabled;
+                    else return false;
+                }
+            }
+
+            public bool PaintHighlightOverride
+            {
+                get { return eIReQ8amc; }
+                set { eIReQ8amc = value; }
+            }
+
+            public Size ArtSize
+            {
+                set { eleD5HBj6 = value; recalcDisplay(); }
+                get { return eleD5HBj6; }
+            }
+
+            public int ArtColumns
+            {
+                get { return eLHpWSYp5; }
+            }
+
+            public int ArtRows
+            {
+                get { return e5xCh0w01; }
+            }
+
+            public int MaxLines
+            {
+                get
+                {
+                    int nLines = eBu0b0veK;
+                    if (eYG4RsDpq)
+                        nLines = eLHpWSYp5 * e5xCh0w01 - 1;
+                    return nLines;
+                }
+            }
+
+            public int TopLine
+            {
+                get
+                {
+                    return es69ja27u;
+                }
+            }
+
+            public int RowSize
+            {
+                get { return e0lXq9ohD; }
+                set { e0lXq9ohD = value; recalcDisplay(); }
+            }
+
+            public string Skin
+            {
+                get { return eV4YWE1PRL; }
+                set { eV4YWE1PRL = value; }
+            }
+
+            public double WidthRatio
+            {
+                get { return eEyrq1HFR; }
+                set { eEyrq1HFR = value; }
+            }
+
+            public double HeightRatio
+            {
+                get { return eVLvKkZr2; }
+                set { eVLvKkZr2 = value; }
+            }
+        } //<---- END CFListView CLASS
+
+        public class CFVis : System.Windows.Forms.Panel
+        {
+            public static int clickcount = 0;
+            public static int clickcountrear = 0;
+
+            public ICFMain MainForm
+            {
+                get { return CFPlugin.s_mainForm; }
+                set { CFPlugin.s_mainForm = value; }
+            }
+
+            public int rearscreen;
+            public PictureBox picVis = new PictureBox();
+            public Timer clickTimer = new Timer();
+
+            private void picVis_Click(object sender, System.EventArgs e)
+            {
+                try
+                {
+                    clickcount++;
+                    // Each click restarts the timer; the tick acts once however many clicks came
+                    // before it.
+                    clickTimer.Enabled = true;
+                }
+                catch (Exception ex)
+                {
+                    CFTools.writeError(ex.Message, ex.StackTrace);
+                }
+            }
+
+            private void clickTimer_Tick(System.Object sender, System.EventArgs e)
+            {
+                try
+                {
+                    clickTimer.Enabled = false;
+                    // Only a panel with a rearscreen of -1 sends the command, so the REARSCREEN
+                    // branch of the argument is never chosen here.
+                    if (rearscreen == -1)
+                    {
+                        MainForm.CF_Main_systemCommands(CF_Actions.VISUAL, (rearscreen >= 0 ? "REARSCREEN" + rearscreen : ""), "", "", "");
+                    }
+                }
+                catch (Exception ex)
+                {
+                    CFTools.writeError(ex.Message, ex.StackTrace);
+                }
+            }
+
+            public void ResetVis()
+            {
+                try
+                {
+                    // Hiding then showing the panel again forces it to be recreated and redrawn.
+                    this.Visible = false;
+                    this.Visible = true;
+                }
+                catch (Exception ex)
+                {
+                    CFTools.writeError(ex.Message, ex.StackTrace);
+                }
+            }
+
+            private void clickTimerrear_Tick(System.Object sender, System.EventArgs e)
+            {
+                try
+                {
+                    clickTimer.Enabled = false;
+                    if (this.Parent.Visible)
+                        MainForm.CF_Main_changeVis(this.rearscreen);
+                }
+                catch (Exception ex)
+                {
+                    CFTools.writeError(ex.Message, ex.StackTrace);
+                }
+            }
+        }
+
+        public partial class CFGestureArea : IDisposable
+        {
+            private GestureForm formGesture;
+            public static bool ConfigEnabled = true;
+
+            private static List<CFGestureArea> _gestures = new List<CFGestureArea>();
+            private bool _enabled;
+            private CFPlugin _parent;
+
+            private CFGestureArea.GestureMessageFilter messagefilter;
+            private CFGestureArea.Recognizer recognizer;
+            private System.Drawing.Brush drawingBrush;
+            private Point currentPoint;
+
+            private int downX;
+            private int downY;
+            private bool down;
+            private bool painting;
+            private int threshold;
+            private int distance;
+            private string profileName;
+            private string recoresult;
+            private bool completed;
+            private bool stylusdowned;
+            private bool displayOnly;
+            private Timer tGesture;
+            private Point startPoint;
+            private Rectangle area;
+            private IntPtr hWnd;
+
+            public string Name;
+            public string CMLAction;
+
+            public bool Enabled
+            {
+                get { return _enabled; }
+                set
+                {
+                    // Setting the same value again does nothing, so the filter is not added twice.
+                    if (_enabled != value)
+                    {
+                        _enabled = value;
+                        if (_enabled)
+                            AttachMessageFilter();
+                        else
+                        {
+                            // Disabling drops any stroke in progress so a later enable starts
+                            // clean.
+                            down = false;
+                            painting = false;
+                            DetachMessageFilter();
+                        }
+                    }
+                }
+            }
+
+            /// <summary>
+            /// Determines if any gesture areas are enabled, or enables or disables all gesture areas.
+            /// </summary>
+            internal static bool GesturesEnabled
+            {
+                get
+                {
+                    for (int i = 0; i < _gestures.Count; i++)
+                    {
+                        if (_gestures[i].Enabled)
+                            return true;
+                    }
+                    return false;
+                }
+                set
+                {
+                    for (int i = 0; i < _gestures.Count; i++)
+                    {
+                        _gestures[i].Enabled = value;
+                    }
+                }
+            }
+
+            /// <summary>
+            /// Returns if now Stylus is in use on the gesture area
+            /// </summary>
+            public bool StylusDown
+            {
+                get { return down; }
+            }
+            public bool VisibleOnly
+            {
+                get { return displayOnly; }
+                set { displayOnly = value; }
+            }
+            #region Gesture Area Disposal
+            ~CFGestureArea()
+            {
+                Dispose(false);
+            }
+
+            public void Dispose()
+            {
+                Dispose(true);
+                GC.SuppressFinalize(this);
+            }
+
+            protected virtual void Dispose(bool disposing)
+            {
+                if (disposing)
+                {
+                    // The area leaves the shared list first, so enabling or disabling all areas no
+                    // longer reaches it.
+                    removeGesture(this);
+                    if (tGesture != null)
+                    {
+                        tGesture.Dispose();
+                        tGesture = null;
+                    }
+                    if (messagefilter != null)
+                    {
+                        DetachMessageFilter();
+                        messagefilter = null;
+                    }
+                }
+            }
+
+            #endregion
+
+            /// <summary>
+            /// Adds the gesture area to the global list.
+            /// </summary>
+            private static void addGesture(CFGestureArea gesture)
+            {
+                _gestures.Add(gesture);
+            }
+
+            /// <summary>
+            /// Remove a gesture area from the global list.
+            /// </summary>
+            private static void removeGesture(CFGestureArea gesture)
+            {
+                _gestures.Remove(gesture);
+            }
+
+            internal bool gestureDown(Point point)
+            {
+                bool returnVal = false;
+                CFTools.writeLog("GESTUREPAD", "gestureDown", "Point.x = " + point.X + ", Point.y = " + point.Y, CFTools.DebugLevel.FIVE);
+                if (_parent == null) return returnVal;
+                // A display-only area ignores input while its plugin is hidden.
+                if (displayOnly && !_parent.Visible) return returnVal;
+                if (!area.Contains(point)) return returnVal;
+                try
+                {
+                    down = false;
+                    stylusdowned = false;
+                    // A new stroke only starts once the previous one has ended.
+                    if (Enabled && painting == false)
+                    {
+                        Point convertedPoint = point;
+                        if (area.Contains(convertedPoint))
+                        {
+                            Point areaPoint = new Point(convertedPoint.X - area.X, convertedPoint.Y - area.Y);
+                            downX = convertedPoint.X;
+                            downY = convertedPoint.Y;
+                            painting = true;
+                            currentPoint = areaPoint;
+                        }
+                    }
+                }
+                catch (Exception ex)
+                {
+                    CFTools.writeError(ex.Message, ex.StackTrace);
+                }
+
+                return returnVal;
+            }
+
+            private void ShowForm()
+            {
+                formGesture.ShowGestureForm();
+            }
+            private void HideForm()
+            {
+                formGesture.Hide();
+            }
+            internal bool gestureMove(Point point)
+            {
+                bool returnVal = false;
+
+                if (_parent == null) return returnVal;
+                if (displayOnly && !_parent.Visible) return returnVal;
+                if (!Enabled) return returnVal;
+                if (!painting || stylusdowned) return returnVal;
+
+                try
+                {
+                    Point currPos = point;
+                    Point offset = currPos;
+                    if (!down)
+                    {
+                        // A stroke counts as a gesture only after the pen moves more than the
+                        // distance threshold from where it went down; a shorter move is left as an
+                        // ordinary click.
+                        if (Math.Abs(downX - offset.X) > distance || Math.Abs(downY - offset.Y) > distance)
+                        {
+                            if (!startButtonContains(offset))
+                            {
+                                ShowForm();
+                                down = true;
+                                CFControls.graffitiStylusWasDown = true;
+                                // If the pen stops moving for 800 ms the stroke is ended by the
+                                // timer.
+                                tGesture.Interval = 800;
+                                tGesture.Enabled = true;
+                                recognizer.AddPoints(currentPoint, true);
+                            }
+                            else
+                                stylusdowned = true;
+                        }
+                    }
+
+                    if (down)
+                    {
+                        // While a gesture is being drawn, true consumes the mouse message so the
+                        // controls under it do not react.
+                        returnVal = true;
+
+                        if (area.Contains(currPos))
+                        {
+                            Point areaPoint = new Point(currPos.X - area.X, currPos.Y - area.Y);
+                            formGesture.DrawGestureSegment(currentPoint, areaPoint);
+                            currentPoint = areaPoint;
+                            recognizer.AddPoints(areaPoint, false);
+                            // Each move restarts the 800 ms idle timer.
+                            tGesture.Enabled = false;
+                            tGesture.Interval = 800;
+                            tGesture.Enabled = true;
+                        }
+                    }
+                }
+                catch (Exception ex)
+                {
+                    CFTools.writeError(ex.Message, ex.StackTrace);
+                }
+
+                return returnVal;
+            }
+
+            internal bool gestureUp()
+            {
+                bool returnVal = false;
+                CFTools.writeLog("GESTUREPAD", "gestureUp", "PrevPoint.x = " + currentPoint.X + ", PrevPoint.y = " + currentPoint.Y, CFTools.DebugLevel.FIVE);
+                if (_parent == null) return returnVal;
+                if (displayOnly && !_parent.Visible) return returnVal;
+
+                try
+                {
+                    painting = false;
+
+                    if (down)
+                    {
+                        down = false;
+
+                        completed = true;
+                        // A 5 ms tick lets recognition run from the timer after the button-up
+                        // message is handled.
+                        tGesture.Interval = 5;
+                        tGesture.Enabled = true;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    CFTools.writeError(ex.Message, ex.StackTrace);
+                }
+
+                return returnVal;
+            }
+
+
+
+            private bool startButtonContains(Point pt)
+            {
+                bool returnVal = false;
+                return returnVal;
+            }
+
+            private void tGesture_Tick(Object sender, System.EventArgs e)
+            {
+                tGesture.Enabled = false;
+
+                try
+                {
+                    if (down)
+                    {
+                        // The idle timer ran out with the pen still down, so the stroke is ended
+                        // here.
+                        gestureUp();
+                    }
+                    if (completed)
+                    {
+                        completed = false;
+                        HideForm();
+                        // The recognised name is passed as the only argument of the configured
+                        // command.
+                        recoresult = recognizer.Recognize();
+                        if (_parent != null)
+                            _parent.CF_pluginCMLCommand(CMLAction, new string[] { recoresult }, CF_ButtonState.Click, _parent.CF_displayHooks.displayNumber);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    CFTools.writeError(ex.Message, ex.StackTrace);
+                }
+            }
+
+            // private functions
+            private void loadGestureProfile()
+            {
+                messagefilter = new CFGestureArea.GestureMessageFilter(this);
+            }
+            /// <summary>
+            /// Detaches the PreFilterMessage handler
+            /// </summary>
+            private void DetachMessageFilter()
+            {
+                if (messagefilter != null)
+                {
+                    // Remove the filter
+                    Application.RemoveMessageFilter(messagefilter);
+                }
+            }
+            /// <summary>
+            /// Attaches the PreFilterMessage handler
+            /// </summary>
+            private void AttachMessageFilter()
+            {
+                if (messagefilter != null)
+                {
+                    // Remove the filter so that it is only added once
+                    Application.RemoveMessageFilter(messagefilter);
+                }
+                // Add the filter
+                Application.AddMessageFilter(messagefilter);
+            }
+
+            #region Nested type: GestureMessageFilter
+
+            /// <summary>
+            /// Handles incoming window messages directly from the message queue
+            /// </summary>
+            private class GestureMessageFilter : IMessageFilter
+            {
+                private CFGestureArea _parent;
+
+                /// <summary>
+                /// Create a new instance of the GestureMessageFilter class
+                /// </summary>
+                public GestureMessageFilter(CFGestureArea parent)
+                {
+                    _parent = parent;
+                }
+
+                /// <summary>
+                /// Messages are caught for the whole application and the global cursor position is
+                /// used, so the area's rectangle is in screen coordinates.
+                /// </summary>
+                public bool PreFilterMessage(ref Message m)
+                {
+                    switch (m.Msg)
+                    {
+                        case 513:// WM_LBUTTONDOWN
+                            return _parent.gestureDown(Cursor.Position);
+                        case 514:// WM_LBUTTONUP
+                            return _parent.gestureUp();
+                        case 512:// WM_MOUSEMOVE
+                            return _parent.gestureMove(Cursor.Position);
+                        default:
+                            break;
+                    }
+
+                    return false;
+                }
+            }
+
+            #endregion
+            private abstract partial class Recognizer
+            {
+                protected int _matrixImageBitmapWidthHeight;
+                protected int _recognizerThreshold;
+                protected float[,] _matrix;
+                protected float[,] _averagematrix;
+                protected string[] _matrixNames;
+                protected int _totalAmountOfGesturesInMatrix;
+                protected int _totalAmountOfGesturesToPutInMatrix;
+                protected int[] _totalAmountOfGestureName;
+                protected int[] _totalAmountOfGestureNameCheck;
+                protected float[] _maxXRange;
+                protected float[] _minXRange;
+                protected float[] _maxYRange;
+                protected float[] _minYRange;
+                protected float[] _maxpostouchRange;
+                protected float[] _minpostouchRange;
+                public abstract void Initialize();
+                public abstract string Recognize();
+            }
+        }
+    }
+}

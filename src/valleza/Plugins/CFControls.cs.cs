@@ -1,0 +1,328 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using PhoneNumbers;
+using System.Windows.Input;
+using System.Windows;
+using System.Windows.Media;
+using System.Web;
+using Keyboard = System.Windows.Input.Keyboard;
+using Key = System.Windows.Input.Key;
+using ModifierKeys = System.Windows.Input.ModifierKeys;
+
+namespace valleza.Plugins
+{
+	public partial class CFControls
+	{
+		public partial class CFGestureArea : System.IDisposable
+		{
+			private abstract partial class eWXkEMpw2xtQT7dMor
+			{
+				protected void Setup(int templateCount, int maxPoints)
+				{
+					e1r6QZxtc = templateCount;
+					// Every stroke and template is resampled to this fixed 25 points, so all
+					// distance arrays share this length.
+					e2RmSwU00 = 25;
+					eliinDKdm = new float[templateCount, e2RmSwU00];
+					e4Vnmhneu = new float[templateCount, e2RmSwU00];
+					ebMtZRlSJ = new string[templateCount];
+
+					ex9VqVZej = maxPoints;
+					eYG4RsDpq = 0;
+
+					emskX8tL9 = new int[maxPoints];
+					eXndkocAu = new int[maxPoints];
+
+					eSWIdul0w = new float[e2RmSwU00];
+					eIReQ8amc = new float[e2RmSwU00];
+					emWbvPrxm = new float[maxPoints];
+					ePMAQR41K = new float[maxPoints];
+					eleD5HBj6 = new float[maxPoints];
+					ef25E3b2t = new float[templateCount];
+				}
+
+				public void AddPoint(System.Drawing.Point point, bool reset)
+				{
+					if (reset) eYG4RsDpq = 0;
+					emskX8tL9[eYG4RsDpq] = point.X;
+					eXndkocAu[eYG4RsDpq] = point.Y;
+					// The write position wraps modulo ex9VqVZej, so a stroke longer than maxPoints
+					// overwrites its start and the count restarts from zero.
+					eYG4RsDpq = (eYG4RsDpq + 1) % ex9VqVZej;
+				}
+
+				protected void Normalize(int[] xs, int[] ys, int count, float[] outX, float[] outY)
+				{
+					int minX = xs[0], minY = ys[0], maxX = xs[0], maxY = ys[0];
+					for (int p = 0; p < count; p++)
+					{
+						if (xs[p] < minX) minX = xs[p];
+						if (ys[p] < minY) minY = ys[p];
+						if (xs[p] > maxX) maxX = xs[p];
+						if (ys[p] > maxY) maxY = ys[p];
+					}
+					string shape = "";
+					// A span sum below zero cannot happen, so "dot" is never chosen; a zero-size
+					// stroke falls into "horizontal" and then divides zero by zero for x.
+					if ((maxX - minX) + (maxY - minY) < 0) { shape = "dot"; }
+					else if (maxY == minY || (maxX - minX) / (maxY - minY) > 6) { shape = "horizontal"; }
+					else if (maxX == minX || (maxY - minY) / (maxX - minX) > 6) { shape = "vertical"; }
+					else { shape = "fat"; }
+
+					for (int r = 0; r < count; r++)
+					{
+						// Nothing ever sets shape to "point", so only the vertical and horizontal
+						// cases collapse an axis to zero.
+						if (shape.Equals("vertical") || shape.Equals("point")) { emWbvPrxm[r] = 0f; }
+						else { emWbvPrxm[r] = (0f + xs[r] - minX) / (0f + maxX - minX); }
+						if (shape.Equals("horizontal") || shape.Equals("point")) { ePMAQR41K[r] = 0f; }
+						else { ePMAQR41K[r] = (0f + ys[r] - minY) / (0f + maxY - minY); }
+					}
+					eleD5HBj6[0] = 0f;
+					for (int t = 1; t < count; t++)
+					{
+						eleD5HBj6[t] = eleD5HBj6[t - 1] + (float)System.Math.Sqrt(
+							(emWbvPrxm[t] - emWbvPrxm[t - 1]) * (emWbvPrxm[t] - emWbvPrxm[t - 1])
+							+ (ePMAQR41K[t] - ePMAQR41K[t - 1]) * (ePMAQR41K[t] - ePMAQR41K[t - 1])
+						);
+					}
+
+					// Resamples to e2RmSwU00 points spaced evenly along the path; with 25 points,
+					// sample v sits at v/24 of the total length.
+					for (int v = 0; v < e2RmSwU00; v++)
+					{
+						int index = 1;
+						float totalLength = eleD5HBj6[count - 1];
+						float fraction = (float)v / (float)(e2RmSwU00 - 1);
+						float target = totalLength * fraction;
+						index = 1;
+						// The scan stops at the first cumulative length not below the target; the
+						// clamp after it keeps the last sample at count - 1.
+						for (; eleD5HBj6[index] < target; index++) { }
+						if (index > (count - 1)) { index = (count - 1); }
+						float weight;
+						if (eleD5HBj6[index] == eleD5HBj6[index - 1]) { weight = 0f; }
+						else { weight = (target - eleD5HBj6[index]) / (eleD5HBj6[index - 1] - eleD5HBj6[index]); }
+						outX[v] = weight * emWbvPrxm[index - 1] + (1f - weight) * emWbvPrxm[index];
+						outY[v] = weight * ePMAQR41K[index - 1] + (1f - weight) * ePMAQR41K[index];
+					}
+				}
+
+				public void LoadTemplates(int[][] xs, int[][] ys, string[] names, int count)
+				{
+					// Mismatched array lengths leave all templates unloaded, with no error
+					// reported.
+					if (xs.Length != count || ys.Length != count || names.Length != count) return;
+
+					float[] sampleX = new float[e2RmSwU00];
+					float[] sampleY = new float[e2RmSwU00];
+
+					for (int i = 0; i < count; i++)
+					{
+						for (int l = 0; l < e2RmSwU00; l++) { sampleX[l] = eliinDKdm[i, l]; sampleY[l] = e4Vnmhneu[i, l]; }
+						Normalize(xs[i], ys[i], xs[i].Length, sampleX, sampleY);
+						for (int m = 0; m < e2RmSwU00; m++) { eliinDKdm[i, m] = sampleX[m]; e4Vnmhneu[i, m] = sampleY[m]; }
+						ebMtZRlSJ[i] = names[i];
+					}
+				}
+
+				public string Match()
+				{
+					Normalize(emskX8tL9, eXndkocAu, eYG4RsDpq, eSWIdul0w, eIReQ8amc);
+					// Lower sums mean closer shapes; each sum adds 25 point-to-point distances in
+					// the unit square.
+					for (int i = 0; i < e1r6QZxtc; i++) { ef25E3b2t[i] = Distance(eSWIdul0w, eIReQ8amc, i); }
+					int best = IndexOfMin(ef25E3b2t);
+					return ebMtZRlSJ[best];
+				}
+
+				public int IndexOfMin(float[] values)
+				{
+					float min = values[0];
+					int index = 0;
+					for (int i = 1; i < values.Length; i++)
+					{
+						if (values[i] < min) { min = values[i]; index = i; }
+					}
+					return index;
+				}
+
+				public int IndexOfClosestOther(float[] values, int exclude)
+				{
+					// Starting at 15 ignores any template farther than that; index 0 is never
+					// examined, and if nothing qualifies the method returns 0 even when 0 is the
+					// excluded index.
+					float min = 15f;
+					int index = 0;
+					for (int i = 1; i < values.Length; i++)
+					{
+						if (values[i] < min && i != exclude) { min = values[i]; index = i; }
+					}
+					return index;
+				}
+
+				public float Distance(float[] xs, float[] ys, int template)
+				{
+					float sum = 0f;
+					for (int i = 0; i < e2RmSwU00; i++)
+					{
+						sum = (float)(sum + System.Math.Sqrt(
+							(eliinDKdm[template, i] - xs[i]) * (eliinDKdm[template, i] - xs[i])
+							+ (e4Vnmhneu[template, i] - ys[i]) * (e4Vnmhneu[template, i] - ys[i])
+						));
+					}
+					return sum;
+				}
+
+				public string Quadrant(int index)
+				{
+					if (index < 0 || index >= e2RmSwU00) return "wow";
+					// Coordinates exactly at 0.5 fail every test above and fall through to
+					// "bottomright"; y grows downward, so small y means top.
+					if (eSWIdul0w[index] < 0.5 && eIReQ8amc[index] < 0.5) return "topleft";
+					if (eSWIdul0w[index] > 0.5 && eIReQ8amc[index] < 0.5) return "topright";
+					if (eSWIdul0w[index] < 0.5 && eIReQ8amc[index] > 0.5) return "bottomleft";
+					return "bottomright";
+				}
+
+				public string Direction(int index)
+				{
+					// Index 0 has no earlier sample, so it is rejected along with out-of-range
+					// indices.
+					if (index <= 0 || index >= e2RmSwU00) return "wow";
+					float dx = eSWIdul0w[index] - eSWIdul0w[index - 1];
+					float dy = eIReQ8amc[index] - eIReQ8amc[index - 1];
+					string horizontal = "", vertical = "";
+					if (dx >= 0f) { horizontal = "right"; } else { horizontal = "left"; }
+					if (dy >= 0f) { vertical = "bottom"; } else { vertical = "top"; }
+					// The stronger axis comes first: dx 0.3 and dy -0.1 give "righttop", while dx
+					// 0.1 and dy 0.3 give "bottomright".
+					if (System.Math.Abs(dx) > System.Math.Abs(dy)) { return horizontal + vertical; }
+					return vertical + horizontal;
+				}
+
+				public string FindClosestPair()
+				{
+					float min = 15f;
+					int first = 0, second = 0;
+
+					for (int t = 0; t < e1r6QZxtc; t++)
+					{
+
+						// Each template is fed back as a stroke scaled to 0..100 pixels, which
+						// overwrites the current input buffer and match scores.
+						for (int i = 0; i < e2RmSwU00; i++) { AddPoint(new System.Drawing.Point(((int)(eliinDKdm[t, i] * 100f)), ((int)(e4Vnmhneu[t, i] * 100f))), i == 0 ? true : false); }
+
+						Match();
+						int other = IndexOfClosestOther(ef25E3b2t, t);
+						if (ef25E3b2t[other] < min) { min = ef25E3b2t[other]; first = t; second = other; }
+					}
+					// The result reads as "first(name) - second(name) = distance" for the closest
+					// template pair found.
+					return (first + "(" + ebMtZRlSJ[first] + ") - " + second + "(" + ebMtZRlSJ[second] + ") = " + min);
+				}
+			}
+			private partial class eCysu20ZfAgJ0K2G5d : CFGestureArea.eWXkEMpw2xtQT7dMor
+			{
+				static string[] Letters;
+
+				static int[][] TemplateX;
+
+				static int[][] TemplateY;
+
+				public override void Initialize()
+				{
+					int count = TemplateX.Length;
+					Setup(count, 1000);
+					LoadTemplates(TemplateX, TemplateY, Letters, count);
+				}
+
+				public override string ekAcjUXB48()
+				{
+					// A buffer holding a single point yields no letter.
+					if (eYG4RsDpq == 1) return "";
+					string letter = Match();
+					// Corrections run in order and may chain, for example "\\" to "Q" to "K", so
+					// reordering them changes results.
+					if (letter.Equals("C"))
+					{
+						if (Direction(3).Equals("topright") || Direction(3).Equals("righttop") || Direction(3).Equals("rightbottom")) letter = "E";
+					}
+					if (letter.Equals("B") && Quadrant(e2RmSwU00 - 1).Equals("bottomright")) letter = "H";
+					if (letter.Equals("H") && Quadrant(e2RmSwU00 - 1).Equals("bottomleft")) letter = "B";
+
+					if (letter.Equals("U"))
+					{
+						if (Direction(1).Equals("topright") || Direction(1).Equals("topleft")) letter = "N";
+					}
+
+					if (letter.Equals("G") && eIReQ8amc[e2RmSwU00 - 1] < 0.3) letter = "O";
+
+					if (letter.Equals("\\") && Quadrant(0).Equals("topright")) letter = "Q";
+					if (letter.Equals("\\") || letter.Equals("T"))
+					{
+						if (Direction(1).Equals("topleft") || Direction(1).Equals("lefttop") || Direction(1).Equals("leftbottom") || Direction(1).Equals("topright")) letter = "Q";
+					}
+
+					if (letter.Equals("Q"))
+					{
+						if (Direction(1).Equals("leftbottom") || Direction(1).Equals("bottomleft")) letter = "K";
+					}
+
+					if (letter.Equals("L") && HasRisingStrokes()) letter = "H";
+
+					if (letter.Equals("J"))
+					{
+						if (Direction(1).Equals("leftbottom") || Direction(1).Equals("topleft") || Direction(1).Equals("lefttop")) letter = "S";
+					}
+
+					// These checks reject a guess whose start or end corner does not fit the
+					// expected stroke, returning an empty string.
+					if (letter.Equals("A")) { if (!Quadrant(0).Equals("bottomleft") || !Quadrant(e2RmSwU00 - 1).Equals("bottomright")) return ""; }
+					if (letter.Equals("B")) { if (!Quadrant(0).Equals("topleft") || !Quadrant(e2RmSwU00 - 1).Equals("bottomleft")) return ""; }
+					if (letter.Equals("C")) { if (!Quadrant(0).Equals("topright") || !Quadrant(e2RmSwU00 - 1).Equals("bottomright")) return ""; }
+					if (letter.Equals("D")) { if (!Quadrant(0).Equals("bottomleft") || !Quadrant(e2RmSwU00 - 1).Equals("bottomleft")) return ""; }
+					if (letter.Equals("E")) { if (!Quadrant(e2RmSwU00 - 1).Equals("bottomright")) return ""; }
+					if (letter.Equals("F")) { if (!Quadrant(0).Equals("topright") || !Quadrant(e2RmSwU00 - 1).Equals("bottomleft")) return ""; }
+					if (letter.Equals("H")) { if (!Quadrant(0).Equals("topleft") || !Quadrant(e2RmSwU00 - 1).Equals("bottomright")) return ""; }
+					if (letter.Equals("J")) { if (!Quadrant(0).Equals("topright") || !Quadrant(e2RmSwU00 - 1).Equals("bottomleft")) return ""; }
+					if (letter.Equals("K")) { if (!Quadrant(0).Equals("topright") || !Quadrant(e2RmSwU00 - 1).Equals("bottomright")) return ""; }
+					if (letter.Equals("L")) { if (!Quadrant(0).Equals("topleft") || !Quadrant(e2RmSwU00 - 1).Equals("bottomright")) return ""; }
+					if (letter.Equals("M")) { if (!Quadrant(0).Equals("bottomleft") || !Quadrant(e2RmSwU00 - 1).Equals("bottomright")) return ""; }
+					if (letter.Equals("N")) { if (!Quadrant(0).Equals("bottomleft") || !Quadrant(e2RmSwU00 - 1).Equals("topright")) return ""; }
+					if (letter.Equals("Q")) { if (!Quadrant(0).Equals("topright") || !Quadrant(e2RmSwU00 - 1).Equals("bottomright")) return ""; }
+					if (letter.Equals("R")) { if (!Quadrant(0).Equals("bottomleft") || !Quadrant(e2RmSwU00 - 1).Equals("bottomright")) return ""; }
+					if (letter.Equals("S")) { if (!Quadrant(0).Equals("topright") || !Quadrant(e2RmSwU00 - 1).Equals("bottomleft")) return ""; }
+					if (letter.Equals("T")) { if (!Quadrant(0).Equals("topleft") || !Quadrant(e2RmSwU00 - 1).Equals("bottomright")) return ""; }
+					if (letter.Equals("U")) { if (!Quadrant(0).Equals("topleft") || !Quadrant(e2RmSwU00 - 1).Equals("topright")) return ""; }
+					if (letter.Equals("W")) { if (!Quadrant(0).Equals("topleft") || !Quadrant(e2RmSwU00 - 1).Equals("topright")) return ""; }
+					if (letter.Equals("Y")) { if (!Quadrant(0).Equals("topleft")) return ""; }
+					if (letter.Equals("Z")) { if (!Quadrant(0).Equals("topleft") || !Quadrant(e2RmSwU00 - 1).Equals("bottomright")) return ""; }
+
+					return letter;
+				}
+
+				public bool HasRisingStrokes()
+				{
+					int count = 0;
+					// Only the last two thirds of the stroke are scanned, starting at index 8 for
+					// 25 points, so i - 1 is never negative.
+					for (int i = e2RmSwU00 / 3; i < e2RmSwU00; i++)
+					{
+						// A value above 0.4 means a segment climbing up the screen as x grows;
+						// when dx is zero the division gives infinity or NaN, and NaN never
+						// counts.
+						if ((-eIReQ8amc[i] + eIReQ8amc[i - 1]) / (eSWIdul0w[i] - eSWIdul0w[i - 1]) > 0.4)
+						{
+							count++;
+						}
+					}
+
+					if (count > 1 && Direction(e2RmSwU00 - 1).Equals("bottomright")) return true;
+					return false;
+				}
+			}
+		}
+	}
+}

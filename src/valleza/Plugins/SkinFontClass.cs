@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+namespace valleza.Plugins
+{
+  public class SkinFontClass : SkinIdElement
+  {
+    public Dictionary<string, string> Attributes;
+    public XmlNode Node;
+
+    public SkinFontClass(XmlNode node)
+      : base(node)
+    {
+      Attributes = new Dictionary<string, string>();
+      this.Node = node;
+      XmlNodeList aList = node.SelectNodes("@*");
+      foreach (XmlNode aNode in aList)
+      {
+        // Keys are upper-cased, so look them up in upper case. Names differing only by case make
+        // Add throw.
+        Attributes.Add(aNode.Name.ToUpper(), aNode.InnerText);
+      }
+    }
+  }
+}
