@@ -381,7 +381,7 @@ namespace valleza.Plugins
                     }
                     if (!File.Exists(CFTools.StartupPath + Path.DirectorySeparatorChar + "Plugins" + Path.DirectorySeparatorChar + mainPluginName + Path.DirectorySeparatorChar + "config.xml"))
                     {
-                        using (StreamWriter s = new StreamWriter(CFTools.AppDataPath + Path.DirectorySeparatorChar + "Plugins" + Path.DirectorySeparatorChar + mainPluginName + Path.DirectorySeparatorChar + "config.xml"))
+                        using (StreamWriter s = new StreamWriter(_CF_PluginConfigFile))
                         {
                             s.Write(CF_pluginDefaultConfig());
                             s.Close();

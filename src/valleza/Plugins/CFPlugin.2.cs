@@ -1106,7 +1106,7 @@ namespace valleza.Plugins
             try
             {
                 for (int i = 0; i < gestureareaArray.Length; i++)
-                    stylusDown = gestureareaArray[0].StylusDown;
+                    stylusDown = gestureareaArray[i].StylusDown;
             }
             catch (Exception ex)
             {
@@ -1123,7 +1123,7 @@ namespace valleza.Plugins
             try
             {
                 for (int i = 0; i < gestureareaArray.Length; i++)
-                    graffitiEnabled = gestureareaArray[0].Enabled;
+                    graffitiEnabled = gestureareaArray[i].Enabled;
             }
             catch (Exception ex)
             {

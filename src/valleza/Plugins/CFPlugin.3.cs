@@ -89,9 +89,9 @@ namespace valleza.Plugins
         {
             // Nothing is logged until a config is loaded and the add-on has a non-empty name,
             // because the log path is built from that name.
-            if (pluginConfig == null || eS6Sk2IKMF == null || eS6Sk2IKMF == "") { return; }
+            if (pluginConfig == null || eAZSiEZJHT == null || eAZSiEZJHT == "") { return; }
 
-            string cflogpath = (!e2rGtvBZdO ? CFTools.AppDataPath : CFTools.AppDataPathGlobal) + Path.DirectorySeparatorChar + "Plugins" + Path.DirectorySeparatorChar + CFTools.ConvertTextCase(eS6Sk2IKMF, TextCases.TitleCase) + Path.DirectorySeparatorChar + "runtime.log";
+            string cflogpath = (!e2rGtvBZdO ? CFTools.AppDataPath : CFTools.AppDataPathGlobal) + Path.DirectorySeparatorChar + "Plugins" + Path.DirectorySeparatorChar + CFTools.ConvertTextCase(eAZSiEZJHT, TextCases.TitleCase) + Path.DirectorySeparatorChar + "runtime.log";
             // A "startup" line is written only once, before the first message of each run.
             if (e5ESXFQAnm)
             {
@@ -220,12 +220,11 @@ namespace valleza.Plugins
             CF_Actions action = CF_Actions.NOTHING;
             string temp = icon.ToUpper();
 
-            // The prefix is 18 characters, but 21 are removed, so the three characters that follow
-            // it are dropped too and any ":" left over is stripped. The remainder must parse as an
-            // int, or int.Parse throws; nothing in this method catches that.
+            // The 18-character prefix is removed and any ":" left over is stripped. The remainder
+            // must parse as an int, or int.Parse throws; nothing in this method catches that.
             if (temp.StartsWith("VALLEZA.MAINBUTTON"))
             {
-                string number = temp.Remove(0, 21).Replace(":", "");
+                string number = temp.Remove(0, 18).Replace(":", "");
                 string path = CF_getMainButtonAction(int.Parse(number), eBeGXWH0nq ? ej1Gpnf9wt : -1, out action);
 
                 icon2 = path;

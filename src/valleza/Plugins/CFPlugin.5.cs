@@ -234,9 +234,8 @@ namespace valleza.Plugins
                 gestureareaArray[cindex] = new CFControls.CFGestureArea(this, _boundary);
                 gestureareaArray[cindex].Name = sc.controlname.ToUpper();
                 gestureareaArray[cindex].CMLAction = sc.action;
-                // Only the control name of the linked control is kept. The gesture area is tied to
-                // that control by name.
-                gestureareaArray[cindex].VisibleOnly = sc.gestureareavisibleonly.controlname;
+                // The skin value "true" (any case) sets VisibleOnly; anything else clears it.
+                gestureareaArray[cindex].VisibleOnly = ("" + sc.gestureareavisibleonly.controlname).ToLower() == "true";
             }
             catch (System.Exception ex)
             {

@@ -275,7 +275,6 @@ namespace valleza.Plugins
                     this.buttonArray[tabIndex].CMLAction = a.eSkI8k16Q;
                     this.buttonArray[tabIndex].CMLText = a.ee7N74HD9;
                     this.buttonArray[tabIndex].sliderEnabled = a.el60fZxdX;
-                    this.buttonArray[tabIndex].sliderEnabled = a.ePeMevOAN;
                     this.buttonArray[tabIndex].sliderbackground = this.CF_getIconImage(a.epQfWkGZu);
                     this.buttonArray[tabIndex].sliderforeground = this.CF_getIconImage(a.e5RHECRY4);
                     this.buttonArray[tabIndex].slideroff = this.CF_getIconImage(a.eagFIQBI2);

@@ -1,0 +1,372 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using static valleza.Plugins.CFControls;
+
+namespace valleza.Plugins
+{
+    /// <summary>
+    /// The state of CFPlugin: its fields, events and constructor. The partial files name the same
+    /// value in up to three generations (plain, _CF_* and obfuscated). Each value is stored once,
+    /// mostly in CF_params and CF_displayHooks, and the other names are properties over it.
+    /// </summary>
+    public abstract partial class CFPlugin : CFForm
+    {
+        #region Host
+
+        /// <summary>The host program. It is set by the host; every plugin shares it.</summary>
+        public static ICFMain s_mainForm;
+        internal static ICFMain mainClass { get => s_mainForm; set => s_mainForm = value; }
+        internal static ICFMain eOMSHJ8N88 { get => s_mainForm; set => s_mainForm = value; }
+        internal static ICFMain _CF_Main { get => s_mainForm; set => s_mainForm = value; }
+
+        /// <summary>Drops all input that arrives through a rear-screen form.</summary>
+        public static bool disableRearScreen;
+
+        // The last front and rear plugin forms shown.
+        internal static CFPlugin eQZbelrcRJ;
+        internal static CFPlugin eyebva0pRQ;
+
+        #endregion
+
+        #region Parameters and display hooks
+
+        /// <summary>The plugin's names, flags and the skin, language and config paths in use.</summary>
+        public CFPluginParams CF_params = new CFPluginParams();
+        /// <summary>What the host sets before init: display, rear flag, overrides and which controls load.</summary>
+        public CFDisplayHooks CF_displayHooks = new CFDisplayHooks();
+
+        // Plugin name (non-empty means the plugin has its own skin reader).
+        internal string plugin { get => CF_params.pluginName; set => CF_params.pluginName = value; }
+        internal string eAZSiEZJHT { get => CF_params.pluginName; set => CF_params.pluginName = value; }
+        internal string _CF_Plugin_Instance { get => CF_params.pluginName; set => CF_params.pluginName = value; }
+        internal string _CF_pluginInstance;
+
+        internal bool _CF_isGUI { get => CF_params.isGUI; set => CF_params.isGUI = value; }
+        internal bool ehSGKbZOUV { get => CF_params.isGUI; set => CF_params.isGUI = value; }
+
+        // Skin and language last loaded.
+        internal string pluginSkin { get => CF_params.pluginSkin; set => CF_params.pluginSkin = value; }
+        internal string e6UGADA7tk { get => CF_params.pluginSkin; set => CF_params.pluginSkin = value; }
+        internal string _CF_Plugin_Theme { get => CF_params.pluginSkin; set => CF_params.pluginSkin = value; }
+        internal string e44GxkBTMa { get => CF_params.pluginLanguage; set => CF_params.pluginLanguage = value; }
+        internal string _CF_Plugin_Language { get => CF_params.pluginLanguage; set => CF_params.pluginLanguage = value; }
+
+        // Skin, language and config paths.
+        internal string pluginSkinPath { get => CF_params.pluginSkinPath; set => CF_params.pluginSkinPath = value; }
+        internal string eeIGYkQuiM { get => CF_params.pluginSkinPath; set => CF_params.pluginSkinPath = value; }
+        internal string ecmGUkGXrc { get => CF_params.pluginLanguagePath; set => CF_params.pluginLanguagePath = value; }
+        internal string _CF_LanguagePath { get => CF_params.pluginLanguagePath; set => CF_params.pluginLanguagePath = value; }
+        internal string eBYGy4xgva { get => CF_params.pluginLanguageFile; set => CF_params.pluginLanguageFile = value; }
+        internal string _CF_LanguageFile { get => CF_params.pluginLanguageFile; set => CF_params.pluginLanguageFile = value; }
+        internal string eGvGaht8wg { get => CF_params.pluginConfigFile; set => CF_params.pluginConfigFile = value; }
+        internal string _CF_PluginConfigFile { get => CF_params.pluginConfigFile; set => CF_params.pluginConfigFile = value; }
+        internal string _CF_PluginConfigPath;
+        /// <summary>Config and log live under AppDataPathGlobal instead of AppDataPath.</summary>
+        internal bool _CF_UseGlobalConfig;
+        internal bool e2rGtvBZdO { get => _CF_UseGlobalConfig; set => _CF_UseGlobalConfig = value; }
+
+        // Display number (1-based) and rear-screen flag.
+        internal int currentDisplayNumber { get => CF_displayHooks.displayNumber; set => CF_displayHooks.displayNumber = value; }
+        internal int ej1Gpnf9wt { get => CF_displayHooks.displayNumber; set => CF_displayHooks.displayNumber = value; }
+        internal int _CF_screenIndex { get => CF_displayHooks.displayNumber; set => CF_displayHooks.displayNumber = value; }
+        internal bool rearScreen { get => CF_displayHooks.rearScreen; set => CF_displayHooks.rearScreen = value; }
+        internal bool eBeGXWH0nq { get => CF_displayHooks.rearScreen; set => CF_displayHooks.rearScreen = value; }
+        internal bool _CF_isScreen { get => CF_displayHooks.rearScreen; set => CF_displayHooks.rearScreen = value; }
+
+        // Other start-up values of CF3_initPlugin.
+        internal bool _CF_initFormDone;
+        internal bool _CF_keepAlive;
+        internal string _CF_Plugin_Build;
+        internal string _CF_Plugin_MediaVar;
+
+        #endregion
+
+        #region Readers, section and scale
+
+        protected SkinReader pluginSkinReader;
+        protected LanguageReader pluginLang;
+        protected ConfigReader pluginConfig;
+
+        /// <summary>Current section ID, upper case (set by CF3_initSection).</summary>
+        internal string eS6Sk2IKMF = "";
+        /// <summary>Name of the section attribute that holds the bounds.</summary>
+        internal string ei4GJMkf93 = "bounds";
+        /// <summary>Skin controls are loaded by CF3_initSection.</summary>
+        internal bool eg5GsAAKop = true;
+        /// <summary>Re-run CF3_initPlugin on the next section (resolution change).</summary>
+        public static bool reinitPlugins;
+        /// <summary>Fallback icon path (generic.png of the skin).</summary>
+        internal string eirGIehJPl = "";
+
+        // Width and height ratio per display.
+        internal double[] widthRatios;
+        internal double[] heightRatios;
+        internal double[] eScGLq7sf9 { get => widthRatios; set => widthRatios = value; }
+        internal double[] eaGG0mCJhZ { get => heightRatios; set => heightRatios = value; }
+
+        // Page images (off and down) drawn behind the controls.
+        internal Image pagebackground;
+        internal Image pagepressedbackground;
+        internal CFPageImages eUBbHeC01c;
+        /// <summary>A background image was missing and a placeholder was used.</summary>
+        internal bool eEFGcTGPQc;
+
+        // Icon path caches.
+        internal Dictionary<string, string> exGbSJZKaO = new Dictionary<string, string>();
+        internal Dictionary<SkinReader, Dictionary<string, string>> eLUbGy1hyu = new Dictionary<SkinReader, Dictionary<string, string>>();
+
+        /// <summary>The first line of the plugin log is still to be written in this run.</summary>
+        internal bool e5ESXFQAnm = true;
+
+        #endregion
+
+        #region Controls
+
+        public CFButton[] buttonArray;
+        public CFLabel[] labelArray;
+        public CFPictureBox[] pictureboxArray;
+        public CFPictureBox2[] picturebox2Array;
+        public CFCarousel[] carouselArray;
+        public CFAdvancedList[] advancedlistArray;
+        public CFAdvancedListIndexer[] advancedlistindexerArray;
+        public CFGestureArea[] gestureareaArray;
+        public CFPositionIndicator[] positionindicatorArray;
+        public CFGauge[] gaugeArray;
+        public CFListView[] listviewArray;
+        public CFPanel[] panelArray;
+        public CFVis[] visArray;
+
+        #endregion
+
+        #region Input and navigation state
+
+        // Keyboard navigation order.
+        internal CFButtonIndexes[] buttonIndexes;
+        internal int buttonLocation;
+        internal int buttonStartIndex;
+        internal int buttonEndIndex;
+        internal int eGYSDcrFCS { get => buttonStartIndex; set => buttonStartIndex = value; }
+        internal int eeKS5V17el { get => buttonEndIndex; set => buttonEndIndex = value; }
+        internal CFButton currButton;
+        internal bool buttonSelected;
+        internal bool EnterSpaceKeyUp;
+        internal bool eNSbbOUeXD;
+        internal int eTfbw5uyGP;
+        internal bool eU5bgWaGJX;
+        internal bool egoS105yRj;
+        internal bool es7SNIF122;
+        internal bool egiSz3TgL9;
+        internal bool ey7S7OIQMj;
+        internal bool eLwSnqMyFR;
+
+        // Press state.
+        internal bool ensSA93p4n;
+        internal int eosSPMRX4W;
+        internal MouseEventArgs ehxS820j2Z;
+        internal MouseEventArgs eM4S3Xv6p8;
+        internal bool e4gSJxfTik;
+        internal CFPictureBox eZlS2D14jn;
+        internal bool etESIFk5P4;
+        internal CFCarousel erZSKDhXvP;
+        internal bool eTGScVqj8L;
+        internal CFLabel ebaSFu3oMU;
+        internal bool ep0Sq9OtF4;
+        internal CFAdvancedListIndexer eYySsNwh9g;
+        internal bool e0ZbfdcjKF;
+
+        // Drawing and refresh flags.
+        internal bool rebuildLabelsButtons;
+        internal bool trackingmode;
+        internal bool DynamicSecondaryImage;
+        internal int WindowUnderMouse;
+
+        // Auto-hide, focus and control sets.
+        internal int edmSuCfT0d;
+        internal Timer eGnSLMe3Qx;
+        internal bool eS6SZaRIgS;
+        internal Timer eGdS01xH9X;
+        internal bool eIgSm54gYg;
+        internal bool eP5SVYg2Nc;
+        internal bool elrG5vD970;
+
+        // Timers created by the constructor.
+        internal Timer e8dSBjUmBK;
+        internal Timer eS9SayRKC1;
+        internal Timer egjSyscXji;
+        internal Timer exOGPlquIo;
+        internal Timer evQS63iyHQ;
+        internal Timer eC5SUipqO6;
+        internal Timer pluginTimer;
+
+        #endregion
+
+        #region Events raised by CF_fire*
+
+        public event EventHandler<CFBufferStatusArgs> StatusEvent;
+        public event EventHandler<CFDriveEventArgs> DriveInserted;
+        public event EventHandler<CFDriveEventArgs> DriveRemoved;
+        public event EventHandler ConnectionEstablished;
+        public event EventHandler ConnectionError;
+        public event EventHandler ConnectionLost;
+        public event EventHandler<TrackPositionChangedArgs> TrackPositionChanged;
+        public event EventHandler NextTrack;
+        public event EventHandler PreviousTrack;
+        public event EventHandler<Microsoft.Win32.PowerModeChangedEventArgs> PowerModeChanged;
+        public event EventHandler<CFPowerModeChangedEventArgs> CFPowerModeChanged;
+        public event EventHandler ApplicationLoaded;
+        public event EventHandler ApplicationClosing;
+        public event EventHandler SpeechCompleted;
+        public event PlaylistLoadedHandler PlaylistLoaded;
+        public event EventHandler<CFTagInformation> TagInformationRecieved;
+        public event EventHandler<string> AudioMessageRecieved;
+        public event EventHandler<CFPluginEventArgs> PluginEvent;
+
+        public delegate void PlaylistLoadedHandler(CFListViewItem[] playlist, bool push);
+
+        #endregion
+
+        #region Nested types
+
+        /// <summary>Event data of a plugin event, raised through the host to every plugin.</summary>
+        public class CFPluginEventArgs : EventArgs
+        {
+            public string pluginName;
+            public string eventName;
+            public string eventData;
+
+            public CFPluginEventArgs() { }
+            public CFPluginEventArgs(string pluginName, string eventName, string eventData)
+            {
+                this.pluginName = pluginName;
+                this.eventName = eventName;
+                this.eventData = eventData;
+            }
+        }
+
+        /// <summary>Window state of the main form as the host reports it.</summary>
+        public enum FormWindowState
+        {
+            Normal,
+            Minimized,
+            Maximized
+        }
+
+        /// <summary>The page images under the names CF_loadImages uses.</summary>
+        internal sealed class CFPageImages
+        {
+            private readonly CFPlugin owner;
+            internal CFPageImages(CFPlugin owner) { this.owner = owner; }
+            internal Image eOJSLJrVQ { get => owner.pagebackground; set => owner.pagebackground = value; }
+            internal Image egwGN4O5q { get => owner.pagepressedbackground; set => owner.pagepressedbackground = value; }
+        }
+
+        #endregion
+
+        #region Constructor
+
+        protected CFPlugin()
+        {
+            buttonArray = new CFButton[0];
+            labelArray = new CFLabel[0];
+            pictureboxArray = new CFPictureBox[0];
+            picturebox2Array = new CFPictureBox2[0];
+            carouselArray = new CFCarousel[0];
+            advancedlistArray = new CFAdvancedList[0];
+            advancedlistindexerArray = new CFAdvancedListIndexer[0];
+            gestureareaArray = new CFGestureArea[0];
+            positionindicatorArray = new CFPositionIndicator[0];
+            gaugeArray = new CFGauge[0];
+            listviewArray = new CFListView[0];
+            panelArray = new CFPanel[0];
+            visArray = new CFVis[0];
+
+            eUBbHeC01c = new CFPageImages(this);
+
+            // Press/hold progress, hold action, keyboard highlight, focus return and CML text refresh.
+            e8dSBjUmBK = new Timer();
+            e8dSBjUmBK.Interval = 100;
+            e8dSBjUmBK.Tick += new EventHandler(CF_pluginProgressTimer_Tick);
+            eS9SayRKC1 = new Timer();
+            egjSyscXji = new Timer();
+            exOGPlquIo = new Timer();
+            exOGPlquIo.Interval = 5000;
+            exOGPlquIo.Tick += delegate { CF_moveButtonOff(); };
+            evQS63iyHQ = new Timer();
+            evQS63iyHQ.Interval = 100;
+            evQS63iyHQ.Tick += new EventHandler(CF_pluginFocusTimer_Tick);
+            eC5SUipqO6 = new Timer();
+            eC5SUipqO6.Interval = 1000;
+            eC5SUipqO6.Tick += new EventHandler(CF_pluginUpdateText_Tick);
+            pluginTimer = new Timer();
+            pluginTimer.Tick += new EventHandler(pluginTimer_Tick);
+
+            this.MouseDown += new MouseEventHandler(CF_mousedown);
+            this.MouseUp += new MouseEventHandler(CF_mouseup);
+            this.MouseMove += new MouseEventHandler(CF_pluginMouseEvent);
+            this.KeyDown += new KeyEventHandler(CF_keydown);
+            this.KeyUp += new KeyEventHandler(CF_pluginKeyInput_KeyUp);
+            this.Paint += delegate (object sender, PaintEventArgs e) { PaintControls(e.ClipRectangle, e.Graphics); };
+            this.VisibleChanged += new EventHandler(CFPlugin_VisibleChanged);
+        }
+
+        #endregion
+    }
+
+    /// <summary>The plugin's names, flags and the skin, language and config paths in use.</summary>
+    public class CFPluginParams
+    {
+        public string pluginName;
+        public bool isGUI;
+        public bool isNav;
+        public bool hasSettings = true;
+        public bool hasBasicSettings = true;
+        public string pluginSkin;
+        public string pluginSkinPath;
+        public string pluginLanguage;
+        public string pluginLanguagePath;
+        public string pluginLanguageFile;
+        public string pluginConfigFile;
+        public string displayName;
+        public string settingsDisplayName;
+        public string settingsDisplayDesc;
+    }
+
+    /// <summary>What the host sets on a plugin before CF_pluginInit.</summary>
+    public class CFDisplayHooks
+    {
+        /// <summary>1-based display the form is on.</summary>
+        public int displayNumber = 1;
+        public bool rearScreen;
+        public string sectionIdOverride;
+        public string controlsIdOverride;
+        public SkinIdOverride skinIdOverride = new SkinIdOverride();
+        public LoadControl loadControl = new LoadControl();
+
+        /// <summary>Image IDs used instead of "Off" and "Down".</summary>
+        public class SkinIdOverride
+        {
+            public string off;
+            public string down;
+        }
+
+        /// <summary>Which skin control types CF3_initSection loads.</summary>
+        public class LoadControl
+        {
+            public bool gauges = true;
+            public bool advancedlistindexer = true;
+            public bool positionindicators = true;
+            public bool gestureareas = true;
+            public bool labels = true;
+            public bool buttons = true;
+            public bool pictureboxes = true;
+            public bool pictureboxes2 = true;
+            public bool listviews = true;
+            public bool advlistviews = true;
+            public bool panels = true;
+            public bool visuals = true;
+            public bool carousels = true;
+        }
+    }
+}
