@@ -49,6 +49,31 @@ namespace AlwaysOpenCarousel
 			return base.TotalItemCount;
 		}
 
+		/// <summary>
+		/// The carousel's name for CurrentIndex: the one-based centred item.
+		/// </summary>
+		public int CurrentItem
+		{
+			get { return CurrentIndex; }
+		}
+
+		/// <summary>
+		/// The carousel's name for GetTotalItemCount.
+		/// </summary>
+		public int GetItemCount()
+		{
+			return GetTotalItemCount();
+		}
+
+		/// <summary>
+		/// Called after items were added: works out the centred item again and lays the items out.
+		/// </summary>
+		public void UpdateItems()
+		{
+			UpdateCurrentIndex();
+			InvalidateMeasure();
+		}
+
 		protected override void OnAnimatedScrollComplete(int a)
 		{
 			UpdateCurrentIndex();
@@ -71,5 +96,21 @@ namespace AlwaysOpenCarousel
 			// zero-based index.
 			CurrentIndex++;
 		}
+	}
+}
+
+namespace valleza.Plugins
+{
+	/// <summary>
+	/// Reports the one-based item that a carousel scroll ended on.
+	/// </summary>
+	public delegate void CarouselMoveHandler(int button);
+
+	/// <summary>
+	/// The name under which the carousel (Carousel.xaml, Carousel.xaml.cs) uses
+	/// AlwaysOpenCarouselPanel.
+	/// </summary>
+	internal class CFCarouselPanel : AlwaysOpenCarousel.AlwaysOpenCarouselPanel
+	{
 	}
 }

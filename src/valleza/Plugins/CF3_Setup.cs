@@ -58,4 +58,13 @@ namespace valleza.Plugins
             public string value;
         }
     }
+
+    /// <summary>
+    /// A provider of setup pages that the host's settings screen drives (CFNavPlugin.ICFSetup,
+    /// CFBluetooth.ICFSetup), with CFSetupButton and CFSetupHandlerParams as the terms of its
+    /// button handlers. Nothing in this library calls a member of it.
+    /// </summary>
+    public interface ICFInterfaceSetup
+    {
+    }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using PhoneNumbers;
 using System.Windows.Input;
 using System.Windows;
 using System.Windows.Media;

@@ -11,7 +11,7 @@ using System.Linq;
 using System.Windows.Media.Imaging;
 
 using valleza.Plugins;
-using CFControls;
+using static valleza.Plugins.CFControls;
 
 
 namespace valleza.Plugins

@@ -509,7 +509,7 @@ namespace valleza.Plugins
         // Move ButtonLocation down one step
         private void CF_moveButtonDown(bool isSlider)
         {
-            if (!RuntimeCheck.IsEnabled(228))
+            if (RuntimeCheck.IsEnabled(228))
             {
                 try
                 {
@@ -732,7 +732,7 @@ namespace valleza.Plugins
         // button off effect for when navigating left/right
         private void CF_moveButtonOff(bool pause)
         {
-            if (!RuntimeCheck.IsEnabled(236))
+            if (RuntimeCheck.IsEnabled(236))
             {
                 if (buttonSelected == true)
                 {

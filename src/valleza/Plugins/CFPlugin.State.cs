@@ -185,6 +185,8 @@ namespace valleza.Plugins
         // Auto-hide, focus and control sets.
         internal int edmSuCfT0d;
         internal Timer eGnSLMe3Qx;
+        /// <summary>The auto-hide timer, under the name CF_resetAutoHideTimer uses.</summary>
+        internal Timer pluginTimer { get => eGnSLMe3Qx; set => eGnSLMe3Qx = value; }
         internal bool eS6SZaRIgS;
         internal Timer eGdS01xH9X;
         internal bool eIgSm54gYg;
@@ -198,7 +200,6 @@ namespace valleza.Plugins
         internal Timer exOGPlquIo;
         internal Timer evQS63iyHQ;
         internal Timer eC5SUipqO6;
-        internal Timer pluginTimer;
 
         #endregion
 
@@ -299,8 +300,6 @@ namespace valleza.Plugins
             eC5SUipqO6 = new Timer();
             eC5SUipqO6.Interval = 1000;
             eC5SUipqO6.Tick += new EventHandler(CF_pluginUpdateText_Tick);
-            pluginTimer = new Timer();
-            pluginTimer.Tick += new EventHandler(pluginTimer_Tick);
 
             this.MouseDown += new MouseEventHandler(CF_mousedown);
             this.MouseUp += new MouseEventHandler(CF_mouseup);

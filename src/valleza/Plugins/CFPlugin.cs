@@ -8,7 +8,7 @@ using System.Net.Sockets;
 using System.IO;
 using Microsoft.Win32;
 using valleza.Plugins;
-using CFControls;
+using static valleza.Plugins.CFControls;
 
 namespace valleza.Plugins
 {	
@@ -549,9 +549,9 @@ namespace valleza.Plugins
         /// </summary>
         public void CF_systemCommand(CF_Actions command, string param1, string param2, string param3, string param4)
         {
-            // The command is only forwarded when restriction flag 12 is set. Otherwise it is
-            // dropped without logging.
-            if (!CFRestrictions.Flags.IsSet(12)) { return; }
+            // Restriction flag 12 stops the command from being forwarded; it is then dropped
+            // without logging.
+            if (CFRestrictions.Flags.IsSet(12)) { return; }
 
             try
             {

@@ -6,9 +6,7 @@ using System.Diagnostics;
 using System.Web;
 using System.Windows.Forms;
 using System.IO;
-using ArrayExtensions;
-using CFControls;
-using CFPlugin.Tools;
+using static valleza.Plugins.CFControls;
 
 
 
@@ -126,7 +124,7 @@ namespace valleza.Plugins
 
         private void createPluginList(CFIXml plugin)
         {
-            if (Functions.IsAllowed(184)) { return; }
+            if (!Functions.IsAllowed(184)) { return; }
             try
             {
                 if( plugin == null) { return; } //return if no list found
@@ -446,7 +444,7 @@ namespace valleza.Plugins
 
         private void createPluginCarousel(CFIXml plugin)
         {
-            if (Functions.IsAllowed(188)) { return; }
+            if (!Functions.IsAllowed(188)) { return; }
             try
             {
                 if (plugin == null) { return; } //return if no list found
@@ -591,7 +589,7 @@ namespace valleza.Plugins
         /// </summary>
         private void SetFontSkinPluginControls(eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4 cfSkinCtrl, string txtAttr)
         {
-            if (Functions.IsAllowed(200)) { return; }
+            if (!Functions.IsAllowed(200)) { return; }
             try
             {
                 // The attribute string looks like "color:#FFFFFF;size:14px;style:bold". Empty

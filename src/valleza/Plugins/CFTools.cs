@@ -195,6 +195,12 @@ namespace valleza.Plugins
             string art = CombinePath(folder, "folder.jpg");
             return File.Exists(art) ? ImageFromFile(art) : null;
         }
+
+        // Every attribute of that name in a media file's tag (e.g. "WM/Picture"), as Tag objects.
+        public static ArrayList WMGetAllAttrib(string file, string attribute)
+        {
+            return Tag.ReadAll(file, attribute);
+        }
         #endregion
 
         #region Text

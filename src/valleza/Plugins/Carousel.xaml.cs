@@ -12,7 +12,7 @@ namespace valleza.Plugins {
     using System.Windows.Threading;
     using Infragistics.Windows.Controls;
     using System.Collections;
-    using CFControls;
+    using static CFControls;
     
     
     /// <summary>
@@ -137,7 +137,7 @@ namespace valleza.Plugins {
         
         public SkinReader pluginSkinReader;
 
-        public IxvoTra pluginOwner;
+        public CFPlugin pluginOwner;
         
         public CFCarousel() {
             pendingItemSize = System.Windows.Size.Empty;

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Drawing;
-using valleza.CFControls;
+using static valleza.Plugins.CFControls;
 
 namespace valleza.Plugins
 {

@@ -5,7 +5,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 using Microsoft.Win32;
-using valleza.CFControls;
 
 using System.Diagnostics;
 

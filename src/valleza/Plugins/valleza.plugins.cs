@@ -809,7 +809,7 @@ namespace valleza.Plugins
 
         public void CF3_mainControlsCreate(string sectionID, string controlSetShow, string controlSetHide)
         {
-            if (ExecutionGuard.Current.IsAllowed(104))
+            if (!ExecutionGuard.Current.IsAllowed(104))
             {
                 return;
             }
