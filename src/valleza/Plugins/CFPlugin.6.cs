@@ -3,9 +3,6 @@ using System.Drawing;
 using System.IO;
 using System.Runtime.CompilerServices;
 using CFControlsExtender.Listview;
-using CFControlsExtender.Listview.DataSource;
-using CFControlsExtender.Xml;
-using CFControlsExtender.Listview.FlowLayout;
 using System.Timers;
 namespace valleza.Plugins
 {
