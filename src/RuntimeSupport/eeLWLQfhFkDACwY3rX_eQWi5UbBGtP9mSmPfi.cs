@@ -96,8 +96,6 @@ public enum ItemAlignment: int{
 Fit=0,Left=1,Top=1,Center=2,Middle=2,Right=3,Bottom=3}
 public enum ItemGroupType: int{
 Default=0,Alternate=1,Selected=2,Highlighted=3,SelectedHighlighted=4,Deleter=5,Header=6,Footer=7,Indexer=8,Spacer=9,Focus=10,HeaderFocus=11,FooterFocus=12}
-public enum CacheKeys: int{
-_Default=0,_IndexChars=1,_IndexResults=2}
 }
 namespace CFControlsExtender.Interfaces{
 using System.Collections.Generic;
@@ -218,10 +216,4 @@ public enum CFVrEnumResponse: int{
 Yes=0,No=1,Home=2,Work=3,Mobile=4,Cancel=5,Invalid=999}
 public enum CFVrGrammarType: int{
 General=0,Phonebook=1,Albums=2,Artists=3,Genre=4,Songs=5}
-/// <summary>
-/// Values after Button are implicit: Label is 1 and Undefined is 14, so inserting a member
-/// renumbers every one that follows.
-/// </summary>
-public enum CFSkinControlType: int{
-Button=0,Label,PictureBox,PictureBox2,Slider,ListView,AdvancedList,Panel,Visualization,PositionIndicator,Gauge,AdvancedListIndexer,Carousel,GestureArea,Undefined}
 }

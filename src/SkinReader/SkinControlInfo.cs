@@ -1,29 +1,36 @@
+global using SkinReader_Control = SkinControls.SkinControlInfo;
+
 using System;
 using System.Drawing;
 using System.Xml;
 using valleza.Plugins;
 
-namespace SkinReader
+namespace SkinControls
 {
 	/// <summary>
-	/// Holds every setting a skin can give one control; only the nested settings classes set their
-	/// own defaults.
+	/// Holds every setting a skin can give one control (SkinReader.GetControls fills it). The
+	/// constructor creates the nested settings objects; valleza.plugins.cs calls this record
+	/// SkinReader_Control and reads it through the CF_* names below.
 	/// </summary>
 	internal class SkinControlInfo
 	{
 		public string Id;
 
-		public CFSkinControlType ControlType;
+		public CFSkinControlType Type;
+
+		public CFSkinControlType ControlType { get => Type; set => Type = value; }
 
 		public string Text;
 
 		public string FontClass;
 
-		public string Image;
+		public SkinControlInfo.ListImage Image;
 
-		public string DownImage;
+		public string DownImage { get => ButtonImages.DownImage; set => ButtonImages.DownImage = value; }
 
-		public string CmlAction;
+		public string Action;
+
+		public string CmlAction { get => Action; set => Action = value; }
 
 		public bool Enabled;
 
@@ -47,9 +54,13 @@ namespace SkinReader
 
 		public bool Transparent;
 
-		public int Minimum;
+		public int Min;
 
-		public int Maximum;
+		public int Max;
+
+		public int Minimum { get => Min; set => Min = value; }
+
+		public int Maximum { get => Max; set => Max = value; }
 
 		public int Step;
 
@@ -59,13 +70,13 @@ namespace SkinReader
 
 		public bool Toggle;
 
-		public string OffImage;
+		public string OffImage { get => ButtonImages.OffImage; set => ButtonImages.OffImage = value; }
 
 		public string OnImage;
 
 		public string HoverImage;
 
-		public string DisabledImage;
+		public string DisabledImage { get => ButtonImages.DisabledImage; set => ButtonImages.DisabledImage = value; }
 
 		public string BackgroundImage;
 
@@ -118,6 +129,254 @@ namespace SkinReader
 		public Rectangle HitArea;
 
 		public bool Locked;
+
+		public bool ForceMouseUp;
+
+		public bool AutoLoad;
+
+		public float AutoSizeMin;
+
+		public bool Trimming;
+
+		public bool SliderEnabled;
+
+		public bool DownState;
+
+		public bool TextEnabled;
+
+		public bool Background;
+
+		public bool Scroll;
+
+		public bool SmoothScroll;
+
+		public Rectangle FullBounds;
+
+		public Rectangle SecondaryBounds;
+
+		public Rectangle IndicatorImageBounds;
+
+		public Rectangle GaugeBounds;
+
+		public int Offset;
+
+		public int HoldTime;
+
+		public int HoldParam;
+
+		public int TabIndex;
+
+		public int ScrollDelay;
+
+		public int CurrentPosition;
+
+		public int LineSpacing;
+
+		public int PositionCount;
+
+		public int NeedleWidth;
+
+		public int NeedleRadius;
+
+		public int ArcStart;
+
+		public int Sweep;
+
+		public string FontStyle;
+
+		public string CmlText;
+
+		public string HoldAction;
+
+		public string ToggleGroup;
+
+		public string SliderAlignment;
+
+		public string SliderBackground;
+
+		public string SliderForeground;
+
+		public string SliderOff;
+
+		public string SliderDown;
+
+		public string AdvancedListId;
+
+		public string PositionAlignment;
+
+		public string NeedleColor1;
+
+		public string NeedleColor2;
+
+		public string NeedleType;
+
+		public SkinControlInfo.ButtonImageSettings ButtonImages;
+
+		public SkinControlInfo.IconSettings Icon;
+
+		public SkinControlInfo.GestureAreaSettings GestureArea;
+
+		public SkinControlInfo.AdvancedListSettings AdvancedList;
+
+		public SkinControlInfo.ListViewSettings ListView;
+
+		public SkinControlInfo.CarouselPathSettings CarouselPath;
+
+		// The names valleza.plugins.cs reads. CF_Options.setFlag is the control's action: empty
+		// means the control is removed, anything else that it is only disabled.
+		public string CF_ControlName { get => Id; set => Id = value; }
+
+		public CFSkinControlType CF_ControlType { get => Type; set => Type = value; }
+
+		public bool CF_Enabled { get => Enabled; set => Enabled = value; }
+
+		public string CF_OperationType { get => Action; set => Action = value; }
+
+		public SkinControlInfo.Options CF_Options { get => new SkinControlInfo.Options(this); }
+
+		/// <summary>
+		/// Creates the settings objects SkinReader writes into. A control is enabled and loads
+		/// automatically unless the skin says otherwise, and its texts start empty.
+		/// </summary>
+		public SkinControlInfo()
+		{
+			Id = "";
+			Text = "";
+			FontClass = "";
+			FontStyle = "";
+			Action = "";
+			CmlText = "";
+			HoldAction = "";
+			Orientation = "";
+			ToggleGroup = "";
+			Enabled = true;
+			AutoLoad = true;
+			Image = new SkinControlInfo.ListImage();
+			ButtonImages = new SkinControlInfo.ButtonImageSettings();
+			Icon = new SkinControlInfo.IconSettings();
+			GestureArea = new SkinControlInfo.GestureAreaSettings();
+			AdvancedList = new SkinControlInfo.AdvancedListSettings();
+			ListView = new SkinControlInfo.ListViewSettings();
+			CarouselPath = new SkinControlInfo.CarouselPathSettings();
+		}
+
+		/// <summary>
+		/// An image of a list view or carousel button; also the control's own image.
+		/// </summary>
+		internal class ListImage
+		{
+			public bool IsIcon;
+
+			public string Path;
+
+			public string Action;
+
+			public ListImage()
+			{
+				Path = "";
+				Action = "";
+			}
+		}
+
+		internal class ButtonImageSettings
+		{
+			public bool Dynamic;
+
+			public string OffImage;
+
+			public string DownImage;
+
+			public string DisabledImage;
+
+			public ButtonImageSettings()
+			{
+				OffImage = "";
+				DownImage = "";
+				DisabledImage = "";
+			}
+		}
+
+		internal class IconSettings
+		{
+			public string Image;
+
+			public string Align;
+
+			public int XOffset;
+
+			public int YOffset;
+
+			public double SizeRatio;
+
+			public IconSettings()
+			{
+				Image = "";
+				Align = "";
+			}
+		}
+
+		internal class GestureAreaSettings
+		{
+			public bool VisibleOnly;
+		}
+
+		internal class AdvancedListSettings
+		{
+			public XmlDocument Layout;
+
+			public string XsdFile;
+
+			public string XmlFile;
+
+			public AdvancedListSettings()
+			{
+				XsdFile = "";
+				XmlFile = "";
+			}
+		}
+
+		internal class ListViewSettings
+		{
+			public string HighlightColor;
+
+			public string SelectedFontColor;
+
+			public string ArtFontClass;
+
+			public string ArtFontStyle;
+
+			public int RowHeight;
+
+			public int ArtWidth;
+
+			public int ArtHeight;
+
+			public int ArtSpacer;
+
+			public SkinControlInfo.ListImage[] Images;
+
+			public ListViewSettings()
+			{
+				Images = new SkinControlInfo.ListImage[0];
+			}
+		}
+
+		internal class CarouselPathSettings
+		{
+			public string Data;
+		}
+
+		internal class Options
+		{
+			private SkinControlInfo owner;
+
+			public Options(SkinControlInfo owner)
+			{
+				this.owner = owner;
+			}
+
+			public string setFlag { get => owner.Action; set => owner.Action = value; }
+		}
 
 		/// <summary>
 		/// These nested settings objects are not created here and stay null until assigned.

@@ -58,6 +58,32 @@ namespace valleza.Plugins
     public partial class SkinFile : SkinIdElement
     {
         /// <summary>
+        /// Reads the SKIN root: its attributes by upper-cased name, then the font classes, images,
+        /// button images, icons, sections and dialogs below it.
+        /// </summary>
+        public SkinFile(XmlNode rootNode) : base(rootNode)
+        {
+            _xmldoc = rootNode.OwnerDocument;
+            Attributes = new Dictionary<string, string>();
+            FontClasses = new Dictionary<string, SkinFontClass>();
+            Images = new Dictionary<string, SkinImage>();
+            ButtonImages = new Dictionary<string, SkinButtonImage>();
+            Icons = new Dictionary<string, SkinIcon>();
+            Sections = new Dictionary<string, SkinSection>();
+            Dialogs = new Dictionary<string, SkinSection>();
+            foreach (XmlNode xmlNode in rootNode.SelectNodes("@*"))
+            {
+                Attributes.Add(xmlNode.Name.ToUpper(), xmlNode.InnerText);
+            }
+            LoadFontClasses(rootNode);
+            LoadImages(rootNode);
+            LoadButtonImages(rootNode);
+            LoadIcons(rootNode);
+            LoadSections(rootNode);
+            LoadDialogs(rootNode);
+        }
+
+        /// <summary>
         /// Expects a root element named SKIN; if it is absent the constructor receives null.
         /// </summary>
         public static SkinFile FromFile(string filename)

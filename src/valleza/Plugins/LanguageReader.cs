@@ -24,6 +24,16 @@ namespace valleza.Plugins
 		public static Dictionary<string, string> artspreps = new Dictionary<string, string>();
 		public static Dictionary<string, string> acronyms = new Dictionary<string, string>();
 
+		/// <summary>
+		/// Loads the language file at path. A missing or malformed file throws.
+		/// </summary>
+		public LanguageReader(string path)
+		{
+			_configpath = path;
+			_configxml = new XmlDocument();
+			_configxml.Load(_configpath);
+		}
+
 		public string ReadField(string xpath)
 		{
             try

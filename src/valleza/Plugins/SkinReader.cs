@@ -48,7 +48,7 @@ namespace valleza.Plugins
         /// These tables are static and shared by all readers. Load resets them, and the main
         /// application and plug-ins read them.
         /// </summary>
-        internal static Dictionary<string, SkinFonts.FontClass> fontClasses = null;
+        internal static Dictionary<string, SkinFonts.SkinFontInfo> fontClasses = null;
         internal static System.Collections.Hashtable imageHash = null;
         internal static Dictionary<string, System.Drawing.Image> iconCache = null;
         public static Dictionary<string, Effect> effectsHash = null;
@@ -80,6 +80,80 @@ namespace valleza.Plugins
         public static string currentSkin;
         public string skinPath;
         internal bool isPluginReader;
+
+        // The same values under the names other files use for them.
+        internal static string controlSet { get => controlSectionOverride; set => controlSectionOverride = value; }
+        internal static string activeControlSet { get => controlSectionOverride; set => controlSectionOverride = value; }
+        // Font classes by id, ignoring case: a control's FONTCLASS value is the key.
+        internal static Dictionary<string, SkinFonts.SkinFontInfo> skinStates { get => fontClasses; set => fontClasses = value; }
+        internal static Dictionary<string, SkinFonts.SkinFontInfo> eK0RH5eW7 { get => fontClasses; set => fontClasses = value; }
+        internal static System.Collections.Hashtable imageCache { get => imageHash; set => imageHash = value; }
+        internal static System.Collections.Hashtable eQlmkcpel { get => imageHash; set => imageHash = value; }
+        internal static Dictionary<string, System.Drawing.Image> evcJPQE70 { get => iconCache; set => iconCache = value; }
+        internal static IDictionary<string, System.Drawing.Image> efc2PQT8s { get => advancedListImages; }
+        internal static IDictionary<string, string> eC2UoXJrd { get => advancedListTexts; }
+        internal static double[] mainSkinWidthRatio { get => widthRatios; set => widthRatios = value; }
+        internal static double[] mainSkinHeightRatio { get => heightRatios; set => heightRatios = value; }
+        internal static double[] m_widthRatio { get => widthRatios; set => widthRatios = value; }
+        internal static double[] m_heightRatio { get => heightRatios; set => heightRatios = value; }
+        internal static int xOffset { get => screenX; set => screenX = value; }
+        internal static int yOffset { get => screenY; set => screenY = value; }
+        internal static int m_screenBoundsX { get => screenX; set => screenX = value; }
+        internal static int m_screenBoundsY { get => screenY; set => screenY = value; }
+        // The skin's own size in skin pixels (SKIN@width/@height), not the screen arrays of CFDimensions.
+        internal static int width { get => skinWidth; set => skinWidth = value; }
+        internal static int height { get => skinHeight; set => skinHeight = value; }
+
+        /// <summary>
+        /// Opens a plugin's own skin, skinPath being the folder that holds its skin.xml
+        /// (Plugins/&lt;plugin&gt;/Skins/&lt;skin&gt;). Pass the reader as pluginSkinReader to the
+        /// static lookups. Its ratios map the plugin skin's size (SKIN@width/@height, else the main
+        /// skin's) to the screens the main skin was loaded for. Its effects, section transitions,
+        /// font classes and advanced-list cache are added to the shared tables, where an id already
+        /// there is kept. Errors are logged, and a reader whose file failed to load finds nothing.
+        /// </summary>
+        public SkinReader(string skinPath)
+        {
+            CFTools.writeLog("SKINREADER", "SkinReader", "skinPath = " + skinPath);
+
+            this.skinPath = skinPath;
+            isPluginReader = true;
+
+            try
+            {
+                pluginSkinFile = SkinFile.FromFile(Path.Combine(skinPath, "skin.xml"));
+                pluginXmlDoc = pluginSkinFile._xmldoc;
+
+                int pluginSkinWidth = skinWidth;
+                int pluginSkinHeight = skinHeight;
+                int parsed;
+                if (int.TryParse(GetSkinAttribute("width"), out parsed)) pluginSkinWidth = parsed;
+                if (int.TryParse(GetSkinAttribute("height"), out parsed)) pluginSkinHeight = parsed;
+
+                if (screenWidths != null && screenHeights != null)
+                {
+                    skinWidthRatio = new double[screenWidths.Length];
+                    skinHeightRatio = new double[screenHeights.Length];
+                    for (int i = 0; i < screenWidths.Length; i++)
+                        skinWidthRatio[i] = (double)(screenWidths[i]) / (double)pluginSkinWidth;
+                    for (int i = 0; i < screenHeights.Length; i++)
+                        skinHeightRatio[i] = (double)(screenHeights[i]) / (double)pluginSkinHeight;
+                }
+
+                if (effectsHash == null) effectsHash = new Dictionary<string, Effect>();
+                if (sectionTransitions == null) sectionTransitions = new Dictionary<string, string>();
+                if (fontClasses == null) fontClasses = new Dictionary<string, SkinFonts.SkinFontInfo>(StringComparer.OrdinalIgnoreCase);
+
+                LoadEffects(pluginXmlDoc);
+                LoadSectionTransitions(pluginXmlDoc);
+                LoadFontClasses(pluginXmlDoc);
+                LoadAdvancedListCache(false, pluginXmlDoc, skinPath);
+            }
+            catch (Exception e)
+            {
+                CFTools.writeError(e.Message, e.StackTrace);
+            }
+        }
         /// <summary>
         /// Loads a skin's main config file
         /// </summary>
@@ -160,7 +234,7 @@ namespace valleza.Plugins
                 }
                 catch
                 {
-                    CF_skinAttributes.globalbuttoncount = 6;
+                    CF_skinAttributes.globalbuttoncount = 4;
                 }
 
                 try
@@ -181,7 +255,7 @@ namespace valleza.Plugins
                 else sectionTransitions = new Dictionary<string, string>();
 
                 if (fontClasses != null) fontClasses.Clear();
-                else fontClasses = new Dictionary<string, SkinFonts.FontClass>();
+                else fontClasses = new Dictionary<string, SkinFonts.SkinFontInfo>(StringComparer.OrdinalIgnoreCase);
 
                 if (imageHash != null) imageHash.Clear();
                 else imageHash = new System.Collections.Hashtable();
@@ -227,8 +301,8 @@ namespace valleza.Plugins
         {
             System.Drawing.Rectangle returnBounds = new System.Drawing.Rectangle(0, 0, 10, 10);
 
-            // Anything shorter than seven characters, such as "1;2;3;4", is too short to hold four
-            // fields and yields the default 0,0,10,10 rectangle.
+            // Anything shorter than seven characters, the length of "1;2;3;4", is too short to hold
+            // four fields and yields the default 0,0,10,10 rectangle.
             if (bounds == null || bounds == "" || bounds.Length < 7)
                 return returnBounds;
             try
@@ -303,10 +377,9 @@ namespace valleza.Plugins
                     return;
 
                 // A missing attribute throws and nothing is saved. Only existing attributes can be
-                // changed. The document is always saved to the main skin file's name, even when a
-                // plugin reader is passed.
+                // changed. The document is saved to the file it was read from.
                 skinNode.SelectSingleNode("@" + attributename).InnerText = attributevalue;
-                m_xmldoc.Save(skinFile.skinFileName);
+                m_xmldoc.Save(pluginSkinReader == null ? skinFile.skinFileName : pluginSkinReader.pluginSkinFile.skinFileName);
             }
             catch { }
         }
@@ -393,7 +466,7 @@ namespace valleza.Plugins
 
                 XmlNodeList sections = m_xmldoc.SelectNodes("/SKIN/SECTIONS/SECTION");
 
-                if (sections == null)
+                if (sections.Count == 0)
                 {
                     sections = m_xmldoc.SelectNodes("/SKIN/SCREENS/SCREEN");
                     if (sections == null)
@@ -570,6 +643,168 @@ namespace valleza.Plugins
         }
 
         /// <summary>
+        /// GetControls under the name CFPlugin.4.cs uses, each control as a ControlDescription.
+        /// </summary>
+        internal static ControlDescription[] GetSkinControlType(string sectionid, string controlid,
+                                        SkinReader pluginSkinReader, string controlSection, bool useSectionOverride)
+        {
+            SkinControls.SkinControlInfo[] controls = GetControls(sectionid, controlid, pluginSkinReader, controlSection, useSectionOverride);
+            ControlDescription[] descriptions = new ControlDescription[controls.Length];
+            for (int i = 0; i < controls.Length; i++)
+                descriptions[i] = new ControlDescription(controls[i]);
+            return descriptions;
+        }
+
+        /// <summary>
+        /// GetControl under the name CFPlugin.4.cs uses; null when the control is not found.
+        /// </summary>
+        internal static ControlDescription GetSkinControlDesc(string sectionid, string controlid,
+                                       SkinReader pluginSkinReader)
+        {
+            SkinControls.SkinControlInfo control = GetControl(sectionid, controlid, pluginSkinReader);
+            return (control == null ? null : new ControlDescription(control));
+        }
+
+        /// <summary>
+        /// One parsed control (SkinControls.SkinControlInfo) under the names CFPlugin.4.cs uses.
+        /// Every member reads and writes the control it was made from.
+        /// </summary>
+        public class ControlDescription
+        {
+            internal readonly SkinControls.SkinControlInfo info;
+
+            internal ControlDescription(SkinControls.SkinControlInfo info)
+            {
+                this.info = info;
+                buttondesc = new ButtonDescription(info);
+            }
+
+            /// <summary>
+            /// The control's action; empty when it has none.
+            /// </summary>
+            public class ButtonDescription
+            {
+                private readonly SkinControls.SkinControlInfo info;
+                internal ButtonDescription(SkinControls.SkinControlInfo info) { this.info = info; }
+                public string action { get => info.Action; set => info.Action = value; }
+            }
+
+            public readonly ButtonDescription buttondesc;
+            public string name { get => info.Id; set => info.Id = value; }
+            public CFSkinControlType type { get => info.Type; set => info.Type = value; }
+            public string text { get => info.Text; set => info.Text = value; }
+            // The CML action handed to the host with the control (CFControlDesc.cmlAction).
+            public string displaytext { get => info.Action; set => info.Action = value; }
+            public Rectangle xyPosition { get => info.Bounds; set => info.Bounds = value; }
+            public Rectangle gaugeBounds { get => info.GaugeBounds; set => info.GaugeBounds = value; }
+            public int currentPosition { get => info.CurrentPosition; set => info.CurrentPosition = value; }
+            public int minValue { get => info.Min; set => info.Min = value; }
+            public int maxValue { get => info.Max; set => info.Max = value; }
+            public int needleWidth { get => info.NeedleWidth; set => info.NeedleWidth = value; }
+            public int needleRadius { get => info.NeedleRadius; set => info.NeedleRadius = value; }
+            public string needleColor { get => info.NeedleColor1; set => info.NeedleColor1 = value; }
+            public string shadowColor { get => info.NeedleColor2; set => info.NeedleColor2 = value; }
+            public string needleType { get => info.NeedleType; set => info.NeedleType = value; }
+            public int arcStart { get => info.ArcStart; set => info.ArcStart = value; }
+            public int sweep { get => info.Sweep; set => info.Sweep = value; }
+        }
+
+        /// <summary>
+        /// One parsed control (SkinControls.SkinControlInfo) under the names CFPlugin.5.cs uses.
+        /// Every member reads and writes the control it was made from.
+        /// </summary>
+        public class Control
+        {
+            internal readonly SkinControls.SkinControlInfo info;
+
+            internal Control(SkinControls.SkinControlInfo info)
+            {
+                this.info = info;
+                icon = new IconInfo(info);
+                indicatoricon = new IndicatorIconInfo(info);
+                imagesource = new ImageSourceInfo(info);
+                gestureareavisibleonly = new GestureAreaInfo(info);
+            }
+
+            /// <summary>
+            /// The control's icon: controlname is the icon id, sourcepath its alignment, width and
+            /// height its x and y offsets.
+            /// </summary>
+            public class IconInfo
+            {
+                private readonly SkinControls.SkinControlInfo info;
+                internal IconInfo(SkinControls.SkinControlInfo info) { this.info = info; }
+                public string controlname { get => info.Icon.Image; set => info.Icon.Image = value; }
+                public string sourcepath { get => info.Icon.Align; set => info.Icon.Align = value; }
+                public int width { get => info.Icon.XOffset; set => info.Icon.XOffset = value; }
+                public int height { get => info.Icon.YOffset; set => info.Icon.YOffset = value; }
+            }
+
+            /// <summary>
+            /// A position indicator's off and down images.
+            /// </summary>
+            public class IndicatorIconInfo
+            {
+                private readonly SkinControls.SkinControlInfo info;
+                internal IndicatorIconInfo(SkinControls.SkinControlInfo info) { this.info = info; }
+                public string sourcepath { get => info.ButtonImages.OffImage; set => info.ButtonImages.OffImage = value; }
+                public string downpath { get => info.ButtonImages.DownImage; set => info.ButtonImages.DownImage = value; }
+            }
+
+            /// <summary>
+            /// A picture box's image path.
+            /// </summary>
+            public class ImageSourceInfo
+            {
+                private readonly SkinControls.SkinControlInfo info;
+                internal ImageSourceInfo(SkinControls.SkinControlInfo info) { this.info = info; }
+                public string controlname { get => info.Image.Path; set => info.Image.Path = value; }
+            }
+
+            /// <summary>
+            /// A gesture area's VISIBLEONLY flag.
+            /// </summary>
+            public class GestureAreaInfo
+            {
+                private readonly SkinControls.SkinControlInfo info;
+                internal GestureAreaInfo(SkinControls.SkinControlInfo info) { this.info = info; }
+                public bool controlname { get => info.GestureArea.VisibleOnly; set => info.GestureArea.VisibleOnly = value; }
+            }
+
+            public readonly IconInfo icon;
+            public readonly IndicatorIconInfo indicatoricon;
+            public readonly ImageSourceInfo imagesource;
+            public readonly GestureAreaInfo gestureareavisibleonly;
+            public string controlname { get => info.Id; set => info.Id = value; }
+            public Rectangle controlboundary { get => info.Bounds; set => info.Bounds = value; }
+            public string action { get => info.Action; set => info.Action = value; }
+            public string cmltext { get => info.CmlText; set => info.CmlText = value; }
+            public string content { get => info.Text; set => info.Text = value; }
+            // The font class id (the key into skinStates) and the inline font style.
+            public string colormain { get => info.FontClass; set => info.FontClass = value; }
+            public string colorsecond { get => info.FontStyle; set => info.FontStyle = value; }
+            public bool enabled { get => info.Enabled; set => info.Enabled = value; }
+            public bool autosize { get => info.AutoSize; set => info.AutoSize = value; }
+            public float autosizeminsize { get => info.AutoSizeMin; set => info.AutoSizeMin = value; }
+            public bool trimming { get => info.Trimming; set => info.Trimming = value; }
+            public string holdaction { get => info.HoldAction; set => info.HoldAction = value; }
+            public int holdtime { get => info.HoldTime; set => info.HoldTime = value; }
+            public int holdparam { get => info.HoldParam; set => info.HoldParam = value; }
+            public int linespacing { get => info.LineSpacing; set => info.LineSpacing = value; }
+            public int currentposition { get => info.CurrentPosition; set => info.CurrentPosition = value; }
+            public int positioncount { get => info.PositionCount; set => info.PositionCount = value; }
+            public string Orientation { get => info.Orientation; set => info.Orientation = value; }
+            public string Alignment { get => info.PositionAlignment; set => info.PositionAlignment = value; }
+            public string AdvancedListID { get => info.AdvancedListId; set => info.AdvancedListId = value; }
+            public bool autoscroll { get => info.Scroll; set => info.Scroll = value; }
+            public bool repeat { get => info.SmoothScroll; set => info.SmoothScroll = value; }
+            public int repeatdelay { get => info.ScrollDelay; set => info.ScrollDelay = value; }
+            public bool usegesturescreen { get => info.Background; set => info.Background = value; }
+            public int imagebounds { get => info.Offset; set => info.Offset = value; }
+            public Rectangle imagenfo { get => info.IndicatorImageBounds; set => info.IndicatorImageBounds = value; }
+        }
+
+        /// <summary>
         /// This evaluates skin.xml and spits out an array of SKIN_CONTROL 
         /// instances for String sectionid. If controlid is Empty/Null then all controls 
         /// in sectionid are returned (useful of enumerating controls in a section). If 
@@ -650,15 +885,14 @@ namespace valleza.Plugins
                         {
                             string attributeValue;
 
-                            // Matching is case-sensitive against the upper-cased controlid, so the
-                            // ACTION, CMLACTION and CMLCOMMAND values match only if they are
-                            // stored in upper case. The first match ends the search, so at most
-                            // one control is returned for a given id.
+                            // The ACTION, CMLACTION and CMLCOMMAND values are upper-cased like the
+                            // controlid, so matching ignores case. The first match ends the
+                            // search, so at most one control is returned for a given id.
                             if (
                                     (skinControl.Id == controlid) ||		// if we are looking for the skin control's id attribute
-                                    (skinControl.Attributes.TryGetValue("ACTION", out attributeValue) && attributeValue == controlid) ||			// if we are looking for a CMD's action attribute or a PC Control's action atrribute
-                                    (skinControl.Attributes.TryGetValue("CMLACTION", out attributeValue) && attributeValue == controlid) ||		// .. a PC Command's cmlaction attribute
-                                    (skinControl.Attributes.TryGetValue("CMLCOMMAND", out attributeValue) && attributeValue == controlid)			// .. a PC Control's cmlcommand attribute
+                                    (skinControl.Attributes.TryGetValue("ACTION", out attributeValue) && attributeValue.ToUpper() == controlid) ||			// if we are looking for a CMD's action attribute or a PC Control's action atrribute
+                                    (skinControl.Attributes.TryGetValue("CMLACTION", out attributeValue) && attributeValue.ToUpper() == controlid) ||		// .. a PC Command's cmlaction attribute
+                                    (skinControl.Attributes.TryGetValue("CMLCOMMAND", out attributeValue) && attributeValue.ToUpper() == controlid)			// .. a PC Control's cmlcommand attribute
                                     )
                             {
                                 skinControls.Add(skinControl);
@@ -828,15 +1062,14 @@ namespace valleza.Plugins
 
                         if (skinControls[index].Attributes.TryGetValue("ICONIMAGE", out value))
                         {
-                            // The presence check uses the parsed attribute table, but the value is
-                            // read straight from the lower-case XML attribute and trimmed. If the
-                            // cases differ, the read returns null and throws.
-                            controlInfo.Icon.Image = nodes[index].SelectSingleNode("@iconimage").InnerText.Trim();
+                            // The value comes from the parsed attribute table, so any case of the
+                            // attribute name works, and is trimmed.
+                            controlInfo.Icon.Image = value.Trim();
                         }
 
                         if (skinControls[index].Attributes.TryGetValue("ICONALIGN", out value))
                         {
-                            controlInfo.Icon.Align = nodes[index].SelectSingleNode("@iconalign").InnerText.Trim();
+                            controlInfo.Icon.Align = value.Trim();
                         }
 
                         if (skinControls[index].Attributes.TryGetValue("ICONXOFFSET", out value))
@@ -1519,10 +1752,14 @@ namespace valleza.Plugins
                     }
 
                     string imageKey = null;
-                    // A section's own ICON attribute takes priority over an attribute named by
-                    // imageid. The resolved key is looked up first among icons, then among button
-                    // images.
-                    if (!skinSection.Attributes.TryGetValue("ICON", out imageKey) && !string.IsNullOrEmpty(imageid))
+                    // The section attribute named by imageid gives the key; with no imageid the
+                    // section's own ICON attribute does. The resolved key is looked up first among
+                    // icons, then among button images.
+                    if (string.IsNullOrEmpty(imageid))
+                    {
+                        skinSection.Attributes.TryGetValue("ICON", out imageKey);
+                    }
+                    else
                     {
                         skinSection.Attributes.TryGetValue(imageid.ToUpper(), out imageKey);
                     }
@@ -1668,9 +1905,8 @@ namespace valleza.Plugins
 
             try
             {
-                // Unlike the other lookups, the dialog id is not upper-cased here, so a match
-                // depends on the caller's casing.
-                return file.Dialogs.ContainsKey(dialogid);
+                // Dialog ids are compared in upper case, like the other lookups.
+                return file.Dialogs.ContainsKey(dialogid.ToUpper());
             }
             catch (Exception e)
             {
@@ -1792,9 +2028,8 @@ namespace valleza.Plugins
             XmlNodeList sections = xmldoc.SelectNodes("/SKIN/SECTIONS/SECTION");
 
             // SelectNodes returns an empty list rather than null when nothing matches, so the
-            // SCREENS fallback here and in GetControlAttribute is reached only if it ever returns
-            // null.
-            if (sections == null)
+            // SCREENS fallback here and in GetControlAttribute is taken when that list is empty.
+            if (sections.Count == 0)
             {
                 sections = xmldoc.SelectNodes("/SKIN/SCREENS/SCREEN");
                 if (sections == null)
@@ -1856,7 +2091,7 @@ namespace valleza.Plugins
             {
                 try
                 {
-                    SkinFonts.FontClass fc = new SkinFonts.FontClass(n);
+                    SkinFonts.SkinFontInfo fc = new SkinFonts.SkinFontInfo(n);
                     if (!fontClasses.ContainsKey(fc.Id))
                         fontClasses.Add(fc.Id, fc);
                     else
