@@ -234,8 +234,8 @@ namespace valleza.Plugins
                 gestureareaArray[cindex] = new CFControls.CFGestureArea(this, _boundary);
                 gestureareaArray[cindex].Name = sc.controlname.ToUpper();
                 gestureareaArray[cindex].CMLAction = sc.action;
-                // The skin value "true" (any case) sets VisibleOnly; anything else clears it.
-                gestureareaArray[cindex].VisibleOnly = ("" + sc.gestureareavisibleonly.controlname).ToLower() == "true";
+                // The skin's VISIBLEONLY flag.
+                gestureareaArray[cindex].VisibleOnly = sc.gestureareavisibleonly.controlname;
             }
             catch (System.Exception ex)
             {
@@ -477,7 +477,7 @@ namespace valleza.Plugins
                 // offset at 0 and still loads the label.
                 try
                 {
-                    labelArray[cindex].iconxoffset = (int)((float)sc.icon.height * ScaleX);
+                    labelArray[cindex].iconxoffset = (int)((float)sc.icon.width * ScaleX);
                 }
                 catch { labelArray[cindex].iconxoffset = 0; }
 

@@ -208,6 +208,36 @@ namespace valleza.Plugins
 
         #endregion
 
+        #region Controls from a skin description (CF3_create*)
+
+        // GetSkinControlDesc gives null when the section has no such control; nothing is created then.
+        private void setButton(SkinReader.ControlDescription desc)
+        {
+            if (desc != null) onCreateButtonControl(new eYjHIxh0Gew3qaEt9f.e2M0I7CcuTBMIaGfrw(desc.info));
+        }
+        private void prepareSlider(SkinReader.ControlDescription desc)
+        {
+            if (desc != null) onCreateSliderControl(new eYjHIxh0Gew3qaEt9f.e2M0I7CcuTBMIaGfrw(desc.info));
+        }
+        private void setLabel(SkinReader.ControlDescription desc)
+        {
+            if (desc != null) LoadLabelControl(new SkinReader.Control(desc.info));
+        }
+        private void setPictureBox(SkinReader.ControlDescription desc)
+        {
+            if (desc != null) LoadPictureBoxControl(new SkinReader.Control(desc.info));
+        }
+        private void setPanel(SkinReader.ControlDescription desc)
+        {
+            if (desc != null) createPluginPanel(new CFIXml(desc.info));
+        }
+        private void setListView(SkinReader.ControlDescription desc)
+        {
+            if (desc != null) createPluginList(new CFIXml(desc.info));
+        }
+
+        #endregion
+
         #region Keyboard order
 
         /// <summary>Rebuilds the keyboard navigation order (InitButtonArray) when forced or not yet built.</summary>

@@ -56,6 +56,22 @@ namespace valleza.Plugins
 
             public CF_SKIN_STATE() { }
 
+            /// <summary>The state of a skin font class (SkinReader.skinStates).</summary>
+            public CF_SKIN_STATE(SkinFonts.SkinFontInfo fontClass)
+            {
+                strFontName = fontClass.FontName;
+                intFontSize = fontClass.Size;
+                strFontStyle = fontClass.Style;
+                strAlignment = fontClass.Alignment;
+                strTextCase = fontClass.TextCase;
+                bitWordWrap = fontClass.WordWrap;
+                colorPrimary = fontClass.Color;
+                colorSecondary = fontClass.Color2;
+                disabledColor = fontClass.ColorDisabled;
+                intOffsetX = fontClass.XOffset;
+                intOffsetY = fontClass.YOffset;
+            }
+
             public CF_SKIN_STATE(CF_SKIN_STATE other)
             {
                 CopyFrom(other);
@@ -85,6 +101,7 @@ namespace valleza.Plugins
         {
             public elZdYWc1nSvNmHwmN4() { }
             public elZdYWc1nSvNmHwmN4(CF.CF_SKIN_STATE other) : base(other) { }
+            public elZdYWc1nSvNmHwmN4(SkinFonts.SkinFontInfo fontClass) : base(fontClass) { }
 
             public string eaRnQATbC { get => strFontName; set => strFontName = value; }
             public int e3j67Pp7D { get => intFontSize; set => intFontSize = value; }
@@ -117,90 +134,133 @@ namespace valleza.Plugins
 namespace valleza.Plugins
 {
     /// <summary>
-    /// A control definition of a plugin skin, under the names the loaders of CFPlugin.6.cs and
-    /// CFPlugin_Events.cs use: id, bounds, font class and inline style, actions, texts, flags, and
-    /// the icon, dynamic-image, slider, list and carousel settings.
+    /// One parsed skin control (SkinControls.SkinControlInfo, also SkinReader_Control and
+    /// SkinReader.Control) under the names the loaders of CFPlugin.6.cs and CFPlugin_Events.cs use.
+    /// Every member reads and writes the control it was made from.
     /// </summary>
     public class CFIXml
     {
-        public string eMDbFCnj6 = "";                        // id
-        public System.Drawing.Rectangle ewpvE9DiS;           // bounds
-        public string eBTPl8T3h = "";                        // font class
-        public string edsh6ICPP = "";                        // inline font style
-        public string eSkI8k16Q = "";                        // action
-        public string evcJPQE70 = "";                        // hold action
-        public int eQlmkcpel;                                // hold time
-        public int efc2PQT8s = 1;                            // hold param
-        public string ee7N74HD9 = "";                        // CML text
-        public string e3j67Pp7D = "";                        // text
-        public bool eK0RH5eW7;                               // show text
-        public bool ewhEuYWYD;                               // always draw
-        public int eGeLV5RfS;                                // tab index
-        public bool ePeMevOAN = true;                        // enabled
-        public string e0QoaP8pN = "";                        // toggle group
-        public bool eW49xuPO8;                               // force mouse up
-        public IconInfo etcYpLc7O = new IconInfo();
-        public DynamicInfo epJTIre4I = new DynamicInfo();
-        // Slider
-        public bool el60fZxdX = true;                        // slider enabled
-        public string epQfWkGZu = "";                        // background
-        public string e5RHECRY4 = "";                        // foreground
-        public string eagFIQBI2 = "";                        // thumb
-        public string eI0BAgTtb = "";                        // thumb down
-        public string eJxKWDhG9 = "";                        // orientation
-        public string euDqsUTai = "";                        // alignment
-        public int eiyQupM7M;                                // max
-        public int eEsy6F6pt;                                // min
-        public AdvancedListInfo eCNCgAyCk = new AdvancedListInfo();
-        public ListInfo ekCZGyp82 = new ListInfo();
-        public PathInfo etd3WbYYw = new PathInfo();
+        internal readonly SkinControls.SkinControlInfo info;
 
+        internal CFIXml(SkinControls.SkinControlInfo info)
+        {
+            this.info = info;
+            etcYpLc7O = new IconInfo(info);
+            epJTIre4I = new DynamicInfo(info);
+            eCNCgAyCk = new AdvancedListInfo(info);
+            ekCZGyp82 = new ListInfo(info);
+            etd3WbYYw = new PathInfo(info);
+        }
+
+        public string eMDbFCnj6 { get => info.Id; set => info.Id = value; }
+        public Rectangle ewpvE9DiS { get => info.Bounds; set => info.Bounds = value; }
+        // The font class id (the key into SkinReader.eK0RH5eW7) and the inline font style.
+        public string eBTPl8T3h { get => info.FontClass; set => info.FontClass = value; }
+        public string edsh6ICPP { get => info.FontStyle; set => info.FontStyle = value; }
+        public string eSkI8k16Q { get => info.Action; set => info.Action = value; }
+        public string evcJPQE70 { get => info.HoldAction; set => info.HoldAction = value; }
+        public int eQlmkcpel { get => info.HoldTime; set => info.HoldTime = value; }
+        public int efc2PQT8s { get => info.HoldParam; set => info.HoldParam = value; }
+        public string ee7N74HD9 { get => info.CmlText; set => info.CmlText = value; }
+        public string e3j67Pp7D { get => info.Text; set => info.Text = value; }
+        // The button shows its text (TEXTENABLE).
+        public bool eK0RH5eW7 { get => info.TextEnabled; set => info.TextEnabled = value; }
+        // The button is always drawn in its down state (DOWNSTATE).
+        public bool ewhEuYWYD { get => info.DownState; set => info.DownState = value; }
+        public int eGeLV5RfS { get => info.TabIndex; set => info.TabIndex = value; }
+        public bool ePeMevOAN { get => info.Enabled; set => info.Enabled = value; }
+        public string e0QoaP8pN { get => info.ToggleGroup; set => info.ToggleGroup = value; }
+        public bool eW49xuPO8 { get => info.ForceMouseUp; set => info.ForceMouseUp = value; }
+        // Slider
+        public bool el60fZxdX { get => info.SliderEnabled; set => info.SliderEnabled = value; }
+        public string epQfWkGZu { get => info.SliderBackground; set => info.SliderBackground = value; }
+        public string e5RHECRY4 { get => info.SliderForeground; set => info.SliderForeground = value; }
+        public string eagFIQBI2 { get => info.SliderOff; set => info.SliderOff = value; }
+        public string eI0BAgTtb { get => info.SliderDown; set => info.SliderDown = value; }
+        public string eJxKWDhG9 { get => info.Orientation; set => info.Orientation = value; }
+        public string euDqsUTai { get => info.SliderAlignment; set => info.SliderAlignment = value; }
+        public int eiyQupM7M { get => info.Max; set => info.Max = value; }
+        public int eEsy6F6pt { get => info.Min; set => info.Min = value; }
+
+        public readonly IconInfo etcYpLc7O;
+        public readonly DynamicInfo epJTIre4I;
+        public readonly AdvancedListInfo eCNCgAyCk;
+        public readonly ListInfo ekCZGyp82;
+        public readonly PathInfo etd3WbYYw;
+
+        /// <summary>The icon: id, alignment, size ratio, x and y offsets.</summary>
         public class IconInfo
         {
-            public string eMDbFCnj6 = "";                    // icon id
-            public string eaRnQATbC = "";                    // align
-            public double eBTPl8T3h = 1;                     // size ratio
-            public int edsh6ICPP;                            // x offset
-            public int eSkI8k16Q;                            // y offset
+            private readonly SkinControls.SkinControlInfo info;
+            internal IconInfo(SkinControls.SkinControlInfo info) { this.info = info; }
+            public string eMDbFCnj6 { get => info.Icon.Image; set => info.Icon.Image = value; }
+            public string eaRnQATbC { get => info.Icon.Align; set => info.Icon.Align = value; }
+            public double eBTPl8T3h { get => info.Icon.SizeRatio; set => info.Icon.SizeRatio = value; }
+            public int edsh6ICPP { get => info.Icon.XOffset; set => info.Icon.XOffset = value; }
+            public int eSkI8k16Q { get => info.Icon.YOffset; set => info.Icon.YOffset = value; }
         }
 
+        /// <summary>The dynamic button images: dynamic flag, off, down and disabled image.</summary>
         public class DynamicInfo
         {
-            public bool eMDbFCnj6;                           // dynamic
-            public string eaRnQATbC = "";                    // off image
-            public string eBTPl8T3h = "";                    // down image
-            public string edsh6ICPP = "";                    // disabled image
+            private readonly SkinControls.SkinControlInfo info;
+            internal DynamicInfo(SkinControls.SkinControlInfo info) { this.info = info; }
+            public bool eMDbFCnj6 { get => info.ButtonImages.Dynamic; set => info.ButtonImages.Dynamic = value; }
+            public string eaRnQATbC { get => info.ButtonImages.OffImage; set => info.ButtonImages.OffImage = value; }
+            public string eBTPl8T3h { get => info.ButtonImages.DownImage; set => info.ButtonImages.DownImage = value; }
+            public string edsh6ICPP { get => info.ButtonImages.DisabledImage; set => info.ButtonImages.DisabledImage = value; }
         }
 
+        /// <summary>The advanced list: item template (LAYOUT), data XML file and XSD file.</summary>
         public class AdvancedListInfo
         {
-            public string eMDbFCnj6 = "";                    // template file
-            public string ee7N74HD9 = "";                    // data XML file
-            public string eSkI8k16Q = "";                    // XSD file
+            private readonly SkinControls.SkinControlInfo info;
+            internal AdvancedListInfo(SkinControls.SkinControlInfo info) { this.info = info; }
+            public System.Xml.XmlDocument eMDbFCnj6 { get => info.AdvancedList.Layout; set => info.AdvancedList.Layout = value; }
+            public string ee7N74HD9 { get => info.AdvancedList.XmlFile; set => info.AdvancedList.XmlFile = value; }
+            public string eSkI8k16Q { get => info.AdvancedList.XsdFile; set => info.AdvancedList.XsdFile = value; }
         }
 
+        /// <summary>The list view: colours, row height, art size, spacer and font class, and its images.</summary>
         public class ListInfo
         {
-            public string eMDbFCnj6 = "";                    // highlight colour
-            public string eaRnQATbC = "";                    // selected font colour
-            public int eSkI8k16Q;                            // row height
-            public int eK0RH5eW7;                            // art spacer
-            public int e3j67Pp7D;                            // art width
-            public int ee7N74HD9;                            // art height
-            public string eBTPl8T3h = "";                    // art font class
-            public ImageInfo[] eQlmkcpel = new ImageInfo[0]; // images
+            private readonly SkinControls.SkinControlInfo info;
+            internal ListInfo(SkinControls.SkinControlInfo info) { this.info = info; }
+            public string eMDbFCnj6 { get => info.ListView.HighlightColor; set => info.ListView.HighlightColor = value; }
+            public string eaRnQATbC { get => info.ListView.SelectedFontColor; set => info.ListView.SelectedFontColor = value; }
+            public int eSkI8k16Q { get => info.ListView.RowHeight; set => info.ListView.RowHeight = value; }
+            public int eK0RH5eW7 { get => info.ListView.ArtSpacer; set => info.ListView.ArtSpacer = value; }
+            public int e3j67Pp7D { get => info.ListView.ArtWidth; set => info.ListView.ArtWidth = value; }
+            public int ee7N74HD9 { get => info.ListView.ArtHeight; set => info.ListView.ArtHeight = value; }
+            public string eBTPl8T3h { get => info.ListView.ArtFontClass; set => info.ListView.ArtFontClass = value; }
+            public ImageInfo[] eQlmkcpel
+            {
+                get
+                {
+                    if (info.ListView.Images == null) return null;
+                    ImageInfo[] images = new ImageInfo[info.ListView.Images.Length];
+                    for (int i = 0; i < images.Length; i++) images[i] = new ImageInfo(info.ListView.Images[i]);
+                    return images;
+                }
+            }
         }
 
+        /// <summary>An image of a list view or carousel: icon flag, path and action.</summary>
         public class ImageInfo
         {
-            public bool eBTPl8T3h;                           // is icon
-            public string eMDbFCnj6 = "";                    // path
-            public string eaRnQATbC = "";                    // action
+            private readonly SkinControls.SkinControlInfo.ListImage image;
+            internal ImageInfo(SkinControls.SkinControlInfo.ListImage image) { this.image = image; }
+            public bool eBTPl8T3h { get => image.IsIcon; set => image.IsIcon = value; }
+            public string eMDbFCnj6 { get => image.Path; set => image.Path = value; }
+            public string eaRnQATbC { get => image.Action; set => image.Action = value; }
         }
 
+        /// <summary>The carousel's WPF path data.</summary>
         public class PathInfo
         {
-            public string eMDbFCnj6 = "";                    // WPF path data
+            private readonly SkinControls.SkinControlInfo info;
+            internal PathInfo(SkinControls.SkinControlInfo info) { this.info = info; }
+            public string eMDbFCnj6 { get => info.CarouselPath.Data; set => info.CarouselPath.Data = value; }
         }
     }
 
@@ -209,6 +269,7 @@ namespace valleza.Plugins
         /// <summary>CFIXml under the name CFPlugin.6.cs uses.</summary>
         public class e2M0I7CcuTBMIaGfrw : CFIXml
         {
+            internal e2M0I7CcuTBMIaGfrw(SkinControls.SkinControlInfo info) : base(info) { }
         }
     }
 }

@@ -183,74 +183,74 @@ namespace valleza.Plugins
                             {
                                 case CFSkinControlType.Gauge:
                                     if (CF_displayHooks.loadControl.gauges)
-                                        loadGauge(skinControls[i]);
+                                        prepareGauge(new SkinReader.ControlDescription(skinControls[i]));
                                     break;
 
                                 case CFSkinControlType.AdvancedListIndexer:
                                     if (CF_displayHooks.loadControl.advancedlistindexer)
-                                        loadAdvancedListIndexer(skinControls[i]);
+                                        LoadAdvancedListIndexer(new SkinReader.Control(skinControls[i]));
                                     break;
 
                                 case CFSkinControlType.PositionIndicator:
                                     if (CF_displayHooks.loadControl.positionindicators)
-                                        loadPositionIndicator(skinControls[i]);
+                                        LoadPositionIndicatorControl(new SkinReader.Control(skinControls[i]));
                                     break;
 
                                 case CFSkinControlType.GestureArea:
                                     if (CF_displayHooks.loadControl.gestureareas)
-                                        loadGestureArea(skinControls[i]);
+                                        LoadControlGestureArea(new SkinReader.Control(skinControls[i]));
                                     break;
 
                                 case CFSkinControlType.Label:
                                     if (CF_displayHooks.loadControl.labels)
-                                        loadLabel(skinControls[i]);
+                                        LoadLabelControl(new SkinReader.Control(skinControls[i]));
                                     break;
 
                                 case CFSkinControlType.Button:
                                     if (CF_displayHooks.loadControl.buttons)
-                                        loadButton(skinControls[i]);
+                                        onCreateButtonControl(new eYjHIxh0Gew3qaEt9f.e2M0I7CcuTBMIaGfrw(skinControls[i]));
                                     break;
 
                                 case CFSkinControlType.PictureBox:
                                     if (CF_displayHooks.loadControl.pictureboxes)
-                                        loadPictureBox(skinControls[i]);
+                                        LoadPictureBoxControl(new SkinReader.Control(skinControls[i]));
                                     break;
 
                                 case CFSkinControlType.PictureBox2:
                                     if (CF_displayHooks.loadControl.pictureboxes2)
-                                        loadPictureBox2(skinControls[i]);
+                                        LoadPictureBox2Control(new SkinReader.Control(skinControls[i]));
                                     break;
 
                                 // Sliders are loaded under the buttons flag; there is no separate
                                 // slider flag.
                                 case CFSkinControlType.Slider:
                                     if (CF_displayHooks.loadControl.buttons)
-                                        loadSlider(skinControls[i]);
+                                        onCreateSliderControl(new eYjHIxh0Gew3qaEt9f.e2M0I7CcuTBMIaGfrw(skinControls[i]));
                                     break;
 
                                 case CFSkinControlType.ListView:
                                     if (CF_displayHooks.loadControl.listviews)
-                                        loadListView(skinControls[i]);
+                                        createPluginList(new CFIXml(skinControls[i]));
                                     break;
 
                                 case CFSkinControlType.AdvancedList:
                                     if (CF_displayHooks.loadControl.advlistviews)
-                                        loadAdvancedList(skinControls[i]);
+                                        onCreateAdvancedList(new eYjHIxh0Gew3qaEt9f.e2M0I7CcuTBMIaGfrw(skinControls[i]));
                                     break;
 
                                 case CFSkinControlType.Panel:
                                     if (CF_displayHooks.loadControl.panels)
-                                        loadPanel(skinControls[i]);
+                                        createPluginPanel(new CFIXml(skinControls[i]));
                                     break;
 
                                 case CFSkinControlType.Visualization:
                                     if (CF_displayHooks.loadControl.visuals)
-                                        loadVisualization(skinControls[i]);
+                                        createPluginVis(new CFIXml(skinControls[i]));
                                     break;
 
                                 case CFSkinControlType.Carousel:
                                     if (CF_displayHooks.loadControl.carousels)
-                                        loadCarousel(skinControls[i]);
+                                        createPluginCarousel(new CFIXml(skinControls[i]));
                                     break;
                             }
                         }
