@@ -441,8 +441,8 @@ namespace valleza.Plugins
                                             // coordinates relative to the form, and the form's
                                             // screen origin is added before testing the mouse
                                             // position.
-                                            Rectangle volume = CF_createRect(SkinReader.ParseBounds(SkinReader.GetControlAttribute("Main", "Valleza.Main.VolumeUp", "bounds")));
-                                            Rectangle mute = CF_createRect(SkinReader.ParseBounds(SkinReader.GetControlAttribute("Main", "Valleza.Main.VolumeDown", "bounds")));
+                                            Rectangle volume = CF_createRect(SkinReader.ParseBounds(SkinReader.GetControlAttribute("Main", "Valleza.Main.VolumeUp", "bounds", null)));
+                                            Rectangle mute = CF_createRect(SkinReader.ParseBounds(SkinReader.GetControlAttribute("Main", "Valleza.Main.VolumeDown", "bounds", null)));
                                             
                                             if ((Control.MousePosition.X >= cfmain.Bounds.X + mute.X && Control.MousePosition.X <= cfmain.Bounds.X + mute.X + mute.Width && Control.MousePosition.Y >= cfmain.Bounds.Y + mute.Y && Control.MousePosition.Y <= cfmain.Bounds.Y + mute.Y + mute.Height) ||
                                                 (Control.MousePosition.X >= cfmain.Bounds.X + volume.X && Control.MousePosition.X <= cfmain.Bounds.X + volume.X + volume.Width && Control.MousePosition.Y >= cfmain.Bounds.Y + volume.Y && Control.MousePosition.Y <= cfmain.Bounds.Y + volume.Y + volume.Height))
@@ -475,8 +475,8 @@ namespace valleza.Plugins
                                         // tested against the rear form.
                                         if (eS6Sk2IKMF.ToUpper() == "VOLUME")
                                         {
-                                            Rectangle volume = CF_createRect(SkinReader.ParseBounds(SkinReader.GetControlAttribute("RearScreen", "Valleza.Main.VolumeUp", "bounds")));
-                                            Rectangle mute = CF_createRect(SkinReader.ParseBounds(SkinReader.GetControlAttribute("RearScreen", "Valleza.Main.VolumeDown", "bounds")));
+                                            Rectangle volume = CF_createRect(SkinReader.ParseBounds(SkinReader.GetControlAttribute("RearScreen", "Valleza.Main.VolumeUp", "bounds", null)));
+                                            Rectangle mute = CF_createRect(SkinReader.ParseBounds(SkinReader.GetControlAttribute("RearScreen", "Valleza.Main.VolumeDown", "bounds", null)));
 
                                             if ((Control.MousePosition.X >= rearscreen.Bounds.X + mute.X && Control.MousePosition.X <= rearscreen.Bounds.X + mute.X + mute.Width && Control.MousePosition.Y >= rearscreen.Bounds.Y + mute.Y && Control.MousePosition.Y <= rearscreen.Bounds.Y + mute.Y + mute.Height) ||
                                                 (Control.MousePosition.X >= rearscreen.Bounds.X + volume.X && Control.MousePosition.X <= rearscreen.Bounds.X + volume.X + volume.Width && Control.MousePosition.Y >= rearscreen.Bounds.Y + volume.Y && Control.MousePosition.Y <= rearscreen.Bounds.Y + volume.Y + volume.Height))

@@ -261,7 +261,7 @@ namespace valleza.Plugins
         #region Section and scale
 
         /// <summary>The skin section the controls of this form come from.</summary>
-        protected string getSection()
+        internal string getSection()
         {
             if (CF_displayHooks.sectionIdOverride != null && CF_displayHooks.sectionIdOverride != "")
                 return CF_displayHooks.sectionIdOverride;
