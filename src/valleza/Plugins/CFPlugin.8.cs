@@ -330,8 +330,8 @@ namespace valleza.Plugins
                             e8dSBjUmBK.Enabled = false;
                             eS9SayRKC1.Enabled = false;
                             // The click runs only while a button is highlighted by the keyboard
-                            // and buttonLocation is within the array bounds.
-                            if (es7SNIF122 == true && buttonLocation > 0 && buttonLocation <= buttonArray.Length && buttonSelected == true)
+                            // and buttonLocation is within the tab order.
+                            if (es7SNIF122 == true && buttonLocation > 0 && buttonLocation <= buttonIndexes.Length && buttonSelected == true)
                             {                                
                                 // A dynamic button must also be enabled. Static buttons always
                                 // respond.
@@ -353,8 +353,9 @@ namespace valleza.Plugins
                                     pluginDirectAction = CF_systemGetCurrentLocation(out tempCurrScreen);
 
                                     bool pluginActiveEvent = false;
-                                    // If a CML Action was provided
-                                    if (currButton.CMLAction != "" && eosSPMRX4W < currButton.HoldTime)
+                                    // If a CML Action was provided. As with the mouse, a press
+                                    // counts as a click unless a positive HoldTime was reached.
+                                    if (currButton.CMLAction != "" && (currButton.HoldTime <= 0 || eosSPMRX4W < currButton.HoldTime))
                                     {
                                         string myString = currButton.CMLAction;            
                                         string[] myCommands;
@@ -683,7 +684,7 @@ namespace valleza.Plugins
                             buttonSelected = true;
                             currButton = mybutton;
                             // Unselect button first
-                            if ((egiSz3TgL9 == false) && (es7SNIF122 == true) && (buttonLocation == buttonArray.Length) && (eGYSDcrFCS >= 0) && (eGYSDcrFCS < buttonArray.Length))
+                            if ((egiSz3TgL9 == false) && (es7SNIF122 == true) && (buttonLocation == buttonIndexes.Length) && (eGYSDcrFCS >= 0) && (eGYSDcrFCS < buttonArray.Length))
                             {
                                 CF_setButtonOff(buttonArray[eGYSDcrFCS].Name);
                             }

@@ -58,7 +58,7 @@ namespace valleza.Plugins
 				eCDYHrHdNy = new System.Windows.Forms.Timer();
 				eCDYHrHdNy.Interval = 350;
 				eCDYHrHdNy.Enabled = false;
-				eCDYHrHdNy.Tick += eEJYMbwm8;
+				eCDYHrHdNy.Tick += pagingTimerTick;
 				eSLYLcvU7F = new System.Windows.Forms.Timer();
 				eSLYLcvU7F.Interval = 2000;
 				eSLYLcvU7F.Enabled = false;
@@ -219,7 +219,7 @@ namespace valleza.Plugins
 					}
 					epjPa2Cxy = true;
 					ex9VqVZej = false;
-					e2RmSwU00(e3YwJXYGr + pageSize + 1);
+					gotoSelectedIndexEvent(e3YwJXYGr + pageSize + 1);
 				}
 				catch (System.Exception ex)
 				{
@@ -238,7 +238,7 @@ namespace valleza.Plugins
 					}
 					epjPa2Cxy = true;
 					ex9VqVZej = false;
-					e2RmSwU00(e3YwJXYGr - pageSize - 1);
+					gotoSelectedIndexEvent(e3YwJXYGr - pageSize - 1);
 				}
 				catch (System.Exception ex)
 				{
@@ -291,11 +291,11 @@ namespace valleza.Plugins
 						{
 							if (!esYYYZajof)
 							{
-								e2RmSwU00(TopLine - 1);
+								gotoSelectedIndexEvent(TopLine - 1);
 							}
 							else if (esYYYZajof)
 							{
-								e2RmSwU00(TopLine + MaxLines + 1);
+								gotoSelectedIndexEvent(TopLine + MaxLines + 1);
 							}
 							ex9VqVZej = false;
 							// Each tick adds 1 ms to the interval, so the throw slows down. It
@@ -353,7 +353,7 @@ namespace valleza.Plugins
 							// The height is split into 36 bands for the quick-search index. The
 							// division is integer, so with Height 360 a press at Y 95 gives band
 							// 9.
-							eZm80pp1F(eMmfAxxli.Y / (Height / 36));
+							SearchEntry(eMmfAxxli.Y / (Height / 36));
 							Invalidate();
 							CFTools.writeLog("CFCONTROLS", "m_oTmrQuickSearch_Tick", "_buildbkimage = " + eFt3NqFQr);
 						}
@@ -393,7 +393,7 @@ namespace valleza.Plugins
 				try
 				{
 					eXXETBlhs.Enabled = false;
-					eJ0xcAtUx();
+					okToSearch();
 					ePfaBCjR2 = null;
 				}
 				catch (System.Exception ex)
@@ -464,7 +464,7 @@ namespace valleza.Plugins
 							// this key press.
 							eSLYLcvU7F.Enabled = true;
 						}
-						e2RmSwU00(e3YwJXYGr - 1);
+						gotoSelectedIndexEvent(e3YwJXYGr - 1);
 						ex9VqVZej = false;
 						return true;
 					}
@@ -476,7 +476,7 @@ namespace valleza.Plugins
 							eSLYLcvU7F.Enabled = false;
 							eSLYLcvU7F.Enabled = true;
 						}
-						e2RmSwU00(e3YwJXYGr + 1);
+						gotoSelectedIndexEvent(e3YwJXYGr + 1);
 						ex9VqVZej = false;
 						return true;
 					}
@@ -571,11 +571,11 @@ namespace valleza.Plugins
 						}
 						break;
 					case System.Windows.Forms.Keys.End:
-						e2RmSwU00(ekoQdXkYT.Count - 1);
+						gotoSelectedIndexEvent(ekoQdXkYT.Count - 1);
 						ex9VqVZej = false;
 						break;
 					case System.Windows.Forms.Keys.Home:
-						e2RmSwU00(0);
+						gotoSelectedIndexEvent(0);
 						ex9VqVZej = false;
 						break;
 					default:
@@ -700,20 +700,20 @@ namespace valleza.Plugins
 							{
 								esYYYZajof = false;
 								eMmfAxxli = e;
-								e2RmSwU00(TopLine - 1);
+								gotoSelectedIndexEvent(TopLine - 1);
 							}
 							else if (delta > threshold)
 							{
 								esYYYZajof = true;
 								eMmfAxxli = e;
-								e2RmSwU00(TopLine + MaxLines + 1);
+								gotoSelectedIndexEvent(TopLine + MaxLines + 1);
 							}
 							ex9VqVZej = false;
 						}
 						else if (ePssrITpU != null)
 						{
 							string previousSearch = ePssrITpU;
-							eZm80pp1F(e.Y / (Height / 36));
+							SearchEntry(e.Y / (Height / 36));
 							if (ePssrITpU != null && ePssrITpU != previousSearch)
 							{
 								Invalidate();
@@ -758,13 +758,13 @@ namespace valleza.Plugins
 								if (e3YwJXYGr != -1)
 								{
 									eITgJNKs3 = e3YwJXYGr;
-									e2RmSwU00(e3YwJXYGr);
+									gotoSelectedIndexEvent(e3YwJXYGr);
 									ex9VqVZej = false;
 								}
 								else
 								{
 									eITgJNKs3 = 0;
-									e2RmSwU00(0);
+									gotoSelectedIndexEvent(0);
 									ex9VqVZej = false;
 								}
 								InvokeGotFocus(this, e);
@@ -787,7 +787,7 @@ namespace valleza.Plugins
 									}
 									// eITgJNKs3 is relative to the visible top, so the absolute
 									// index adds es69ja27u.
-									e2RmSwU00(es69ja27u + eITgJNKs3);
+									gotoSelectedIndexEvent(es69ja27u + eITgJNKs3);
 								}
 								else
 								{
@@ -830,7 +830,7 @@ namespace valleza.Plugins
 									ehxUU163g = null;
 								}
 								Invalidate();
-								eJ0xcAtUx();
+								okToSearch();
 							}
 						}
 						else if (e0CGtMyb5 && ejFOYDvuE && ekoQdXkYT.Count > 0 && Enabled)
@@ -902,7 +902,7 @@ namespace valleza.Plugins
 								eSLYLcvU7F.Enabled = false;
 								eSLYLcvU7F.Enabled = true;
 							}
-							e2RmSwU00(e3YwJXYGr + -steps);
+							gotoSelectedIndexEvent(e3YwJXYGr + -steps);
 							ex9VqVZej = false;
 						}
 					}
