@@ -110,7 +110,7 @@ namespace valleza.Plugins
         /// static lookups. Its ratios map the plugin skin's size (SKIN@width/@height, else the main
         /// skin's) to the screens the main skin was loaded for. Its effects, section transitions,
         /// font classes and advanced-list cache are added to the shared tables, where an id already
-        /// there is kept. Errors are logged, and a reader whose file failed to load finds nothing.
+        /// there is kept. Errors are logged, not thrown.
         /// </summary>
         public SkinReader(string skinPath)
         {
