@@ -249,6 +249,16 @@ namespace SkinControls
 			HoldAction = "";
 			Orientation = "";
 			ToggleGroup = "";
+			SliderAlignment = "";
+			SliderBackground = "";
+			SliderForeground = "";
+			SliderOff = "";
+			SliderDown = "";
+			AdvancedListId = "";
+			PositionAlignment = "";
+			NeedleColor1 = "";
+			NeedleColor2 = "";
+			NeedleType = "";
 			Enabled = true;
 			AutoLoad = true;
 			Image = new SkinControlInfo.ListImage();
