@@ -187,15 +187,15 @@ namespace CFControlsExtender.ItemsBuilder
 				{
 					// A TEMPLATE without an id matches any name. When an id is present, a null
 					// templateName throws here, and the catch turns that into a false result.
-					if (!(XmlReaderHelper.GetAttributeValue(template, "id") == null) && XmlReaderHelper.GetAttributeValue(template, "id").ToLower() != templateName.ToLower())
+					if (!(XmlReaderHelper.GetNodeAttribute(template, "id") == null) && XmlReaderHelper.GetNodeAttribute(template, "id").ToLower() != templateName.ToLower())
 					{
 						continue;
 					}
-					ItemGroupTemplate.IsSelectable = XmlReaderHelper.GetBoolean(XmlReaderHelper.GetAttributeValue(template, "selectable"), false);
-					ItemGroupTemplate.Size = XmlReaderHelper.GetSizeF(XmlReaderHelper.GetAttributeValue(template, "baseSize"), ScaleRatio);
-					ItemGroupTemplate.Layout = XmlReaderHelper.GetItemGroupLayoutType(XmlReaderHelper.GetAttributeValue(template, "layout"));
-					ItemGroupTemplate.Orientation = XmlReaderHelper.GetItemGroupOrientationType(XmlReaderHelper.GetAttributeValue(template, "orientation"));
-					ItemGroupTemplate.Scrollbar = XmlReaderHelper.GetAttributeValue(template, "scrollbarStyleId");
+					ItemGroupTemplate.IsSelectable = XmlReaderHelper.GetBooleanValue(XmlReaderHelper.GetNodeAttribute(template, "selectable"), false);
+					ItemGroupTemplate.Size = XmlReaderHelper.GetSizeValue(XmlReaderHelper.GetNodeAttribute(template, "baseSize"), ScaleRatio);
+					ItemGroupTemplate.Layout = XmlReaderHelper.GetLayoutTypeValue(XmlReaderHelper.GetNodeAttribute(template, "layout"));
+					ItemGroupTemplate.Orientation = XmlReaderHelper.GetOrientationValue(XmlReaderHelper.GetNodeAttribute(template, "orientation"));
+					ItemGroupTemplate.Scrollbar = XmlReaderHelper.GetNodeAttribute(template, "scrollbarStyleId");
 					return true;
 				}
 				catch (Exception ex)
@@ -206,9 +206,8 @@ namespace CFControlsExtender.ItemsBuilder
 					return false;
 				}
 			}
-			// When no TEMPLATE matches, or there are none, this still returns true, so no
-			// exception is thrown and the template keeps its default values.
-			return true;
+			// When no TEMPLATE matches, or there are none, Read throws.
+			return false;
 		}
 
 		private void ReadItemGroup(XmlNode document, ItemGroupType type, String templateName)
@@ -221,7 +220,7 @@ namespace CFControlsExtender.ItemsBuilder
 
 			foreach (XmlNode template in templates)
 			{
-				if (!(XmlReaderHelper.GetAttributeValue(template, "id") == null) && XmlReaderHelper.GetAttributeValue(template, "id").ToLower() != templateName.ToLower())
+				if (!(XmlReaderHelper.GetNodeAttribute(template, "id") == null) && XmlReaderHelper.GetNodeAttribute(template, "id").ToLower() != templateName.ToLower())
 				{
 					continue;
 				}
@@ -240,12 +239,12 @@ namespace CFControlsExtender.ItemsBuilder
 				{
 					// The enabled attribute defaults to true. A disabled group gets no dictionary
 					// entry, and its Has flag stays false.
-					if (XmlReaderHelper.GetBoolean(XmlReaderHelper.GetAttributeValue(itemGroup, "enabled"), true))
+					if (XmlReaderHelper.GetBooleanValue(XmlReaderHelper.GetNodeAttribute(itemGroup, "enabled"), true))
 					{
 						ItemGroup newItemGroup = new ItemGroup();
-						newItemGroup.Size = XmlReaderHelper.GetSizeF(XmlReaderHelper.GetAttributeValue(itemGroup, "size"), ScaleRatio);
-						newItemGroup.Location = XmlReaderHelper.GetPointF(XmlReaderHelper.GetAttributeValue(itemGroup, "position"), ScaleRatio);
-						newItemGroup.Option = XmlReaderHelper.GetAttributeValue(itemGroup, "option");
+						newItemGroup.Size = XmlReaderHelper.GetSizeValue(XmlReaderHelper.GetNodeAttribute(itemGroup, "size"), ScaleRatio);
+						newItemGroup.Location = XmlReaderHelper.GetPointValue(XmlReaderHelper.GetNodeAttribute(itemGroup, "position"), ScaleRatio);
+						newItemGroup.Option = XmlReaderHelper.GetNodeAttribute(itemGroup, "option");
 						XmlReaderHelper.ReadItems(itemGroup, newItemGroup, ScaleRatio, StyleCache);
 						// Two matching TEMPLATEs that define the same type make Add throw. The
 						// catch below reports it, and the first definition is kept.

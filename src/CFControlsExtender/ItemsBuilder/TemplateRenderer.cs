@@ -83,6 +83,37 @@ namespace CFControlsExtender.ItemsBuilder
        public EventHandler<ItemVisibleArgs> CheckItemVisible;
 
        /// <summary>
+       /// Initializes a new instance of the <see cref="TemplateRenderer"/> class, which renders the rows of
+       /// <paramref name="bindingSource"/> with <paramref name="templateContainer"/> into the content image
+       /// of <paramref name="targetControl"/>.
+       /// </summary>
+       /// <param name="targetControl">The control showing the rendered chunks.</param>
+       /// <param name="bindingSource">The data source of the rows.</param>
+       /// <param name="templateContainer">The item group template, already read.</param>
+       public TemplateRenderer(ThrowScrollPanel targetControl, BindingSource bindingSource, ITemplateContainer templateContainer)
+       {
+           this.targetControl = targetControl;
+           this.bindingSource = bindingSource;
+           this.templateContainer = templateContainer;
+
+           this.changedChunks = new List<int>();
+           this.selectedItems = new BindingList<int>();
+           this.highlightedItems = new BindingList<int>();
+
+           this.chunkChangeTimer = new Timer();
+           this.chunkChangeTimer.Interval = 100;
+           this.chunkChangeTimer.Tick += this.OnChunkChanged;
+
+           this.ItemRenderer = new ItemRenderer();
+
+           this.bindingSource.ListChanged += this.OnDataSourceListChanged;
+           this.bindingSource.DataError += OnDataError;
+           this.bindingSource.BindingComplete += this.OnBindingComplete;
+
+           this.RenderContentImage();
+       }
+
+       /// <summary>
        /// Gets or sets the target control.
        /// </summary>
        private ThrowScrollPanel TargetControl
@@ -361,6 +392,8 @@ namespace CFControlsExtender.ItemsBuilder
        /// </summary>
        public void Dispose()
        {
+           this.chunkChangeTimer.Dispose();
+
            if (this.bindingSource != null)
            {
                this.bindingSource.ListChanged -= this.OnDataSourceListChanged;
@@ -600,7 +633,7 @@ namespace CFControlsExtender.ItemsBuilder
                            new Rectangle(0, 0, itemImage.Width, itemImage.Height),
                            GraphicsUnit.Pixel);
 
-                       if (this.templateContainer.ItemGroupTemplate.Layout == LayoutType.Linear)
+                       if (this.templateContainer.ItemGroupTemplate.Layout == LayoutType.Stacked)
                        {
                            if (isVertical)
                            {
@@ -844,6 +877,8 @@ namespace CFControlsExtender.ItemsBuilder
            var grpDefault = this.templateContainer.ItemGroupTemplate.ItemGroups[ItemGroupType.Default];
            var subSize = this.templateContainer.ItemGroupTemplate.Size;
 
+           this.ItemsPerRow = 1;
+
            switch (this.targetControl.Orientation)
            {
                case Orientation.Vertical:
@@ -1033,12 +1068,12 @@ namespace CFControlsExtender.ItemsBuilder
                        {
                            if (this.ReadDataSource != null)
                            {
-                               var fieldName = dataSource.Substring(this.URLFieldAttribute.Length);
+                               var fieldName = dataSource.Substring(this.TextFieldAttribute.Length);
 
                                this.ReadDataSource(this, e);
                            }
                        }
-                       else if (!string.IsNullOrEmpty(dataSource) && dataSource.ToLower() == this.ItemNumberAttribute)
+                       else if (!string.IsNullOrEmpty(dataSource) && dataSource.ToUpper() == this.ItemNumberAttribute)
                        {
                            e.Value = (this.itemIndex + 1).ToString();
                        }
