@@ -769,6 +769,20 @@ namespace valleza.Plugins
             public PictureBox picVis = new PictureBox();
             public Timer clickTimer = new Timer();
 
+            /// <summary>
+            /// Creates the panel with its picture, which takes the clicks, and the click timer;
+            /// the panel starts on the main screen (rearscreen -1).
+            /// </summary>
+            public CFVis()
+            {
+                rearscreen = -1;
+                clickTimer.Interval = SystemInformation.DoubleClickTime;
+                clickTimer.Enabled = false;
+                clickTimer.Tick += new EventHandler(clickTimer_Tick);
+                picVis.Click += new EventHandler(picVis_Click);
+                this.Controls.Add(picVis);
+            }
+
             private void picVis_Click(object sender, System.EventArgs e)
             {
                 try

@@ -30,6 +30,28 @@ namespace valleza.Plugins
             private System.Windows.Forms.Timer timer;
 
             /// <summary>
+            /// Attaches a scroller to a label of the plugin. With repeat the text runs as a marquee
+            /// that comes round again; without it the text slides into view. repeatdelay is the
+            /// pause in seconds before the next pass (0: none).
+            /// </summary>
+            internal CFLabelScroller(CFPlugin owner, CFLabel label, bool repeat, int repeatdelay)
+            {
+                this.owner = owner;
+                this.label = label;
+                slideMode = !repeat;
+                pauseSeconds = repeatdelay;
+                fullText = "";
+                truncatedText = "";
+                timer = new System.Windows.Forms.Timer();
+                timer.Interval = 350;
+                if (slideMode)
+                    timer.Tick += new EventHandler(slideTimer_Tick);
+                else
+                    timer.Tick += new EventHandler(scrollTimer_Tick);
+                timer.Enabled = true;
+            }
+
+            /// <summary>
             /// Runs the marquee mode: each tick drops the first character of the label text, so the
             /// text creeps left one character per 350 ms. When the text runs out or a pause is due,
             /// the next pass restores the full text.
