@@ -330,7 +330,7 @@ namespace valleza.Plugins
             labelArray = new CFLabel[0];
             pictureboxArray = new CFPictureBox[0];
             picturebox2Array = new CFPictureBox2[0];
-            carouselArray = new CFCarousel[0];
+            ClearCarousels();
             advancedlistArray = new CFAdvancedList[0];
             advancedlistindexerArray = new CFAdvancedListIndexer[0];
             gestureareaArray = new CFGestureArea[0];
@@ -344,6 +344,22 @@ namespace valleza.Plugins
             currButton = null;
             buttonSelected = false;
             this.Invalidate();
+        }
+
+        /// <summary>
+        /// Empties the carousel array. Where WPF is missing (Mono) CFCarousel cannot load; the form
+        /// then has no carousel array and works without carousels.
+        /// </summary>
+        private void ClearCarousels()
+        {
+            try { NewCarousels(); }
+            catch (TypeLoadException) { }
+            catch (System.IO.FileNotFoundException) { }
+        }
+
+        private void NewCarousels()
+        {
+            carouselArray = new CFCarousel[0];
         }
 
         private void RemoveChild(Control c)

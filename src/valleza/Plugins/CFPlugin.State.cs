@@ -128,7 +128,10 @@ namespace valleza.Plugins
         public CFLabel[] labelArray;
         public CFPictureBox[] pictureboxArray;
         public CFPictureBox2[] picturebox2Array;
-        public CFCarousel[] carouselArray;
+        // The carousels are held in an untyped field: CFCarousel is a WPF control, and a field of its
+        // type would stop the form from loading at all where WPF is missing (Mono).
+        private object carousels;
+        public CFCarousel[] carouselArray { get => (CFCarousel[])carousels; set => carousels = value; }
         public CFAdvancedList[] advancedlistArray;
         public CFAdvancedListIndexer[] advancedlistindexerArray;
         public CFGestureArea[] gestureareaArray;
@@ -169,7 +172,8 @@ namespace valleza.Plugins
         internal bool e4gSJxfTik;
         internal CFPictureBox eZlS2D14jn;
         internal bool etESIFk5P4;
-        internal CFCarousel erZSKDhXvP;
+        private object pressedCarousel;
+        internal CFCarousel erZSKDhXvP { get => (CFCarousel)pressedCarousel; set => pressedCarousel = value; }
         internal bool eTGScVqj8L;
         internal CFLabel ebaSFu3oMU;
         internal bool ep0Sq9OtF4;
@@ -273,7 +277,7 @@ namespace valleza.Plugins
             labelArray = new CFLabel[0];
             pictureboxArray = new CFPictureBox[0];
             picturebox2Array = new CFPictureBox2[0];
-            carouselArray = new CFCarousel[0];
+            ClearCarousels();
             advancedlistArray = new CFAdvancedList[0];
             advancedlistindexerArray = new CFAdvancedListIndexer[0];
             gestureareaArray = new CFGestureArea[0];
