@@ -7,7 +7,8 @@ using System.Windows.Forms;
 using valleza.Plugins;
 using Xunit;
 
-// CFPlugin, SkinReader and CFTools keep static state (host, skins, paths), so the tests run one by one.
+// CFPlugin, SkinReader and CFTools keep static state (host, skins, paths), and libgdiplus crashes when
+// tests draw text on several threads at once, so the tests run one by one.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace valleza.Plugins.Tests

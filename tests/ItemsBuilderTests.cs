@@ -9,8 +9,6 @@ using CFControlsExtender.Base;
 using CFControlsExtender.ItemsBuilder;
 using Xunit;
 
-// libgdiplus draws text through cairo, which crashes when tests draw text on several threads at once.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace valleza.Plugins.Tests
 {
