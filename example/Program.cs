@@ -1,0 +1,44 @@
+using System;
+using System.Windows.Forms;
+
+namespace valleza.Plugins.Example
+{
+    /// <summary>
+    /// Does the host's part and no more: paths, the host stand-in, the main skin and language,
+    /// then the example plugin's start and the message loop. Every call the plugin makes to the
+    /// host is printed as it comes.
+    /// </summary>
+    public static class Program
+    {
+        [STAThread]
+        public static void Main()
+        {
+            CFTools.StartupPath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\');
+            CFTools.AppDataPath = CFTools.CombinePath(CFTools.StartupPath, "AppData");
+
+            HostStandIn host = new HostStandIn();
+            CFPlugin.s_mainForm = host;
+            SkinReader.Load(host.CF_Main_getConfigSetting(CF_ConfigSettings.Skin), new[] { 800 }, new[] { 480 }, 0, 0);
+            LanguageReader.ReadLang(host.CF_Main_getConfigSetting(CF_ConfigSettings.Language));
+
+            ExamplePlugin plugin = Start(host);
+
+            int printed = 0;
+            Timer trace = new Timer { Interval = 200 };
+            trace.Tick += delegate { for (; printed < host.Calls.Count; printed++) Console.WriteLine("host: " + host.Calls[printed]); };
+            trace.Start();
+
+            Application.Run(plugin);
+        }
+
+        public static ExamplePlugin Start(HostStandIn host)
+        {
+            ExamplePlugin plugin = new ExamplePlugin();
+            host.AddPlugin("Example", plugin);
+            plugin.CF_pluginInit();
+            plugin.CF_localskinsetup();
+            plugin.CF_pluginShow();
+            return plugin;
+        }
+    }
+}
