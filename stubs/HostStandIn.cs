@@ -29,6 +29,14 @@ namespace valleza.Plugins
         /// <summary>What every dialog answers, with the result value it hands back.</summary>
         public DialogResult DialogAnswer = DialogResult.OK;
         public string DialogResultValue = "";
+        /// <summary>
+        /// Dialog plugins by the dialog they stand for: CF_Main_displayDialog shows the one named,
+        /// hands it the params and results below, and returns the form's DialogResult. The library
+        /// has no member on CFDialog that takes them, so a dialog plugin reads them here.
+        /// </summary>
+        public readonly Dictionary<CF_Dialogs, CFPlugin> DialogPlugins = new Dictionary<CF_Dialogs, CFPlugin>();
+        public CFDialogParams OpenDialogParams;
+        public CFDialogResults OpenDialogResults;
 
         public HostStandIn()
         {
@@ -41,6 +49,13 @@ namespace valleza.Plugins
         {
             Plugins[name] = plugin;
             CFPlugin.s_mainForm = this;
+            // A navigation plugin's voice prompts go on to every other plugin.
+            if (plugin is CFNavPlugin)
+                ((CFNavPlugin)plugin).CF_navVoiceEvent += (sender, e) =>
+                {
+                    Record("CF_navVoiceEvent", name);
+                    foreach (CFPlugin p in new List<CFPlugin>(Plugins.Values)) if (p != plugin) p.CF_fireNavVoiceEvent(e);
+                };
         }
 
         private void Record(string name, params object[] args)
@@ -134,6 +149,15 @@ namespace valleza.Plugins
         public DialogResult CF_Main_displayDialog(CF_Dialogs dialog, CFDialogParams dlgParams, CFDialogResults dlgResults)
         {
             Record("CF_Main_displayDialog", dialog, dlgParams.displaytext, dlgParams.display);
+            CFPlugin dlg;
+            if (DialogPlugins.TryGetValue(dialog, out dlg))
+            {
+                OpenDialogParams = dlgParams;
+                OpenDialogResults = dlgResults;
+                dlg.DialogResult = DialogResult.None;
+                dlg.CF_pluginShow();
+                return dlg.DialogResult;
+            }
             dlgResults.resultvalue = DialogResultValue;
             return DialogAnswer;
         }
@@ -184,24 +208,28 @@ namespace valleza.Plugins
         public void CF_Main_clearPlaylists() { Record("CF_Main_clearPlaylists"); }
         public void CF_Main_setPlayPauseButton(bool pause, int zone) { Record("CF_Main_setPlayPauseButton", pause, zone); }
 
-        // Navigation
-        public string CF_Main_navGetInfo(CFNavInfo info) { return ""; }
-        public CFNavInfoBundle CF_Main_navGetInfoBundle() { return null; }
-        public void CF_Main_navSetDestination(CFNavLocation location, bool openNav, bool fullScreen) { Record("CF_Main_navSetDestination", openNav, fullScreen); }
-        public CFNavLocation CF_Main_navGetDestination() { return null; }
-        public CFNavLocation CF_Main_navGetLocation() { return null; }
-        public bool CF_Main_navIsVisible() { return false; }
-        public void CF_Main_navZoomIn() { Record("CF_Main_navZoomIn"); }
-        public void CF_Main_navZoomOut() { Record("CF_Main_navZoomOut"); }
-        public void CF_Main_navCancelRoute() { Record("CF_Main_navCancelRoute"); }
-        public void CF_Main_navShowMenu() { Record("CF_Main_navShowMenu"); }
-        public void CF_Main_navShowViewMenu() { Record("CF_Main_navShowViewMenu"); }
-        public CFPOICategory[] CF_Main_navGetPOICategories() { return new CFPOICategory[0]; }
-        public CFPOICategory[] CF_Main_navGetPOISubCategories(int poinumber) { return new CFPOICategory[0]; }
-        public CFNavLocation[] CF_Main_navGetPOILocations(int poinumber, int subpoinumber) { return new CFNavLocation[0]; }
-        public bool CF_Main_navIsPOICategoryVisible(int poinumber) { return false; }
-        public void CF_Main_navShowPOICategory(int poinumber, bool visible) { Record("CF_Main_navShowPOICategory", poinumber, visible); }
-        public CFNavLocation[] CF_Main_navGetHistory(int maxlocations) { return new CFNavLocation[0]; }
+        // Navigation: answered by the navigation plugin among Plugins, if there is one.
+        private CFNavPlugin Nav
+        {
+            get { foreach (CFPlugin p in Plugins.Values) if (p is CFNavPlugin) return (CFNavPlugin)p; return null; }
+        }
+        public string CF_Main_navGetInfo(CFNavInfo info) { return Nav != null ? Nav.CF_navGetInfo(info) : ""; }
+        public CFNavInfoBundle CF_Main_navGetInfoBundle() { return Nav != null ? Nav.CF_navGetInfoBundle() : null; }
+        public void CF_Main_navSetDestination(CFNavLocation location, bool openNav, bool fullScreen) { Record("CF_Main_navSetDestination", openNav, fullScreen); if (Nav != null) Nav.CF_navSetDestination(location, openNav, fullScreen); }
+        public CFNavLocation CF_Main_navGetDestination() { return Nav != null ? Nav.CF_navGetDestination() : null; }
+        public CFNavLocation CF_Main_navGetLocation() { return Nav != null ? Nav.CF_navGetLocation() : null; }
+        public bool CF_Main_navIsVisible() { return Nav != null && Nav.CF_navIsVisible(); }
+        public void CF_Main_navZoomIn() { Record("CF_Main_navZoomIn"); if (Nav != null) Nav.CF_navZoomIn(); }
+        public void CF_Main_navZoomOut() { Record("CF_Main_navZoomOut"); if (Nav != null) Nav.CF_navZoomOut(); }
+        public void CF_Main_navCancelRoute() { Record("CF_Main_navCancelRoute"); if (Nav != null) Nav.CF_navCancelRoute(); }
+        public void CF_Main_navShowMenu() { Record("CF_Main_navShowMenu"); if (Nav != null) Nav.CF_navShowMenu(); }
+        public void CF_Main_navShowViewMenu() { Record("CF_Main_navShowViewMenu"); if (Nav != null) Nav.CF_navShowViewMenu(); }
+        public CFPOICategory[] CF_Main_navGetPOICategories() { return Nav != null ? Nav.CF_navGetPOICategories() : new CFPOICategory[0]; }
+        public CFPOICategory[] CF_Main_navGetPOISubCategories(int poinumber) { return Nav != null ? Nav.CF_navGetPOISubCategories(poinumber) : new CFPOICategory[0]; }
+        public CFNavLocation[] CF_Main_navGetPOILocations(int poinumber, int subpoinumber) { return Nav != null ? Nav.CF_navGetPOILocations(poinumber, subpoinumber) : new CFNavLocation[0]; }
+        public bool CF_Main_navIsPOICategoryVisible(int poinumber) { return Nav != null && Nav.CF_navIsPOICategoryVisible(poinumber); }
+        public void CF_Main_navShowPOICategory(int poinumber, bool visible) { Record("CF_Main_navShowPOICategory", poinumber, visible); if (Nav != null) Nav.CF_navShowPOICategory(poinumber, visible); }
+        public CFNavLocation[] CF_Main_navGetHistory(int maxlocations) { return Nav != null ? Nav.CF_navGetHistory(maxlocations) : new CFNavLocation[0]; }
 
         // Phone
         public bool CF_Main_getCallStatus() { return false; }

@@ -67,6 +67,22 @@ namespace valleza.Plugins
         public int number;
     }
 
+    public abstract partial class CFPlugin
+    {
+        /// <summary>
+        /// Called by the host to hand the navigation plugin's voice prompt on to this plugin's
+        /// CF_navVoiceEvent subscribers, like the other CF_fire* events.
+        /// </summary>
+        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+        public void CF_fireNavVoiceEvent(System.EventArgs e)
+        {
+            if (CF_navVoiceEvent != null)
+            {
+                CF_navVoiceEvent(this, e);
+            }
+        }
+    }
+
     public abstract class CFNavPlugin : CFPlugin
     {
         public ICFInterfaceSetup ICFSetup;

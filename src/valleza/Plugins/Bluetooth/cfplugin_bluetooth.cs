@@ -75,6 +75,11 @@ namespace valleza.Plugins.Bluetooth
 		public CFBluetooth()
 		{
 			WriteLog("startup");
+			// The base objects answer GENERIC, empty or Disabled; a driver assigns its own
+			// subclasses over them.
+			Phone = new CFBluetoothPhone();
+			General = new CFBluetoothGenAccess();
+			StreamingAudio = new CFStreamingAudio();
 		}
 
 
