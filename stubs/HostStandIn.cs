@@ -1,7 +1,9 @@
 // STAND-IN for the host program (the main application that loads plugins and implements
 // ICFMain). The real host is not part of this project and can't be had. This class only keeps
 // settings and flags in memory, hands CML commands and plugin commands to the plugin they name,
-// answers form, window-state, font and dialog queries plainly, and records every call in Calls so
+// answers form, window-state, font and dialog queries plainly (a dialog plugin registered for a
+// dialog is shown and answers it), answers navigation queries from the navigation plugin among its
+// plugins and hands that plugin's voice prompts on, and records every call in Calls so
 // a run can show what it was asked to do. It decides nothing for the library.
 using System;
 using System.Collections.Generic;
