@@ -76,21 +76,9 @@ namespace valleza.Plugins
                     }
 
                     // carousel event
-                    for (int c = carouselArray.Length - 1; c >= 0; c--)
+                    if (carousels != null && CF_carouselMouseDown(e))
                     {
-                        if (e.X >= carouselArray[c].Bounds.X && e.X <= carouselArray[c].Bounds.X + carouselArray[c].Bounds.Width && e.Y >= carouselArray[c].Bounds.Y && e.Y <= carouselArray[c].Bounds.Y + carouselArray[c].Bounds.Height && carouselArray[c].carouselEnabled)
-                        {
-                            //carousel press
-                            if (!string.IsNullOrEmpty(carouselArray[c].CMLAction))
-                            {
-                                etESIFk5P4 = true;
-                                erZSKDhXvP = carouselArray[c];
-
-                                ensSA93p4n = true;
-                                e8dSBjUmBK.Enabled = true;
-                                return;
-                            }
-                        }
+                        return;
                     }
 
                     //label event
@@ -559,56 +547,7 @@ namespace valleza.Plugins
                 #region carousel use
                 else if (this.etESIFk5P4) //action was a carousel
                 {
-                    this.etESIFk5P4 = false;
-
-
-                    CF_resetAutoHideTimer();
-
-
-                    // A carousel with no taker for its command has no fireClick fallback, so the
-                    // release then does nothing.
-                    if (!CFControls.graffitiStylusWasDown)
-                    {
-                        bool donepluginCMD = false;
-
-                        string partialstring = this.erZSKDhXvP.CMLAction;
-
-                        if (this.eosSPMRX4W >= this.erZSKDhXvP.HoldTime && this.erZSKDhXvP.HoldTime > 0)
-                        {
-                            state = CF_ButtonState.HoldClick;
-                        }
-                        if (state == CF_ButtonState.HoldClick && this.erZSKDhXvP.CMLHoldAction != "")
-                        {
-                            partialstring = this.erZSKDhXvP.CMLHoldAction;
-                        }
-
-                        if (state == CF_ButtonState.Click)
-                        {
-                            CF_systemCommand(CF_Actions.CLICKSOUND, eBeGXWH0nq ? "REARSCREEN" : "");
-                        }
-
-                        //check for Plugin CML Command
-                        if (partialstring != null && partialstring != "")
-                        {
-                            try
-                            {
-                                string[] cml_params = CFTools.ParseCMLParams(ref partialstring);
-
-                                donepluginCMD = CF_pluginCMLCommand(partialstring, cml_params, state, eBeGXWH0nq ? ej1Gpnf9wt : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
-                                //check for skin or global
-                                if (!donepluginCMD)
-                                    donepluginCMD = eOMSHJ8N88.CF_Main_cmlCommand(partialstring, cml_params, state, eBeGXWH0nq ? ej1Gpnf9wt : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
-
-                                if (!donepluginCMD && this.erZSKDhXvP.pluginOwner != null && !ReferenceEquals(this.erZSKDhXvP.pluginOwner, this))
-                                    donepluginCMD = this.erZSKDhXvP.pluginOwner.CF_pluginCMLCommand(partialstring, cml_params, state, eBeGXWH0nq ? ej1Gpnf9wt : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
-                            }
-                            catch (Exception ex)
-                            {
-                                CFTools.writeError(ex.Message, ex.StackTrace);
-                            }
-                        }
-                    }
-                    
+                    CF_carouselMouseUp(state);
                 } //end carousel use
                 #endregion
                 
@@ -627,6 +566,88 @@ namespace valleza.Plugins
             // the next press starts fresh.
             CFControls.graffitiStylusWasDown = false;
             eosSPMRX4W = 0;
+        }
+
+        /// <summary>
+        /// The carousel part of CF_mousedown, kept in a method of its own so that mouse-down runs
+        /// where WPF is missing (no carousels then): true when a carousel took the press.
+        /// </summary>
+        private bool CF_carouselMouseDown(MouseEventArgs e)
+        {
+            for (int c = carouselArray.Length - 1; c >= 0; c--)
+            {
+                if (e.X >= carouselArray[c].Bounds.X && e.X <= carouselArray[c].Bounds.X + carouselArray[c].Bounds.Width && e.Y >= carouselArray[c].Bounds.Y && e.Y <= carouselArray[c].Bounds.Y + carouselArray[c].Bounds.Height && carouselArray[c].carouselEnabled)
+                {
+                    //carousel press
+                    if (!string.IsNullOrEmpty(carouselArray[c].CMLAction))
+                    {
+                        etESIFk5P4 = true;
+                        erZSKDhXvP = carouselArray[c];
+
+                        ensSA93p4n = true;
+                        e8dSBjUmBK.Enabled = true;
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// The carousel part of CF_mouseup (release of a carousel press), kept in a method of its
+        /// own so that mouse-up runs where WPF is missing.
+        /// </summary>
+        private void CF_carouselMouseUp(CF_ButtonState state)
+        {
+            this.etESIFk5P4 = false;
+
+
+            CF_resetAutoHideTimer();
+
+
+            // A carousel with no taker for its command has no fireClick fallback, so the
+            // release then does nothing.
+            if (!CFControls.graffitiStylusWasDown)
+            {
+                bool donepluginCMD = false;
+
+                string partialstring = this.erZSKDhXvP.CMLAction;
+
+                if (this.eosSPMRX4W >= this.erZSKDhXvP.HoldTime && this.erZSKDhXvP.HoldTime > 0)
+                {
+                    state = CF_ButtonState.HoldClick;
+                }
+                if (state == CF_ButtonState.HoldClick && this.erZSKDhXvP.CMLHoldAction != "")
+                {
+                    partialstring = this.erZSKDhXvP.CMLHoldAction;
+                }
+
+                if (state == CF_ButtonState.Click)
+                {
+                    CF_systemCommand(CF_Actions.CLICKSOUND, eBeGXWH0nq ? "REARSCREEN" : "");
+                }
+
+                //check for Plugin CML Command
+                if (partialstring != null && partialstring != "")
+                {
+                    try
+                    {
+                        string[] cml_params = CFTools.ParseCMLParams(ref partialstring);
+
+                        donepluginCMD = CF_pluginCMLCommand(partialstring, cml_params, state, eBeGXWH0nq ? ej1Gpnf9wt : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
+                        //check for skin or global
+                        if (!donepluginCMD)
+                            donepluginCMD = eOMSHJ8N88.CF_Main_cmlCommand(partialstring, cml_params, state, eBeGXWH0nq ? ej1Gpnf9wt : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
+
+                        if (!donepluginCMD && this.erZSKDhXvP.pluginOwner != null && !ReferenceEquals(this.erZSKDhXvP.pluginOwner, this))
+                            donepluginCMD = this.erZSKDhXvP.pluginOwner.CF_pluginCMLCommand(partialstring, cml_params, state, eBeGXWH0nq ? ej1Gpnf9wt : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
+                    }
+                    catch (Exception ex)
+                    {
+                        CFTools.writeError(ex.Message, ex.StackTrace);
+                    }
+                }
+            }
         }
 
 

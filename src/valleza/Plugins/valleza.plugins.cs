@@ -518,16 +518,28 @@ namespace valleza.Plugins
                 ((Control)eOMSHJ8N88).Invalidate();
 
                 // Redraw the carousel
-                if (carouselArray.Length > 0)
+                if (carousels != null)
                 {
-                    for (int i = 0; i < carouselArray.Length; i++)
-                    {
-                        carouselArray[i].redrawCarousel();
-                    }
+                    CF_redrawCarousels();
                 }
             }
             catch (Exception ex)
             { CFTools.writeError(ex.Message, ex.StackTrace); }
+        }
+
+        /// <summary>
+        /// The carousel part of CF3_enableCMLCommand, kept in a method of its own so that the
+        /// command switch runs where WPF is missing (no carousels then).
+        /// </summary>
+        private void CF_redrawCarousels()
+        {
+            if (carouselArray.Length > 0)
+            {
+                for (int i = 0; i < carouselArray.Length; i++)
+                {
+                    carouselArray[i].redrawCarousel();
+                }
+            }
         }
 
         public bool CF3_getCMLCommandEnabled(string cmlcommand)
