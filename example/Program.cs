@@ -13,15 +13,8 @@ namespace valleza.Plugins.Example
         [STAThread]
         public static void Main()
         {
-            CFTools.StartupPath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\');
-            CFTools.AppDataPath = CFTools.CombinePath(CFTools.StartupPath, "AppData");
-
             HostStandIn host = new HostStandIn();
-            CFPlugin.s_mainForm = host;
-            SkinReader.Load(host.CF_Main_getConfigSetting(CF_ConfigSettings.Skin), new[] { 800 }, new[] { 480 }, 0, 0);
-            LanguageReader.ReadLang(host.CF_Main_getConfigSetting(CF_ConfigSettings.Language));
-
-            ExamplePlugin plugin = Start(host);
+            ExamplePlugin plugin = Start(host, AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\'));
 
             int printed = 0;
             Timer trace = new Timer { Interval = 200 };
@@ -31,8 +24,16 @@ namespace valleza.Plugins.Example
             Application.Run(plugin);
         }
 
-        public static ExamplePlugin Start(HostStandIn host)
+        /// <summary>Starts the example plugin on the host, with the skins and languages in folder.</summary>
+        public static ExamplePlugin Start(HostStandIn host, string folder)
         {
+            CFTools.StartupPath = folder;
+            CFTools.AppDataPath = CFTools.CombinePath(folder, "AppData");
+
+            CFPlugin.s_mainForm = host;
+            SkinReader.Load(host.CF_Main_getConfigSetting(CF_ConfigSettings.Skin), new[] { 800 }, new[] { 480 }, 0, 0);
+            LanguageReader.ReadLang(host.CF_Main_getConfigSetting(CF_ConfigSettings.Language));
+
             ExamplePlugin plugin = new ExamplePlugin();
             host.AddPlugin("Example", plugin);
             plugin.CF_pluginInit();
