@@ -29,6 +29,8 @@ namespace valleza.Plugins
         /// <summary>What every dialog answers, with the result value it hands back.</summary>
         public DialogResult DialogAnswer = DialogResult.OK;
         public string DialogResultValue = "";
+        /// <summary>What CF_Main_getVisibleModal answers for every screen.</summary>
+        public bool VisibleModal;
 
         public HostStandIn()
         {
@@ -137,7 +139,7 @@ namespace valleza.Plugins
             dlgResults.resultvalue = DialogResultValue;
             return DialogAnswer;
         }
-        public bool CF_Main_getVisibleModal(int screen) { return false; }
+        public bool CF_Main_getVisibleModal(int screen) { return VisibleModal; }
         public void CF_Main_setVisibleModal(bool modal, int screen) { Record("CF_Main_setVisibleModal", modal, screen); }
         public void CF_Main_sectionFocus(bool tabbing, int screen) { Record("CF_Main_sectionFocus", tabbing, screen); }
         public void CF_Main_updateSectionText(CF_Sections section, string label, string text, int zone) { Record("CF_Main_updateSectionText", section, label, text, zone); }

@@ -675,7 +675,7 @@ namespace valleza.Plugins
                         // the button again while the key is held.
                         if (!ey7S7OIQMj && es7SNIF122 && buttonLocation > 0 && buttonLocation <= buttonIndexes.Length)
                         {
-                            if (!currButton.dynamicButton || (currButton.dynamicButton && currButton.buttonEnabled))
+                            // The enabled test is made on the target button once it is found.
                             {
 										
                                 int value = -1;
@@ -694,7 +694,7 @@ namespace valleza.Plugins
                                     }
                                 }
 
-                                if (value >= 0)
+                                if (value >= 0 && (!buttonArray[value].dynamicButton || buttonArray[value].buttonEnabled))
                                 {
                                     ey7S7OIQMj = true;
                                     buttonSelected = true;

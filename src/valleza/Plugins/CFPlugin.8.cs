@@ -90,8 +90,12 @@ namespace valleza.Plugins
                                             // MaxY 100 and a thumb top of 25, the value is
                                             // (int)(20 * 75/100) + -10 = 5. The span is sliderMax
                                             // + |sliderMin|, which equals max - min only while
-                                            // sliderMin is zero or negative.
-                                            mybutton.sliderValue = (int)((mybutton.sliderMax + System.Math.Abs(mybutton.sliderMin)) * ((float)(mybutton.sliderMaxY - mybutton.sliderMinY - ((mouseArg.Y - (mybutton.sliderBounds.Height / 2)) - mybutton.sliderMinY)) / (float)(mybutton.sliderMaxY - mybutton.sliderMinY))) + mybutton.sliderMin;
+                                            // sliderMin is zero or negative. A TOP-aligned slider
+                                            // maps the other way round, as on the mouse path.
+                                            if (mybutton.sliderAlignment == CFControls.CFSliderAlignment.TOP)
+                                                mybutton.sliderValue = (int)((mybutton.sliderMax + System.Math.Abs(mybutton.sliderMin)) * ((float)((mouseArg.Y - (mybutton.sliderBounds.Height / 2)) - mybutton.sliderMinY) / (float)(mybutton.sliderMaxY - mybutton.sliderMinY))) + mybutton.sliderMin;
+                                            else
+                                                mybutton.sliderValue = (int)((mybutton.sliderMax + System.Math.Abs(mybutton.sliderMin)) * ((float)(mybutton.sliderMaxY - mybutton.sliderMinY - ((mouseArg.Y - (mybutton.sliderBounds.Height / 2)) - mybutton.sliderMinY)) / (float)(mybutton.sliderMaxY - mybutton.sliderMinY))) + mybutton.sliderMin;
 
                                             mybutton.sliderBounds.Y = mouseArg.Y - (mybutton.sliderBounds.Height / 2);
                                             // CFButton is written back into buttonArray at the
@@ -150,8 +154,11 @@ namespace valleza.Plugins
                                         {
                                             // The same linear mapping as the Down branch: a thumb
                                             // top at sliderMinY gives sliderMax, and one at
-                                            // sliderMaxY gives sliderMin.
-                                            mybutton.sliderValue = (int)((mybutton.sliderMax + System.Math.Abs(mybutton.sliderMin)) * ((float)(mybutton.sliderMaxY - mybutton.sliderMinY - ((mouseArg.Y - (mybutton.sliderBounds.Height / 2)) - mybutton.sliderMinY)) / (float)(mybutton.sliderMaxY - mybutton.sliderMinY))) + mybutton.sliderMin;
+                                            // sliderMaxY gives sliderMin (reversed when TOP-aligned).
+                                            if (mybutton.sliderAlignment == CFControls.CFSliderAlignment.TOP)
+                                                mybutton.sliderValue = (int)((mybutton.sliderMax + System.Math.Abs(mybutton.sliderMin)) * ((float)((mouseArg.Y - (mybutton.sliderBounds.Height / 2)) - mybutton.sliderMinY) / (float)(mybutton.sliderMaxY - mybutton.sliderMinY))) + mybutton.sliderMin;
+                                            else
+                                                mybutton.sliderValue = (int)((mybutton.sliderMax + System.Math.Abs(mybutton.sliderMin)) * ((float)(mybutton.sliderMaxY - mybutton.sliderMinY - ((mouseArg.Y - (mybutton.sliderBounds.Height / 2)) - mybutton.sliderMinY)) / (float)(mybutton.sliderMaxY - mybutton.sliderMinY))) + mybutton.sliderMin;
 
                                             mybutton.sliderBounds.Y = mouseArg.Y - (mybutton.sliderBounds.Height / 2);
                                             // This writes the moved thumb back into buttonArray so
@@ -593,7 +600,7 @@ namespace valleza.Plugins
                             exOGPlquIo.Enabled = true;
 
                             // Draw new highlighted button
-                            this.Invalidate(buttonArray[_defaultButtonIndex].Bounds);
+                            this.Invalidate(mybutton.Bounds);
                             // The alwaysDraw flag is recorded for the new button, so the next move
                             // knows whether to switch it off.
                             egiSz3TgL9 = mybutton.alwaysDraw;
@@ -704,7 +711,7 @@ namespace valleza.Plugins
                             exOGPlquIo.Enabled = true;
 
                             // Draw new highlighted button
-                            this.Invalidate(buttonArray[_defaultButtonIndex].Bounds);
+                            this.Invalidate(mybutton.Bounds);
                         
                             egiSz3TgL9 = mybutton.alwaysDraw;
                             CF_setButtonOn(mybutton.Name);
@@ -874,9 +881,10 @@ namespace valleza.Plugins
                         // checked per tick.
                         if (buttonSelected == true && (currButton.dynamicButton == false || (currButton.dynamicButton == true && currButton.buttonEnabled == true)))
                         {
-                            // Once HoldTime is reached, a beep sounds on every tick after that,
-                            // because the counter is not reset here.
-                            if (eosSPMRX4W >= currButton.HoldTime)
+                            // Once a positive HoldTime is reached, a beep sounds on every tick
+                            // after that, because the counter is not reset here. HoldTime 0 means
+                            // no hold, as on mouse-up.
+                            if (eosSPMRX4W >= currButton.HoldTime && currButton.HoldTime > 0)
                             {
                                 CF_systemCommand(CF_Actions.BEEPSOUND, (eBeGXWH0nq == true) ? "REARSCREEN" : "");// only executed with time
 
@@ -912,7 +920,7 @@ namespace valleza.Plugins
                         // Only used for when the mouse is passed over the buttons and the button on has a timer
                         else if (e4gSJxfTik == true)
                         {
-                            if (eosSPMRX4W >= eZlS2D14jn.HoldTime)
+                            if (eosSPMRX4W >= eZlS2D14jn.HoldTime && eZlS2D14jn.HoldTime > 0)
                             {
                                 CF_systemCommand(CF_Actions.BEEPSOUND, (eBeGXWH0nq == true) ? "REARSCREEN" : "");// only executed with time
 
@@ -939,7 +947,7 @@ namespace valleza.Plugins
                         }
                         else if (eTGScVqj8L == true)
                         {
-                            if (eosSPMRX4W >= ebaSFu3oMU.HoldTime)
+                            if (eosSPMRX4W >= ebaSFu3oMU.HoldTime && ebaSFu3oMU.HoldTime > 0)
                             {
                                 CF_systemCommand(CF_Actions.BEEPSOUND, (eBeGXWH0nq == true) ? "REARSCREEN" : "");// only executed with time
 

@@ -29,6 +29,8 @@ namespace valleza.Plugins
                 // Which of the two fields holds this form depends on eBeGXWH0nq.
                 if (!eBeGXWH0nq) { eQZbelrcRJ = this; } else { eyebva0pRQ = this; }
 
+                // Win32 (user32) is missing off Windows (Mono on Linux): the rest of the handler still runs.
+                try {
                 if (eOMSHJ8N88 != null)
                 {
                     // The value passed depends on eBeGXWH0nq: ej1Gpnf9wt when it is set, and -1
@@ -80,6 +82,7 @@ namespace valleza.Plugins
                         Win32.EnableWindow(this.Handle, true);
                     }
                 }
+                } catch (DllNotFoundException) { } catch (EntryPointNotFoundException) { }
                 // The plugin is raised before the list takes focus, so focus goes to a control on
                 // the front form.
                 this.BringToFront();

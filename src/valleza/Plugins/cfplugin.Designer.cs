@@ -77,7 +77,8 @@ namespace valleza.Plugins
                                             }
                                             else
                                             {
-                                                b.DrawImage(buttonArray[f].sliderforeground, new System.Drawing.Rectangle(buttonArray[f].Bounds.X, buttonArray[f].Bounds.Y, buttonArray[f].sliderBounds.X - buttonArray[f].Bounds.X + (buttonArray[f].sliderBounds.Width / 2), buttonArray[f].Bounds.Height), new System.Drawing.Rectangle(0, 0, buttonArray[f].sliderBounds.X - buttonArray[f].Bounds.X + (buttonArray[f].sliderBounds.Width / 2), buttonArray[f].Bounds.Height), GraphicsUnit.Pixel);
+                                                // RIGHT: filled from the thumb's centre to the right end (as BOTTOM below).
+                                                b.DrawImage(buttonArray[f].sliderforeground, new System.Drawing.Rectangle(buttonArray[f].sliderBounds.X + (buttonArray[f].sliderBounds.Width / 2), buttonArray[f].Bounds.Y, (buttonArray[f].Bounds.X + buttonArray[f].Bounds.Width) - (buttonArray[f].sliderBounds.X + (buttonArray[f].sliderBounds.Width / 2)), buttonArray[f].Bounds.Height), new System.Drawing.Rectangle(buttonArray[f].sliderBounds.X + (buttonArray[f].sliderBounds.Width / 2) - buttonArray[f].Bounds.X, 0, (buttonArray[f].Bounds.X + buttonArray[f].Bounds.Width) - (buttonArray[f].sliderBounds.X + (buttonArray[f].sliderBounds.Width / 2)), buttonArray[f].Bounds.Height), GraphicsUnit.Pixel);
                                             }
                                         }
                                         else
