@@ -58,18 +58,11 @@ namespace valleza.Plugins
                     // whatever image it already held.
                     Bitmap screenCapture = new Bitmap(this.Bounds.Width, this.Bounds.Height);
                     Graphics g = Graphics.FromImage(screenCapture);
-                    IntPtr sourceDC = Win32.GetDC(IntPtr.Zero);
-                    IntPtr targetDC = g.GetHdc();
-                    // Copies the on-screen pixels under the panel's bounds into the bitmap; the
-                    // raster operation is a straight source copy, so nothing is blended with what
-                    // the bitmap held.
-                    Win32.BitBlt(targetDC, 0, 0, this.Bounds.Width, this.Bounds.Height, sourceDC, this.Bounds.X, this.Bounds.Y, 0x00CC0020u);
-
-                    // The device contexts are released in reverse order of acquisition, the
-                    // bitmap's before the Graphics is disposed, and the screen DC last.
-                    g.ReleaseHdc(targetDC);
+                    // Copies the on-screen pixels under the panel into the bitmap (a straight
+                    // source copy from the screen, as a BitBlt with SRCCOPY from the screen DC).
+                    // Bounds are relative to the parent, so the panel's screen position is taken.
+                    g.CopyFromScreen(this.PointToScreen(Point.Empty), Point.Empty, this.Bounds.Size);
                     g.Dispose();
-                    Win32.ReleaseDC(IntPtr.Zero, sourceDC);
 
                     // The captured bitmap replaces PreRender; the image held there before is not
                     // disposed here.

@@ -315,11 +315,10 @@ namespace valleza.Plugins
                                         {
                                             pictureArt = null;
                                         }
-                                        // When IgnoreLocalCover is false, every video file gets
-                                        // the skin's VideoArt icon. The FFmpeg frame grab and the
-                                        // side-by-side .jpg are reached only when IgnoreLocalCover
-                                        // is true.
-                                        if (!IgnoreLocalCover && !((CFListViewItem)items[i]).IsDir && CFTools.checkExtension(Path.GetExtension(((CFListViewItem)items[i]).Value), CFTools.ExtensionType.Video))
+                                        // When IgnoreLocalCover is true, every video file gets
+                                        // the skin's VideoArt icon; otherwise the side-by-side
+                                        // .jpg or the FFmpeg frame grab is used.
+                                        if (IgnoreLocalCover && !((CFListViewItem)items[i]).IsDir && CFTools.checkExtension(Path.GetExtension(((CFListViewItem)items[i]).Value), CFTools.ExtensionType.Video))
                                         {
                                             strItem = SkinReader.GetSkinIconPath("", "VideoArt", null);
                                             if (File.Exists(strItem) == false) { strItem = CFTools.StartupPath + Path.DirectorySeparatorChar + "Skins" + Path.DirectorySeparatorChar + SkinReader.currentSkin + Path.DirectorySeparatorChar + strItem.Replace('/', Path.DirectorySeparatorChar); }
@@ -430,23 +429,18 @@ namespace valleza.Plugins
                                                     CFImage = Image.FromStream(fs1);
                                                     fs1.Close();
                                                 }
-                                                else if (((CFListViewItem)items[i]).IsDir && Directory.GetFiles(Path.GetDirectoryName(((CFListViewItem)items[i]).Value), "Album*.jpg") != null && Directory.GetFiles(Path.GetDirectoryName(((CFListViewItem)items[i]).Value), "Album*.jpg").Length > 0)
+                                                else if (((CFListViewItem)items[i]).IsDir && Directory.GetFiles(((CFListViewItem)items[i]).Value, "Album*.jpg") != null && Directory.GetFiles(((CFListViewItem)items[i]).Value, "Album*.jpg").Length > 0)
                                                 {
                                                     int count;
                                                     int temp = 0;
                                                     string[] fileArray;
-                                                    fileArray = Directory.GetFiles(Path.GetDirectoryName(((CFListViewItem)items[i]).Value), "Album*.jpg");
-                                                    // temp ends as the index of the last file that is
-                                                    // larger than the file just before it. If no file is
-                                                    // larger than its predecessor, it is 0.
+                                                    fileArray = Directory.GetFiles(((CFListViewItem)items[i]).Value, "Album*.jpg");
+                                                    // temp ends as the index of the largest file.
                                                     for (count = 0; count < fileArray.Length; count++)
                                                     {
-                                                        FileInfo fs1 = new FileInfo(fileArray[count]);
-                                                        if (count + 1 < fileArray.Length)
-                                                        {
-                                                            FileInfo fs2 = new FileInfo(fileArray[count + 1]);
-                                                            if (fs2.Length > fs1.Length) { temp = count + 1; }
-                                                        }
+                                                        FileInfo fs1 = new FileInfo(fileArray[temp]);
+                                                        FileInfo fs2 = new FileInfo(fileArray[count]);
+                                                        if (fs2.Length > fs1.Length) { temp = count; }
                                                     }
                                                     strItem = fileArray[temp];
                                                     FileStream fs;
@@ -606,9 +600,9 @@ namespace valleza.Plugins
                                                     new float[]{0, 0, 0, 0, 0}
                                                 });
                                         iAttrib.SetColorMatrix(colMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
-                                        Bitmap b2 = new Bitmap(CFImage);
+                                        Bitmap b2 = new Bitmap(CFImage.Width, CFImage.Height);
                                         Graphics g2 = Graphics.FromImage(b2);
-                                        g2.DrawImage(b2, new Rectangle(destRect.X, destRect.Y, b2.Width, b2.Height), 0, 0, b2.Width, b2.Height, GraphicsUnit.Pixel, iAttrib);
+                                        g2.DrawImage(CFImage, new Rectangle(0, 0, b2.Width, b2.Height), 0, 0, b2.Width, b2.Height, GraphicsUnit.Pixel, iAttrib);
                                         g2.Dispose();
                                         CFImage = b2;
                                     }

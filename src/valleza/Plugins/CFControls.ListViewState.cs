@@ -168,7 +168,8 @@ namespace valleza.Plugins
             private bool grid_mainBarHasInfo;
             private object singleMainBar;
             /// <summary>
-            /// When true, local cover files (a video's .jpg, the ffmpeg frame) are looked for.
+            /// When true, local cover files (a video's .jpg, the ffmpeg frame) are ignored and a
+            /// video gets the skin's VideoArt icon.
             /// </summary>
             public bool IgnoreLocalCover;
             #endregion

@@ -689,6 +689,36 @@ namespace valleza.Plugins
                 return image;
             }
             /// <summary>
+            /// Draws the gauge (PaintControls): the part of the backdrop ring from arcstart to the
+            /// current position, cut out by the needle polygon. Angles run clockwise on screen from
+            /// three o'clock; at maxvalue the needle has swept the whole sweep.
+            /// </summary>
+            internal void Draw(Graphics g)
+            {
+                Color transparent;
+                using (Bitmap ring = Backdrop(out transparent))
+                {
+                    int x = Bounds.X + GaugeBounds.X;
+                    int y = Bounds.Y + GaugeBounds.Y;
+                    float share = maxvalue == minvalue ? 0 : (float)(currentposition - minvalue) / (maxvalue - minvalue);
+                    share = Math.Max(0, Math.Min(1, share));
+                    // The helper counts angles anticlockwise (y up), so screen angles go in negated.
+                    Point[] needle = GrandFuncsPreachingDown(-arcstart, -(arcstart + sweep * share), false, needleradius, x, y, needlewidth);
+                    if (needle.Length < 3) return;
+
+                    using (System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath())
+                    using (System.Drawing.Imaging.ImageAttributes ia = new System.Drawing.Imaging.ImageAttributes())
+                    {
+                        path.AddPolygon(needle);
+                        ia.SetColorKey(transparent, transparent);
+                        Region clip = g.Clip;
+                        g.SetClip(path, System.Drawing.Drawing2D.CombineMode.Intersect);
+                        g.DrawImage(ring, new Rectangle(x, y, ring.Width, ring.Height), 0, 0, ring.Width, ring.Height, GraphicsUnit.Pixel, ia);
+                        g.Clip = clip;
+                    }
+                }
+            }
+            /// <summary>
             /// used to calculate points for the cap end of the needle, handles clockwise rotation and multiple laps (>360 degrees rotation)
             /// </summary>
             /// <param name="firstangle">starting angle of the needle</param>
@@ -724,8 +754,9 @@ namespace valleza.Plugins
 
                 try
                 {
-                    // The first point is (magic, magic), which the arc points are joined to.
-                    points.Add(new Point(magic, magic));
+                    // The first point is the centre (origin + magic), which the arc points are
+                    // joined to.
+                    points.Add(new Point(orgnlx + magic, orgnly + magic));
 
                     // The loop steps 20 degrees at a time, clamped to the total span, so the final
                     // point always lands exactly on the end angle. A span of 0 yields one arc
@@ -739,7 +770,7 @@ namespace valleza.Plugins
                         double x = ((float)angle) * (System.Math.PI / 180);
 
                         int orgnlx2 = orgnlx + magic + (int)((magic + 10) * (System.Math.Cos(x)));
-                        int orgnly2 = orgnlx + magic - (int)((magic + 10) * (System.Math.Sin(x)));
+                        int orgnly2 = orgnly + magic - (int)((magic + 10) * (System.Math.Sin(x)));
 
                         points.Add(new Point(orgnlx2, orgnly2));
 

@@ -62,17 +62,15 @@ namespace valleza.Plugins
 						if (ys[p] > maxY) maxY = ys[p];
 					}
 					string shape = "";
-					// A span sum below zero cannot happen, so "dot" is never chosen; a zero-size
-					// stroke falls into "horizontal" and then divides zero by zero for x.
-					if ((maxX - minX) + (maxY - minY) < 0) { shape = "dot"; }
+					// A stroke of zero size is a point: both axes collapse to zero below.
+					if ((maxX - minX) + (maxY - minY) == 0) { shape = "point"; }
 					else if (maxY == minY || (maxX - minX) / (maxY - minY) > 6) { shape = "horizontal"; }
 					else if (maxX == minX || (maxY - minY) / (maxX - minX) > 6) { shape = "vertical"; }
 					else { shape = "fat"; }
 
 					for (int r = 0; r < count; r++)
 					{
-						// Nothing ever sets shape to "point", so only the vertical and horizontal
-						// cases collapse an axis to zero.
+						// A point collapses both axes; vertical and horizontal strokes collapse one.
 						if (shape.Equals("vertical") || shape.Equals("point")) { emWbvPrxm[r] = 0f; }
 						else { emWbvPrxm[r] = (0f + xs[r] - minX) / (0f + maxX - minX); }
 						if (shape.Equals("horizontal") || shape.Equals("point")) { ePMAQR41K[r] = 0f; }
@@ -149,12 +147,11 @@ namespace valleza.Plugins
 
 				public int IndexOfClosestOther(float[] values, int exclude)
 				{
-					// Starting at 15 ignores any template farther than that; index 0 is never
-					// examined, and if nothing qualifies the method returns 0 even when 0 is the
-					// excluded index.
+					// Starting at 15 ignores any template farther than that; if nothing qualifies
+					// the method returns 0 even when 0 is the excluded index.
 					float min = 15f;
 					int index = 0;
-					for (int i = 1; i < values.Length; i++)
+					for (int i = 0; i < values.Length; i++)
 					{
 						if (values[i] < min && i != exclude) { min = values[i]; index = i; }
 					}
@@ -224,11 +221,67 @@ namespace valleza.Plugins
 			}
 			private partial class eCysu20ZfAgJ0K2G5d : CFGestureArea.eWXkEMpw2xtQT7dMor
 			{
-				static string[] Letters;
+				// One single-stroke template a letter, corner points on a 0..100 square (y grows
+				// downward); each starts and ends in the corners that its letter's checks in
+				// ekAcjUXB48 demand.
+				static string[] Letters = { "A", "B", "C", "D", "E", "F", "G", "H", "I", "J", "K", "L", "M",
+					"N", "O", "P", "Q", "R", "S", "T", "U", "V", "W", "X", "Y", "Z" };
 
-				static int[][] TemplateX;
+				static int[][] TemplateX = {
+					new int[] { 0, 50, 100 },
+					new int[] { 0, 0, 0, 80, 80, 0, 90, 90, 10 },
+					new int[] { 100, 50, 0, 0, 50, 100 },
+					new int[] { 0, 0, 70, 100, 70, 0 },
+					new int[] { 100, 20, 0, 40, 0, 20, 100 },
+					new int[] { 100, 0, 0 },
+					new int[] { 100, 50, 0, 0, 50, 100, 100, 60 },
+					new int[] { 0, 0, 0, 100, 100 },
+					new int[] { 50, 50 },
+					new int[] { 100, 100, 60, 0 },
+					new int[] { 100, 0, 100 },
+					new int[] { 0, 0, 100 },
+					new int[] { 0, 0, 50, 100, 100 },
+					new int[] { 0, 0, 100, 100 },
+					new int[] { 50, 15, 0, 15, 50, 85, 100, 85, 45 },
+					new int[] { 0, 0, 100, 100, 0 },
+					new int[] { 70, 40, 0, 10, 50, 90, 90, 100 },
+					new int[] { 0, 0, 90, 90, 10, 100 },
+					new int[] { 100, 50, 0, 50, 100, 50, 0 },
+					new int[] { 0, 100, 100 },
+					new int[] { 0, 0, 20, 80, 100, 100 },
+					new int[] { 0, 50, 100 },
+					new int[] { 0, 25, 50, 75, 100 },
+					new int[] { 0, 100, 100, 0 },
+					new int[] { 0, 50, 100, 50, 50 },
+					new int[] { 0, 100, 0, 100 } };
 
-				static int[][] TemplateY;
+				static int[][] TemplateY = {
+					new int[] { 100, 0, 100 },
+					new int[] { 0, 100, 0, 10, 40, 50, 60, 90, 100 },
+					new int[] { 10, 0, 30, 70, 100, 90 },
+					new int[] { 100, 0, 10, 50, 90, 100 },
+					new int[] { 0, 0, 25, 50, 75, 100, 100 },
+					new int[] { 0, 0, 100 },
+					new int[] { 10, 0, 30, 70, 100, 80, 50, 50 },
+					new int[] { 0, 100, 50, 50, 100 },
+					new int[] { 0, 100 },
+					new int[] { 0, 80, 100, 80 },
+					new int[] { 0, 50, 100 },
+					new int[] { 0, 100, 100 },
+					new int[] { 100, 0, 60, 0, 100 },
+					new int[] { 100, 0, 100, 0 },
+					new int[] { 0, 15, 50, 85, 100, 85, 50, 15, 0 },
+					new int[] { 100, 0, 20, 40, 50 },
+					new int[] { 15, 0, 30, 80, 100, 80, 40, 100 },
+					new int[] { 100, 0, 10, 40, 50, 100 },
+					new int[] { 10, 0, 20, 50, 80, 100, 90 },
+					new int[] { 0, 0, 100 },
+					new int[] { 0, 80, 100, 100, 80, 0 },
+					new int[] { 0, 100, 0 },
+					new int[] { 0, 100, 40, 100, 0 },
+					new int[] { 0, 100, 0, 100 },
+					new int[] { 0, 60, 0, 60, 100 },
+					new int[] { 0, 0, 100, 100 } };
 
 				public override void Initialize()
 				{

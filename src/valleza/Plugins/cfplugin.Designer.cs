@@ -370,6 +370,12 @@ namespace valleza.Plugins
                         }
                     }
 
+                    for (int m = 0; m < gaugeArray.Length; m++)
+                    {
+                        if (Rectangle.Intersect(a, gaugeArray[m].Bounds) != Rectangle.Empty)
+                            gaugeArray[m].Draw(b);
+                    }
+
                     int j;
                     for (j = 0; j < labelArray.Length; j++)
                     {

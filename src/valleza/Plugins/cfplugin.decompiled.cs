@@ -65,8 +65,14 @@ namespace valleza.Plugins
 				eSLYLcvU7F.Tick += esyNI3rX2;
 				System.Xml.XmlDocument xmlDocument = new System.Xml.XmlDocument();
 				// With no resolver, the settings file cannot pull in external resources. Load is
-				// outside the try blocks, so a missing or malformed file makes Init throw.
+				// outside the try blocks, so a malformed file makes Init throw. A missing file is
+				// first written in its plainest form, the root alone: every setting at its default.
 				xmlDocument.XmlResolver = null;
+				if (!System.IO.File.Exists(CFPath.SystemThrowScrollingFile))
+				{
+					System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(CFPath.SystemThrowScrollingFile));
+					System.IO.File.WriteAllText(CFPath.SystemThrowScrollingFile, "<SCROLLING></SCROLLING>");
+				}
 				xmlDocument.Load(CFPath.SystemThrowScrollingFile);
 				// Each setting falls back to its default on its own when the node is missing or
 				// does not parse, so one bad entry does not reset the others.
@@ -505,7 +511,7 @@ namespace valleza.Plugins
 					switch (e.KeyCode)
 					{
 					case System.Windows.Forms.Keys.Tab:
-						if (((CFPlugin)(object)Parent).Owner != null && ((CFPlugin)(object)Parent).Owner.GetType().ToString().ToLower() == "valleza.this")
+						if (((CFPlugin)(object)Parent).Owner != null && ((CFPlugin)(object)Parent).Owner.GetType().ToString().ToLower() == "valleza.cfmain")
 						{
 							((CFPlugin)(object)((CFPlugin)(object)Parent).Owner).eU5bgWaGJX = true;
 							if (((CFPlugin)(object)((CFPlugin)(object)Parent).Owner).eNSbbOUeXD)
@@ -585,7 +591,7 @@ namespace valleza.Plugins
 						if (!ePMAQR41K && char.IsLetterOrDigit((char)(int)e.KeyData) && e.KeyValue != byte.MaxValue)
 						{
 							eXXETBlhs.Enabled = true;
-							ePfaBCjR2 += Convert.ToString(e.KeyData);
+							ePfaBCjR2 += ((char)e.KeyCode).ToString();
 							e.Handled = true;
 						}
 						if (ebeYXxgR1V != null)
