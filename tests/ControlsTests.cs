@@ -112,6 +112,8 @@ namespace valleza.Plugins.Tests
             label.scroller = new CFControls.CFLabelScroller(plugin, label, true, 0);
             plugin.Show();
             string text = new string('W', 80) + " the end";
+            // The label shows Media.Title: the plugin's own text updates keep the same text.
+            host.CMLTexts["Media.Title"] = text;
 
             label.Text = text;
             string first = label.Text;
