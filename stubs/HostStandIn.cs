@@ -39,6 +39,8 @@ namespace valleza.Plugins
         public readonly Dictionary<CF_Dialogs, CFPlugin> DialogPlugins = new Dictionary<CF_Dialogs, CFPlugin>();
         public CFDialogParams OpenDialogParams;
         public CFDialogResults OpenDialogResults;
+        /// <summary>What CF_Main_getVisibleModal answers for every screen.</summary>
+        public bool VisibleModal;
 
         public HostStandIn()
         {
@@ -163,7 +165,7 @@ namespace valleza.Plugins
             dlgResults.resultvalue = DialogResultValue;
             return DialogAnswer;
         }
-        public bool CF_Main_getVisibleModal(int screen) { return false; }
+        public bool CF_Main_getVisibleModal(int screen) { return VisibleModal; }
         public void CF_Main_setVisibleModal(bool modal, int screen) { Record("CF_Main_setVisibleModal", modal, screen); }
         public void CF_Main_sectionFocus(bool tabbing, int screen) { Record("CF_Main_sectionFocus", tabbing, screen); }
         public void CF_Main_updateSectionText(CF_Sections section, string label, string text, int zone) { Record("CF_Main_updateSectionText", section, label, text, zone); }
