@@ -1,6 +1,8 @@
 namespace valleza.Plugins {
+    using System.Reflection;
     using System.Windows.Controls;
-    using System.Windows.Input;
+    using System.Xaml;
+    using System.Xaml.Permissions;
 
     public partial class CFCarousel {
         internal CFCarouselPanel XamCarouselPanel1;
@@ -8,21 +10,43 @@ namespace valleza.Plugins {
         private bool contentLoaded;
 
         /// <summary>
-        /// Builds the tree that Carousel.xaml describes (a grid holding the carousel panel and an
-        /// image), since the XAML is not compiled into the library.
+        /// Builds the control's visual tree from Carousel.xaml. The XAML is not compiled to BAML
+        /// here: the library carries it as a resource and loads it into this instance, with its
+        /// event attributes joined to the handlers of this class and its named elements to the
+        /// fields above.
         /// </summary>
         public void InitializeComponent() {
             if (contentLoaded) {
                 return;
             }
             contentLoaded = true;
-            Grid grid = new Grid();
-            XamCarouselPanel1 = new CFCarouselPanel();
-            XamCarouselPanel1.AddHandler(CommandManager.ExecutedEvent, new ExecutedRoutedEventHandler(OnCommandExecuted));
-            grid.Children.Add(XamCarouselPanel1);
-            image1 = new System.Windows.Controls.Image();
-            grid.Children.Add(image1);
-            this.Content = grid;
+            Assembly assembly = typeof(CFCarousel).Assembly;
+            using (System.IO.Stream xaml = assembly.GetManifestResourceStream("valleza.Plugins.Carousel.xaml")) {
+                XamlSchemaContext schema = System.Windows.Markup.XamlReader.GetWpfSchemaContext();
+                XamlXmlReaderSettings readerSettings = new XamlXmlReaderSettings();
+                // The carousel panel type is internal to this assembly.
+                readerSettings.LocalAssembly = assembly;
+                XamlObjectWriterSettings writerSettings = new XamlObjectWriterSettings();
+                writerSettings.RootObjectInstance = this;
+                // CFCarouselPanel and the event handlers are not public.
+                writerSettings.AccessLevel = XamlAccessLevel.AssemblyAccessTo(assembly);
+                using (XamlXmlReader reader = new XamlXmlReader(xaml, schema, readerSettings))
+                using (XamlObjectWriter writer = new XamlObjectWriter(schema, writerSettings)) {
+                    reader.Read();
+                    while (!reader.IsEof) {
+                        // x:Class only names the class the tree is loaded into (this one).
+                        if (reader.NodeType == XamlNodeType.StartMember && reader.Member == XamlLanguage.Class) {
+                            reader.Skip();
+                        }
+                        else {
+                            writer.WriteNode(reader);
+                            reader.Read();
+                        }
+                    }
+                    XamCarouselPanel1 = (CFCarouselPanel)writer.RootNameScope.FindName("XamCarouselPanel1");
+                    image1 = (System.Windows.Controls.Image)writer.RootNameScope.FindName("image1");
+                }
+            }
         }
 
         /// <summary>
