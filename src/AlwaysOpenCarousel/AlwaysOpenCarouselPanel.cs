@@ -50,11 +50,12 @@ namespace AlwaysOpenCarousel
 		}
 
 		/// <summary>
-		/// The carousel's name for CurrentIndex: the one-based centred item.
+		/// The carousel's name for CurrentIndex: the one-based centred item, worked out afresh, as
+		/// CurrentIndex is otherwise only set after a scroll (items added on load come before any).
 		/// </summary>
 		public int CurrentItem
 		{
-			get { return CurrentIndex; }
+			get { UpdateCurrentIndex(); return CurrentIndex; }
 		}
 
 		/// <summary>

@@ -134,15 +134,16 @@ using System.Runtime.InteropServices;
 /// Methods of an IUnknown-based interface are bound to the native table by declaration order, not
 /// by name, so Open, Close and Flush must keep this order.
 /// </summary>
+[ComImport()]
 [GuidAttribute("96406BD9-2B2B-11d3-B36B-00C04F6108FF")]
 [InterfaceTypeAttribute(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIUnknown)]
 public interface IWMMetadataEditor{
 /// <summary>
 /// The file name is passed as a null-terminated UTF-16 string.
 /// </summary>
-uint Open([InAttribute()][MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.LPWStr)]string pwszFilename);
-uint Close();
-uint Flush();}
+[PreserveSig()]uint Open([InAttribute()][MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.LPWStr)]string pwszFilename);
+[PreserveSig()]uint Close();
+[PreserveSig()]uint Flush();}
 public enum WMT_CODEC_INFO_TYPE: int{
 /// <summary>
 /// 16777215 is 0xFFFFFF, well above the audio and video codes 0 and 1.

@@ -114,6 +114,10 @@ namespace valleza.Plugins {
                 if((object)carouselPanel != null){
                     return carouselPanel.ViewSettings.ItemSize;
                 }
+                // Before the panel is available, the size already given (applied on load).
+                if (pendingItemSize != System.Windows.Size.Empty) {
+                    return pendingItemSize;
+                }
                 // Default item size reported while the panel is not available.
                 return new Size(170, 150);
             }
