@@ -36,47 +36,11 @@ namespace valleza.Plugins.Tests
 
     // CFPlugin's start-up and section jobs, with the host stand-in as the host, over a temp copy of
     // tests/data as StartupPath and AppDataPath.
-    public class CFPluginTests : IDisposable
+    public class CFPluginTests : PluginFixture
     {
-        private readonly string startup;
-        private readonly string oldStartup = CFTools.StartupPath;
-        private readonly string oldAppData = CFTools.AppDataPath;
-        private readonly HostStandIn host = new HostStandIn();
-        private readonly CorePlugin plugin;
+        private CorePlugin plugin => (CorePlugin)started;
 
-        public CFPluginTests()
-        {
-            startup = Path.Combine(Path.GetTempPath(), "cfcore-" + Guid.NewGuid().ToString("N"));
-            CopyDir(DataDir(), startup);
-            CFTools.StartupPath = startup;
-            CFTools.AppDataPath = Path.Combine(startup, "AppData");
-            Assert.True(SkinReader.Load("TestSkin", new[] { 1280 }, new[] { 720 }, 0, 0));
-
-            plugin = new CorePlugin();
-            host.AddPlugin("CorePlugin", plugin);
-            plugin.CF_pluginInit();
-        }
-
-        public void Dispose()
-        {
-            plugin.Dispose();
-            CFPlugin.s_mainForm = null;
-            CFTools.StartupPath = oldStartup;
-            CFTools.AppDataPath = oldAppData;
-            try { Directory.Delete(startup, true); } catch { }
-        }
-
-        private static string DataDir([CallerFilePath] string file = "")
-        {
-            return Path.Combine(Path.GetDirectoryName(file), "data");
-        }
-
-        private static void CopyDir(string from, string to)
-        {
-            Directory.CreateDirectory(to);
-            foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
-            foreach (string d in Directory.GetDirectories(from)) CopyDir(d, Path.Combine(to, Path.GetFileName(d)));
-        }
+        public CFPluginTests() : base(new CorePlugin()) { }
 
         private static string[] Names<T>(T[] controls, Func<T, string> name)
         {

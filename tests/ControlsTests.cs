@@ -27,47 +27,11 @@ namespace valleza.Plugins.Tests
     }
 
     // The controls inside a plugin form on the host stand-in, over a temp copy of tests/data.
-    public class ControlsTests : IDisposable
+    public class ControlsTests : PluginFixture
     {
-        private readonly string startup;
-        private readonly string oldStartup = CFTools.StartupPath;
-        private readonly string oldAppData = CFTools.AppDataPath;
-        private readonly HostStandIn host = new HostStandIn();
-        private readonly ControlsPlugin plugin;
+        private ControlsPlugin plugin => (ControlsPlugin)started;
 
-        public ControlsTests()
-        {
-            startup = Path.Combine(Path.GetTempPath(), "cfctl-" + Guid.NewGuid().ToString("N"));
-            CopyDir(DataDir(), startup);
-            CFTools.StartupPath = startup;
-            CFTools.AppDataPath = Path.Combine(startup, "AppData");
-            Assert.True(SkinReader.Load("TestSkin", new[] { 1280 }, new[] { 720 }, 0, 0));
-
-            plugin = new ControlsPlugin();
-            host.AddPlugin("CorePlugin", plugin);
-            plugin.CF_pluginInit();
-        }
-
-        public void Dispose()
-        {
-            plugin.Dispose();
-            CFPlugin.s_mainForm = null;
-            CFTools.StartupPath = oldStartup;
-            CFTools.AppDataPath = oldAppData;
-            try { Directory.Delete(startup, true); } catch { }
-        }
-
-        private static string DataDir([CallerFilePath] string file = "")
-        {
-            return Path.Combine(Path.GetDirectoryName(file), "data");
-        }
-
-        private static void CopyDir(string from, string to)
-        {
-            Directory.CreateDirectory(to);
-            foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
-            foreach (string d in Directory.GetDirectories(from)) CopyDir(d, Path.Combine(to, Path.GetFileName(d)));
-        }
+        public ControlsTests() : base(new ControlsPlugin()) { }
 
         // Runs the message loop (timers) until the condition holds or the time is up.
         private static bool Pump(Func<bool> done, int ms)

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using valleza.Plugins.Example;
 using Xunit;
@@ -19,7 +18,7 @@ namespace valleza.Plugins.Tests
 
         public ExampleTests()
         {
-            CopyDir(Path.Combine(Path.GetDirectoryName(SourceFile()), "..", "example", "data"), folder);
+            TestData.CopyDir(Path.Combine(TestData.Dir(), "..", "..", "example", "data"), folder);
             plugin = Program.Start(host, folder);
         }
 
@@ -30,15 +29,6 @@ namespace valleza.Plugins.Tests
             CFTools.StartupPath = oldStartup;
             CFTools.AppDataPath = oldAppData;
             try { Directory.Delete(folder, true); } catch { }
-        }
-
-        private static string SourceFile([CallerFilePath] string file = "") { return file; }
-
-        private static void CopyDir(string from, string to)
-        {
-            Directory.CreateDirectory(to);
-            foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
-            foreach (string d in Directory.GetDirectories(from)) CopyDir(d, Path.Combine(to, Path.GetFileName(d)));
         }
 
         private void Click(string button)

@@ -126,7 +126,7 @@ namespace valleza.Plugins.Tests
 
         public PluginKindsTests()
         {
-            CFTools.StartupPath = DataDir();
+            CFTools.StartupPath = Path.Combine(TestData.Dir(), "PluginKinds");
             CFTools.AppDataPath = appData;
         }
 
@@ -142,11 +142,6 @@ namespace valleza.Plugins.Tests
             CFTools.AppDataPath = oldAppData;
             CFTools.CurrentUser = oldUser;
             try { Directory.Delete(appData, true); } catch { }
-        }
-
-        private static string DataDir([CallerFilePath] string file = "")
-        {
-            return Path.Combine(Path.GetDirectoryName(file), "data", "PluginKinds");
         }
 
         private T Add<T>(string name, T plugin) where T : CFPlugin

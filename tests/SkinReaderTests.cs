@@ -16,7 +16,7 @@ namespace valleza.Plugins.Tests
         public SkinReaderTests()
         {
             startup = Path.Combine(Path.GetTempPath(), "cfskin-" + Guid.NewGuid().ToString("N"));
-            CopyDir(DataDir(), startup);
+            TestData.CopyDir(TestData.Dir(), startup);
             CFTools.StartupPath = startup;
             Assert.True(SkinReader.Load("TestSkin", new[] { 1280 }, new[] { 720 }, 0, 0));
         }
@@ -25,18 +25,6 @@ namespace valleza.Plugins.Tests
         {
             CFTools.StartupPath = oldStartup;
             try { Directory.Delete(startup, true); } catch { }
-        }
-
-        private static string DataDir([CallerFilePath] string file = "")
-        {
-            return Path.Combine(Path.GetDirectoryName(file), "data");
-        }
-
-        private static void CopyDir(string from, string to)
-        {
-            Directory.CreateDirectory(to);
-            foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
-            foreach (string d in Directory.GetDirectories(from)) CopyDir(d, Path.Combine(to, Path.GetFileName(d)));
         }
 
         private string PluginSkinPath

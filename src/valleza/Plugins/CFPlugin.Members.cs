@@ -326,19 +326,7 @@ namespace valleza.Plugins
             foreach (Control c in visArray) RemoveChild(c);
             foreach (CFGestureArea g in gestureareaArray) if (g != null) g.Dispose();
 
-            buttonArray = new CFButton[0];
-            labelArray = new CFLabel[0];
-            pictureboxArray = new CFPictureBox[0];
-            picturebox2Array = new CFPictureBox2[0];
-            ClearCarousels();
-            advancedlistArray = new CFAdvancedList[0];
-            advancedlistindexerArray = new CFAdvancedListIndexer[0];
-            gestureareaArray = new CFGestureArea[0];
-            positionindicatorArray = new CFPositionIndicator[0];
-            gaugeArray = new CFGauge[0];
-            listviewArray = new CFListView[0];
-            panelArray = new CFPanel[0];
-            visArray = new CFVis[0];
+            EmptyControlArrays();
 
             buttonIndexes = null;
             currButton = null;

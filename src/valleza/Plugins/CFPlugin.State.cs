@@ -271,7 +271,8 @@ namespace valleza.Plugins
 
         #region Constructor
 
-        protected CFPlugin()
+        // No controls: the state of a new form, and of one whose section is cleared.
+        private void EmptyControlArrays()
         {
             buttonArray = new CFButton[0];
             labelArray = new CFLabel[0];
@@ -286,6 +287,11 @@ namespace valleza.Plugins
             listviewArray = new CFListView[0];
             panelArray = new CFPanel[0];
             visArray = new CFVis[0];
+        }
+
+        protected CFPlugin()
+        {
+            EmptyControlArrays();
 
             eUBbHeC01c = new CFPageImages(this);
 
