@@ -288,6 +288,8 @@ namespace valleza.Plugins.Tests
         public void Gauge_DrawsItsNeedleUpToItsValue()
         {
             CFControls.CFGauge gauge = plugin.gaugeArray[0];
+            // The skin's angles (135, 270) are kept on the form scaled x2.
+            Assert.Equal(new[] { 135, 270 }, new[] { gauge.arcstart, gauge.sweep });
             gauge.arcstart = 90;
             gauge.sweep = 180;
             gauge.minvalue = 0;

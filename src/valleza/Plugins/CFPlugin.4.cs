@@ -720,10 +720,9 @@ namespace valleza.Plugins
                         break;
                 }
 
-                // Arc start and sweep are also multiplied by the X scale factor, like the sizes
-                // above.
-                gaugeArray[oldcount].arcstart = (int)(desc.arcStart * getScaleSizeX());
-                gaugeArray[oldcount].sweep = (int)(desc.sweep * getScaleSizeX());
+                // Arc start and sweep are angles, so unlike the sizes above they are not scaled.
+                gaugeArray[oldcount].arcstart = desc.arcStart;
+                gaugeArray[oldcount].sweep = desc.sweep;
 
             }
             catch (Exception e)
