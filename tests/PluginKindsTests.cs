@@ -171,6 +171,8 @@ namespace valleza.Plugins.Tests
             Assert.Equal(DialogResult.OK, result);
             Assert.Equal("Bob", value);
             Assert.Same(caller, host.OpenDialogParams.dlgowner);
+            // Its buttons' commands, which it doesn't take itself, go on to the host.
+            Assert.False(dialog.CF_pluginCMLCommand("Valleza.Dialog.Ok", new string[0], CF_ButtonState.Click, -1));
         }
 
         [Fact]

@@ -326,7 +326,8 @@ namespace valleza.Plugins
     /// <summary>The plugin's names, flags and the skin, language and config paths in use.</summary>
     public class CFPluginParams
     {
-        public string pluginName;
+        // Empty until CF3_initPlugin names the plugin (a dialog on the main skin never does).
+        public string pluginName = "";
         public bool isGUI;
         public bool isNav;
         public bool hasSettings = true;
