@@ -367,6 +367,10 @@ namespace SkinControls
 
 			public ListViewSettings()
 			{
+				HighlightColor = "";
+				SelectedFontColor = "";
+				ArtFontClass = "";
+				ArtFontStyle = "";
 				Images = new SkinControlInfo.ListImage[0];
 			}
 		}
