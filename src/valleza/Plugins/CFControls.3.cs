@@ -71,7 +71,7 @@ namespace valleza.Plugins
                                 // before any further GDI+ drawing on either Graphics.
                                 IntPtr srchdc = mygraphicsSrc.GetHdc();
                                 IntPtr desthdc = mygraphicsDest.GetHdc();
-                                Win32.BitBlt(desthdc, destRect.X, destRect.Y, this.Bounds.Width, this.Bounds.Height, srchdc, 0, 0, 0x00CC0020u);
+                                try { Win32.BitBlt(desthdc, destRect.X, destRect.Y, this.Bounds.Width, this.Bounds.Height, srchdc, 0, 0, 0x00CC0020u); } catch (DllNotFoundException) { } catch (EntryPointNotFoundException) { }
                                 mygraphicsSrc.ReleaseHdc(srchdc);
                                 mygraphicsDest.ReleaseHdc(desthdc);
                                 mygraphicsDest.Dispose();
