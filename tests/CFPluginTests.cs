@@ -73,6 +73,7 @@ namespace valleza.Plugins.Tests
             Assert.True(plugin.buttonArray[1].sliderControl);
             Assert.Equal(new[] { "TITLE" }, Names(plugin.labelArray, l => l.Name));
             Assert.Equal(new[] { "COVER" }, Names(plugin.pictureboxArray, p => p.Name));
+            Assert.Single(plugin.picturebox2Array);
             Assert.Equal(new[] { "POS" }, Names(plugin.positionindicatorArray, p => p.Name));
             Assert.Equal(new[] { "SPEED" }, Names(plugin.gaugeArray, g => g.Name));
             Assert.Equal(new[] { "BOX" }, Names(plugin.panelArray, p => p.Name));
@@ -87,6 +88,8 @@ namespace valleza.Plugins.Tests
             Assert.Empty(plugin.labelArray);
             Assert.Empty(plugin.gaugeArray);
             Assert.Empty(plugin.listviewArray);
+            // Nothing of the first section stays on the form.
+            Assert.Empty(plugin.Controls.OfType<CFControls.CFPictureBox2>());
         }
 
         [Fact]

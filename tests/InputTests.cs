@@ -231,6 +231,12 @@ namespace valleza.Plugins.Tests
             plugin.InitSection("INPUT");
             plugin.Visible = true;
             Assert.True(RunTimersUntil(() => !plugin.Visible));
+
+            // A section without autohide doesn't inherit the last one's timer.
+            plugin.InitSection("INPUT");
+            plugin.Visible = true;
+            plugin.InitSection("PAGE1");
+            Assert.False(RunTimersUntil(() => !plugin.Visible));
         }
 
         [Fact]

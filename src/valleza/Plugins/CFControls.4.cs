@@ -955,6 +955,8 @@ namespace valleza.Plugins
                     // The area leaves the shared list first, so enabling or disabling all areas no
                     // longer reaches it.
                     removeGesture(this);
+                    if (formGesture != null)
+                        formGesture.Dispose();
                     if (tGesture != null)
                     {
                         tGesture.Dispose();

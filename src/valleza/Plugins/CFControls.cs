@@ -154,6 +154,12 @@ namespace valleza.Plugins
                 }
             }
 
+            /// <summary>Ends the scrolling for good: the label's section was cleared.</summary>
+            internal void Stop()
+            {
+                timer.Dispose();
+            }
+
             /// <summary>
             /// Sets the label text and decides whether it fits. Text that is too wide is truncated
             /// with "..." and scrolling is armed. With forced=true the call comes from a timer tick

@@ -320,10 +320,18 @@ namespace valleza.Plugins
         /// <summary>Removes every control of the current section, so a new section starts empty.</summary>
         protected void CF_clearControls()
         {
+            // The keyboard highlight, the section's autohide and lost-focus timers and its label
+            // scrollers end with it.
+            CF_moveButtonOff();
+            CF_stopAutoHideTimer(false);
+            if (eGdS01xH9X != null) eGdS01xH9X.Enabled = false;
+            foreach (CFLabel l in labelArray) if (l.scroller != null) l.scroller.Stop();
+
             foreach (Control c in advancedlistArray) RemoveChild(c);
             foreach (Control c in listviewArray) RemoveChild(c);
             foreach (Control c in panelArray) RemoveChild(c);
             foreach (Control c in visArray) RemoveChild(c);
+            foreach (Control c in picturebox2Array) RemoveChild(c);
             foreach (CFGestureArea g in gestureareaArray) if (g != null) g.Dispose();
 
             EmptyControlArrays();
