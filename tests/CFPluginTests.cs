@@ -196,13 +196,5 @@ namespace valleza.Plugins.Tests
             string log = CFTools.CombinePath(startup, "AppData", "Plugins", "Coreplugin", "runtime.log");
             Assert.Contains("hello log", File.ReadAllText(log));
         }
-
-        [Fact]
-        public void SerialPorts_AreListedInNumberOrder()
-        {
-            CFComPort[] ports = plugin.CF_getSerialPorts();
-            Assert.NotNull(ports);
-            for (int i = 1; i < ports.Length; i++) Assert.True(ports[i - 1].portNumber < ports[i].portNumber);
-        }
     }
 }

@@ -59,14 +59,6 @@ namespace AlwaysOpenCarousel
 		}
 
 		/// <summary>
-		/// The carousel's name for GetTotalItemCount.
-		/// </summary>
-		public int GetItemCount()
-		{
-			return GetTotalItemCount();
-		}
-
-		/// <summary>
 		/// Called after items were added: works out the centred item again and lays the items out.
 		/// </summary>
 		public void UpdateItems()

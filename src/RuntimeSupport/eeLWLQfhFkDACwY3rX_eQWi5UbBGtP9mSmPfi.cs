@@ -96,6 +96,8 @@ public enum ItemAlignment: int{
 Fit=0,Left=1,Top=1,Center=2,Middle=2,Right=3,Bottom=3}
 public enum ItemGroupType: int{
 Default=0,Alternate=1,Selected=2,Highlighted=3,SelectedHighlighted=4,Deleter=5,Header=6,Footer=7,Indexer=8,Spacer=9,Focus=10,HeaderFocus=11,FooterFocus=12}
+public enum CacheKeys: int{
+_Default=0,_IndexChars=1,_IndexResults=2}
 }
 namespace CFControlsExtender.Interfaces{
 using System.Collections.Generic;
@@ -141,9 +143,12 @@ public interface IWMMetadataEditor{
 /// <summary>
 /// The file name is passed as a null-terminated UTF-16 string.
 /// </summary>
-[PreserveSig()]uint Open([InAttribute()][MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.LPWStr)]string pwszFilename);
-[PreserveSig()]uint Close();
-[PreserveSig()]uint Flush();}
+[PreserveSig()]
+uint Open([InAttribute()][MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.LPWStr)]string pwszFilename);
+[PreserveSig()]
+uint Close();
+[PreserveSig()]
+uint Flush();}
 public enum WMT_CODEC_INFO_TYPE: int{
 /// <summary>
 /// 16777215 is 0xFFFFFF, well above the audio and video codes 0 and 1.
@@ -168,8 +173,8 @@ public enum CF_Actions: int{
 /// GPS and NAV share 114, so code still using GPS sends the same value. Enum.ToString on 114 may
 /// return either name.
 /// </summary>
-MAINMENU=1,MEDIA=2,RADIO=3,DVD=5,TOOLS=7,MIXER=8,VISUAL=9,VOLUMEUP=10,VOLUMEDOWN=11,MUTE=12,UNMUTE=13,SHUFFLE=14,PREVSONG=15,PLAYPAUSE=16,NEXTSONG=18,CONNECT=19,DISCONNECT=20,TOGGLEVOICE=21,PRESET1=22,PRESET2=23,PRESET3=24,PRESET4=25,PRESET5=26,ENTERTEXT=27,ALBUM=28,ARTIST=29,GENRE=30,VIDEO=31,SONG=32,PLAYLIST=33,EXIT=100,HIBERNATE=101,STANDBY=102,RESTART=103,SHUTDOWN=104,CLICKSOUND=105,MUTEAUDIO=106,UNMUTEAUDIO=107,SETTINGS=108,DIM=109,EXTAPPCLOSE=110,PRESET6=111,PRESET7=112,PRESET8=113,[System.Obsolete("Use CF_Actions.NAV instead"),EditorBrowsable(EditorBrowsableState.Never)]GPS=114,NAV=114,PHONE=115,SHOWINFO=116,HIDEINFO=117,EXITMENU=118,FULLSCREENTOGGLE=119,CANCELROUTE=120,ZOOMIN=121,ZOOMOUT=122,NAVMENU=123,VIEWMENU=124,MINIMIZE=125,ATT=126,DISABLEATT=127,MUSIC=128,VIDEOS=129,IPOD=131,CALL=132,DIAL=133,BEEPSOUND=140,CHANGESKIN=150,NOWPLAYING=164,TRACKDETAILS=165,USERLOGIN=170,BLUETOOTHAUDIO=171,GETPHONEBOOK=172,PLAY=180,PAUSE=181,CMLCOMMAND=182,CFRESTART=190,DATETIME=994,NESTEDMENU=995,WEBLINK=996,EXTERNALAPP=997,PLUGIN=998,NOTHING=999,
-NONE=0,ROUTE_MAIN=-1,ROUTE_REAR=2}
+NONE=0,ROUTE_MAIN=-1,ROUTE_REAR=2,
+MAINMENU=1,MEDIA=2,RADIO=3,DVD=5,TOOLS=7,MIXER=8,VISUAL=9,VOLUMEUP=10,VOLUMEDOWN=11,MUTE=12,UNMUTE=13,SHUFFLE=14,PREVSONG=15,PLAYPAUSE=16,NEXTSONG=18,CONNECT=19,DISCONNECT=20,TOGGLEVOICE=21,PRESET1=22,PRESET2=23,PRESET3=24,PRESET4=25,PRESET5=26,ENTERTEXT=27,ALBUM=28,ARTIST=29,GENRE=30,VIDEO=31,SONG=32,PLAYLIST=33,EXIT=100,HIBERNATE=101,STANDBY=102,RESTART=103,SHUTDOWN=104,CLICKSOUND=105,MUTEAUDIO=106,UNMUTEAUDIO=107,SETTINGS=108,DIM=109,EXTAPPCLOSE=110,PRESET6=111,PRESET7=112,PRESET8=113,[System.Obsolete("Use CF_Actions.NAV instead"),EditorBrowsable(EditorBrowsableState.Never)]GPS=114,NAV=114,PHONE=115,SHOWINFO=116,HIDEINFO=117,EXITMENU=118,FULLSCREENTOGGLE=119,CANCELROUTE=120,ZOOMIN=121,ZOOMOUT=122,NAVMENU=123,VIEWMENU=124,MINIMIZE=125,ATT=126,DISABLEATT=127,MUSIC=128,VIDEOS=129,IPOD=131,CALL=132,DIAL=133,BEEPSOUND=140,CHANGESKIN=150,NOWPLAYING=164,TRACKDETAILS=165,USERLOGIN=170,BLUETOOTHAUDIO=171,GETPHONEBOOK=172,PLAY=180,PAUSE=181,CMLCOMMAND=182,CFRESTART=190,DATETIME=994,NESTEDMENU=995,WEBLINK=996,EXTERNALAPP=997,PLUGIN=998,NOTHING=999}
 public enum CF_AudioAction: int{
 Play=0,Pause=1,Stop=2,Free=3}
 public enum CF_AudioLevels: int{
@@ -218,4 +223,10 @@ public enum CFVrEnumResponse: int{
 Yes=0,No=1,Home=2,Work=3,Mobile=4,Cancel=5,Invalid=999}
 public enum CFVrGrammarType: int{
 General=0,Phonebook=1,Albums=2,Artists=3,Genre=4,Songs=5}
+/// <summary>
+/// Values after Button are implicit: Label is 1 and Undefined is 14, so inserting a member
+/// renumbers every one that follows.
+/// </summary>
+public enum CFSkinControlType: int{
+Button=0,Label,PictureBox,PictureBox2,Slider,ListView,AdvancedList,Panel,Visualization,PositionIndicator,Gauge,AdvancedListIndexer,Carousel,GestureArea,Undefined}
 }

@@ -227,8 +227,8 @@ namespace valleza.Plugins {
                 // the item count; e.g. first 6, 5 per page, 7 items gives 6+2=8, wrapped to 1,
                 // then made one-based as 2.
                 int idxOfSelectedButton = carouselPanel.FirstVisibleItemIndex + carouselPanel.ItemsPerPageResolved / 2;
-                if(idxOfSelectedButton >= carouselPanel.GetItemCount()) {
-                    idxOfSelectedButton -= carouselPanel.GetItemCount();
+                if(idxOfSelectedButton >= carouselPanel.GetTotalItemCount()) {
+                    idxOfSelectedButton -= carouselPanel.GetTotalItemCount();
                 }
                 // From here idxOfSelectedButton is one-based, so idxOfSelectedButton - 1 is the
                 // centred item and the neighbours sit at - 2 and + 0.
@@ -402,8 +402,8 @@ namespace valleza.Plugins {
                     Infragistics.Windows.Controls.CarouselPanelItem cpi;
                     // Same centre computation as UpdateSelectedButton, leaving a one-based index.
                     int idxOfSelectedButton = this.carouselPanel.FirstVisibleItemIndex + this.carouselPanel.ItemsPerPageResolved / 2;
-                    if(idxOfSelectedButton >= this.carouselPanel.GetItemCount()) {
-                        idxOfSelectedButton -= this.carouselPanel.GetItemCount();
+                    if(idxOfSelectedButton >= this.carouselPanel.GetTotalItemCount()) {
+                        idxOfSelectedButton -= this.carouselPanel.GetTotalItemCount();
                     }
                     idxOfSelectedButton += 1;
                     // Every item is restyled: disabled takes priority over down, and an image is

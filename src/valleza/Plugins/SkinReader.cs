@@ -477,7 +477,7 @@ namespace valleza.Plugins
                 {
                     try
                     {
-                        // Comparison is case-insensitive here, unlike GetControls. A section
+                        // Comparison is case-insensitive, as in GetControls. A section
                         // without an @id throws and only that section is skipped.
                         if (nSection.SelectSingleNode("@id").InnerText.ToUpper() == sectionid.ToUpper())
                         {

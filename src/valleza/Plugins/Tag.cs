@@ -21,9 +21,9 @@ namespace valleza.Plugins
         }
 
         /// <summary>
-        /// Reads every attribute of the given name from a media file through TagLibSharp. "WM/Picture"
-        /// gives the embedded pictures (ASF WM/Picture, ID3 APIC and the like); other names are read
-        /// from an ASF tag. Returns an empty list when the file has none.
+        /// Reads every attribute of the given name from a media file through TagLibSharp. "WM/Picture",
+        /// the one the list view asks for, gives the embedded pictures (ASF WM/Picture, ID3 APIC and
+        /// the like). Returns an empty list when the file has none.
         /// </summary>
         public static ArrayList ReadAll(string file, string name)
         {
@@ -34,15 +34,6 @@ namespace valleza.Plugins
                 {
                     foreach (TagLib.IPicture picture in media.Tag.Pictures)
                         result.Add(new Tag(name, picture.Data.Data));
-                }
-                else
-                {
-                    TagLib.Asf.Tag asf = media.GetTag(TagLib.TagTypes.Asf) as TagLib.Asf.Tag;
-                    if (asf != null)
-                    {
-                        foreach (TagLib.Asf.ContentDescriptor descriptor in asf.GetDescriptors(name))
-                            result.Add(new Tag(name, descriptor.ToString()));
-                    }
                 }
             }
             return result;

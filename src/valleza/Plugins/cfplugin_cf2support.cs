@@ -4,6 +4,38 @@ using static valleza.Plugins.CFControls;
 
 namespace valleza.Plugins
 {
+	public class Effect
+	{
+		private string id;
+		private Rectangle bounds;
+		private string assembly;
+		private string parameters;
+
+		public string Id
+		{
+			get{return id;}
+			set{id = value;}
+		}
+
+		public Rectangle Bounds
+		{
+			get{return bounds;}
+			set{bounds = value;}
+		}
+
+		public string Assembly
+		{
+			get{return assembly;}
+			set{assembly = value;}
+		}
+
+		public string Parameters
+		{
+			get{return parameters;}
+			set{parameters = value;}
+		}
+	}
+
 	public class CFDialogParams
 	{
 		public CFPlugin dlgowner;
