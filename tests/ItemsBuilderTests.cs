@@ -82,6 +82,32 @@ namespace valleza.Plugins.Tests
         }
 
         [Fact]
+        public void TemplateRenderer_DisposesLoadedImagesButNotCachedOnes()
+        {
+            TemplateContainer container = new TemplateContainer();
+            container.Read(Path.Combine(TemplatesPath, "list.xml"));
+            using (ThrowScrollPanel panel = new ThrowScrollPanel())
+            using (Bitmap fallback = new Bitmap(4, 4))
+            {
+                TemplateRenderer renderer = new TemplateRenderer(panel, ReadRows(), container);
+                renderer.ImageCache = new Dictionary<string, Image> { { CacheKeys._Default.ToString(), fallback } };
+                List<Image> images = new List<Image>();
+                renderer.ItemRenderer.ReadDataSource += (sender, e) => { if (e.Value is Image) images.Add((Image)e.Value); };
+
+                // The icons come from star.png, one new image per row; without the file, the cached fallback.
+                renderer.DefaultImagesPath = TemplatesPath;
+                renderer.Render(0).Dispose();
+                renderer.DefaultImagesPath = Path.Combine(TemplatesPath, "none");
+                renderer.Render(0).Dispose();
+
+                Assert.Equal(12, images.Count);
+                Assert.Throws<ArgumentException>(() => images[0].Width);
+                Assert.Same(fallback, images[6]);
+                Assert.Equal(4, fallback.Width);
+            }
+        }
+
+        [Fact]
         public void TemplateContainer_ScalesSizesAndFonts()
         {
             TemplateContainer container = new TemplateContainer();

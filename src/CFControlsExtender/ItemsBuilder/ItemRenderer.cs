@@ -54,20 +54,18 @@ namespace CFControlsExtender.ItemsBuilder
             return image;
         }
 
-        private object ReadValue(ItemBase item, Type type)
+        private ReadDataSourceArgs ReadValue(ItemBase item, Type type)
         {
-            if (string.IsNullOrEmpty(item.DataSource) || ReadDataSource == null)
-                return null;
-
             ReadDataSourceArgs args = new ReadDataSourceArgs(item.DataSource, type);
-            ReadDataSource(this, args);
-            return args.Value;
+            if (!string.IsNullOrEmpty(item.DataSource) && ReadDataSource != null)
+                ReadDataSource(this, args);
+            return args;
         }
 
         private void DrawText(Graphics g, TextItem item, StyleItem style, IDictionary<string, Font> fonts)
         {
             // A static text is shown as it is; otherwise the text comes from the data source.
-            string text = item.StaticText ?? ReadValue(item, typeof(string)) as string;
+            string text = item.StaticText ?? ReadValue(item, typeof(string)).Value as string;
             if (string.IsNullOrEmpty(text))
                 return;
 
@@ -106,23 +104,28 @@ namespace CFControlsExtender.ItemsBuilder
 
         private void DrawImage(Graphics g, ItemBase item, StyleItem style)
         {
-            Image image = ReadValue(item, typeof(Image)) as Image;
+            ReadDataSourceArgs args = ReadValue(item, typeof(Image));
+            Image image = args.Value as Image;
             if (image == null)
                 return;
 
-            Rectangle bounds = item.Bounds;
-            // Without a style, or with Fit, the image fills its bounds. Otherwise it keeps its
-            // aspect ratio and is placed in its bounds by the alignments.
-            if (style != null && (style.HAlignment != ItemAlignment.Fit || style.VAlignment != ItemAlignment.Fit))
+            // An image that no cache holds was made for this item alone: it is disposed once drawn.
+            using (args.IsCached ? null : image)
             {
-                float scale = Math.Min((float)bounds.Width / image.Width, (float)bounds.Height / image.Height);
-                int width = (int)(image.Width * scale);
-                int height = (int)(image.Height * scale);
-                int x = bounds.X + GetOffset(style.HAlignment, bounds.Width - width);
-                int y = bounds.Y + GetOffset(style.VAlignment, bounds.Height - height);
-                bounds = new Rectangle(x, y, width, height);
+                Rectangle bounds = item.Bounds;
+                // Without a style, or with Fit, the image fills its bounds. Otherwise it keeps its
+                // aspect ratio and is placed in its bounds by the alignments.
+                if (style != null && (style.HAlignment != ItemAlignment.Fit || style.VAlignment != ItemAlignment.Fit))
+                {
+                    float scale = Math.Min((float)bounds.Width / image.Width, (float)bounds.Height / image.Height);
+                    int width = (int)(image.Width * scale);
+                    int height = (int)(image.Height * scale);
+                    int x = bounds.X + GetOffset(style.HAlignment, bounds.Width - width);
+                    int y = bounds.Y + GetOffset(style.VAlignment, bounds.Height - height);
+                    bounds = new Rectangle(x, y, width, height);
+                }
+                g.DrawImage(image, bounds);
             }
-            g.DrawImage(image, bounds);
         }
 
         private static StyleItem GetStyle(string styleId, IDictionary<string, StyleItem> styles)
