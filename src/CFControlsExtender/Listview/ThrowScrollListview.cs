@@ -104,7 +104,8 @@ namespace CFControlsExtender.Listview
                 {
                     TemplateContainer container = new TemplateContainer();
                     container.ScaleRatio = ScaleRatio;
-                    container.Read(templateFile);
+                    // The plugin form holding the list gives the host's fonts; without one the fonts are built directly.
+                    container.Read(templateFile, "default", FindForm() as CFPlugin);
                     templateContainer = container;
                 }
                 CreateRenderer();
