@@ -151,25 +151,11 @@ namespace CFControlsExtender.Listview
             get { return highlightedItems; }
         }
 
-        /// <summary>The rows drawn with the Selected group, toggled by clicks when AllowMultiselect is set.</summary>
-        public BindingList<int> SelectedItems
-        {
-            get { return selectedItems; }
-        }
-
         public bool AllowIndexer { get; set; }
 
         public bool AllowJumpScroll { get; set; }
 
         public bool AllowMultiselect { get; set; }
-
-        /// <summary>
-        /// The renderer of the rows; null until both DataBinding and TemplateFile are set.
-        /// </summary>
-        public TemplateRenderer Renderer
-        {
-            get { return renderer; }
-        }
 
         public void ClearHighlights()
         {
@@ -213,15 +199,6 @@ namespace CFControlsExtender.Listview
             if (renderer != null && ContentImage != null)
                 renderer.Refresh();
             base.Refresh();
-        }
-
-        /// <summary>
-        /// The index of the row at a point of the content; -1 when there is none.
-        /// </summary>
-        public int GetItemIndexAt(Point contentLocation)
-        {
-            Rectangle bounds;
-            return GetItemAt(contentLocation, out bounds);
         }
 
         protected override void OnPanelClick(ThrowScrollPanelMouseEventArgs e)
