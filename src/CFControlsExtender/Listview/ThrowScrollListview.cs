@@ -213,34 +213,6 @@ namespace CFControlsExtender.Listview
             SelectItem(index, GetLinkedItemArgs(index, itemBounds, e.RelativeLocation));
         }
 
-        protected override void OnKeyDown(KeyEventArgs e)
-        {
-            base.OnKeyDown(e);
-            if (!EnableKeyHandling || dataBinding == null)
-                return;
-
-            int index = highlightedItems.Count > 0 ? highlightedItems[0] : dataBinding.Position;
-            if (e.KeyCode == Keys.Up || e.KeyCode == Keys.Left)
-                index--;
-            else if (e.KeyCode == Keys.Down || e.KeyCode == Keys.Right)
-                index++;
-            else
-                return;
-
-            if (index >= 0 && index < dataBinding.Count)
-            {
-                SelectItem(index, null);
-                ScrollIntoView(index);
-            }
-        }
-
-        protected override bool IsInputKey(Keys keyData)
-        {
-            if (EnableKeyHandling && (keyData == Keys.Up || keyData == Keys.Down || keyData == Keys.Left || keyData == Keys.Right))
-                return true;
-            return base.IsInputKey(keyData);
-        }
-
         protected override void Dispose(bool disposing)
         {
             if (disposing && renderer != null)
@@ -253,14 +225,6 @@ namespace CFControlsExtender.Listview
 
         private void SelectItem(int index, LinkedItemArgs linkedItem)
         {
-            if (AllowMultiselect)
-            {
-                if (selectedItems.Contains(index))
-                    selectedItems.Remove(index);
-                else
-                    selectedItems.Add(index);
-            }
-
             clicking = true;
             try
             {
