@@ -56,6 +56,7 @@ namespace valleza.Plugins.Tests
             {
                 TemplateRenderer renderer = new TemplateRenderer(panel, ReadRows(), container);
                 renderer.DefaultImagesPath = TemplatesPath;
+                renderer.RenderContentImage();
                 List<object> numbers = new List<object>();
                 renderer.ItemRenderer.ReadDataSource += (sender, e) =>
                 {
@@ -91,6 +92,7 @@ namespace valleza.Plugins.Tests
             {
                 TemplateRenderer renderer = new TemplateRenderer(panel, ReadRows(), container);
                 renderer.ImageCache = new Dictionary<string, Image> { { CacheKeys._Default.ToString(), fallback } };
+                renderer.RenderContentImage();
                 List<Image> images = new List<Image>();
                 renderer.ItemRenderer.ReadDataSource += (sender, e) => { if (e.Value is Image) images.Add((Image)e.Value); };
 

@@ -109,8 +109,6 @@ namespace CFControlsExtender.ItemsBuilder
            this.bindingSource.ListChanged += this.OnDataSourceListChanged;
            this.bindingSource.DataError += OnDataError;
            this.bindingSource.BindingComplete += this.OnBindingComplete;
-
-           this.RenderContentImage();
        }
 
        /// <summary>
@@ -1024,7 +1022,7 @@ namespace CFControlsExtender.ItemsBuilder
        /// <summary>
        /// Renders the content image of the target control.
        /// </summary>
-       private void RenderContentImage()
+       internal void RenderContentImage()
        {
            var totalSize = this.GetVirtualSizeToRender();
 

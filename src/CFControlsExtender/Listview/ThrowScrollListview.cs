@@ -270,8 +270,8 @@ namespace CFControlsExtender.Listview
             renderer.SelectedItems = selectedItems;
             renderer.HighlightedItems = highlightedItems;
             renderer.CheckItemVisible += OnCheckItemVisible;
-            // The first chunk was rendered before the caches and marks were handed over.
-            renderer.Refresh();
+            // Rendered once the caches and marks are handed over.
+            renderer.RenderContentImage();
             Invalidate();
         }
 
