@@ -104,7 +104,8 @@ namespace CFControlsExtender.Listview
                 {
                     TemplateContainer container = new TemplateContainer();
                     container.ScaleRatio = ScaleRatio;
-                    container.Read(templateFile);
+                    // The plugin form holding the list gives the host's fonts; without one the fonts are built directly.
+                    container.Read(templateFile, "default", FindForm() as CFPlugin);
                     templateContainer = container;
                 }
                 CreateRenderer();
@@ -150,25 +151,11 @@ namespace CFControlsExtender.Listview
             get { return highlightedItems; }
         }
 
-        /// <summary>The rows drawn with the Selected group, toggled by clicks when AllowMultiselect is set.</summary>
-        public BindingList<int> SelectedItems
-        {
-            get { return selectedItems; }
-        }
-
         public bool AllowIndexer { get; set; }
 
         public bool AllowJumpScroll { get; set; }
 
         public bool AllowMultiselect { get; set; }
-
-        /// <summary>
-        /// The renderer of the rows; null until both DataBinding and TemplateFile are set.
-        /// </summary>
-        public TemplateRenderer Renderer
-        {
-            get { return renderer; }
-        }
 
         public void ClearHighlights()
         {
@@ -214,15 +201,6 @@ namespace CFControlsExtender.Listview
             base.Refresh();
         }
 
-        /// <summary>
-        /// The index of the row at a point of the content; -1 when there is none.
-        /// </summary>
-        public int GetItemIndexAt(Point contentLocation)
-        {
-            Rectangle bounds;
-            return GetItemAt(contentLocation, out bounds);
-        }
-
         protected override void OnPanelClick(ThrowScrollPanelMouseEventArgs e)
         {
             base.OnPanelClick(e);
@@ -233,34 +211,6 @@ namespace CFControlsExtender.Listview
                 return;
 
             SelectItem(index, GetLinkedItemArgs(index, itemBounds, e.RelativeLocation));
-        }
-
-        protected override void OnKeyDown(KeyEventArgs e)
-        {
-            base.OnKeyDown(e);
-            if (!EnableKeyHandling || dataBinding == null)
-                return;
-
-            int index = highlightedItems.Count > 0 ? highlightedItems[0] : dataBinding.Position;
-            if (e.KeyCode == Keys.Up || e.KeyCode == Keys.Left)
-                index--;
-            else if (e.KeyCode == Keys.Down || e.KeyCode == Keys.Right)
-                index++;
-            else
-                return;
-
-            if (index >= 0 && index < dataBinding.Count)
-            {
-                SelectItem(index, null);
-                ScrollIntoView(index);
-            }
-        }
-
-        protected override bool IsInputKey(Keys keyData)
-        {
-            if (EnableKeyHandling && (keyData == Keys.Up || keyData == Keys.Down || keyData == Keys.Left || keyData == Keys.Right))
-                return true;
-            return base.IsInputKey(keyData);
         }
 
         protected override void Dispose(bool disposing)
@@ -275,14 +225,6 @@ namespace CFControlsExtender.Listview
 
         private void SelectItem(int index, LinkedItemArgs linkedItem)
         {
-            if (AllowMultiselect)
-            {
-                if (selectedItems.Contains(index))
-                    selectedItems.Remove(index);
-                else
-                    selectedItems.Add(index);
-            }
-
             clicking = true;
             try
             {
@@ -328,8 +270,8 @@ namespace CFControlsExtender.Listview
             renderer.SelectedItems = selectedItems;
             renderer.HighlightedItems = highlightedItems;
             renderer.CheckItemVisible += OnCheckItemVisible;
-            // The first chunk was rendered before the caches and marks were handed over.
-            renderer.Refresh();
+            // Rendered once the caches and marks are handed over.
+            renderer.RenderContentImage();
             Invalidate();
         }
 
