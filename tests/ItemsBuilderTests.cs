@@ -17,13 +17,7 @@ namespace valleza.Plugins.Tests
         // tests/data/templates, found above the test assembly's folder.
         internal static string TemplatesPath
         {
-            get
-            {
-                DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-                while (!Directory.Exists(Path.Combine(dir.FullName, "data", "templates")))
-                    dir = dir.Parent;
-                return Path.Combine(dir.FullName, "data", "templates");
-            }
+            get { return Path.Combine(TestData.Dir(), "templates"); }
         }
 
         internal static BindingSource ReadRows()
