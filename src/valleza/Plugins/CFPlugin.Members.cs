@@ -45,46 +45,18 @@ namespace valleza.Plugins
         #region Control lookup by name
 
         // Names are stored upper-cased by the loaders, so lookups ignore case. -1 means not found.
-        public int CF_getButtonID(string name)
+        public int CF_getButtonID(string name) { return IndexOf(buttonArray, c => c.Name, name); }
+        public int CF_getLabelID(string name) { return IndexOf(labelArray, c => c.Name, name); }
+        public int CF_getPictureBoxID(string name) { return IndexOf(pictureboxArray, c => c.Name, name); }
+        public int CF_getGaugeID(string name) { return IndexOf(gaugeArray, c => c.Name, name); }
+        public int CF_getAdvancedListID(string name) { return IndexOf(advancedlistArray, c => c.Name, name); }
+        public int CF_getPositionIndicatorID(string name) { return IndexOf(positionindicatorArray, c => c.Name, name); }
+        public int CF_getPanelID(string name) { return IndexOf(panelArray, c => c.Name, name); }
+
+        private static int IndexOf<T>(T[] controls, Func<T, string> nameOf, string name)
         {
-            for (int i = 0; i < buttonArray.Length; i++)
-                if (string.Equals(buttonArray[i].Name, name, StringComparison.OrdinalIgnoreCase)) return i;
-            return -1;
-        }
-        public int CF_getLabelID(string name)
-        {
-            for (int i = 0; i < labelArray.Length; i++)
-                if (string.Equals(labelArray[i].Name, name, StringComparison.OrdinalIgnoreCase)) return i;
-            return -1;
-        }
-        public int CF_getPictureBoxID(string name)
-        {
-            for (int i = 0; i < pictureboxArray.Length; i++)
-                if (string.Equals(pictureboxArray[i].Name, name, StringComparison.OrdinalIgnoreCase)) return i;
-            return -1;
-        }
-        public int CF_getGaugeID(string name)
-        {
-            for (int i = 0; i < gaugeArray.Length; i++)
-                if (string.Equals(gaugeArray[i].Name, name, StringComparison.OrdinalIgnoreCase)) return i;
-            return -1;
-        }
-        public int CF_getAdvancedListID(string name)
-        {
-            for (int i = 0; i < advancedlistArray.Length; i++)
-                if (string.Equals(advancedlistArray[i].Name, name, StringComparison.OrdinalIgnoreCase)) return i;
-            return -1;
-        }
-        public int CF_getPositionIndicatorID(string name)
-        {
-            for (int i = 0; i < positionindicatorArray.Length; i++)
-                if (string.Equals(positionindicatorArray[i].Name, name, StringComparison.OrdinalIgnoreCase)) return i;
-            return -1;
-        }
-        public int CF_getPanelID(string name)
-        {
-            for (int i = 0; i < panelArray.Length; i++)
-                if (string.Equals(panelArray[i].Name, name, StringComparison.OrdinalIgnoreCase)) return i;
+            for (int i = 0; i < controls.Length; i++)
+                if (string.Equals(nameOf(controls[i]), name, StringComparison.OrdinalIgnoreCase)) return i;
             return -1;
         }
 
