@@ -201,6 +201,54 @@ namespace valleza.Plugins.Tests
             Assert.Equal("CF_Main_cmlCommand(CorePlugin.Prev, [], Click, -1)", host.Calls.Last());
         }
 
+        private string ErrorLog()
+        {
+            string log = Path.Combine(CFTools.AppDataPath, "error.log");
+            return File.Exists(log) ? File.ReadAllText(log) : "";
+        }
+
+        // PAGE2's Back (0;0;160;60, in the tab order) changes to the section INPUT.
+        [Fact]
+        public void ClickOrEnter_ThatChangesTheSection_EndsWithoutAnError()
+        {
+            plugin.InitSection("PAGE2");
+            plugin.Click(40, 30);
+            Assert.Equal("INPUT", plugin.getSection());
+
+            plugin.InitSection("PAGE2");
+            plugin.Key(Keys.Down);
+            plugin.Key(Keys.Return);
+            Assert.Equal("INPUT", plugin.getSection());
+            Assert.Equal("", ErrorLog());
+        }
+
+        [Fact]
+        public void Keyboard_SkipsADisabledButtonAndReachesItOnceEnabled()
+        {
+            plugin.InitSection("INPUT");
+            plugin.Key(Keys.Down);                      // PREV, then disabled
+            plugin.CF_setButtonEnableFlag("Prev", false);
+            plugin.Key(Keys.Down);
+            plugin.Key(Keys.Up);
+            Assert.Equal("NEXT", plugin.currButton.Name);
+            plugin.Key(Keys.Return);
+            Assert.Equal("CF_Main_cmlCommand(CorePlugin.Next, [], Click, -1)", host.Calls.Last());
+
+            plugin.CF_setButtonEnableFlag("Prev", true);
+            plugin.Key(Keys.Down);
+            Assert.Equal("PREV", plugin.currButton.Name);
+        }
+
+        [Fact]
+        public void Keyboard_AfterAClickThatChangesTheSection_StartsAtItsFirstEntry()
+        {
+            plugin.InitSection("PAGE2");
+            plugin.Key(Keys.Down);                      // BACK highlighted, then clicked
+            plugin.Click(40, 30);
+            plugin.Key(Keys.Down);
+            Assert.Equal("PREV", plugin.currButton.Name);
+        }
+
         // Up/Down step onto buttons and Left/Right onto sliders; Up/Down move a highlighted slider
         // when the step would land on a slider again (here the slider itself).
         private void SliderOnlyInTabOrder()

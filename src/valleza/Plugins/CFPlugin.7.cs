@@ -389,7 +389,8 @@ namespace valleza.Plugins
 
                         }
                         // The whole button is repainted after release so that the pressed look is
-                        // cleared.
+                        // cleared. An action that cleared the section has repainted it whole.
+                        if (currButton != null)
                         Invalidate(new Rectangle(currButton.Bounds.X,currButton.Bounds.Y,currButton.Bounds.Width,currButton.Bounds.Height));
                     }
                     catch (Exception E)

@@ -401,6 +401,8 @@ namespace valleza.Plugins
                                     }
 
                                     // Used to refresh button, otherwise, images remain same. 
+                                    // An action that cleared the section has repainted it whole.
+                                    if (currButton != null)
                                     this.Invalidate(currButton.Bounds);
                                }
 

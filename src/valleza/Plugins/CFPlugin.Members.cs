@@ -70,6 +70,10 @@ namespace valleza.Plugins
             if (id < 0) return;
             buttonArray[id].buttonEnabled = enabled;
             buttonArray[id].Draw = true;
+            // The keyboard order holds only enabled buttons; as after Tab's rebuild, the next
+            // arrow key starts at its first entry.
+            CF_updateButtonIndexes(true);
+            egoS105yRj = false;
             this.Invalidate(buttonArray[id].Bounds);
         }
 
@@ -311,6 +315,9 @@ namespace valleza.Plugins
             buttonIndexes = null;
             currButton = null;
             buttonSelected = false;
+            // The keyboard starts at the new section's first entry, also after a click (which
+            // cleared buttonSelected, so CF_moveButtonOff left the step flags).
+            egoS105yRj = es7SNIF122 = false;
             this.Invalidate();
         }
 
