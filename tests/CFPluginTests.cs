@@ -64,6 +64,20 @@ namespace valleza.Plugins.Tests
         }
 
         [Fact]
+        public void InitPlugin_WithOnlyANonEnglishLanguageFile_OpensItAndReadsItsConfig()
+        {
+            string languages = CFTools.CombinePath(startup, "Plugins", "CorePlugin", "Languages");
+            File.Move(CFTools.CombinePath(languages, "English.xml"), CFTools.CombinePath(languages, "Deutsch.xml"));
+            using (CorePlugin german = new CorePlugin())
+            {
+                german.CF_pluginInit();
+                Assert.Equal(CFTools.CombinePath(languages, "Deutsch.xml"), german.CF_params.pluginLanguageFile);
+                Assert.Equal("Core Plugin", german.CF_params.displayName);
+                Assert.Equal("Clean", german.Config.ReadField("/APPCONFIG/SKIN"));
+            }
+        }
+
+        [Fact]
         public void InitSection_BuildsTheSectionFromTheSkinAndASecondReplacesIt()
         {
             Assert.Equal(new[] { "PLAY", "VOLUME" }, Names(plugin.buttonArray, b => b.Name));

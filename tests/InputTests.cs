@@ -288,21 +288,42 @@ namespace valleza.Plugins.Tests
         }
 
         [Fact]
+        public void AutoHide_AResetWithThePointerOverThePluginRestartsItsTime()
+        {
+            plugin.InitSection("INPUT");                // autohide 300 ms
+            plugin.Visible = true;
+            Cursor.Position = new Point(plugin.Bounds.X + 300, plugin.Bounds.Y + 300);
+            Stopwatch watch = Stopwatch.StartNew();
+            RunTimersUntil(() => watch.ElapsedMilliseconds >= 200);
+            plugin.CF_resetAutoHideTimer();
+            RunTimersUntil(() => watch.ElapsedMilliseconds >= 400);
+            Assert.True(plugin.Visible);
+            Assert.True(RunTimersUntil(() => !plugin.Visible));
+        }
+
+        [Fact]
         public void Show_UpdatesTheCMLTextAndSendsTheControlSets()
         {
             host.CMLTexts["Media.Title"] = "Song";
-            plugin.eP5SVYg2Nc = true;
+            plugin.MainControlsCreate();
+            host.Calls.Clear();
             plugin.Visible = true;
             Assert.Equal("Song", plugin.labelArray[0].Text);
             Assert.Contains("CF_Main_mainControlsCreate(, [NOWPLAYING], False)", host.Calls);
             Assert.True(plugin.eC5SUipqO6.Enabled);
+
+            // Hidden: the host is asked to restore the main controls the plugin changed.
+            host.Calls.Clear();
+            plugin.Visible = false;
+            Assert.Contains("CF_Main_mainControlsCreate(, [RADIO], True)", host.Calls);
         }
 
         [Fact]
         public void Show_WithAModalOpen_StillRunsTheRestOfTheHandlerWithoutUser32()
         {
             host.VisibleModal = true;
-            plugin.eP5SVYg2Nc = true;
+            plugin.MainControlsCreate();
+            host.Calls.Clear();
             plugin.Visible = true;
             Assert.Contains("CF_Main_mainControlsCreate(, [NOWPLAYING], False)", host.Calls);
             Assert.True(plugin.eC5SUipqO6.Enabled);

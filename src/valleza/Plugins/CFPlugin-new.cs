@@ -291,7 +291,8 @@ namespace valleza.Plugins
                 if (Directory.Exists(_CF_LanguagePath))
                 {
                     // The language fallback order is the configured language, then English.xml,
-                    // then the first file found in the folder. That file's name is upper-cased.
+                    // then the first file found in the folder, opened as found; the language name
+                    // taken from it is upper-cased.
                     if (!File.Exists(CF_params.pluginLanguageFile))
                     {
                         _CF_LanguageFile = CF_params.pluginLanguagePath + Path.DirectorySeparatorChar + "English.xml";
@@ -303,7 +304,7 @@ namespace valleza.Plugins
                         foreach (FileInfo fi in rgFiles)
                         {
                             _CF_Plugin_Language = fi.Name.Replace(".xml", "").ToUpper();
-                            _CF_LanguageFile = _CF_LanguagePath + Path.DirectorySeparatorChar + _CF_Plugin_Language + ".xml";
+                            _CF_LanguageFile = fi.FullName;
                             // Only the first file is taken.
                             break;
                         }

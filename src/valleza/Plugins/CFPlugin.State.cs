@@ -184,7 +184,19 @@ namespace valleza.Plugins
         internal bool rebuildLabelsButtons;
         internal bool trackingmode;
         internal bool DynamicSecondaryImage;
-        internal int WindowUnderMouse;
+        /// <summary>
+        /// The window under the mouse pointer, 0 where there is none. Where user32 is missing
+        /// (Mono), this form's handle while the pointer is over it.
+        /// </summary>
+        internal int WindowUnderMouse
+        {
+            get
+            {
+                try { return Win32.WindowFromPoint(Control.MousePosition).ToInt32(); }
+                catch (DllNotFoundException) { } catch (EntryPointNotFoundException) { }
+                return Visible && Bounds.Contains(Control.MousePosition) ? Handle.ToInt32() : 0;
+            }
+        }
 
         // Auto-hide, focus and control sets.
         internal int edmSuCfT0d;

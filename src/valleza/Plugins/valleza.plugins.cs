@@ -830,6 +830,9 @@ namespace valleza.Plugins
 
             try
             {
+                // The plugin has changed the main controls: they are sent again on show and
+                // restored on hide (CFPlugin_VisibleChanged).
+                eP5SVYg2Nc = true;
                 if (controlSetHide != null && controlSetHide != "")
                 {
                     // Remove any MAIN controls.
