@@ -89,6 +89,23 @@ namespace valleza.Plugins.Tests
             Assert.True(label.Text.Length < first.Length);
         }
 
+        [Fact]
+        public void Label_SlidingWithoutADelay_ShowsItsTruncatedTextAgainAfterItsPass()
+        {
+            CFControls.CFLabel label = plugin.labelArray[0];
+            label.scroller = new CFControls.CFLabelScroller(plugin, label, false, 0);
+            plugin.Show();
+            string text = new string('W', 16);          // a little wider than the label
+            host.CMLTexts["Media.Title"] = text;
+
+            label.Text = text;
+            string truncated = label.Text;
+            Assert.EndsWith("...", truncated);
+            Assert.True(Pump(() => label.Text == text, 2000));   // slides, showing the whole text
+            Assert.True(Pump(() => label.Text == "", 10000));    // snaps back and blanks
+            Assert.True(Pump(() => label.Text == truncated, 1500));
+        }
+
         // ---- list view ----
 
         [Fact]

@@ -98,7 +98,8 @@ namespace valleza.Plugins
             /// <summary>
             /// Runs the slide mode: the label grows one pixel wider and moves one pixel left every
             /// 25 ms until it is 25 px wider than the text. It then snaps back to its saved bounds
-            /// and blanks for 500 ms.
+            /// and blanks for 500 ms, then shows the truncated text again; with a repeat delay it
+            /// slides again after that delay.
             /// </summary>
             private void slideTimer_Tick(object sender, EventArgs e)
             {
@@ -144,6 +145,12 @@ namespace valleza.Plugins
                         resetText = true;
                         timer.Interval = pauseSeconds * 1000;
                         scrolling = true;
+                        label.text = truncatedText;
+                        owner.Invalidate(new Rectangle(0, label.Bounds.Y, originalWidth + 10, label.Bounds.Height));
+                    }
+                    else if (label.doscroll && label.text == "")
+                    {
+                        // Without a repeat delay the truncated text comes back once, after the blank.
                         label.text = truncatedText;
                         owner.Invalidate(new Rectangle(0, label.Bounds.Y, originalWidth + 10, label.Bounds.Height));
                     }

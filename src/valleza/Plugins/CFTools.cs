@@ -196,7 +196,8 @@ namespace valleza.Plugins
             return File.Exists(art) ? ImageFromFile(art) : null;
         }
 
-        // Every attribute of that name in a media file's tag (e.g. "WM/Picture"), as Tag objects.
+        // The embedded pictures of a media file as Tag objects, for the attribute "WM/Picture" (the
+        // only one read); any other attribute gives an empty list.
         public static ArrayList WMGetAllAttrib(string file, string attribute)
         {
             return Tag.ReadAll(file, attribute);

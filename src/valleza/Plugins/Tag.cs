@@ -21,9 +21,9 @@ namespace valleza.Plugins
         }
 
         /// <summary>
-        /// Reads every attribute of the given name from a media file through TagLibSharp. "WM/Picture",
-        /// the one the list view asks for, gives the embedded pictures (ASF WM/Picture, ID3 APIC and
-        /// the like). Returns an empty list when the file has none.
+        /// Reads the picture attribute "WM/Picture", the one the list view asks for, from a media file
+        /// through TagLibSharp: the embedded pictures (ASF WM/Picture, ID3 APIC and the like). Any
+        /// other name, and a file with no pictures, give an empty list.
         /// </summary>
         public static ArrayList ReadAll(string file, string name)
         {
