@@ -177,9 +177,9 @@ namespace valleza.Plugins {
             }
             CFTools.writeLog("CFCAROUSEL", "AddButton", imgpath);
             try {
-                // A non-empty path to a missing file adds nothing; an empty path still reaches
-                // AddXamButton with an image that has no source and is not recorded in buttons.
-                if (imgpath != null && imgpath != ""&& !File.Exists(imgpath)) {
+                // An empty path or a path to a missing file adds nothing, before or after load, so
+                // buttons and buttonImages stay in step with the panel's children.
+                if (imgpath == "" || !File.Exists(imgpath)) {
                     return ;
                 }
                 System.Windows.Controls.Image button = new System.Windows.Controls.Image();
@@ -256,7 +256,7 @@ namespace valleza.Plugins {
                     try {
                         cpi = this.carouselPanel.ChildElements[idx] as Infragistics.Windows.Controls.CarouselPanelItem;
                         imgpath = (string)buttonImages[idx];
-                        if(!pluginOwner.CF3_getCMLCommandEnabled(((System.Windows.Controls.Image)cpi.Content).Tag.ToString())) {
+                        if(!pluginOwner.CF3_getCMLCommandEnabled(Convert.ToString(((System.Windows.Controls.Image)cpi.Content).Tag))) {
                             imgpath = (string)buttonImages[idx];
                             // A disabled image is looked up as name_disabled.ext first, then
                             // name.disabled.ext, and the plain image is used when neither file
@@ -288,7 +288,7 @@ namespace valleza.Plugins {
                     }
                     try {
                         cpi = this.carouselPanel.ChildElements[idx] as Infragistics.Windows.Controls.CarouselPanelItem;
-                        if(!pluginOwner.CF3_getCMLCommandEnabled(((System.Windows.Controls.Image)cpi.Content).Tag.ToString())) {
+                        if(!pluginOwner.CF3_getCMLCommandEnabled(Convert.ToString(((System.Windows.Controls.Image)cpi.Content).Tag))) {
                             imgpath = (string)buttonImages[idx];
                             imgpath = imgpath.Insert(imgpath.LastIndexOf('.'), "_disabled");
                             if(!File.Exists(imgpath)) {
@@ -311,7 +311,7 @@ namespace valleza.Plugins {
                     try {
                         cpi = this.carouselPanel.ChildElements[idx] as Infragistics.Windows.Controls.CarouselPanelItem;
                         imgpath = (string)buttonImages[idx];
-                        if(!pluginOwner.CF3_getCMLCommandEnabled(((System.Windows.Controls.Image)cpi.Content).Tag.ToString())) {
+                        if(!pluginOwner.CF3_getCMLCommandEnabled(Convert.ToString(((System.Windows.Controls.Image)cpi.Content).Tag))) {
                             imgpath = imgpath.Insert(imgpath.LastIndexOf('.'), "_disabled");
                             if(!File.Exists(imgpath)) {
                                 imgpath = imgpath.Replace("_disabled", ".disabled");
@@ -378,7 +378,7 @@ namespace valleza.Plugins {
                         cpi = this.carouselPanel.ChildElements[i] as Infragistics.Windows.Controls.CarouselPanelItem;
                         // Commands are matched case-insensitively and only the first matching item
                         // is changed.
-                        if(((System.Windows.Controls.Image)cpi.Content).Tag.ToString().ToLower() == cmlcommand.ToLower()) {
+                        if(Convert.ToString(((System.Windows.Controls.Image)cpi.Content).Tag).ToLower() == cmlcommand.ToLower()) {
                             idx = i;
                             break;
                         }
@@ -414,7 +414,7 @@ namespace valleza.Plugins {
                         // buttonImages is indexed by child position, so it must stay in the same
                         // order and length as ChildElements.
                         imgpath = (string)buttonImages[i];
-                        if(!pluginOwner.CF3_getCMLCommandEnabled(((System.Windows.Controls.Image)cpi.Content).Tag.ToString())) {
+                        if(!pluginOwner.CF3_getCMLCommandEnabled(Convert.ToString(((System.Windows.Controls.Image)cpi.Content).Tag))) {
                             imgpath = imgpath.Insert(imgpath.LastIndexOf('.'), "_disabled");
                             if(!File.Exists(imgpath)) {
                                 imgpath = imgpath.Replace("_disabled", ".disabled");
@@ -445,9 +445,11 @@ namespace valleza.Plugins {
             if((object)carouselPanel == null || this.carouselPanel.ChildElements == null){
                 return ;
             }
-            // Mouse handlers are attached each time a button is added, so a button re-added by
-            // OnCarouselLoaded gets its handlers again.
+            // Removing before adding keeps a button re-added by OnCarouselLoaded to one handler
+            // of each kind.
             ButtonCount++;
+            button.MouseDown -= new System.Windows.Input.MouseButtonEventHandler(OnButtonMouseDown);
+            button.MouseUp -= new System.Windows.Input.MouseButtonEventHandler(OnButtonMouseUp);
             button.MouseDown += new System.Windows.Input.MouseButtonEventHandler(OnButtonMouseDown);
             button.MouseUp += new System.Windows.Input.MouseButtonEventHandler(OnButtonMouseUp);
             int idx = carouselPanel.ChildElements.Add(button);
@@ -576,19 +578,24 @@ namespace valleza.Plugins {
         
         private void OnPreviewKeyUp(object sender, KeyEventArgs e) {
             CFTools.writeLog("CAROUSEL", "OnPreviewKeyUp", "", CFTools.DebugLevel.TWO);
-            if(e.Key == Key.Return || e.Key == Key.Return) {
-                // Enter acts on the centred button, indexed one-based by CurrentButton; the
-                // key-down handler sends the down event and key-up the up event.
-                Image imgBtn = (Image)buttons[this.CurrentButton - 1];
-                if(imgBtn.Tag != null && (string)imgBtn.Tag != "") {
-                    this.CMLAction = (string)imgBtn.Tag;
+            try {
+                if(e.Key == Key.Return || e.Key == Key.Return) {
+                    // Enter acts on the centred button, indexed one-based by CurrentButton; the
+                    // key-down handler sends the down event and key-up the up event.
+                    Image imgBtn = (Image)buttons[this.CurrentButton - 1];
+                    if(imgBtn.Tag != null && (string)imgBtn.Tag != "") {
+                        this.CMLAction = (string)imgBtn.Tag;
+                    }
+                    else {
+                        this.CMLAction = defaultCMLAction;
+                    }
+                    System.Windows.Forms.MouseEventArgs args = new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 0, this.Bounds.X + 1, this.Bounds.Y + 1, 0);
+                    this.pluginOwner.OnCarouselMouseUp(sender, args);
+                    e.Handled = true;
                 }
-                else {
-                    this.CMLAction = defaultCMLAction;
-                }
-                System.Windows.Forms.MouseEventArgs args = new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 0, this.Bounds.X + 1, this.Bounds.Y + 1, 0);
-                this.pluginOwner.OnCarouselMouseUp(sender, args);
-                e.Handled = true;
+            }
+            catch (Exception ex) {
+                CFTools.writeError(ex.Message, ex.StackTrace);
             }
         }
         
