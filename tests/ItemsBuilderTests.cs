@@ -104,6 +104,36 @@ namespace valleza.Plugins.Tests
         }
 
         [Fact]
+        public void TemplateRenderer_TakesAnImageFieldWithoutPatternAsTheFileName()
+        {
+            XmlDocument document = new XmlDocument();
+            document.Load(Path.Combine(TemplatesPath, "list.xml"));
+            foreach (XmlElement item in document.SelectNodes("//ITEM[@id='icon']"))
+                item.SetAttribute("dataSource", "icon");
+            TemplateContainer container = new TemplateContainer();
+            container.Read(document, "default", null);
+            BindingSource rows = ReadRows();
+            ((DataRowView)rows[0]).Row["icon"] = "star.png";
+            using (ThrowScrollPanel panel = new ThrowScrollPanel())
+            using (Bitmap fallback = new Bitmap(4, 4))
+            {
+                TemplateRenderer renderer = new TemplateRenderer(panel, rows, container);
+                renderer.DefaultImagesPath = TemplatesPath;
+                renderer.ImageCache = new Dictionary<string, Image> { { CacheKeys._Default.ToString(), fallback } };
+                renderer.RenderContentImage();
+                List<object> images = new List<object>();
+                renderer.ItemRenderer.ReadDataSource += (sender, e) => { if (e.DataSource == "icon") images.Add(e.Value); };
+                renderer.Render(0).Dispose();
+
+                // Row 1 names star.png; "star" of the other rows names no file, so they get the fallback.
+                Assert.Equal(6, images.Count);
+                Assert.IsType<Bitmap>(images[0]);
+                Assert.NotSame(fallback, images[0]);
+                Assert.Same(fallback, images[1]);
+            }
+        }
+
+        [Fact]
         public void TemplateContainer_ScalesSizesAndFonts()
         {
             TemplateContainer container = new TemplateContainer();

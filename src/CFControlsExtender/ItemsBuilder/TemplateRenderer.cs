@@ -1123,6 +1123,7 @@ namespace CFControlsExtender.ItemsBuilder
                        {
                            // looks like a filename (image)
                            var basePath = Path.GetDirectoryName(rv[dataSource].ToString());
+                           pattern = pattern ?? this.FieldStringDelimiter; // without pattern the value is the filename
                            if (pattern.Trim().ToUpper() == "ALBUMART")
                            {
                                // loads albumart , if pattern is = ALBUMART
