@@ -569,6 +569,7 @@ namespace CFControlsExtender.ItemsBuilder
                    if (headerImage != null)
                    {
                        chunkGraphics.DrawImage(headerImage, x, y);
+                       headerImage.Dispose();
 
                        if (isVertical)
                        {
@@ -719,6 +720,7 @@ namespace CFControlsExtender.ItemsBuilder
                        if (footerImage != null)
                        {
                            chunkGraphics.DrawImage(footerImage, x, y);
+                           footerImage.Dispose();
                        }
                    }
                }
