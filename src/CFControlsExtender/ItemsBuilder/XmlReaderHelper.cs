@@ -314,8 +314,8 @@ namespace CFControlsExtender.ItemsBuilder
             x = (int)(x * scaleRatio.X);
             y = (int)(y * scaleRatio.Y);
 
-            // A nonzero value that scales down below one pixel would become 0, so it is kept at 1,
-            // e.g. 1 * 0.5 stays 1.
+            // A value that is 0 here (zero, unparsable, or nonzero but scaled below one pixel) is kept
+            // at 1, e.g. 1 * 0.5 stays 1: the renderer divides by group sizes.
             if (x == 0)
                 x = 1;
             if (y == 0)
