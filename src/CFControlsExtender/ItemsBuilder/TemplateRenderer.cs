@@ -569,6 +569,7 @@ namespace CFControlsExtender.ItemsBuilder
                    if (headerImage != null)
                    {
                        chunkGraphics.DrawImage(headerImage, x, y);
+                       headerImage.Dispose();
 
                        if (isVertical)
                        {
@@ -719,6 +720,7 @@ namespace CFControlsExtender.ItemsBuilder
                        if (footerImage != null)
                        {
                            chunkGraphics.DrawImage(footerImage, x, y);
+                           footerImage.Dispose();
                        }
                    }
                }
@@ -1123,6 +1125,7 @@ namespace CFControlsExtender.ItemsBuilder
                        {
                            // looks like a filename (image)
                            var basePath = Path.GetDirectoryName(rv[dataSource].ToString());
+                           pattern = pattern ?? this.FieldStringDelimiter; // without pattern the value is the filename
                            if (pattern.Trim().ToUpper() == "ALBUMART")
                            {
                                // loads albumart , if pattern is = ALBUMART
