@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using valleza.Plugins;
 using Xunit;
 
@@ -80,6 +82,23 @@ namespace valleza.Plugins.Tests
             Assert.True(SkinReader.DialogExists("volume", null));
             Assert.True(SkinReader.SectionExists("Main", null));
             Assert.False(SkinReader.SectionExists("Other", null));
+        }
+
+        [Fact]
+        public void GetControls_ReadsDottedDecimalsUnderACommaCulture()
+        {
+            CultureInfo old = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var title = SkinReader.GetControls("DECIMALS", null, new SkinReader(Path.Combine(startup, "issue23")))[0];
+                Assert.Equal(1.5f, title.AutoSizeMin);
+                Assert.Equal(0.5, title.Icon.SizeRatio);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = old;
+            }
         }
 
         [Fact]

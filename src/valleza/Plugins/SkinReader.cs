@@ -1013,7 +1013,7 @@ namespace valleza.Plugins
                         {
                             try
                             {
-                                controlInfo.AutoSizeMin = float.Parse(value);
+                                controlInfo.AutoSizeMin = float.Parse(value, CultureInfo.InvariantCulture);
                             }
                             catch { }
                         }
@@ -1094,7 +1094,7 @@ namespace valleza.Plugins
                         {
                             try
                             {
-                                controlInfo.Icon.SizeRatio = double.Parse(value);
+                                controlInfo.Icon.SizeRatio = double.Parse(value, CultureInfo.InvariantCulture);
                             }
                             catch { }
                         }
