@@ -18,7 +18,7 @@ namespace valleza.Plugins
       {
         // Keys are upper-cased, so look them up in upper case. Names differing only by case make
         // Add throw.
-        Attributes.Add(aNode.Name.ToUpper(), aNode.InnerText);
+        Attributes.Add(aNode.Name.ToUpperInvariant(), aNode.InnerText);
       }
     }
   }
