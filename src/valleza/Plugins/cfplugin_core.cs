@@ -185,9 +185,9 @@ namespace valleza.Plugins
 				// StreamWriter below then overwrites.
 				FileStream newfile = new FileStream(configpath, FileMode.Create, FileAccess.Write, FileShare.Write);
 				newfile.Close();
-				// The default config is written as ASCII, so characters outside ASCII in the
-				// plugin's default text become '?'.
-				StreamWriter configfile = new StreamWriter(configpath, false, System.Text.Encoding.ASCII);
+				// The default config is written as UTF-8, so characters outside ASCII in the
+				// plugin's default text are kept.
+				StreamWriter configfile = new StreamWriter(configpath, false, System.Text.Encoding.UTF8);
 				configfile.Write(ownerplugin.CF_pluginDefaultConfig());
 				configfile.Close();
 			}
