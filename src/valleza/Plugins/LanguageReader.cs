@@ -69,8 +69,9 @@ namespace valleza.Plugins
 			{
 				this._configxml.Save(_configpath);
 			}
-			catch
+			catch (Exception ex)
 			{
+				CFTools.writeError(ex.Message, ex.StackTrace);
 			}
 		}
 		public void Reload()
@@ -79,8 +80,9 @@ namespace valleza.Plugins
 			{
 				this._configxml.Load(_configpath);
 			}
-			catch
+			catch (Exception ex)
 			{
+				CFTools.writeError(ex.Message, ex.StackTrace);
 			}
 		}
 
