@@ -151,12 +151,12 @@ namespace valleza.Plugins
 		{
 			try
 			{
-				// Save failures are swallowed, so callers cannot tell whether the file was
-				// written.
+				// Save failures are logged, not thrown, as the constructor's are.
 				this._configxml.Save(_configpath);
 			}
-			catch
+			catch(Exception ex)
 			{
+				CFTools.writeError(ex.Message,ex.StackTrace);
 			}
 		}
 		public void Reload()
@@ -165,8 +165,9 @@ namespace valleza.Plugins
 			{
 				this._configxml.Load(_configpath);
 			}
-			catch
+			catch(Exception ex)
 			{
+				CFTools.writeError(ex.Message,ex.StackTrace);
 			}
 		}
 
