@@ -151,12 +151,12 @@ namespace valleza.Plugins
 		{
 			try
 			{
-				// Save failures are swallowed, so callers cannot tell whether the file was
-				// written.
+				// Save failures are logged, not thrown, as the constructor's are.
 				this._configxml.Save(_configpath);
 			}
-			catch
+			catch(Exception ex)
 			{
+				CFTools.writeError(ex.Message,ex.StackTrace);
 			}
 		}
 		public void Reload()
@@ -165,8 +165,9 @@ namespace valleza.Plugins
 			{
 				this._configxml.Load(_configpath);
 			}
-			catch
+			catch(Exception ex)
 			{
+				CFTools.writeError(ex.Message,ex.StackTrace);
 			}
 		}
 
@@ -185,9 +186,9 @@ namespace valleza.Plugins
 				// StreamWriter below then overwrites.
 				FileStream newfile = new FileStream(configpath, FileMode.Create, FileAccess.Write, FileShare.Write);
 				newfile.Close();
-				// The default config is written as ASCII, so characters outside ASCII in the
-				// plugin's default text become '?'.
-				StreamWriter configfile = new StreamWriter(configpath, false, System.Text.Encoding.ASCII);
+				// The default config is written as UTF-8, so characters outside ASCII in the
+				// plugin's default text are kept.
+				StreamWriter configfile = new StreamWriter(configpath, false, System.Text.Encoding.UTF8);
 				configfile.Write(ownerplugin.CF_pluginDefaultConfig());
 				configfile.Close();
 			}
