@@ -50,7 +50,7 @@ namespace valleza.Plugins
             XmlNodeList xmlNodeList = node.SelectNodes("@*");
             foreach (XmlNode xmlNode in xmlNodeList)
             {
-                Attributes.Add(xmlNode.Name.ToUpper(), xmlNode.InnerText);
+                Attributes.Add(xmlNode.Name.ToUpperInvariant(), xmlNode.InnerText);
             }
         }
     }
@@ -73,7 +73,7 @@ namespace valleza.Plugins
             Dialogs = new Dictionary<string, SkinSection>();
             foreach (XmlNode xmlNode in rootNode.SelectNodes("@*"))
             {
-                Attributes.Add(xmlNode.Name.ToUpper(), xmlNode.InnerText);
+                Attributes.Add(xmlNode.Name.ToUpperInvariant(), xmlNode.InnerText);
             }
             LoadFontClasses(rootNode);
             LoadImages(rootNode);
