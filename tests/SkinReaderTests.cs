@@ -91,7 +91,7 @@ namespace valleza.Plugins.Tests
             Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
             try
             {
-                var title = SkinReader.GetControls("DECIMALS", null, new SkinReader(Path.Combine(startup, "issue23")))[0];
+                var title = SkinReader.GetControls("DECIMALS", null, new SkinReader(Path.Combine(startup, "DecimalsSkin")))[0];
                 Assert.Equal(1.5f, title.AutoSizeMin);
                 Assert.Equal(0.5, title.Icon.SizeRatio);
             }
