@@ -170,6 +170,23 @@ namespace valleza.Plugins.Tests
             Assert.Equal(0, list.backCount());
         }
 
+        [Fact]
+        public void ListView_AHighlightLongerThanTheSelectedText_StillDrawsTheRowsBelow()
+        {
+            CFControls.CFListView list = SongList(Item("Ab"), Item("Cd"));
+            list.SelectHighlightText = "Abc";
+            list.SelectedIndex = 0;
+            using (Bitmap b = new Bitmap(list.Width, list.Height))
+            using (Graphics g = Graphics.FromImage(b))
+            {
+                list.RenderPaint(new Rectangle(0, 0, list.Width, list.Height), g, true);
+                // "Cd" on the transparent second row, below the selection bar.
+                bool drawn = false;
+                for (int x = 0; x < 80; x++) for (int y = list.RowSize + 2; y < 2 * list.RowSize; y++) drawn |= b.GetPixel(x, y).A > 200;
+                Assert.True(drawn);
+            }
+        }
+
         private Color ArtOf(CFControls.CFListView list)
         {
             list.ArtBrowse = true;

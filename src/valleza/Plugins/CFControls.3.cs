@@ -757,17 +757,18 @@ namespace valleza.Plugins
                                             highLiteFont = ((CFPlugin)(object)(this.Parent)).CF_getFont(highLiteFont.Name, highLiteFont.Size, highLiteFont.Style);
                                         }
 
-                                        // The prefix keeps, in upper case, each highlight
-                                        // character that matches the item text at the same
-                                        // position, ignoring case and surrounding space. Item text
-                                        // shorter than SelectHighlightText throws here, and the
-                                        // outer catch ends the paint.
-                                        for (int iHL = 0; iHL < SelectHighlightText.Length; iHL++)
+                                        // The prefix keeps, in upper case, the leading highlight
+                                        // characters that match the item text at the same
+                                        // position, ignoring case and surrounding space. It ends
+                                        // at the first mismatch or at the end of the item text, so
+                                        // the rest of the text starts right after it.
+                                        for (int iHL = 0; iHL < SelectHighlightText.Length && iHL < itemText.Length; iHL++)
                                         {
                                             if (SelectHighlightText[iHL].ToString().Trim().ToUpper() == itemText[iHL].ToString().Trim().ToUpper())
                                             {
                                                 mytext += SelectHighlightText[iHL].ToString().ToUpper();
                                             }
+                                            else break;
                                         }
 
                                         Size HLSize = CFTools.MeasureString(dstGr, mytext, highLiteFont);
