@@ -527,15 +527,25 @@ namespace valleza.Plugins
                                         try
                                         {
                                             RotatePicture = false;
+                                            // An image read from a stream needs that stream when it
+                                            // is saved; the thumbnail's stream is closed, so its
+                                            // copy is turned and saved. The thumbnail is hidden,
+                                            // and a hidden file cannot be overwritten, so it is
+                                            // unhidden for the save and hidden again after it.
+                                            CFImage = new Bitmap(CFImage);
                                             CFImage.RotateFlip(RotateFlipType.Rotate90FlipNone);
+                                            File.SetAttributes(strItem, FileAttributes.Normal);
                                             CFImage.Save(strItem);
+                                            File.SetAttributes(strItem, FileAttributes.Hidden);
 
-                                            FileStream fs1;
-                                            fs1 = new FileStream(((CFListViewItem)items[i]).Value, FileMode.Open, FileAccess.Read);
+                                            // The original is read into memory, so its stream stays
+                                            // open until it is saved over its own file.
+                                            MemoryStream fs1;
+                                            fs1 = new MemoryStream(File.ReadAllBytes(((CFListViewItem)items[i]).Value));
                                             Image CFImage2 = Image.FromStream(fs1);
-                                            fs1.Close();
                                             CFImage2.RotateFlip(RotateFlipType.Rotate90FlipNone);
                                             CFImage2.Save(((CFListViewItem)items[i]).Value);
+                                            fs1.Close();
                                         }
                                         catch (Exception ex)
                                         {
