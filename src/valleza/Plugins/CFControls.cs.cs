@@ -44,11 +44,12 @@ namespace valleza.Plugins
 				public void AddPoint(System.Drawing.Point point, bool reset)
 				{
 					if (reset) eYG4RsDpq = 0;
-					emskX8tL9[eYG4RsDpq] = point.X;
-					eXndkocAu[eYG4RsDpq] = point.Y;
-					// The write position wraps modulo ex9VqVZej, so a stroke longer than maxPoints
-					// overwrites its start and the count restarts from zero.
-					eYG4RsDpq = (eYG4RsDpq + 1) % ex9VqVZej;
+					// A stroke longer than maxPoints keeps its start; each further point replaces
+					// the last one, so the stroke still ends where the pen is.
+					int at = System.Math.Min(eYG4RsDpq, ex9VqVZej - 1);
+					emskX8tL9[at] = point.X;
+					eXndkocAu[at] = point.Y;
+					eYG4RsDpq = at + 1;
 				}
 
 				protected void Normalize(int[] xs, int[] ys, int count, float[] outX, float[] outY)
@@ -212,7 +213,8 @@ namespace valleza.Plugins
 
 						Match();
 						int other = IndexOfClosestOther(ef25E3b2t, t);
-						if (ef25E3b2t[other] < min) { min = ef25E3b2t[other]; first = t; second = other; }
+						// With nothing under the limit, other is 0, which for template 0 is itself.
+						if (other != t && ef25E3b2t[other] < min) { min = ef25E3b2t[other]; first = t; second = other; }
 					}
 					// The result reads as "first(name) - second(name) = distance" for the closest
 					// template pair found.

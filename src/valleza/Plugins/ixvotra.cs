@@ -84,11 +84,13 @@ namespace valleza.Plugins
         }
 
         /// <summary>
-        /// Releases the capture bitmap whether or not disposing is true.
+        /// Releases the capture bitmap whether or not disposing is true, and the stroke brush
+        /// when disposing.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
             if (BackBits != null) BackBits.Dispose();
+            if (disposing) GestureBrush.Dispose();
 
             base.Dispose(disposing);
         }
