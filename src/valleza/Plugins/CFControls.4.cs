@@ -67,7 +67,7 @@ namespace valleza.Plugins
                     }
 
                     // Subtract to prevent last line from being cut off
-                    if (eBu0b0veK > 1 && nLHeight % eC9l7UOms < eC9l7UOms - 2)
+                    if (eC9l7UOms > 0 && eBu0b0veK > 1 && nLHeight % eC9l7UOms < eC9l7UOms - 2)
                         eBu0b0veK--;
 
                     // Calculate scroller

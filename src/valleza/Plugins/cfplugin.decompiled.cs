@@ -694,7 +694,7 @@ namespace valleza.Plugins
 					{
 						if (e0CGtMyb5)
 						{
-							esxYhlhOx8 = eMmfAxxli.Y;
+							esxYhlhOx8 = e.Y;
 							int threshold = ecHYnhc6Lp;
 							// A positive delta means the finger moved up, so the view advances.
 							// When the threshold is passed, the anchor eMmfAxxli is moved to the
