@@ -193,8 +193,9 @@ namespace valleza.Plugins
             }
         }
 
-        // Adds the given rectangle to the graphics path and builds a region from that path.
-        public class CFListRegion
+        // Adds the given rectangle to the graphics path and builds a region from that path; the
+        // caller disposes it, which releases the region.
+        public class CFListRegion : IDisposable
         {
             private Region m_rgRegion = null;
 
@@ -206,6 +207,11 @@ namespace valleza.Plugins
                 pi_oGP.AddRectangle(pi_oBaseRect);
 
                 this.m_rgRegion = new Region(pi_oGP);
+            }
+
+            public void Dispose()
+            {
+                m_rgRegion.Dispose();
             }
 
         }
@@ -251,6 +257,7 @@ namespace valleza.Plugins
 
                         drawingArea.FillPath(brush, graphicsPath);
                         brush.Dispose();
+                        cfregion.Dispose();
                         graphicsPath.Dispose();
                     }
                 }

@@ -142,11 +142,9 @@ namespace valleza.Plugins
 
                                         if (pMod > 1)
                                         {
-                                            // For rows after the first, the bar height becomes
-                                            // (cell height minus margin) times (pMod - 1) plus the
-                                            // margin. tTop moves down one DisplayRect.Height per
-                                            // earlier row.
-                                            tDRHeight = (tDRHeight * (pMod - 1)) + (int)(noImageScaleWidth * scaleHeight);
+                                            // For rows after the first, tTop moves down one
+                                            // DisplayRect.Height per earlier row; the bar keeps the
+                                            // cell height minus margin in every row.
                                             tTop = tTop + (DisplayRect.Height * (pMod - 1));
                                         }
 
@@ -162,7 +160,7 @@ namespace valleza.Plugins
                                         // starts at the cell's corner.
                                         lBr = new LinearGradientBrush(new Rectangle(tLeft - (int)(20d * scaleWidth), tTop - (int)(15 * scaleHeight), DisplayRect.Width - (int)(noImageScaleWidth * scaleWidth), tDRHeight), c1, c2, 180, false);
 
-                                        new CFListRegion(new Rectangle(tLeft - (int)(20d * scaleWidth), tTop - (int)(15 * scaleHeight), DisplayRect.Width - (int)(noImageScaleWidth * scaleWidth), tDRHeight), ref path);
+                                        new CFListRegion(new Rectangle(tLeft - (int)(20d * scaleWidth), tTop - (int)(15 * scaleHeight), DisplayRect.Width - (int)(noImageScaleWidth * scaleWidth), tDRHeight), ref path).Dispose();
 
                                         dstGr.FillPath(lBr, path);
                                     }
@@ -170,7 +168,7 @@ namespace valleza.Plugins
                                     {
                                         lBr = new LinearGradientBrush(HLBar, c1, c2, 180, false);
 
-                                        new CFListRegion(HLBar, ref path);
+                                        new CFListRegion(HLBar, ref path).Dispose();
 
                                         dstGr.FillPath(lBr, path);
                                     }
@@ -254,6 +252,8 @@ namespace valleza.Plugins
                                                     // and a 300x200 thumbnail.
                                                     Bitmap sFile = new Bitmap(fullimg, 300, (int)(300 / sWidth));
                                                     sFile.Save(Path.GetDirectoryName(((CFListViewItem)items[i]).Value) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(((CFListViewItem)items[i]).Value) + ".thmb");
+                                                    sFile.Dispose();
+                                                    fullimg.Dispose();
                                                     
                                                     strItem = Path.GetDirectoryName(((CFListViewItem)items[i]).Value) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(((CFListViewItem)items[i]).Value) + ".thmb";
                                                     FileStream fs1;
@@ -355,6 +355,7 @@ namespace valleza.Plugins
                                                     // Painting blocks here until FFmpeg exits, so each
                                                     // new video tile stalls the UI for one grab.
                                                     ffmpeg.WaitForExit();
+                                                    ffmpeg.Dispose();
 
                                                     // The grabbed frame is hidden like the picture
                                                     // thumbnails. If FFmpeg wrote nothing, this throws
@@ -614,12 +615,17 @@ namespace valleza.Plugins
                                         Graphics g2 = Graphics.FromImage(b2);
                                         g2.DrawImage(CFImage, new Rectangle(0, 0, b2.Width, b2.Height), 0, 0, b2.Width, b2.Height, GraphicsUnit.Pixel, iAttrib);
                                         g2.Dispose();
+                                        iAttrib.Dispose();
+                                        CFImage.Dispose();
                                         CFImage = b2;
                                     }
                                     if (CFImage != null)
                                     {
                                         ImageAttributes imageAttributes = new ImageAttributes();
                                         dstGr.DrawImage(CFImage, new Rectangle(tLeft, tTop, origW, origH), 0, 0, CFImage.Width, CFImage.Height, GraphicsUnit.Pixel, imageAttributes);
+                                        // Each paint reads the art anew, so this tile's image is released.
+                                        imageAttributes.Dispose();
+                                        CFImage.Dispose();
                                     }
                                 }
 
@@ -829,6 +835,7 @@ namespace valleza.Plugins
                             Size size2 = Size;
                             Rectangle destRect2 = new Rectangle(0, 0, size2.Width, size2.Height);
 
+                            strf.Dispose();
                             strf = new StringFormat(StringFormatFlags.FitBlackBox | StringFormatFlags.NoWrap);
                             float fontsize;
                             // The font size is 75% of the control's smaller side, so one character
@@ -842,6 +849,7 @@ namespace valleza.Plugins
                             {
                                 // With a CFPlugin parent, its font of the control's face and style
                                 // is used at the overlay size.
+                                font2.Dispose();
                                 font2 = ((CFPlugin)(object)(this.Parent)).CF_getFont(Font.Name, fontsize, Font.Style);
                             }
 
@@ -865,6 +873,7 @@ namespace valleza.Plugins
                             Invalidate();
                         }
                     }
+                    path.Dispose();
                 }
                 catch (Exception ex)
                 {
