@@ -142,11 +142,9 @@ namespace valleza.Plugins
 
                                         if (pMod > 1)
                                         {
-                                            // For rows after the first, the bar height becomes
-                                            // (cell height minus margin) times (pMod - 1) plus the
-                                            // margin. tTop moves down one DisplayRect.Height per
-                                            // earlier row.
-                                            tDRHeight = (tDRHeight * (pMod - 1)) + (int)(noImageScaleWidth * scaleHeight);
+                                            // For rows after the first, tTop moves down one
+                                            // DisplayRect.Height per earlier row; the bar keeps the
+                                            // cell height minus margin in every row.
                                             tTop = tTop + (DisplayRect.Height * (pMod - 1));
                                         }
 
@@ -162,7 +160,7 @@ namespace valleza.Plugins
                                         // starts at the cell's corner.
                                         lBr = new LinearGradientBrush(new Rectangle(tLeft - (int)(20d * scaleWidth), tTop - (int)(15 * scaleHeight), DisplayRect.Width - (int)(noImageScaleWidth * scaleWidth), tDRHeight), c1, c2, 180, false);
 
-                                        new CFListRegion(new Rectangle(tLeft - (int)(20d * scaleWidth), tTop - (int)(15 * scaleHeight), DisplayRect.Width - (int)(noImageScaleWidth * scaleWidth), tDRHeight), ref path);
+                                        new CFListRegion(new Rectangle(tLeft - (int)(20d * scaleWidth), tTop - (int)(15 * scaleHeight), DisplayRect.Width - (int)(noImageScaleWidth * scaleWidth), tDRHeight), ref path).Dispose();
 
                                         dstGr.FillPath(lBr, path);
                                     }
@@ -170,7 +168,7 @@ namespace valleza.Plugins
                                     {
                                         lBr = new LinearGradientBrush(HLBar, c1, c2, 180, false);
 
-                                        new CFListRegion(HLBar, ref path);
+                                        new CFListRegion(HLBar, ref path).Dispose();
 
                                         dstGr.FillPath(lBr, path);
                                     }
@@ -254,6 +252,8 @@ namespace valleza.Plugins
                                                     // and a 300x200 thumbnail.
                                                     Bitmap sFile = new Bitmap(fullimg, 300, (int)(300 / sWidth));
                                                     sFile.Save(Path.GetDirectoryName(((CFListViewItem)items[i]).Value) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(((CFListViewItem)items[i]).Value) + ".thmb");
+                                                    sFile.Dispose();
+                                                    fullimg.Dispose();
                                                     
                                                     strItem = Path.GetDirectoryName(((CFListViewItem)items[i]).Value) + Path.DirectorySeparatorChar + Path.GetFileNameWithoutExtension(((CFListViewItem)items[i]).Value) + ".thmb";
                                                     FileStream fs1;
@@ -355,6 +355,7 @@ namespace valleza.Plugins
                                                     // Painting blocks here until FFmpeg exits, so each
                                                     // new video tile stalls the UI for one grab.
                                                     ffmpeg.WaitForExit();
+                                                    ffmpeg.Dispose();
 
                                                     // The grabbed frame is hidden like the picture
                                                     // thumbnails. If FFmpeg wrote nothing, this throws
@@ -527,15 +528,25 @@ namespace valleza.Plugins
                                         try
                                         {
                                             RotatePicture = false;
+                                            // An image read from a stream needs that stream when it
+                                            // is saved; the thumbnail's stream is closed, so its
+                                            // copy is turned and saved. The thumbnail is hidden,
+                                            // and a hidden file cannot be overwritten, so it is
+                                            // unhidden for the save and hidden again after it.
+                                            CFImage = new Bitmap(CFImage);
                                             CFImage.RotateFlip(RotateFlipType.Rotate90FlipNone);
+                                            File.SetAttributes(strItem, FileAttributes.Normal);
                                             CFImage.Save(strItem);
+                                            File.SetAttributes(strItem, FileAttributes.Hidden);
 
-                                            FileStream fs1;
-                                            fs1 = new FileStream(((CFListViewItem)items[i]).Value, FileMode.Open, FileAccess.Read);
+                                            // The original is read into memory, so its stream stays
+                                            // open until it is saved over its own file.
+                                            MemoryStream fs1;
+                                            fs1 = new MemoryStream(File.ReadAllBytes(((CFListViewItem)items[i]).Value));
                                             Image CFImage2 = Image.FromStream(fs1);
-                                            fs1.Close();
                                             CFImage2.RotateFlip(RotateFlipType.Rotate90FlipNone);
                                             CFImage2.Save(((CFListViewItem)items[i]).Value);
+                                            fs1.Close();
                                         }
                                         catch (Exception ex)
                                         {
@@ -604,12 +615,17 @@ namespace valleza.Plugins
                                         Graphics g2 = Graphics.FromImage(b2);
                                         g2.DrawImage(CFImage, new Rectangle(0, 0, b2.Width, b2.Height), 0, 0, b2.Width, b2.Height, GraphicsUnit.Pixel, iAttrib);
                                         g2.Dispose();
+                                        iAttrib.Dispose();
+                                        CFImage.Dispose();
                                         CFImage = b2;
                                     }
                                     if (CFImage != null)
                                     {
                                         ImageAttributes imageAttributes = new ImageAttributes();
                                         dstGr.DrawImage(CFImage, new Rectangle(tLeft, tTop, origW, origH), 0, 0, CFImage.Width, CFImage.Height, GraphicsUnit.Pixel, imageAttributes);
+                                        // Each paint reads the art anew, so this tile's image is released.
+                                        imageAttributes.Dispose();
+                                        CFImage.Dispose();
                                     }
                                 }
 
@@ -757,17 +773,18 @@ namespace valleza.Plugins
                                             highLiteFont = ((CFPlugin)(object)(this.Parent)).CF_getFont(highLiteFont.Name, highLiteFont.Size, highLiteFont.Style);
                                         }
 
-                                        // The prefix keeps, in upper case, each highlight
-                                        // character that matches the item text at the same
-                                        // position, ignoring case and surrounding space. Item text
-                                        // shorter than SelectHighlightText throws here, and the
-                                        // outer catch ends the paint.
-                                        for (int iHL = 0; iHL < SelectHighlightText.Length; iHL++)
+                                        // The prefix keeps, in upper case, the leading highlight
+                                        // characters that match the item text at the same
+                                        // position, ignoring case and surrounding space. It ends
+                                        // at the first mismatch or at the end of the item text, so
+                                        // the rest of the text starts right after it.
+                                        for (int iHL = 0; iHL < SelectHighlightText.Length && iHL < itemText.Length; iHL++)
                                         {
                                             if (SelectHighlightText[iHL].ToString().Trim().ToUpper() == itemText[iHL].ToString().Trim().ToUpper())
                                             {
                                                 mytext += SelectHighlightText[iHL].ToString().ToUpper();
                                             }
+                                            else break;
                                         }
 
                                         Size HLSize = CFTools.MeasureString(dstGr, mytext, highLiteFont);
@@ -818,6 +835,7 @@ namespace valleza.Plugins
                             Size size2 = Size;
                             Rectangle destRect2 = new Rectangle(0, 0, size2.Width, size2.Height);
 
+                            strf.Dispose();
                             strf = new StringFormat(StringFormatFlags.FitBlackBox | StringFormatFlags.NoWrap);
                             float fontsize;
                             // The font size is 75% of the control's smaller side, so one character
@@ -831,6 +849,7 @@ namespace valleza.Plugins
                             {
                                 // With a CFPlugin parent, its font of the control's face and style
                                 // is used at the overlay size.
+                                font2.Dispose();
                                 font2 = ((CFPlugin)(object)(this.Parent)).CF_getFont(Font.Name, fontsize, Font.Style);
                             }
 
@@ -854,6 +873,7 @@ namespace valleza.Plugins
                             Invalidate();
                         }
                     }
+                    path.Dispose();
                 }
                 catch (Exception ex)
                 {
