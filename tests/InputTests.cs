@@ -201,6 +201,19 @@ namespace valleza.Plugins.Tests
             Assert.Equal("CF_Main_cmlCommand(CorePlugin.Prev, [], Click, -1)", host.Calls.Last());
         }
 
+        [Fact]
+        public void Release_OfADynamicButtonDisabledWhileHeld_ReleasesIt()
+        {
+            CFControls.CFButton play = plugin.Button("Play");
+            play.dynamicButton = true;
+            play.downimage = "Play";
+            plugin.Press(150, 30);
+            plugin.CF_setButtonEnableFlag("Play", false);
+            plugin.Release(150, 30);
+            plugin.CF_setButtonEnableFlag("Play", true);
+            Assert.False(IsRed(Paint().GetPixel(200, 20)));   // not left with its down image
+        }
+
         private string ErrorLog()
         {
             string log = Path.Combine(CFTools.AppDataPath, "error.log");

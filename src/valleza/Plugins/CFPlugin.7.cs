@@ -255,8 +255,8 @@ namespace valleza.Plugins
                     ensSA93p4n = false;
                 }
     
-                // A dynamic button that was disabled while it was held runs no action. The
-                // selection flag is still left set in that case.
+                // A dynamic button that was disabled while it was held runs no action; it is
+                // only released (below).
                 if (buttonSelected && (!currButton.dynamicButton || (currButton.dynamicButton && currButton.buttonEnabled))) //action was in a button
                 {
                     try
@@ -399,6 +399,8 @@ namespace valleza.Plugins
                     }
 
                 } //end button use
+                else if (buttonSelected)
+                    CF_downButtonAction(false);
 
 
                 #region picturebox action use
