@@ -31,6 +31,7 @@ namespace valleza.Plugins.Tests
         public void MainControlsCreate() { CF3_mainControlsCreate(); }
         public void MainControlsRestore() { CF3_mainControlsRestore(); }
         public Image IconImage(string icon) { return CF_getIconImage(icon); }
+        public void LoadImages(string off, string down) { CF_loadImages(off, down); }
         public void Log(string msg) { CF_writePluginLog(msg, false); }
     }
 
@@ -104,6 +105,14 @@ namespace valleza.Plugins.Tests
             Assert.Empty(plugin.listviewArray);
             // Nothing of the first section stays on the form.
             Assert.Empty(plugin.Controls.OfType<CFControls.CFPictureBox2>());
+        }
+
+        [Fact]
+        public void LoadImages_WithoutAnOffImage_StillScalesAndTakesTheDownImage()
+        {
+            plugin.LoadImages(null, CFTools.CombinePath(plugin.CF_params.pluginSkinPath, "images", "page.png"));
+            Assert.Null(plugin.BackgroundImage);
+            Assert.Equal(new Size(64, 36), plugin.pagepressedbackground.Size);   // 32x24, x2 and x1.5
         }
 
         [Fact]

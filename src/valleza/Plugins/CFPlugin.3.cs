@@ -707,12 +707,13 @@ namespace valleza.Plugins
                 }
 
 
-                // Both images are scaled to the size derived from the off image, so the two stay
-                // the same size. For example, 800×480 at 1.25×1.0 becomes 1000×480.
-                if (ejdzQFYTN() != 1.0 || e2RSSADZdS() != 1.0)
+                // Both images are scaled to the size derived from the off image (without one, the
+                // down image), so the two stay the same size. For example, 800×480 at 1.25×1.0
+                // becomes 1000×480.
+                if ((fmOffImage != null || fmDownImage != null) && (ejdzQFYTN() != 1.0 || e2RSSADZdS() != 1.0))
                 {
-                    newwidth = (int)(fmOffImage.Width * ejdzQFYTN());
-                    newheight = (int)(fmOffImage.Height * e2RSSADZdS());
+                    newwidth = (int)((fmOffImage ?? fmDownImage).Width * ejdzQFYTN());
+                    newheight = (int)((fmOffImage ?? fmDownImage).Height * e2RSSADZdS());
                     if (fmOffImage != null) { fmOffImage = CFTools.ImageResize((Image)fmOffImage, newwidth, newheight); }
                     if (fmDownImage != null) { fmDownImage = CFTools.ImageResize((Image)fmDownImage, newwidth, newheight); }
                 }
