@@ -108,8 +108,8 @@ namespace valleza.Plugins
         }
 
         /// <summary>
-        /// The GDI HBITMAP from GetHbitmap is handed to WPF here. On failure, null is returned and
-        /// the error is logged.
+        /// The GDI HBITMAP from GetHbitmap is handed to WPF here (WPF copies it, so it is deleted
+        /// after). On failure, null is returned and the error is logged.
         /// </summary>
         protected System.Windows.Media.ImageSource CF_getIconImageWpf(string icon)
         {
@@ -118,10 +118,16 @@ namespace valleza.Plugins
             {
                 Image myImage = CF_getIconImage(icon, pluginSkinReader);
 
-                Bitmap myBitmap = new Bitmap(myImage);
-                IntPtr bmpPt = myBitmap.GetHbitmap();
-                System.Windows.Media.ImageSource bmpWpf = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bmpPt, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-                source = bmpWpf;
+                using (Bitmap myBitmap = new Bitmap(myImage))
+                {
+                    IntPtr bmpPt = myBitmap.GetHbitmap();
+                    try
+                    {
+                        System.Windows.Media.ImageSource bmpWpf = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bmpPt, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                        source = bmpWpf;
+                    }
+                    finally { Win32.DeleteObject(bmpPt); }
+                }
             }
             catch (Exception e)
             {

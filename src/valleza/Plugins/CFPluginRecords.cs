@@ -117,7 +117,7 @@ namespace valleza.Plugins
         }
     }
 
-    /// <summary>Window functions of user32 that the plugin forms and controls call.</summary>
+    /// <summary>Window functions of user32 and gdi32 that the plugin forms and controls call.</summary>
     public static class Win32
     {
         [DllImport("user32.dll")]
@@ -130,6 +130,8 @@ namespace valleza.Plugins
         public static extern IntPtr WindowFromPoint(System.Drawing.Point point);
         [DllImport("gdi32.dll")]
         public static extern bool BitBlt(IntPtr hdcDest, int xDest, int yDest, int width, int height, IntPtr hdcSrc, int xSrc, int ySrc, uint rop);
+        [DllImport("gdi32.dll")]
+        public static extern bool DeleteObject(IntPtr hObject);
     }
 }
 
