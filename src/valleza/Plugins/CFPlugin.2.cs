@@ -1105,7 +1105,7 @@ namespace valleza.Plugins
             try
             {
                 for (int i = 0; i < gestureareaArray.Length; i++)
-                    stylusDown = gestureareaArray[i].StylusDown;
+                    stylusDown = stylusDown || gestureareaArray[i].StylusDown;
             }
             catch (Exception ex)
             {
@@ -1122,7 +1122,7 @@ namespace valleza.Plugins
             try
             {
                 for (int i = 0; i < gestureareaArray.Length; i++)
-                    graffitiEnabled = gestureareaArray[i].Enabled;
+                    graffitiEnabled = graffitiEnabled || gestureareaArray[i].Enabled;
             }
             catch (Exception ex)
             {
