@@ -50,7 +50,7 @@ namespace valleza.Plugins
                                     // check needs at least one character after the six letters of
                                     // "screen", so "screen2" gives 2; when it doesn't parse, -1 is
                                     // passed.
-                                    if (cmlCore2[1].Length > 6 && CF_tryParseInt(cmlCore2[1].Replace("screen", ""), out screentarget)) screentarget = Int32.Parse(cmlCore2[1].Replace("screen", ""));
+                                    if (cmlCore2[1].Length > 6 && !CF_tryParseInt(cmlCore2[1].Replace("screen", ""), out screentarget)) screentarget = -1;
                                     labelString += _CF_Main.CF_Main_getCMLText(cmlCore2[0], screentarget);
                                 }
                                 else labelString += _CF_Main.CF_Main_getCMLText(cmlCore.Trim(), _CF_isScreen ? _CF_screenIndex : -1);
@@ -194,17 +194,17 @@ namespace valleza.Plugins
                     {
                         if (buttonArray[thisButtonID].sliderAlignment == CFControls.CFSliderAlignment.LEFT)
                         {
-                            // Maps the value onto the track after shifting it by |sliderMin|. For
+                            // Maps the value onto the track after shifting it by -sliderMin. For
                             // min 0, max 100, track 10..210 and value 50, this gives 10 + 200 *
                             // (50/100) = 110. For min -10, max 10 and value 0, the fraction is
                             // (0+10)/(10+10) = 0.5.
-                            buttonArray[thisButtonID].sliderBounds.X = (int)(buttonArray[thisButtonID].sliderMinX + ((buttonArray[thisButtonID].sliderMaxX - buttonArray[thisButtonID].sliderMinX) * ((float)((float)((float)buttonArray[thisButtonID].sliderValue + Math.Abs(buttonArray[thisButtonID].sliderMin)) / (float)((float)buttonArray[thisButtonID].sliderMax + Math.Abs(buttonArray[thisButtonID].sliderMin))))));
+                            buttonArray[thisButtonID].sliderBounds.X = (int)(buttonArray[thisButtonID].sliderMinX + ((buttonArray[thisButtonID].sliderMaxX - buttonArray[thisButtonID].sliderMinX) * ((float)((float)((float)buttonArray[thisButtonID].sliderValue - buttonArray[thisButtonID].sliderMin) / (float)((float)buttonArray[thisButtonID].sliderMax - buttonArray[thisButtonID].sliderMin)))));
                         }
                         else
                         {
                             // This is the mirror of the LEFT case: the maximum value sits at
                             // sliderMinX and the minimum at sliderMaxX.
-                            buttonArray[thisButtonID].sliderBounds.X = (int)(buttonArray[thisButtonID].sliderMinX + (buttonArray[thisButtonID].sliderMaxX - buttonArray[thisButtonID].sliderMinX - (buttonArray[thisButtonID].sliderMaxX - buttonArray[thisButtonID].sliderMinX) * ((float)((float)((float)buttonArray[thisButtonID].sliderValue + Math.Abs(buttonArray[thisButtonID].sliderMin)) / (float)((float)buttonArray[thisButtonID].sliderMax + Math.Abs(buttonArray[thisButtonID].sliderMin))))));
+                            buttonArray[thisButtonID].sliderBounds.X = (int)(buttonArray[thisButtonID].sliderMinX + (buttonArray[thisButtonID].sliderMaxX - buttonArray[thisButtonID].sliderMinX - (buttonArray[thisButtonID].sliderMaxX - buttonArray[thisButtonID].sliderMinX) * ((float)((float)((float)buttonArray[thisButtonID].sliderValue - buttonArray[thisButtonID].sliderMin) / (float)((float)buttonArray[thisButtonID].sliderMax - buttonArray[thisButtonID].sliderMin)))));
                         }
                     }
                     else
@@ -213,12 +213,12 @@ namespace valleza.Plugins
                         {
                             // For BOTTOM alignment the value grows upward from sliderMaxY. With
                             // track 20..220 and a half-way value, Y = 220 - 200 * 0.5 = 120.
-                            buttonArray[thisButtonID].sliderBounds.Y = (int)(buttonArray[thisButtonID].sliderMaxY - ((buttonArray[thisButtonID].sliderMaxY - buttonArray[thisButtonID].sliderMinY) * ((float)((float)((float)buttonArray[thisButtonID].sliderValue + Math.Abs(buttonArray[thisButtonID].sliderMin)) / (float)((float)buttonArray[thisButtonID].sliderMax + Math.Abs(buttonArray[thisButtonID].sliderMin))))));
+                            buttonArray[thisButtonID].sliderBounds.Y = (int)(buttonArray[thisButtonID].sliderMaxY - ((buttonArray[thisButtonID].sliderMaxY - buttonArray[thisButtonID].sliderMinY) * ((float)((float)((float)buttonArray[thisButtonID].sliderValue - buttonArray[thisButtonID].sliderMin) / (float)((float)buttonArray[thisButtonID].sliderMax - buttonArray[thisButtonID].sliderMin)))));
                         }
                         else
                         {
                             // Here the value grows downward, so the maximum sits at sliderMinY.
-                            buttonArray[thisButtonID].sliderBounds.Y = (int)(buttonArray[thisButtonID].sliderMinY + (buttonArray[thisButtonID].sliderMaxY - buttonArray[thisButtonID].sliderMinY - (buttonArray[thisButtonID].sliderMaxY - buttonArray[thisButtonID].sliderMinY) * ((float)((float)((float)buttonArray[thisButtonID].sliderValue + Math.Abs(buttonArray[thisButtonID].sliderMin)) / (float)((float)buttonArray[thisButtonID].sliderMax + Math.Abs(buttonArray[thisButtonID].sliderMin))))));
+                            buttonArray[thisButtonID].sliderBounds.Y = (int)(buttonArray[thisButtonID].sliderMinY + (buttonArray[thisButtonID].sliderMaxY - buttonArray[thisButtonID].sliderMinY - (buttonArray[thisButtonID].sliderMaxY - buttonArray[thisButtonID].sliderMinY) * ((float)((float)((float)buttonArray[thisButtonID].sliderValue - buttonArray[thisButtonID].sliderMin) / (float)((float)buttonArray[thisButtonID].sliderMax - buttonArray[thisButtonID].sliderMin)))));
                         }
                     }
 

@@ -149,9 +149,9 @@ namespace valleza.Plugins
                                     if (e.X < buttonArray[b].sliderBounds.X || e.X > buttonArray[b].sliderBounds.X + buttonArray[b].sliderBounds.Width || e.Y < buttonArray[b].sliderBounds.Y || e.Y > buttonArray[b].sliderBounds.Y + buttonArray[b].sliderBounds.Height)
                                     {
                                         if (buttonArray[b].sliderAlignment == CFControls.CFSliderAlignment.TOP)
-                                            buttonArray[b].sliderValue = (int)((buttonArray[b].sliderMax + Math.Abs(buttonArray[b].sliderMin)) * ((float)(e.Y - (buttonArray[b].sliderBounds.Height / 2) - buttonArray[b].sliderMinY) / (float)(buttonArray[b].sliderMaxY - buttonArray[b].sliderMinY))) + buttonArray[b].sliderMin;
+                                            buttonArray[b].sliderValue = (int)((buttonArray[b].sliderMax - buttonArray[b].sliderMin) * ((float)(e.Y - (buttonArray[b].sliderBounds.Height / 2) - buttonArray[b].sliderMinY) / (float)(buttonArray[b].sliderMaxY - buttonArray[b].sliderMinY))) + buttonArray[b].sliderMin;
                                         else
-                                            buttonArray[b].sliderValue = (int)((buttonArray[b].sliderMax + Math.Abs(buttonArray[b].sliderMin)) * ((float)(buttonArray[b].sliderMaxY - buttonArray[b].sliderMinY - (e.Y - (buttonArray[b].sliderBounds.Height / 2) - buttonArray[b].sliderMinY)) / (float)(buttonArray[b].sliderMaxY - buttonArray[b].sliderMinY))) + buttonArray[b].sliderMin;
+                                            buttonArray[b].sliderValue = (int)((buttonArray[b].sliderMax - buttonArray[b].sliderMin) * ((float)(buttonArray[b].sliderMaxY - buttonArray[b].sliderMinY - (e.Y - (buttonArray[b].sliderBounds.Height / 2) - buttonArray[b].sliderMinY)) / (float)(buttonArray[b].sliderMaxY - buttonArray[b].sliderMinY))) + buttonArray[b].sliderMin;
                                     }
                                 }
 
@@ -187,9 +187,9 @@ namespace valleza.Plugins
                                     if (e.Y < buttonArray[b].sliderBounds.Y || e.Y > buttonArray[b].sliderBounds.Y + buttonArray[b].sliderBounds.Height || e.X < buttonArray[b].sliderBounds.X || e.X > buttonArray[b].sliderBounds.X + buttonArray[b].sliderBounds.Width)
                                     {
                                         if (buttonArray[b].sliderAlignment == CFControls.CFSliderAlignment.LEFT)
-                                            buttonArray[b].sliderValue = (int)((buttonArray[b].sliderMax + Math.Abs(buttonArray[b].sliderMin)) * ((float)(e.X - (buttonArray[b].sliderBounds.Width / 2) - buttonArray[b].sliderMinX) / (float)(buttonArray[b].sliderMaxX - buttonArray[b].sliderMinX))) + buttonArray[b].sliderMin;
+                                            buttonArray[b].sliderValue = (int)((buttonArray[b].sliderMax - buttonArray[b].sliderMin) * ((float)(e.X - (buttonArray[b].sliderBounds.Width / 2) - buttonArray[b].sliderMinX) / (float)(buttonArray[b].sliderMaxX - buttonArray[b].sliderMinX))) + buttonArray[b].sliderMin;
                                         else
-                                            buttonArray[b].sliderValue = (int)((buttonArray[b].sliderMax + Math.Abs(buttonArray[b].sliderMin)) * ((float)(buttonArray[b].sliderMaxX - buttonArray[b].sliderMinX - (e.X - (buttonArray[b].sliderBounds.Width / 2) - buttonArray[b].sliderMinX)) / (float)(buttonArray[b].sliderMaxX - buttonArray[b].sliderMinX))) + buttonArray[b].sliderMin;
+                                            buttonArray[b].sliderValue = (int)((buttonArray[b].sliderMax - buttonArray[b].sliderMin) * ((float)(buttonArray[b].sliderMaxX - buttonArray[b].sliderMinX - (e.X - (buttonArray[b].sliderBounds.Width / 2) - buttonArray[b].sliderMinX)) / (float)(buttonArray[b].sliderMaxX - buttonArray[b].sliderMinX))) + buttonArray[b].sliderMin;
                                     }
                                 }
 
@@ -360,9 +360,9 @@ namespace valleza.Plugins
                                         e.Y - (currButton.sliderBounds.Height / 2) <= currButton.sliderMaxY && e.Y - (currButton.sliderBounds.Height / 2) >= currButton.sliderMinY)
                                     {
                                         if (currButton.sliderAlignment == CFControls.CFSliderAlignment.TOP)
-                                            currButton.sliderValue = (int)((currButton.sliderMax + Math.Abs(currButton.sliderMin)) * ((float)(e.Y - (currButton.sliderBounds.Height / 2) - currButton.sliderMinY) / (float)(currButton.sliderMaxY - currButton.sliderMinY))) + currButton.sliderMin;
+                                            currButton.sliderValue = (int)((currButton.sliderMax - currButton.sliderMin) * ((float)(e.Y - (currButton.sliderBounds.Height / 2) - currButton.sliderMinY) / (float)(currButton.sliderMaxY - currButton.sliderMinY))) + currButton.sliderMin;
                                         else
-                                            currButton.sliderValue = (int)((currButton.sliderMax + Math.Abs(currButton.sliderMin)) * ((float)(currButton.sliderMaxY - currButton.sliderMinY - (e.Y - (currButton.sliderBounds.Height / 2) - currButton.sliderMinY)) / (float)(currButton.sliderMaxY - currButton.sliderMinY))) + currButton.sliderMin;
+                                            currButton.sliderValue = (int)((currButton.sliderMax - currButton.sliderMin) * ((float)(currButton.sliderMaxY - currButton.sliderMinY - (e.Y - (currButton.sliderBounds.Height / 2) - currButton.sliderMinY)) / (float)(currButton.sliderMaxY - currButton.sliderMinY))) + currButton.sliderMin;
                                         
 										// The thumb is centred on the release point. This is what
 										// makes it follow the finger.
@@ -375,9 +375,9 @@ namespace valleza.Plugins
                                         e.X - (currButton.sliderBounds.Width / 2) <= currButton.sliderMaxX && e.X - (currButton.sliderBounds.Width / 2) >= currButton.sliderMinX)
                                     {
                                         if (currButton.sliderAlignment == CFControls.CFSliderAlignment.LEFT)
-                                            currButton.sliderValue = (int)((currButton.sliderMax + Math.Abs(currButton.sliderMin)) * ((float)(e.X - (currButton.sliderBounds.Width / 2) - currButton.sliderMinX) / (float)(currButton.sliderMaxX - currButton.sliderMinX))) + currButton.sliderMin;
+                                            currButton.sliderValue = (int)((currButton.sliderMax - currButton.sliderMin) * ((float)(e.X - (currButton.sliderBounds.Width / 2) - currButton.sliderMinX) / (float)(currButton.sliderMaxX - currButton.sliderMinX))) + currButton.sliderMin;
                                         else
-                                            currButton.sliderValue = (int)((currButton.sliderMax + Math.Abs(currButton.sliderMin)) * ((float)(currButton.sliderMaxX - currButton.sliderMinX - (e.X - (currButton.sliderBounds.Width / 2) - currButton.sliderMinX)) / (float)(currButton.sliderMaxX - currButton.sliderMinX))) + currButton.sliderMin;
+                                            currButton.sliderValue = (int)((currButton.sliderMax - currButton.sliderMin) * ((float)(currButton.sliderMaxX - currButton.sliderMinX - (e.X - (currButton.sliderBounds.Width / 2) - currButton.sliderMinX)) / (float)(currButton.sliderMaxX - currButton.sliderMinX))) + currButton.sliderMin;
 
                                         currButton.sliderBounds.X = e.X - (currButton.sliderBounds.Width / 2);
 

@@ -89,13 +89,12 @@ namespace valleza.Plugins
                                             // (gives sliderMin). With min -10, max 10, MinY 0,
                                             // MaxY 100 and a thumb top of 25, the value is
                                             // (int)(20 * 75/100) + -10 = 5. The span is sliderMax
-                                            // + |sliderMin|, which equals max - min only while
-                                            // sliderMin is zero or negative. A TOP-aligned slider
-                                            // maps the other way round, as on the mouse path.
+                                            // - sliderMin. A TOP-aligned slider maps the other way
+                                            // round, as on the mouse path.
                                             if (mybutton.sliderAlignment == CFControls.CFSliderAlignment.TOP)
-                                                mybutton.sliderValue = (int)((mybutton.sliderMax + System.Math.Abs(mybutton.sliderMin)) * ((float)((mouseArg.Y - (mybutton.sliderBounds.Height / 2)) - mybutton.sliderMinY) / (float)(mybutton.sliderMaxY - mybutton.sliderMinY))) + mybutton.sliderMin;
+                                                mybutton.sliderValue = (int)((mybutton.sliderMax - mybutton.sliderMin) * ((float)((mouseArg.Y - (mybutton.sliderBounds.Height / 2)) - mybutton.sliderMinY) / (float)(mybutton.sliderMaxY - mybutton.sliderMinY))) + mybutton.sliderMin;
                                             else
-                                                mybutton.sliderValue = (int)((mybutton.sliderMax + System.Math.Abs(mybutton.sliderMin)) * ((float)(mybutton.sliderMaxY - mybutton.sliderMinY - ((mouseArg.Y - (mybutton.sliderBounds.Height / 2)) - mybutton.sliderMinY)) / (float)(mybutton.sliderMaxY - mybutton.sliderMinY))) + mybutton.sliderMin;
+                                                mybutton.sliderValue = (int)((mybutton.sliderMax - mybutton.sliderMin) * ((float)(mybutton.sliderMaxY - mybutton.sliderMinY - ((mouseArg.Y - (mybutton.sliderBounds.Height / 2)) - mybutton.sliderMinY)) / (float)(mybutton.sliderMaxY - mybutton.sliderMinY))) + mybutton.sliderMin;
 
                                             mybutton.sliderBounds.Y = mouseArg.Y - (mybutton.sliderBounds.Height / 2);
                                             // CFButton is written back into buttonArray at the
@@ -156,9 +155,9 @@ namespace valleza.Plugins
                                             // top at sliderMinY gives sliderMax, and one at
                                             // sliderMaxY gives sliderMin (reversed when TOP-aligned).
                                             if (mybutton.sliderAlignment == CFControls.CFSliderAlignment.TOP)
-                                                mybutton.sliderValue = (int)((mybutton.sliderMax + System.Math.Abs(mybutton.sliderMin)) * ((float)((mouseArg.Y - (mybutton.sliderBounds.Height / 2)) - mybutton.sliderMinY) / (float)(mybutton.sliderMaxY - mybutton.sliderMinY))) + mybutton.sliderMin;
+                                                mybutton.sliderValue = (int)((mybutton.sliderMax - mybutton.sliderMin) * ((float)((mouseArg.Y - (mybutton.sliderBounds.Height / 2)) - mybutton.sliderMinY) / (float)(mybutton.sliderMaxY - mybutton.sliderMinY))) + mybutton.sliderMin;
                                             else
-                                                mybutton.sliderValue = (int)((mybutton.sliderMax + System.Math.Abs(mybutton.sliderMin)) * ((float)(mybutton.sliderMaxY - mybutton.sliderMinY - ((mouseArg.Y - (mybutton.sliderBounds.Height / 2)) - mybutton.sliderMinY)) / (float)(mybutton.sliderMaxY - mybutton.sliderMinY))) + mybutton.sliderMin;
+                                                mybutton.sliderValue = (int)((mybutton.sliderMax - mybutton.sliderMin) * ((float)(mybutton.sliderMaxY - mybutton.sliderMinY - ((mouseArg.Y - (mybutton.sliderBounds.Height / 2)) - mybutton.sliderMinY)) / (float)(mybutton.sliderMaxY - mybutton.sliderMinY))) + mybutton.sliderMin;
 
                                             mybutton.sliderBounds.Y = mouseArg.Y - (mybutton.sliderBounds.Height / 2);
                                             // This writes the moved thumb back into buttonArray so
