@@ -237,6 +237,7 @@ namespace valleza.Plugins
             public int e3j67Pp7D { get => info.ListView.ArtWidth; set => info.ListView.ArtWidth = value; }
             public int ee7N74HD9 { get => info.ListView.ArtHeight; set => info.ListView.ArtHeight = value; }
             public string eBTPl8T3h { get => info.ListView.ArtFontClass; set => info.ListView.ArtFontClass = value; }
+            public string edsh6ICPP { get => info.ListView.ArtFontStyle; set => info.ListView.ArtFontStyle = value; }
             public ImageInfo[] eQlmkcpel
             {
                 get

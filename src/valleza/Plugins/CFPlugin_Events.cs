@@ -165,7 +165,7 @@ namespace valleza.Plugins
                 eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4 art = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4();
                 if (plugin.ekCZGyp82.eBTPl8T3h != "")
                     if (SkinReader.eK0RH5eW7.ContainsKey(plugin.ekCZGyp82.eBTPl8T3h)) art = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4(SkinReader.eK0RH5eW7[plugin.ekCZGyp82.eBTPl8T3h]);
-                SetFontSkinPluginControls(art, plugin.ekCZGyp82.eBTPl8T3h);
+                SetFontSkinPluginControls(art, plugin.ekCZGyp82.edsh6ICPP);
 
                 // The style string is a '|'-separated list of tokens. An empty string still splits
                 // into one empty token, which falls to the default branch and gives Regular.
