@@ -60,8 +60,9 @@ namespace valleza.Plugins
                                 // Draw Background
                                 if (buttonArray[f].sliderbackground != null)
                                 {
-                                    b.DrawImage(CFTools.ImageResize(buttonArray[f].sliderbackground, buttonArray[f].Bounds.Width, buttonArray[f].Bounds.Height), new System.Drawing.Rectangle(buttonArray[f].Bounds.X, buttonArray[f].Bounds.Y, buttonArray[f].Bounds.Width, buttonArray[f].Bounds.Height), new System.Drawing.Rectangle(0, 0, buttonArray[f].Bounds.Width, buttonArray[f].Bounds.Height), GraphicsUnit.Pixel);
-
+                                    Image sliderBg = CFTools.ImageResize(buttonArray[f].sliderbackground, buttonArray[f].Bounds.Width, buttonArray[f].Bounds.Height);
+                                    b.DrawImage(sliderBg, new System.Drawing.Rectangle(buttonArray[f].Bounds.X, buttonArray[f].Bounds.Y, buttonArray[f].Bounds.Width, buttonArray[f].Bounds.Height), new System.Drawing.Rectangle(0, 0, buttonArray[f].Bounds.Width, buttonArray[f].Bounds.Height), GraphicsUnit.Pixel);
+                                    if (sliderBg != buttonArray[f].sliderbackground) sliderBg.Dispose();
                                 }
                                 // Draw Foreground
                                 if (buttonArray[f].sliderforeground != null)
@@ -300,6 +301,7 @@ namespace valleza.Plugins
                                     b.DrawImage(pictureboxArray[g].Image, pictureboxArray[g].Bounds, 0, 0, pictureboxArray[g].Image.Width, pictureboxArray[g].Image.Height, GraphicsUnit.Pixel, ia);
 
                                 }
+                                ia.Dispose();
                             }
                         }
                     }
@@ -495,6 +497,7 @@ namespace valleza.Plugins
                                 }
                                 labelArray[j].Draw = false;
                                 drawBrush.Dispose();
+                                SF.Dispose();
                             }
                         }
                     }
@@ -584,8 +587,10 @@ namespace valleza.Plugins
                             }
                             else if (textColor != Color.Empty)
                             {
-                                b.DrawString(advancedlistindexerArray[k].Text, advancedlistindexerArray[k].Font, new SolidBrush(textColor), TextRectangle, SF);
+                                using (SolidBrush drawBrush = new SolidBrush(textColor))
+                                    b.DrawString(advancedlistindexerArray[k].Text, advancedlistindexerArray[k].Font, drawBrush, TextRectangle, SF);
                             }
+                            SF.Dispose();
                         }
                     }
                     int l;
@@ -693,6 +698,7 @@ namespace valleza.Plugins
 
                                 }
                                 drawBrush.Dispose();
+                                SF.Dispose();
                             }
                         }
                     }
