@@ -356,6 +356,7 @@ namespace valleza.Plugins
                         // Autohide setup
                         if (edmSuCfT0d != 0)
                         {
+                            if (eGnSLMe3Qx != null) eGnSLMe3Qx.Dispose();
                             eGnSLMe3Qx = new System.Windows.Forms.Timer();
                             eGnSLMe3Qx.Enabled = false;
                             eGnSLMe3Qx.Interval = edmSuCfT0d;
@@ -365,10 +366,12 @@ namespace valleza.Plugins
                         // LostFocusHide setup
                         if (eS6SZaRIgS)
                         {
+                            if (eGdS01xH9X != null) eGdS01xH9X.Dispose();
                             eGdS01xH9X = new System.Windows.Forms.Timer();
                             eGdS01xH9X.Enabled = false;
                             eGdS01xH9X.Interval = 500;
                             eGdS01xH9X.Tick += new EventHandler(DelayHideTimer_Tick);
+                            this.LostFocus -= new EventHandler(DelayHideForm);
                             this.LostFocus += new EventHandler(DelayHideForm);
                         }
                     }
