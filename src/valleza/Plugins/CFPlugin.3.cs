@@ -257,13 +257,15 @@ namespace valleza.Plugins
                 cache = exGbSJZKaO;
             }
 
-            // The cache key is the resolved name, not the original token. Both the result and a
-            // failed lookup are cached, so a file added later is not seen until ClearIconPathCache
-            // runs.
-            if (!cache.TryGetValue(icon2, out string result))
+            // The cache key is the resolved name, not the original token; a main button's also
+            // holds its action and whether that is enabled, which pick its icon. Both the result
+            // and a failed lookup are cached, so a file added later is not seen until
+            // ClearIconPathCache runs.
+            string key = action == CF_Actions.NOTHING ? icon2 : icon2 + "|" + action + "|" + CF3_getCFActionEnabled(action);
+            if (!cache.TryGetValue(key, out string result))
             {
                 result = ReadIconPath(icon2, pluginSkinReader, action);
-                cache.Add(icon2, result);
+                cache.Add(key, result);
             }
 
             return result;
@@ -411,7 +413,8 @@ namespace valleza.Plugins
                     if (pform != null)
                     {
                         // The plugin's own skin table is searched first, then the global table,
-                        // but the file path is always built from the plugin's skin folder.
+                        // but the file path is always built from the plugin's skin folder (its
+                        // skin path without a skin reader of its own).
                         string s = SkinReader.GetSkinIconPath("", pmo, pform.pluginSkinReader);
                         if (s == null || s == "")
                         {
@@ -423,12 +426,12 @@ namespace valleza.Plugins
                         if (s != null && s != "")
                         {
                             iconPath =
-                                Path.Combine(pform.pluginSkinReader.skinPath,
+                                Path.Combine(pform.pluginSkinReader == null ? pform.CF_params.pluginSkinPath : pform.pluginSkinReader.skinPath,
                                     s.Replace('/', Path.DirectorySeparatorChar));
                         }
                         if (!File.Exists(iconPath))
                         {
-                            iconPath = CFTools.CombinePath(CFTools.StartupPath, "Skins", CF_params.pluginSkin, s.Replace('/', Path.DirectorySeparatorChar));
+                            iconPath = CFTools.CombinePath(CFTools.StartupPath, "Skins", CF_params.pluginSkin, (s ?? "").Replace('/', Path.DirectorySeparatorChar));
                         }
                         if (!File.Exists(iconPath))
                         {
