@@ -108,8 +108,8 @@ namespace valleza.Plugins
         }
 
         /// <summary>
-        /// The GDI HBITMAP from GetHbitmap is handed to WPF here. On failure, null is returned and
-        /// the error is logged.
+        /// The GDI HBITMAP from GetHbitmap is handed to WPF here (WPF copies it, so it is deleted
+        /// after). On failure, null is returned and the error is logged.
         /// </summary>
         protected System.Windows.Media.ImageSource CF_getIconImageWpf(string icon)
         {
@@ -118,10 +118,16 @@ namespace valleza.Plugins
             {
                 Image myImage = CF_getIconImage(icon, pluginSkinReader);
 
-                Bitmap myBitmap = new Bitmap(myImage);
-                IntPtr bmpPt = myBitmap.GetHbitmap();
-                System.Windows.Media.ImageSource bmpWpf = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bmpPt, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-                source = bmpWpf;
+                using (Bitmap myBitmap = new Bitmap(myImage))
+                {
+                    IntPtr bmpPt = myBitmap.GetHbitmap();
+                    try
+                    {
+                        System.Windows.Media.ImageSource bmpWpf = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bmpPt, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                        source = bmpWpf;
+                    }
+                    finally { Win32.DeleteObject(bmpPt); }
+                }
             }
             catch (Exception e)
             {
@@ -251,13 +257,15 @@ namespace valleza.Plugins
                 cache = exGbSJZKaO;
             }
 
-            // The cache key is the resolved name, not the original token. Both the result and a
-            // failed lookup are cached, so a file added later is not seen until ClearIconPathCache
-            // runs.
-            if (!cache.TryGetValue(icon2, out string result))
+            // The cache key is the resolved name, not the original token; a main button's also
+            // holds its action and whether that is enabled, which pick its icon. Both the result
+            // and a failed lookup are cached, so a file added later is not seen until
+            // ClearIconPathCache runs.
+            string key = action == CF_Actions.NOTHING ? icon2 : icon2 + "|" + action + "|" + CF3_getCFActionEnabled(action);
+            if (!cache.TryGetValue(key, out string result))
             {
                 result = ReadIconPath(icon2, pluginSkinReader, action);
-                cache.Add(icon2, result);
+                cache.Add(key, result);
             }
 
             return result;
@@ -405,7 +413,8 @@ namespace valleza.Plugins
                     if (pform != null)
                     {
                         // The plugin's own skin table is searched first, then the global table,
-                        // but the file path is always built from the plugin's skin folder.
+                        // but the file path is always built from the plugin's skin folder (its
+                        // skin path without a skin reader of its own).
                         string s = SkinReader.GetSkinIconPath("", pmo, pform.pluginSkinReader);
                         if (s == null || s == "")
                         {
@@ -417,12 +426,12 @@ namespace valleza.Plugins
                         if (s != null && s != "")
                         {
                             iconPath =
-                                Path.Combine(pform.pluginSkinReader.skinPath,
+                                Path.Combine(pform.pluginSkinReader == null ? pform.CF_params.pluginSkinPath : pform.pluginSkinReader.skinPath,
                                     s.Replace('/', Path.DirectorySeparatorChar));
                         }
                         if (!File.Exists(iconPath))
                         {
-                            iconPath = CFTools.CombinePath(CFTools.StartupPath, "Skins", CF_params.pluginSkin, s.Replace('/', Path.DirectorySeparatorChar));
+                            iconPath = CFTools.CombinePath(CFTools.StartupPath, "Skins", CF_params.pluginSkin, (s ?? "").Replace('/', Path.DirectorySeparatorChar));
                         }
                         if (!File.Exists(iconPath))
                         {
@@ -707,12 +716,13 @@ namespace valleza.Plugins
                 }
 
 
-                // Both images are scaled to the size derived from the off image, so the two stay
-                // the same size. For example, 800×480 at 1.25×1.0 becomes 1000×480.
-                if (ejdzQFYTN() != 1.0 || e2RSSADZdS() != 1.0)
+                // Both images are scaled to the size derived from the off image (without one, the
+                // down image), so the two stay the same size. For example, 800×480 at 1.25×1.0
+                // becomes 1000×480.
+                if ((fmOffImage != null || fmDownImage != null) && (ejdzQFYTN() != 1.0 || e2RSSADZdS() != 1.0))
                 {
-                    newwidth = (int)(fmOffImage.Width * ejdzQFYTN());
-                    newheight = (int)(fmOffImage.Height * e2RSSADZdS());
+                    newwidth = (int)((fmOffImage ?? fmDownImage).Width * ejdzQFYTN());
+                    newheight = (int)((fmOffImage ?? fmDownImage).Height * e2RSSADZdS());
                     if (fmOffImage != null) { fmOffImage = CFTools.ImageResize((Image)fmOffImage, newwidth, newheight); }
                     if (fmDownImage != null) { fmDownImage = CFTools.ImageResize((Image)fmDownImage, newwidth, newheight); }
                 }

@@ -117,7 +117,7 @@ namespace valleza.Plugins
         }
     }
 
-    /// <summary>Window functions of user32 that the plugin forms and controls call.</summary>
+    /// <summary>Window functions of user32 and gdi32 that the plugin forms and controls call.</summary>
     public static class Win32
     {
         [DllImport("user32.dll")]
@@ -130,6 +130,8 @@ namespace valleza.Plugins
         public static extern IntPtr WindowFromPoint(System.Drawing.Point point);
         [DllImport("gdi32.dll")]
         public static extern bool BitBlt(IntPtr hdcDest, int xDest, int yDest, int width, int height, IntPtr hdcSrc, int xSrc, int ySrc, uint rop);
+        [DllImport("gdi32.dll")]
+        public static extern bool DeleteObject(IntPtr hObject);
     }
 }
 
@@ -235,6 +237,7 @@ namespace valleza.Plugins
             public int e3j67Pp7D { get => info.ListView.ArtWidth; set => info.ListView.ArtWidth = value; }
             public int ee7N74HD9 { get => info.ListView.ArtHeight; set => info.ListView.ArtHeight = value; }
             public string eBTPl8T3h { get => info.ListView.ArtFontClass; set => info.ListView.ArtFontClass = value; }
+            public string edsh6ICPP { get => info.ListView.ArtFontStyle; set => info.ListView.ArtFontStyle = value; }
             public ImageInfo[] eQlmkcpel
             {
                 get
