@@ -46,11 +46,11 @@ namespace CFControlsExtender.ItemsBuilder
 
        private ItemRenderer itemRenderer;
 
-       private int[] chunkSize;
+       private int[] chunkSizes;
 
        private readonly IList<int> changedChunks;
 
-       private IDictionary<string, Image> imageCache;
+       private IDictionary<string, Image> albumArtCache;
 
        private IDictionary<string, Image> templateDrivenImageCache;
 
@@ -443,7 +443,7 @@ namespace CFControlsExtender.ItemsBuilder
 
            // Get layout and occupied size
            var grpDefault = this.templateContainer.ItemGroupTemplate.ItemGroups[ItemGroupType.Default];
-           var subSize = this.templateContainer.ItemGroupTemplate.Size;
+           var templateSize = this.templateContainer.ItemGroupTemplate.Size;
 
            var grpAlternate
             = this.templateContainer.HasAlternate ?
@@ -487,13 +487,13 @@ namespace CFControlsExtender.ItemsBuilder
            Image chunkImage;
            try
            {
-               var itemsInRow = Math.Ceiling((double)chunkLength / this.ItemsPerRow);
+               var rowsInChunk = Math.Ceiling((double)chunkLength / this.ItemsPerRow);
 
                if (isVertical)
                {
                    itemSize = grpDefault.Size.Height;
 
-                   var chunkHeight = (int)itemsInRow * itemSize;
+                   var chunkHeight = (int)rowsInChunk * itemSize;
 
                    if (chunk == 0 || this.ChunkCount == 1)
                    {
@@ -516,13 +516,13 @@ namespace CFControlsExtender.ItemsBuilder
                        chunkHeight = itemSize;
                    }
 
-                   chunkImage = new Bitmap(subSize.Width, chunkHeight);
+                   chunkImage = new Bitmap(templateSize.Width, chunkHeight);
                }
                else
                {
                    itemSize = grpDefault.Size.Width;
 
-                   var chunkWidth = (int)itemsInRow * itemSize;
+                   var chunkWidth = (int)rowsInChunk * itemSize;
 
                    if (chunk == 0 || this.ChunkCount == 1)
                    {
@@ -545,7 +545,7 @@ namespace CFControlsExtender.ItemsBuilder
                        chunkWidth = itemSize;
                    }
 
-                   chunkImage = new Bitmap(chunkWidth, subSize.Height);
+                   chunkImage = new Bitmap(chunkWidth, templateSize.Height);
                }
            }
            catch (Exception ex)
@@ -729,7 +729,7 @@ namespace CFControlsExtender.ItemsBuilder
            {
                if (chunkGraphics != null)
                {
-                   ((IDisposable)chunkGraphics).Dispose();
+                   chunkGraphics.Dispose();
                }
            }
 
@@ -787,7 +787,7 @@ namespace CFControlsExtender.ItemsBuilder
 
            var defaultItemGroup = this.templateContainer.ItemGroupTemplate.ItemGroups[ItemGroupType.Default];
 
-           var subSize = this.templateContainer.ItemGroupTemplate.Size;
+           var templateSize = this.templateContainer.ItemGroupTemplate.Size;
 
            this.CalculateOrganization();
 
@@ -803,21 +803,21 @@ namespace CFControlsExtender.ItemsBuilder
                rows++;
            }
 
-           this.chunkSize = new int[this.ChunkCount];
+           this.chunkSizes = new int[this.ChunkCount];
 
            var size = (this.ItemsPerChunk / this.ItemsPerRow)
             * ((this.targetControl.Orientation == Orientation.Vertical)
              ? defaultItemGroup.Size.Height : defaultItemGroup.Size.Width);
 
-           for (var i = 0; i < this.chunkSize.Length; i++)
+           for (var i = 0; i < this.chunkSizes.Length; i++)
            {
-               this.chunkSize[i] = size;
+               this.chunkSizes[i] = size;
            }
 
            Size virtualSize;
            if (this.targetControl.Orientation == Orientation.Vertical)
            {
-               virtualSize = new Size(subSize.Width, rows * defaultItemGroup.Size.Height);
+               virtualSize = new Size(templateSize.Width, rows * defaultItemGroup.Size.Height);
                if (this.templateContainer.HasHeader)
                {
                    if (this.AllowHeader)
@@ -825,7 +825,7 @@ namespace CFControlsExtender.ItemsBuilder
                        virtualSize.Height = virtualSize.Height
                         + this.templateContainer.ItemGroupTemplate.ItemGroups[ItemGroupType.Header].Size.Height;
 
-                       this.chunkSize[0] += this.templateContainer.ItemGroupTemplate.ItemGroups[ItemGroupType.Header].Size.Height;
+                       this.chunkSizes[0] += this.templateContainer.ItemGroupTemplate.ItemGroups[ItemGroupType.Header].Size.Height;
                    }
                }
 
@@ -836,20 +836,20 @@ namespace CFControlsExtender.ItemsBuilder
                        virtualSize.Height = virtualSize.Height
                         + this.templateContainer.ItemGroupTemplate.ItemGroups[ItemGroupType.Footer].Size.Height;
 
-                       this.chunkSize[this.ChunkCount - 1] += this.templateContainer.ItemGroupTemplate.ItemGroups[ItemGroupType.Footer].Size.Height;
+                       this.chunkSizes[this.ChunkCount - 1] += this.templateContainer.ItemGroupTemplate.ItemGroups[ItemGroupType.Footer].Size.Height;
                    }
                }
            }
            else
            {
-               virtualSize = new Size(rows * defaultItemGroup.Size.Width, subSize.Height);
+               virtualSize = new Size(rows * defaultItemGroup.Size.Width, templateSize.Height);
 
                if (this.templateContainer.HasHeader && this.AllowHeader)
                {
                    virtualSize.Width = virtualSize.Width
                     + this.templateContainer.ItemGroupTemplate.ItemGroups[ItemGroupType.Header].Size.Width;
 
-                   this.chunkSize[0] += this.templateContainer.ItemGroupTemplate.ItemGroups[ItemGroupType.Header].Size.Width;
+                   this.chunkSizes[0] += this.templateContainer.ItemGroupTemplate.ItemGroups[ItemGroupType.Header].Size.Width;
                }
 
                if (this.templateContainer.HasFooter && this.AllowFooter)
@@ -857,7 +857,7 @@ namespace CFControlsExtender.ItemsBuilder
                    virtualSize.Width = virtualSize.Width
                     + this.templateContainer.ItemGroupTemplate.ItemGroups[ItemGroupType.Footer].Size.Width;
 
-                   this.chunkSize[this.ChunkCount - 1] += this.templateContainer.ItemGroupTemplate.ItemGroups[ItemGroupType.Footer].Size.Width;
+                   this.chunkSizes[this.ChunkCount - 1] += this.templateContainer.ItemGroupTemplate.ItemGroups[ItemGroupType.Footer].Size.Width;
                }
            }
 
@@ -875,7 +875,7 @@ namespace CFControlsExtender.ItemsBuilder
            var isFloatLayout = this.templateContainer.ItemGroupTemplate.Layout == LayoutType.Floating;
 
            var grpDefault = this.templateContainer.ItemGroupTemplate.ItemGroups[ItemGroupType.Default];
-           var subSize = this.templateContainer.ItemGroupTemplate.Size;
+           var templateSize = this.templateContainer.ItemGroupTemplate.Size;
 
            this.ItemsPerRow = 1;
 
@@ -884,20 +884,20 @@ namespace CFControlsExtender.ItemsBuilder
                case Orientation.Vertical:
                    if (isFloatLayout)
                    {
-                       this.ItemsPerRow = subSize.Width / grpDefault.Size.Width;
+                       this.ItemsPerRow = templateSize.Width / grpDefault.Size.Width;
                    }
 
-                   this.ItemsPerChunk = ((subSize.Height * 2) / grpDefault.Size.Height) * this.ItemsPerRow;
+                   this.ItemsPerChunk = ((templateSize.Height * 2) / grpDefault.Size.Height) * this.ItemsPerRow;
 
                    break;
 
                case Orientation.Horizontal:
                    if (isFloatLayout)
                    {
-                       this.ItemsPerRow = subSize.Height / grpDefault.Size.Height;
+                       this.ItemsPerRow = templateSize.Height / grpDefault.Size.Height;
                    }
 
-                   this.ItemsPerChunk = ((subSize.Width * 2) / grpDefault.Size.Width) * this.ItemsPerRow;
+                   this.ItemsPerChunk = ((templateSize.Width * 2) / grpDefault.Size.Width) * this.ItemsPerRow;
 
                    break;
            }
@@ -921,8 +921,8 @@ namespace CFControlsExtender.ItemsBuilder
 
        private void OnContentImageFetchChunkSize(object sender, CFControlsExtender.Imaging.RequestChunkSizeArgs e)
        {
-           e.ChunkSize = this.chunkSize == null || e.Chunk < 0 || e.Chunk >= this.chunkSize.Length
-            ? 0 : this.chunkSize[e.Chunk];
+           e.ChunkSize = this.chunkSizes == null || e.Chunk < 0 || e.Chunk >= this.chunkSizes.Length
+            ? 0 : this.chunkSizes[e.Chunk];
        }
 
        private void OnContentImageFetchChunk(object sender, RequestChunkArgs e)
@@ -1130,20 +1130,20 @@ namespace CFControlsExtender.ItemsBuilder
                            {
                                // loads albumart , if pattern is = ALBUMART
 
-                               if (this.imageCache == null)
+                               if (this.albumArtCache == null)
                                {
-                                   this.imageCache = new Dictionary<string, Image>();
+                                   this.albumArtCache = new Dictionary<string, Image>();
                                }
 
                                Image albumArt;
-                               if (this.imageCache.ContainsKey(rv[dataSource].ToString().ToUpper()))
+                               if (this.albumArtCache.ContainsKey(rv[dataSource].ToString().ToUpper()))
                                {
                                    albumArt = CFTools.getAlbumArt(rv[dataSource].ToString());
                                }
                                else
                                {
                                    albumArt = CFTools.getAlbumArt(rv[dataSource].ToString());
-                                   this.imageCache.Add(rv[dataSource].ToString().ToUpper(), albumArt);
+                                   this.albumArtCache.Add(rv[dataSource].ToString().ToUpper(), albumArt);
                                }
 
                                if (albumArt != null)
@@ -1188,9 +1188,7 @@ namespace CFControlsExtender.ItemsBuilder
                                // BLOB data
                                try
                                {
-                                   var binImg = (byte[])rv[dataSource];
-                                   var binMS = new MemoryStream(binImg);
-                                   e.Value = new Bitmap(binMS);
+                                   e.Value = new Bitmap(new MemoryStream((byte[])rv[dataSource]));
                                }
                                catch (Exception)
                                {
@@ -1205,10 +1203,10 @@ namespace CFControlsExtender.ItemsBuilder
                                 // some prefixed strings could be different but values are the same (like at boolean values)
                                if (!string.IsNullOrEmpty(pattern) && pattern.IndexOf('|') > -1)
                                {
-                                   var splitRight = pattern.Split('|');
+                                   var patternHalves = pattern.Split('|');
 
-                                    var splitleft = splitRight[0].Split(';');
-                                    var splitTerms = splitRight[1].Split(';');
+                                    var splitleft = patternHalves[0].Split(';');
+                                    var splitTerms = patternHalves[1].Split(';');
 
                                     var val = rv[dataSource].ToString();
 
@@ -1381,16 +1379,16 @@ namespace CFControlsExtender.ItemsBuilder
        /// <summary>
        /// Replaces the text with text string XML.
        /// </summary>
-       /// <param name="filename">The name of the file.</param>
+       /// <param name="textKey">The key of the text in the text cache.</param>
        /// <returns>The text from the text cache.</returns>
-       private string ReplaceTextWithTextStringXml(string filename)
+       private string ReplaceTextWithTextStringXml(string textKey)
        {
-            if (this.TextCache == null || !this.TextCache.ContainsKey(filename))
+            if (this.TextCache == null || !this.TextCache.ContainsKey(textKey))
             {
-                return string.Format("?{0}?", filename);
+                return string.Format("?{0}?", textKey);
             }
 
-            return this.TextCache[filename];
+            return this.TextCache[textKey];
        }
    }
 }

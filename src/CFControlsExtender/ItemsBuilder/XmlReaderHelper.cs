@@ -59,18 +59,18 @@ namespace CFControlsExtender.ItemsBuilder
                             style |= (FontStyle)Enum.Parse(typeof(FontStyle), s, true);
                     }
 
-                    Font FontACC;
+                    Font loadedFont;
                     // Without a plugin host the font is built directly through System.Drawing.
                     if (mainform != null)
                     {
-                        FontACC = mainform.CF_getFont(fontFace, size, style);
+                        loadedFont = mainform.CF_getFont(fontFace, size, style);
                     }
                     else
                     {
-                        FontACC = new System.Drawing.Font(fontFace, size, style);
+                        loadedFont = new System.Drawing.Font(fontFace, size, style);
                     }
 
-                    fontCache[name] = FontACC;
+                    fontCache[name] = loadedFont;
                 }
                 catch (Exception exc)
                 {
@@ -116,8 +116,8 @@ namespace CFControlsExtender.ItemsBuilder
                     if (!fontCache.ContainsKey(fontId))
                         fontId = CacheKeys._Default.ToString();
 
-                    ItemAlignment vAligenment = GetAlignmentValue(GetNodeAttribute(style, "vAlignment"));
-                    ItemAlignment hAligenment = GetAlignmentValue(GetNodeAttribute(style, "hAlignment"));
+                    ItemAlignment verticalAlignment = GetAlignmentValue(GetNodeAttribute(style, "vAlignment"));
+                    ItemAlignment horizontalAlignment = GetAlignmentValue(GetNodeAttribute(style, "hAlignment"));
 
                     int leftIndent, rightIndent;
                     // Missing or unparsable indents are left as whatever the out value is, and the
@@ -147,8 +147,7 @@ namespace CFControlsExtender.ItemsBuilder
                         }
                     }
 
-                    StyleItem s = new StyleItem(color, fontId, vAligenment, hAligenment, leftIndent, rightIndent, trimming, option, textCase);
-                    styleCache[id] = s;
+                    styleCache[id] = new StyleItem(color, fontId, verticalAlignment, horizontalAlignment, leftIndent, rightIndent, trimming, option, textCase);
                 }
                 catch (Exception exc)
                 {
