@@ -19,28 +19,26 @@ namespace AlwaysOpenCarousel
 			add
 			{
 				valleza.Plugins.CarouselMoveHandler carouselMoveHandler = carouselMove;
-				valleza.Plugins.CarouselMoveHandler carouselMoveHandler2;
+				valleza.Plugins.CarouselMoveHandler expectedHandler;
 				// Retries until no other thread has swapped the handler between the read and the
 				// exchange, so concurrent subscriptions are not lost.
 				do
 				{
-					carouselMoveHandler2 = carouselMoveHandler;
-					valleza.Plugins.CarouselMoveHandler value2 = (valleza.Plugins.CarouselMoveHandler)Delegate.Combine(carouselMoveHandler2, value);
-					carouselMoveHandler = System.Threading.Interlocked.CompareExchange<valleza.Plugins.CarouselMoveHandler>(ref carouselMove, value2, carouselMoveHandler2);
+					expectedHandler = carouselMoveHandler;
+					carouselMoveHandler = System.Threading.Interlocked.CompareExchange<valleza.Plugins.CarouselMoveHandler>(ref carouselMove, (valleza.Plugins.CarouselMoveHandler)Delegate.Combine(expectedHandler, value), expectedHandler);
 				}
-				while ((object)carouselMoveHandler != carouselMoveHandler2);
+				while ((object)carouselMoveHandler != expectedHandler);
 			}
 			remove
 			{
 				valleza.Plugins.CarouselMoveHandler carouselMoveHandler = carouselMove;
-				valleza.Plugins.CarouselMoveHandler carouselMoveHandler2;
+				valleza.Plugins.CarouselMoveHandler expectedHandler;
 				do
 				{
-					carouselMoveHandler2 = carouselMoveHandler;
-					valleza.Plugins.CarouselMoveHandler value2 = (valleza.Plugins.CarouselMoveHandler)Delegate.Remove(carouselMoveHandler2, value);
-					carouselMoveHandler = System.Threading.Interlocked.CompareExchange<valleza.Plugins.CarouselMoveHandler>(ref carouselMove, value2, carouselMoveHandler2);
+					expectedHandler = carouselMoveHandler;
+					carouselMoveHandler = System.Threading.Interlocked.CompareExchange<valleza.Plugins.CarouselMoveHandler>(ref carouselMove, (valleza.Plugins.CarouselMoveHandler)Delegate.Remove(expectedHandler, value), expectedHandler);
 				}
-				while ((object)carouselMoveHandler != carouselMoveHandler2);
+				while ((object)carouselMoveHandler != expectedHandler);
 			}
 		}
 
@@ -67,7 +65,7 @@ namespace AlwaysOpenCarousel
 			InvalidateMeasure();
 		}
 
-		protected override void OnAnimatedScrollComplete(int a)
+		protected override void OnAnimatedScrollComplete(int firstVisibleItem)
 		{
 			UpdateCurrentIndex();
 			if (carouselMove != null)

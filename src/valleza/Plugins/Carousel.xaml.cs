@@ -32,7 +32,7 @@ namespace valleza.Plugins {
 
         public double HorizontalOffset {
             get {
-                if((object)carouselPanel != null){
+                if(carouselPanel != null){
                     return carouselPanel.HorizontalOffset;
                 }
                 return 0;
@@ -41,7 +41,7 @@ namespace valleza.Plugins {
         
         public double VerticalOffset {
             get {
-                if((object)carouselPanel != null){
+                if(carouselPanel != null){
                     return carouselPanel.VerticalOffset;
                 }
                 return 0;
@@ -72,7 +72,7 @@ namespace valleza.Plugins {
                 Panel.Bounds = value;
                 this.Height = Panel.Bounds.Height;
                 this.Width = Panel.Bounds.Width;
-                if((object)carouselPanel != null){
+                if(carouselPanel != null){
                     // The panel is drawn 30 units larger on every side than the host bounds; e.g.
                     // a 400x100 area gives a 460x160 panel offset by -30.
                     carouselPanel.Margin = new Thickness(-30, -30, -30, -30);
@@ -84,7 +84,7 @@ namespace valleza.Plugins {
         
         public int CurrentButton {
             get {
-                if((object)carouselPanel != null){
+                if(carouselPanel != null){
                     return carouselPanel.CurrentItem;
                 }
                 // Before the panel exists the centred button is reported as 3 (one-based).
@@ -94,7 +94,7 @@ namespace valleza.Plugins {
         
         public System.Windows.Shapes.Shape ItemPath {
             get {
-                if((object)carouselPanel != null){
+                if(carouselPanel != null){
                     return carouselPanel.ViewSettings.ItemPath;
                 }
                 return null;
@@ -103,7 +103,7 @@ namespace valleza.Plugins {
                 // The value is kept so OnCarouselLoaded can apply it if the panel is not found
                 // yet.
                 pendingItemPath = value;
-                if((object)carouselPanel != null){
+                if(carouselPanel != null){
                     carouselPanel.ViewSettings.ItemPath = value;
                 }
             }
@@ -111,7 +111,7 @@ namespace valleza.Plugins {
         
         public Size ImageItemSize {
             get {
-                if((object)carouselPanel != null){
+                if(carouselPanel != null){
                     return carouselPanel.ViewSettings.ItemSize;
                 }
                 // Before the panel is available, the size already given (applied on load).
@@ -123,7 +123,7 @@ namespace valleza.Plugins {
             }
             set {
                 pendingItemSize = value;
-                if((object)carouselPanel != null){
+                if(carouselPanel != null){
                     carouselPanel.ViewSettings.ItemSize = value;
                 }
             }
@@ -155,7 +155,7 @@ namespace valleza.Plugins {
         /// list exist; otherwise stored buttons remain and are re-added on load.
         /// </summary>
         public void ClearButtons() {
-            if((object)carouselPanel != null){
+            if(carouselPanel != null){
                 if(this.carouselPanel.ChildElements != null){
                     this.carouselPanel.ChildElements.Clear();
                     carouselPanel.SetHorizontalOffset(0);
@@ -185,21 +185,21 @@ namespace valleza.Plugins {
                 System.Windows.Controls.Image button = new System.Windows.Controls.Image();
                 if (imgpath != "") {
                     System.Uri uriSource = new System.Uri(imgpath, UriKind.Absolute);
-                    System.Windows.Media.Imaging.BitmapImage bi3 = new System.Windows.Media.Imaging.BitmapImage();
-                    bi3.BeginInit();
-                    bi3.UriSource = uriSource;
+                    System.Windows.Media.Imaging.BitmapImage bitmapImage = new System.Windows.Media.Imaging.BitmapImage();
+                    bitmapImage.BeginInit();
+                    bitmapImage.UriSource = uriSource;
                     // Images are sized from ImageItemSize at the time they are added; later size
                     // changes do not resize them.
                     button.Width = ImageItemSize.Width;
                     button.Height = ImageItemSize.Height;
-                    button.Source = bi3;
+                    button.Source = bitmapImage;
                     if(cmlcommand != null && cmlcommand != ""){
                         button.Tag = cmlcommand;
                     }
                     // CacheOption and the source must be set between BeginInit and EndInit to take
                     // effect.
-                    bi3.CacheOption = BitmapCacheOption.Default;
-                    bi3.EndInit();
+                    bitmapImage.CacheOption = BitmapCacheOption.Default;
+                    bitmapImage.EndInit();
                     if(buttons == null){
                         buttons = new System.Collections.ArrayList();
                     }
@@ -211,7 +211,7 @@ namespace valleza.Plugins {
                 }
                 // Before the panel is loaded, buttons are only stored; OnCarouselLoaded adds them
                 // to the panel.
-                if((object)carouselPanel != null) {
+                if(carouselPanel != null) {
                     AddXamButton(button);
                     carouselPanel.UpdateItems();
                     UpdateSelectedButton();
@@ -239,7 +239,7 @@ namespace valleza.Plugins {
                 if( buttons != null && 
                     buttonImages != null &&
                     buttons.Count >= idxOfSelectedButton &&
-                    buttonImages.Count >= idxOfSelectedButton && (object)carouselPanel != null &&
+                    buttonImages.Count >= idxOfSelectedButton && carouselPanel != null &&
                     this.carouselPanel.ChildElements != null &&
                     this.carouselPanel.ChildElements.Count >= idxOfSelectedButton) {
                     int idx;
@@ -332,7 +332,7 @@ namespace valleza.Plugins {
         }
         
         public void SetOffset(double horizontal, double vertical) {
-            if((object)carouselPanel == null){
+            if(carouselPanel == null){
                 return ;
             }
             carouselPanel.SetHorizontalOffset(horizontal);
@@ -341,14 +341,14 @@ namespace valleza.Plugins {
         
         public void ScrollLeft() {
             scrollingLeft = true;
-            if((object)carouselPanel != null){
+            if(carouselPanel != null){
                 carouselPanel.LineLeft();
             }
         }
         
         public void ScrollRight() {
             scrollingLeft = false;
-            if((object)carouselPanel != null){
+            if(carouselPanel != null){
                 carouselPanel.LineRight();
             }
         }
@@ -396,7 +396,7 @@ namespace valleza.Plugins {
         internal void RefreshButtonImages() {
             try {
                 if(this.buttons != null && 
-                    this.buttonImages != null && (object)this.carouselPanel != null &&
+                    this.buttonImages != null && this.carouselPanel != null &&
                     this.carouselPanel.ChildElements != null && carouselPanel.ChildElements.Count >= 1) {
                     string imgpath;
                     Infragistics.Windows.Controls.CarouselPanelItem cpi;
@@ -442,7 +442,7 @@ namespace valleza.Plugins {
         
         private void AddXamButton(System.Windows.Controls.Image button) {
             CFTools.writeLog("CAROUSEL", "AddXamButton", "");
-            if((object)carouselPanel == null || this.carouselPanel.ChildElements == null){
+            if(carouselPanel == null || this.carouselPanel.ChildElements == null){
                 return ;
             }
             // Removing before adding keeps a button re-added by OnCarouselLoaded to one handler
@@ -461,7 +461,7 @@ namespace valleza.Plugins {
         
         private void SelectedToCenter() {
             CFTools.writeLog("CAROUSEL", "SelectedToCenter", "");
-            if((object)carouselPanel == null || this.carouselPanel.ChildElements == null){
+            if(carouselPanel == null || this.carouselPanel.ChildElements == null){
                 return;
             }
             try {
@@ -494,7 +494,7 @@ namespace valleza.Plugins {
         
         private void OnButtonMouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e) {
             try {
-                if((int)e.ChangedButton == (int)System.Windows.Input.MouseButton.Left) {
+                if(e.ChangedButton == System.Windows.Input.MouseButton.Left) {
                     Image imgBtn = (Image)sender;
                     if(imgBtn.Tag != null && (string)imgBtn.Tag != "") {
                         this.CMLAction = (string)imgBtn.Tag;
@@ -516,7 +516,7 @@ namespace valleza.Plugins {
         
         private void OnButtonMouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e) {
             try {
-                if((int)e.ChangedButton == (int)System.Windows.Input.MouseButton.Left) {
+                if(e.ChangedButton == System.Windows.Input.MouseButton.Left) {
                     Image imgBtn = (Image)sender;
                     if(imgBtn.Tag != null && (string)imgBtn.Tag != "") {
                         this.CMLAction = (string)imgBtn.Tag;
@@ -626,13 +626,13 @@ namespace valleza.Plugins {
                 // The panel is located in the visual tree on load, since the named field may not
                 // yet hold a generated container.
                 carouselPanel = (CFCarouselPanel)this.FindVisualChildByType(sender as System.Windows.Media.Visual);
-                if((object)carouselPanel != null) {
+                if(carouselPanel != null) {
                     // Settings given before the panel existed are applied once and then cleared.
                     if (pendingItemSize != System.Windows.Size.Empty) {
                         carouselPanel.ViewSettings.ItemSize = pendingItemSize;
                         pendingItemSize = System.Windows.Size.Empty;
                     }
-                    if((object)pendingItemPath != null) {
+                    if(pendingItemPath != null) {
                         carouselPanel.ViewSettings.ItemPath = pendingItemPath;
                         pendingItemPath = null;
                     }
@@ -668,7 +668,7 @@ namespace valleza.Plugins {
                     // handler twice.
                     carouselPanel.CarouselMove -= new CarouselMoveHandler(CarouselMoveFnc);
                     carouselPanel.CarouselMove += new CarouselMoveHandler(CarouselMoveFnc);
-                    ((System.Windows.UIElement)(this.carouselPanel)).Focus();
+                    this.carouselPanel.Focus();
                 }
             }
             catch (Exception ex) {
@@ -702,7 +702,7 @@ namespace valleza.Plugins {
                 else {
                     result = this.FindVisualChildByType(v);
                 }
-                if((object)result != null) {
+                if(result != null) {
                     break;
                 }
             }

@@ -5,8 +5,8 @@ namespace valleza.Plugins {
     using System.Xaml.Permissions;
 
     public partial class CFCarousel {
-        internal CFCarouselPanel XamCarouselPanel1;
-        internal System.Windows.Controls.Image image1;
+        internal CFCarouselPanel carouselPanelElement;
+        internal System.Windows.Controls.Image overlayImage;
         private bool contentLoaded;
 
         /// <summary>
@@ -43,8 +43,8 @@ namespace valleza.Plugins {
                             reader.Read();
                         }
                     }
-                    XamCarouselPanel1 = (CFCarouselPanel)writer.RootNameScope.FindName("XamCarouselPanel1");
-                    image1 = (System.Windows.Controls.Image)writer.RootNameScope.FindName("image1");
+                    carouselPanelElement = (CFCarouselPanel)writer.RootNameScope.FindName("carouselPanelElement");
+                    overlayImage = (System.Windows.Controls.Image)writer.RootNameScope.FindName("overlayImage");
                 }
             }
         }
