@@ -181,14 +181,14 @@ namespace valleza.Plugins
                 {
                     // The image cache is keyed by the upper-cased path, so paths that differ only
                     // in case share one entry.
-                    if (SkinReader.evcJPQE70.ContainsKey(icon.ToUpper()))
+                    if (SkinReader.iconCache.ContainsKey(icon.ToUpper()))
                     {
-                        source = SkinReader.evcJPQE70[icon.ToUpper()];
+                        source = SkinReader.iconCache[icon.ToUpper()];
                     }
                     else
                     {
                         source = CFTools.ImageFromFile(icon);
-                        SkinReader.evcJPQE70.Add(icon.ToUpper(), source);
+                        SkinReader.iconCache.Add(icon.ToUpper(), source);
                     }
 
                     // Only the copy that is returned gets scaled. The cached image stays at its
@@ -574,9 +574,9 @@ namespace valleza.Plugins
                     {
                         // Cached images are reused as they are, so the background composite is
                         // built only on the first load of each file.
-                        if (SkinReader.eQlmkcpel.ContainsKey(_offimage))
+                        if (SkinReader.imageCache.ContainsKey(_offimage))
                         {
-                            fmOffImage = (Image)SkinReader.eQlmkcpel[_offimage];
+                            fmOffImage = (Image)SkinReader.imageCache[_offimage];
                         }
                         else
                         {
@@ -631,7 +631,7 @@ namespace valleza.Plugins
                             // The composited image is cached under the original file path. A later
                             // load of the same file for a different section receives the composite
                             // as well.
-                            SkinReader.eQlmkcpel.Add(_offimage, fmOffImage);
+                            SkinReader.imageCache.Add(_offimage, fmOffImage);
                         }
                     }
                     else
@@ -652,9 +652,9 @@ namespace valleza.Plugins
                 {
                     if (File.Exists(_downimage))
                     {
-                        if (SkinReader.eQlmkcpel.ContainsKey(_downimage))
+                        if (SkinReader.imageCache.ContainsKey(_downimage))
                         {
-                            fmDownImage = (Image)SkinReader.eQlmkcpel[_downimage];
+                            fmDownImage = (Image)SkinReader.imageCache[_downimage];
                         }
                         else
                         {
@@ -698,7 +698,7 @@ namespace valleza.Plugins
                                 }
                             }
 
-                            SkinReader.eQlmkcpel.Add(_downimage, fmDownImage);
+                            SkinReader.imageCache.Add(_downimage, fmDownImage);
                         }
                     }
                     else

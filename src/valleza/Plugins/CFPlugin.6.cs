@@ -50,9 +50,9 @@ namespace valleza.Plugins
                     // If no entry is keyed by eBTPl8T3h, the button keeps the default-constructed
                     // style.
                     eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4 e = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4();
-                    if (SkinReader.eK0RH5eW7.ContainsKey(a.eBTPl8T3h))
+                    if (SkinReader.skinStates.ContainsKey(a.eBTPl8T3h))
                     {
-                        e = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4(SkinReader.eK0RH5eW7[a.eBTPl8T3h]);
+                        e = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4(SkinReader.skinStates[a.eBTPl8T3h]);
                     }
                     // The style is handed to the base with edsh6ICPP before any of its fields are
                     // read below.
@@ -500,8 +500,8 @@ namespace valleza.Plugins
                     this.advancedlistArray[num].ScrollingAlignment = 0;
                     this.advancedlistArray[num].TopLayerImage = null;
                     this.advancedlistArray[num].TransparencyTreshold = 128;
-                    this.advancedlistArray[num].ImageCache = SkinReader.efc2PQT8s;
-                    this.advancedlistArray[num].TextCache = SkinReader.eC2UoXJrd;
+                    this.advancedlistArray[num].ImageCache = SkinReader.advancedListImages;
+                    this.advancedlistArray[num].TextCache = SkinReader.advancedListTexts;
                     if (this.pluginSkinReader != null)
                     {
                         // Default images are taken from the first folder that exists, in this

@@ -158,7 +158,7 @@ namespace valleza.Plugins
 
         public string eMDbFCnj6 { get => info.Id; set => info.Id = value; }
         public Rectangle ewpvE9DiS { get => info.Bounds; set => info.Bounds = value; }
-        // The font class id (the key into SkinReader.eK0RH5eW7) and the inline font style.
+        // The font class id (the key into SkinReader.skinStates) and the inline font style.
         public string eBTPl8T3h { get => info.FontClass; set => info.FontClass = value; }
         public string edsh6ICPP { get => info.FontStyle; set => info.FontStyle = value; }
         public string eSkI8k16Q { get => info.Action; set => info.Action = value; }

@@ -159,12 +159,12 @@ namespace valleza.Plugins
                 // at a width ratio of 1.5 gives 151.5, which becomes 151.
                 listviewArray[cnt].Bounds = new Rectangle((int)(plugin.ewpvE9DiS.X * getPluginWidthRatio()), (int)(plugin.ewpvE9DiS.Y * getPluginHeightRatio()), (int)(plugin.ewpvE9DiS.Width * getPluginWidthRatio()), (int)(plugin.ewpvE9DiS.Height * getPluginHeightRatio()));
                 eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4 lv = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4();
-                if (SkinReader.eK0RH5eW7.ContainsKey(plugin.eBTPl8T3h)) lv = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4(SkinReader.eK0RH5eW7[plugin.eBTPl8T3h]);
+                if (SkinReader.skinStates.ContainsKey(plugin.eBTPl8T3h)) lv = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4(SkinReader.skinStates[plugin.eBTPl8T3h]);
                 SetFontSkinPluginControls(lv, plugin.edsh6ICPP);
 
                 eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4 art = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4();
                 if (plugin.ekCZGyp82.eBTPl8T3h != "")
-                    if (SkinReader.eK0RH5eW7.ContainsKey(plugin.ekCZGyp82.eBTPl8T3h)) art = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4(SkinReader.eK0RH5eW7[plugin.ekCZGyp82.eBTPl8T3h]);
+                    if (SkinReader.skinStates.ContainsKey(plugin.ekCZGyp82.eBTPl8T3h)) art = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4(SkinReader.skinStates[plugin.ekCZGyp82.eBTPl8T3h]);
                 SetFontSkinPluginControls(art, plugin.ekCZGyp82.edsh6ICPP);
 
                 // The style string is a '|'-separated list of tokens. An empty string still splits
@@ -334,14 +334,14 @@ namespace valleza.Plugins
                                 // Loaded images are cached by full path, so lists sharing an icon
                                 // reuse one Image. Checking the key first keeps Add from throwing
                                 // on a duplicate path.
-                                if (SkinReader.eQlmkcpel.ContainsKey(iconPath)) 
+                                if (SkinReader.imageCache.ContainsKey(iconPath)) 
                                 { 
-                                    img = (Image)SkinReader.eQlmkcpel[iconPath]; 
+                                    img = (Image)SkinReader.imageCache[iconPath]; 
                                 }
                                 else if (File.Exists(iconPath))
                                 { 
                                     img = CFTools.ImageFromFile(iconPath); 
-                                    SkinReader.eQlmkcpel.Add(iconPath,img);
+                                    SkinReader.imageCache.Add(iconPath,img);
                                 }
                             }
                         }
@@ -480,7 +480,7 @@ namespace valleza.Plugins
 
                carouselArray[cnt].Bounds = new Rectangle((int)(plugin.ewpvE9DiS.X * getPluginWidthRatio()), (int)(plugin.ewpvE9DiS.Y * getPluginHeightRatio()), (int)(plugin.ewpvE9DiS.Width * getPluginWidthRatio()), (int)(plugin.ewpvE9DiS.Height * getPluginHeightRatio()));
                 eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4 carousel = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4();
-                if (SkinReader.eK0RH5eW7.ContainsKey(plugin.eBTPl8T3h)) carousel = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4(SkinReader.eK0RH5eW7[plugin.eBTPl8T3h]);
+                if (SkinReader.skinStates.ContainsKey(plugin.eBTPl8T3h)) carousel = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4(SkinReader.skinStates[plugin.eBTPl8T3h]);
                 SetFontSkinPluginControls(carousel, plugin.edsh6ICPP);
                 String[] styles = carousel.ee7N74HD9.ToUpper().Split('|');
                 FontStyle[] fontSettings = new FontStyle[styles.Length];

@@ -47,8 +47,7 @@ namespace valleza.Plugins
             Node = node;
             // Copies every attribute by upper-cased name; two names differing only in case make
             // Add throw.
-            XmlNodeList xmlNodeList = node.SelectNodes("@*");
-            foreach (XmlNode xmlNode in xmlNodeList)
+            foreach (XmlNode xmlNode in node.SelectNodes("@*"))
             {
                 Attributes.Add(xmlNode.Name.ToUpperInvariant(), xmlNode.InnerText);
             }
@@ -98,8 +97,7 @@ namespace valleza.Plugins
 
         private void LoadButtonImages(XmlNode rootNode)
         {
-            XmlNodeList xmlNodeList = rootNode.SelectNodes("BUTTONIMAGES/BUTTONIMAGE");
-            foreach (XmlNode xmlNode in xmlNodeList)
+            foreach (XmlNode xmlNode in rootNode.SelectNodes("BUTTONIMAGES/BUTTONIMAGE"))
             {
                 try
                 {
@@ -124,8 +122,7 @@ namespace valleza.Plugins
 
         private void LoadImages(XmlNode rootNode)
         {
-            XmlNodeList xmlNodeList = rootNode.SelectNodes("IMAGES/IMAGE");
-            foreach (XmlNode xmlNode in xmlNodeList)
+            foreach (XmlNode xmlNode in rootNode.SelectNodes("IMAGES/IMAGE"))
             {
                 try
                 {
@@ -146,8 +143,7 @@ namespace valleza.Plugins
 
         private void LoadIcons(XmlNode rootNode)
         {
-            XmlNodeList xmlNodeList = rootNode.SelectNodes("ICONS/ICON");
-            foreach (XmlNode xmlNode in xmlNodeList)
+            foreach (XmlNode xmlNode in rootNode.SelectNodes("ICONS/ICON"))
             {
                 try
                 {
@@ -168,8 +164,7 @@ namespace valleza.Plugins
 
         private void LoadSections(XmlNode rootNode)
         {
-            XmlNodeList xmlNodeList = rootNode.SelectNodes("SECTIONS/SECTION");
-            foreach (XmlNode xmlNode in xmlNodeList)
+            foreach (XmlNode xmlNode in rootNode.SelectNodes("SECTIONS/SECTION"))
             {
                 try
                 {
@@ -193,8 +188,7 @@ namespace valleza.Plugins
 
         private void LoadDialogs(XmlNode rootNode)
         {
-            XmlNodeList xmlNodeList = rootNode.SelectNodes("DIALOGS/DIALOG");
-            foreach (XmlNode xmlNode in xmlNodeList)
+            foreach (XmlNode xmlNode in rootNode.SelectNodes("DIALOGS/DIALOG"))
             {
                 try
                 {
@@ -220,8 +214,7 @@ namespace valleza.Plugins
         /// </summary>
         private void LoadFontClasses(XmlNode rootNode)
         {
-            XmlNodeList xmlNodeList = rootNode.SelectNodes("FONTCLASSES/FONTCLASS");
-            foreach (XmlNode xmlNode in xmlNodeList)
+            foreach (XmlNode xmlNode in rootNode.SelectNodes("FONTCLASSES/FONTCLASS"))
             {
                 try
                 {

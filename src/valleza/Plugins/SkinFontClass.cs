@@ -13,8 +13,7 @@ namespace valleza.Plugins
     {
       Attributes = new Dictionary<string, string>();
       this.Node = node;
-      XmlNodeList aList = node.SelectNodes("@*");
-      foreach (XmlNode aNode in aList)
+      foreach (XmlNode aNode in node.SelectNodes("@*"))
       {
         // Keys are upper-cased, so look them up in upper case. Names differing only by case make
         // Add throw.

@@ -86,12 +86,7 @@ namespace valleza.Plugins
         internal static string activeControlSet { get => controlSectionOverride; set => controlSectionOverride = value; }
         // Font classes by id, ignoring case: a control's FONTCLASS value is the key.
         internal static Dictionary<string, SkinFonts.SkinFontInfo> skinStates { get => fontClasses; set => fontClasses = value; }
-        internal static Dictionary<string, SkinFonts.SkinFontInfo> eK0RH5eW7 { get => fontClasses; set => fontClasses = value; }
         internal static System.Collections.Hashtable imageCache { get => imageHash; set => imageHash = value; }
-        internal static System.Collections.Hashtable eQlmkcpel { get => imageHash; set => imageHash = value; }
-        internal static Dictionary<string, System.Drawing.Image> evcJPQE70 { get => iconCache; set => iconCache = value; }
-        internal static IDictionary<string, System.Drawing.Image> efc2PQT8s { get => advancedListImages; }
-        internal static IDictionary<string, string> eC2UoXJrd { get => advancedListTexts; }
         internal static double[] mainSkinWidthRatio { get => widthRatios; set => widthRatios = value; }
         internal static double[] mainSkinHeightRatio { get => heightRatios; set => heightRatios = value; }
         internal static double[] m_widthRatio { get => widthRatios; set => widthRatios = value; }
@@ -1923,8 +1918,7 @@ namespace valleza.Plugins
         {
             try
             {
-                string effectProfile = GetSkinAttribute("effectprofile", null);
-                CFTools.effectprofile = effectProfile;
+                CFTools.effectprofile = GetSkinAttribute("effectprofile", null);
 
                 //try to select the xml node associated with the effect profile - if we can't find one, show no effects
                 XmlNode nEffectEffects = xmldoc.SelectSingleNode("/SKIN/EFFECTS[@id='" + CFTools.effectprofile + "']");
@@ -2085,9 +2079,7 @@ namespace valleza.Plugins
         }
         private static void LoadFontClasses(XmlDocument xmldoc)
         {
-            XmlNodeList nodes = xmldoc.SelectNodes("/SKIN/FONTCLASSES/FONTCLASS");
-
-            foreach (XmlNode n in nodes)
+            foreach (XmlNode n in xmldoc.SelectNodes("/SKIN/FONTCLASSES/FONTCLASS"))
             {
                 try
                 {
@@ -2212,7 +2204,7 @@ namespace valleza.Plugins
             try
             {
                 // A missing node throws, and "" is returned.
-                return CFTools.HtmlDecode(pluginXmlDoc.SelectSingleNode(xpath).InnerText).ToString();
+                return CFTools.HtmlDecode(pluginXmlDoc.SelectSingleNode(xpath).InnerText);
             }
             catch
             {

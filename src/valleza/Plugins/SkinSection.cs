@@ -6,13 +6,13 @@ namespace valleza.Plugins
 {
   public class SkinSection : SkinIdElement
   {
-    internal Dictionary<string, string> nodes;
+    internal Dictionary<string, string> sectionAttributes;
     private Dictionary<string, Dictionary<string, SkinControl>> controls;
 
     /// <summary>
     /// The section's attributes by upper-cased name.
     /// </summary>
-    public Dictionary<string, string> Attributes { get => nodes; set => nodes = value; }
+    public Dictionary<string, string> Attributes { get => sectionAttributes; set => sectionAttributes = value; }
 
     /// <summary>
     /// Reads a SECTION or DIALOG node: its attributes, and each child element as a control list
@@ -22,11 +22,11 @@ namespace valleza.Plugins
     /// </summary>
     public SkinSection(XmlNode node) : base(node)
     {
-      nodes = new Dictionary<string, string>();
+      sectionAttributes = new Dictionary<string, string>();
       controls = new Dictionary<string, Dictionary<string, SkinControl>>();
       foreach (XmlNode aNode in node.SelectNodes("@*"))
       {
-        nodes.Add(aNode.Name.ToUpper(), aNode.InnerText);
+        sectionAttributes.Add(aNode.Name.ToUpper(), aNode.InnerText);
       }
       foreach (XmlNode listNode in node.SelectNodes("*"))
       {

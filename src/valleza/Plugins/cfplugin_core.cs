@@ -210,9 +210,9 @@ namespace valleza.Plugins
     {
         private int _Percentage;
 
-        public TrackPositionChangedArgs(int p)
+        public TrackPositionChangedArgs(int percentage)
         {
-            _Percentage = p;
+            _Percentage = percentage;
         }
 
         public int Percentage()
