@@ -22,7 +22,7 @@ namespace valleza.Plugins
                     {
                         return;
                     }
-                    base.eXL2sGliK(a);
+                    LoadControlPreLoad(a);
                     // The array grows by exactly one slot on each call, and the new button goes at
                     // the old length. Earlier buttons keep their indices. Each call copies the
                     // whole array, so building n buttons costs O(n²) copies.
@@ -37,7 +37,7 @@ namespace valleza.Plugins
                     // empty string, the bounds from the definition stay in use.
                     if (this.ei4GJMkf93 != "" && this.ei4GJMkf93 != "bounds")
                     {
-                        string controlAttribute = SkinReader.GetControlAttribute(base.eDFSbySdBg(), a.eMDbFCnj6, this.ei4GJMkf93, this.pluginSkinReader);
+                        string controlAttribute = SkinReader.GetControlAttribute(this.getSection(), a.eMDbFCnj6, this.ei4GJMkf93, this.pluginSkinReader);
                         if (controlAttribute != "")
                         {
                             a.ewpvE9DiS = SkinReader.ParseBounds(controlAttribute);
@@ -54,9 +54,9 @@ namespace valleza.Plugins
                     {
                         e = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4(SkinReader.skinStates[a.eBTPl8T3h]);
                     }
-                    // The style is handed to the base with edsh6ICPP before any of its fields are
-                    // read below.
-                    base.e8LUHXRMv(e, a.edsh6ICPP);
+                    // HandleSharedState merges the inline style edsh6ICPP into e before any of its
+                    // fields are read below.
+                    HandleSharedState(e, a.edsh6ICPP);
                     // The font style string is split on '|', so "Bold|Italic" yields two tokens.
                     // Unknown or empty tokens map to Regular.
                     string[] array2 = e.ee7N74HD9.ToUpper().Split(new char[]
@@ -248,7 +248,7 @@ namespace valleza.Plugins
                     {
                         return;
                     }
-                    base.eXL2sGliK(a);
+                    LoadControlPreLoad(a);
                     int tabIndex = this.buttonArray.Length;
                     CFControls.CFButton[] array = new CFControls.CFButton[tabIndex + 1];
                     this.buttonArray.CopyTo(array, 0);
@@ -263,7 +263,7 @@ namespace valleza.Plugins
                     int num2 = 0;
                     if (this.ei4GJMkf93 != "" && this.ei4GJMkf93 != "bounds")
                     {
-                        string controlAttribute = SkinReader.GetControlAttribute(base.eDFSbySdBg(), a.eMDbFCnj6, this.ei4GJMkf93, this.pluginSkinReader);
+                        string controlAttribute = SkinReader.GetControlAttribute(this.getSection(), a.eMDbFCnj6, this.ei4GJMkf93, this.pluginSkinReader);
                         if (controlAttribute != "")
                         {
                             a.ewpvE9DiS = SkinReader.ParseBounds(controlAttribute);
@@ -408,7 +408,7 @@ namespace valleza.Plugins
                     {
                         return;
                     }
-                    base.eXL2sGliK(a);
+                    LoadControlPreLoad(a);
                     int num = -1;
                     if (this.CF_displayHooks.loadControl.advlistviews)
                     {
@@ -429,7 +429,7 @@ namespace valleza.Plugins
                     }
                     if (this.ei4GJMkf93 != "" && this.ei4GJMkf93 != "bounds")
                     {
-                        string controlAttribute = SkinReader.GetControlAttribute(base.eDFSbySdBg(), a.eMDbFCnj6, this.ei4GJMkf93, this.pluginSkinReader);
+                        string controlAttribute = SkinReader.GetControlAttribute(this.getSection(), a.eMDbFCnj6, this.ei4GJMkf93, this.pluginSkinReader);
                         if (controlAttribute != "")
                         {
                             a.ewpvE9DiS = SkinReader.ParseBounds(controlAttribute);

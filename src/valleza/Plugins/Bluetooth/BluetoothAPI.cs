@@ -158,16 +158,14 @@ namespace valleza.Plugins.Bluetooth
         {
             // Returns an empty array rather than null, so callers can enumerate without a null
             // check.
-            DeviceInfo[] dummy = new DeviceInfo[0];
-            return dummy;
+            return new DeviceInfo[0];
         }
 
         public virtual DeviceInfo GetDefaultPhone()
         {
             // Returns a new default DeviceInfo, never null, so an absent default phone looks like
             // an empty record.
-            DeviceInfo dummy = new DeviceInfo();
-            return dummy;
+            return new DeviceInfo();
         }
 
         public virtual void AtPollSignalBattery(Boolean on)
@@ -239,15 +237,13 @@ namespace valleza.Plugins.Bluetooth
 
         public virtual DeviceInfo[] GetSources()
         {
-            DeviceInfo[] dummy = new DeviceInfo[0];
-            return dummy;
+            return new DeviceInfo[0];
         }
 
         public virtual DeviceInfo GetDefaultSource()
         {
             // Never null; an empty DeviceInfo stands for no default source.
-            DeviceInfo dummy = new DeviceInfo();
-            return dummy;
+            return new DeviceInfo();
         }
 
     }
