@@ -16,22 +16,22 @@ namespace valleza.Plugins
         {
             public event MouseEventHandler LabelClick
             {
-                add { ekVOOqo7d += value; }
-                remove { ekVOOqo7d -= value; }
+                add { onClick += value; }
+                remove { onClick -= value; }
             }
 
             public void fireClick(MouseEventArgs e)
             {
                 // Copying the delegate to a local first means a handler removed on another thread
                 // between the check and the call cannot leave a null to invoke.
-                MouseEventHandler handler = ekVOOqo7d;
+                MouseEventHandler handler = onClick;
                 if (handler != null)
                     handler(this, e);
             }
 
             public void fireDown(MouseEventArgs e)
             {
-                MouseEventHandler handler = e1th5E8sr;
+                MouseEventHandler handler = onDown;
                 if (handler != null)
                     handler(this, e);
             }
@@ -40,7 +40,7 @@ namespace valleza.Plugins
             /// A click sound applies when a LabelClick handler is attached and HasClick is true, or
             /// when CMLAction holds a non-empty string; either condition alone is enough.
             /// </summary>
-            public bool makesound() { if ((ekVOOqo7d != null && HasClick == true) || (CMLAction != null && CMLAction != "")) { return true; } return false; }
+            public bool makesound() { if ((onClick != null && HasClick == true) || (CMLAction != null && CMLAction != "")) { return true; } return false; }
         }
 
         public class CFPanel : System.Windows.Forms.Panel
@@ -201,7 +201,6 @@ namespace valleza.Plugins
 
             public CFListRegion(Rectangle pi_oBaseRect, ref GraphicsPath pi_oGP)
             {
-                Rectangle oBaseRect = new Rectangle(new Point(pi_oBaseRect.X, pi_oBaseRect.Y), new System.Drawing.Size(pi_oBaseRect.Width, pi_oBaseRect.Height));
                 // The rectangle is added to the caller's path, which the caller then fills, so the
                 // path is changed even though the region built from it is not read afterwards.
                 pi_oGP.AddRectangle(pi_oBaseRect);
@@ -247,7 +246,6 @@ namespace valleza.Plugins
                         // example, 200 with SteelBlue gives a fill that is about 78% opaque.
                         Color newColor = System.Drawing.Color.FromArgb(m_iTransparency, this.m_oFillColor);
                         Rectangle fillRectangle = new Rectangle(0, 0, this.Size.Width, this.Size.Height);
-                        Rectangle outerRectangle = new Rectangle(0, 0, this.Width, this.Height);
                         GraphicsPath graphicsPath = new GraphicsPath();
                         Graphics drawingArea = e.Graphics;
 

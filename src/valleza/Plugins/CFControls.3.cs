@@ -54,7 +54,7 @@ namespace valleza.Plugins
                     {
                         int tStart = offSet;
                         // Draw View Background for artwork
-                        if (SimplePicture != null && !updatedisplay && ArtBrowse && artworkbackground == null)
+                        if (quickSearchLetter != null && !updatedisplay && ArtBrowse && artworkbackground == null)
                         {
                             // This captures the control's current on-screen pixels once, the first
                             // time an overlay character is shown in art-browse mode outside an
@@ -80,7 +80,7 @@ namespace valleza.Plugins
                         }
                         // The cached background is drawn at the full control size, so it covers
                         // whatever the rows would have occupied.
-                        if (SimplePicture != null && ArtBrowse && artworkbackground != null)
+                        if (quickSearchLetter != null && ArtBrowse && artworkbackground != null)
                         {
                             CFTools.ImageDisplay(dstGr, artworkbackground,
                                 destRect.X,
@@ -121,7 +121,7 @@ namespace valleza.Plugins
 
                                 // The selection bar is painted only for the selected index, and
                                 // only when there is no update pass and no overlay character.
-                                if (i == SimpleLVI && !updatedisplay && SimplePicture == null)
+                                if (i == SimpleLVI && !updatedisplay && quickSearchLetter == null)
                                 {
                                     Rectangle HLBar = new Rectangle(destRect.X, destRect.Y, destRect.Width, destRect.Height - (int)(noImageScaleWidth * scaleHeight));
                                     LinearGradientBrush lBr;
@@ -180,7 +180,7 @@ namespace valleza.Plugins
                             }
                             // After an overlay character appears, text alpha drops from 250 to 140
                             // for this item and every later one in this paint.
-                            if (SimplePicture != null) { alphavalue = 140; }
+                            if (quickSearchLetter != null) { alphavalue = 140; }
 
                             string itemText = ((CFListViewItem)items[i]).Text;
                             if (textcase == TextCases.LowerCase)
@@ -523,7 +523,7 @@ namespace valleza.Plugins
                                     // only, and RotatePicture is cleared first. The picture is
                                     // turned 90 degrees and written back both to the loaded
                                     // image's path and to the original file.
-                                    if (CFImage != null && PictureMode && !((CFListViewItem)items[i]).IsDir && i == SimpleLVI && !updatedisplay && SimplePicture == null && RotatePicture == true)
+                                    if (CFImage != null && PictureMode && !((CFListViewItem)items[i]).IsDir && i == SimpleLVI && !updatedisplay && quickSearchLetter == null && RotatePicture == true)
                                     {
                                         try
                                         {
@@ -596,7 +596,7 @@ namespace valleza.Plugins
                                     // During an update pass with an overlay character, the art is
                                     // turned grey with luminance weights 0.3/0.59/0.11 on R/G/B,
                                     // before the dimmed paint.
-                                    if (SimplePicture != null && updatedisplay)
+                                    if (quickSearchLetter != null && updatedisplay)
                                     {
                                         ImageAttributes iAttrib = new ImageAttributes();
 
@@ -634,14 +634,14 @@ namespace valleza.Plugins
                                 tLeft = origX;
                                 tTop = origY;
 
-                                int fontHeight = (int)(CFTools.MeasureString(dstGr, itemText, ArtFont).Height);
-                                int width = (int)(CFTools.MeasureString(dstGr, itemText, ArtFont).Width);
+                                int fontHeight = CFTools.MeasureString(dstGr, itemText, ArtFont).Height;
+                                int width = CFTools.MeasureString(dstGr, itemText, ArtFont).Width;
 
                                 SolidBrush sbrush = new SolidBrush(Color.FromArgb(alphavalue, ForeColor));
                                 SolidBrush hbrush = new SolidBrush(Color.FromArgb(alphavalue, SelectBarFontColor));
                                 // This repeats the selection-bar condition, so the highlighted
                                 // caption colour matches the bar drawn above.
-                                bool highlight = grid_mainBarDisplayed == false && (grid_mainBarHasInfo || (AbsoluteItem != null && AbsoluteItem.IsDir == false)) && i == SimpleLVI && !updatedisplay && SimplePicture == null;
+                                bool highlight = grid_mainBarDisplayed == false && (grid_mainBarHasInfo || (AbsoluteItem != null && AbsoluteItem.IsDir == false)) && i == SimpleLVI && !updatedisplay && quickSearchLetter == null;
                                 // A caption that fits within the cell less 8 scaled px is centred
                                 // under the art. A longer one starts at the cell's left edge and
                                 // is clipped by NoWrap.
@@ -758,7 +758,7 @@ namespace valleza.Plugins
                                 destRect.X += (int)(4d * scaleWidth);
                                 SolidBrush brush = new SolidBrush(Color.FromArgb(alphavalue, ForeColor));
                                 SolidBrush hbrush = new SolidBrush(Color.FromArgb(alphavalue, SelectBarFontColor));
-                                bool highlight = grid_mainBarDisplayed == false && (grid_mainBarHasInfo || (AbsoluteItem != null && AbsoluteItem.IsDir == false)) && i == SimpleLVI && !updatedisplay && SimplePicture == null;
+                                bool highlight = grid_mainBarDisplayed == false && (grid_mainBarHasInfo || (AbsoluteItem != null && AbsoluteItem.IsDir == false)) && i == SimpleLVI && !updatedisplay && quickSearchLetter == null;
                                 if (highlight)
                                 {
                                     if (SelectHighlightText != null && SelectHighlightText.Trim() != "")
@@ -770,7 +770,7 @@ namespace valleza.Plugins
                                         {
                                             // The parent plugin's font lookup replaces the local
                                             // bold font when the parent is a CFPlugin.
-                                            highLiteFont = ((CFPlugin)(object)(this.Parent)).CF_getFont(highLiteFont.Name, highLiteFont.Size, highLiteFont.Style);
+                                            highLiteFont = ((CFPlugin)(this.Parent)).CF_getFont(highLiteFont.Name, highLiteFont.Size, highLiteFont.Style);
                                         }
 
                                         // The prefix keeps, in upper case, the leading highlight
@@ -826,8 +826,8 @@ namespace valleza.Plugins
                             pageItems++;
 
                         }
-                        //Single Picture View
-                        if (SimplePicture != null && !updatedisplay)
+                        // The quick-search letter over the list
+                        if (quickSearchLetter != null && !updatedisplay)
                         {
 
                             // The overlay character spans the whole control and is centred both
@@ -850,7 +850,7 @@ namespace valleza.Plugins
                                 // With a CFPlugin parent, its font of the control's face and style
                                 // is used at the overlay size.
                                 font2.Dispose();
-                                font2 = ((CFPlugin)(object)(this.Parent)).CF_getFont(Font.Name, fontsize, Font.Style);
+                                font2 = ((CFPlugin)(this.Parent)).CF_getFont(Font.Name, fontsize, Font.Style);
                             }
 
                             strf.LineAlignment = StringAlignment.Center;
@@ -860,7 +860,7 @@ namespace valleza.Plugins
 
                             SolidBrush brush = new SolidBrush(Color.FromArgb(250, ForeColor));
 
-                            dstGr.DrawString(SimplePicture, font2, brush, (RectangleF)destRect2, strf);
+                            dstGr.DrawString(quickSearchLetter, font2, brush, destRect2, strf);
 
                             strf.Dispose();
                             brush.Dispose();

@@ -47,28 +47,28 @@ namespace valleza.Plugins
 
 
                     // Calculate lines
-                    eC9l7UOms = e0lXq9ohD;
+                    itemheight = rowHeight;
                     // A zero row size would divide by zero, so the visible line count is left as
                     // it was.
-                    if (eC9l7UOms > 0)
+                    if (itemheight > 0)
                     {
                         // Calculate All Visible items
-                        eBu0b0veK = nLHeight / eC9l7UOms;
+                        visibleitems = nLHeight / itemheight;
                     }
 
                     // A zero art size would divide by zero, so the grid keeps its old size until a
                     // real size is set.
-                    if (eleD5HBj6.Width > 0 && eleD5HBj6.Height > 0)
+                    if (artCellSize.Width > 0 && artCellSize.Height > 0)
                     {
                         // Grid size comes from the control size over the art size, rounded: a
                         // 640-wide control with 150-wide art gives Round(4.27) = 4 columns.
-                        eLHpWSYp5 = (int)Math.Round((double)this.Width / (double)eleD5HBj6.Width);
-                        e5xCh0w01 = (int)Math.Round((double)this.Height / (double)eleD5HBj6.Height);
+                        displayitemcount = (int)Math.Round((double)this.Width / (double)artCellSize.Width);
+                        gridRowCount = (int)Math.Round((double)this.Height / (double)artCellSize.Height);
                     }
 
                     // Subtract to prevent last line from being cut off
-                    if (eC9l7UOms > 0 && eBu0b0veK > 1 && nLHeight % eC9l7UOms < eC9l7UOms - 2)
-                        eBu0b0veK--;
+                    if (itemheight > 0 && visibleitems > 1 && nLHeight % itemheight < itemheight - 2)
+                        visibleitems--;
 
                     // Calculate scroller
                     calcTopLine();
@@ -89,21 +89,21 @@ namespace valleza.Plugins
             {
                 try
                 {
-                    eIReQ8amc = false;
-                    if (eRJY5LPmUp != null)
+                    paintHighlightOverride = false;
+                    if (SingleClick != null)
                     {
-                        eSWIdul0w = true;
+                        highlightActive = true;
                         // Turning the timer off and on again restarts its interval, so the
                         // highlight period counts from this search.
-                        eSLYLcvU7F.Enabled = false;
-                        eSLYLcvU7F.Enabled = true;
+                        highlightTimer.Enabled = false;
+                        highlightTimer.Enabled = true;
                     }
 
-                    if (ekoQdXkYT.Count > 0 && this.Enabled)
+                    if (items.Count > 0 && this.Enabled)
                     {
-                        for (int x = 0; x < ekoQdXkYT.Count; x++)
+                        for (int x = 0; x < items.Count; x++)
                         {
-                            string sSearchEntry = ((CFListViewItem)ekoQdXkYT[x]).Text;
+                            string sSearchEntry = ((CFListViewItem)items[x]).Text;
                             // Only the first 14 characters are kept, enough to test for the
                             // 14-character "UNKNOWN ARTIST", which is skipped in the search.
                             if (sSearchEntry.Length > 14) sSearchEntry = sSearchEntry.Substring(0, 14);
@@ -117,10 +117,10 @@ namespace valleza.Plugins
                                 // key. An entry that is empty after this makes Substring throw,
                                 // which the catch below logs and the search returns false.
                                 string cmpStr = sSearchEntry.ToUpper().Replace("THE ", "").Substring(0, 1);
-                                int compareVal = string.Compare(ePfaBCjR2, cmpStr, true);
+                                int compareVal = string.Compare(keySearchText, cmpStr, true);
                                 // Matches at the first entry whose letter is at or past the key,
                                 // or at the last entry when every letter sorts before the key.
-                                if (compareVal <= 0 || (compareVal > 0 && x == ekoQdXkYT.Count - 1))
+                                if (compareVal <= 0 || (compareVal > 0 && x == items.Count - 1))
                                 {
                                     CFTools.writeLog("CFCONTROLS", "SearchEntry", "3.");
                                     // The key sorts before this entry's letter, so no entry starts
@@ -134,10 +134,10 @@ namespace valleza.Plugins
                                             gotoSelectedIndexEvent(0);
                                     }
                                     else if (compareVal > 0)
-                                        gotoSelectedIndexEvent(ekoQdXkYT.Count - 1);
+                                        gotoSelectedIndexEvent(items.Count - 1);
                                     else if (compareVal == 0)
                                         gotoSelectedIndexEvent(x);
-                                    ex9VqVZej = false;
+                                    newList = false;
                                     return true;
                                 }
                             }
@@ -160,10 +160,10 @@ namespace valleza.Plugins
                     // Digits 0-9 map to '0'-'9' (48 + n); values outside 0-35 leave the key
                     // unchanged.
                     if (nEntry >= 0 && nEntry < 10)
-                        ePssrITpU = new string(Convert.ToChar(48 + nEntry), 1);
+                        quickSearchLetter = new string(Convert.ToChar(48 + nEntry), 1);
                     // 10-35 map to 'A'-'Z': 55 + 10 = 65, the code for 'A'.
                     if (nEntry >= 10 && nEntry < 36)
-                        ePssrITpU = new string(Convert.ToChar(55 + nEntry), 1);
+                        quickSearchLetter = new string(Convert.ToChar(55 + nEntry), 1);
                 }
                 catch (Exception ex)
                 {
@@ -182,29 +182,29 @@ namespace valleza.Plugins
             {
                 try
                 {
-                    int nLines = eBu0b0veK;
+                    int nLines = visibleitems;
                     // In art mode the window is the whole grid, counted as cells minus one to
                     // match the last zero-based offset.
-                    if (eYG4RsDpq)
-                        nLines = eLHpWSYp5 * e5xCh0w01 - 1;
+                    if (artworkGrid)
+                        nLines = displayitemcount * gridRowCount - 1;
 
                     // If below the bottom
-                    if (e3YwJXYGr > es69ja27u + nLines)
+                    if (selectedindex > topitem + nLines)
                     {
-                        if (!eYG4RsDpq)
+                        if (!artworkGrid)
                         {
                             // In these modes the window scrolls one line at a time rather than a
                             // page at a time.
-                            if (e0CGtMyb5 || ej9zZpjJm)
+                            if (isDragging || throwing)
                             {
                                 // The top line only advances while another item exists below it.
-                                if (es69ja27u + 1 < Items.Count)
+                                if (topitem + 1 < Items.Count)
                                 {
-                                    es69ja27u = es69ja27u + 1;
-                                    if (es69ja27u < 0) es69ja27u = 0;
-                                    else if (es69ja27u > Items.Count - 1) es69ja27u = Items.Count - 1;
+                                    topitem = topitem + 1;
+                                    if (topitem < 0) topitem = 0;
+                                    else if (topitem > Items.Count - 1) topitem = Items.Count - 1;
 
-                                    etD7KFlsr = nLines;
+                                    selectionOffset = nLines;
                                 }
                             }
                             else
@@ -212,74 +212,74 @@ namespace valleza.Plugins
                                 // Pages to the block holding the selection: with nLines 9 (10 per
                                 // page) and SelectedIndex 23, Ceiling(24/10)=3, so the top line
                                 // becomes 10*(3-1)=20.
-                                int func0 = (nLines + 1) * ((int)Math.Ceiling(((double)(SelectedIndex + 1)) / ((double)(nLines + 1))) - 1);
-                                es69ja27u = func0;
+                                int pageTop = (nLines + 1) * ((int)Math.Ceiling(((double)(SelectedIndex + 1)) / ((double)(nLines + 1))) - 1);
+                                topitem = pageTop;
 
-                                if (epjPa2Cxy && !eyLYbv1X1G)
-                                    SelectedIndex = func0;
+                                if (pageJump && !wrapArmed)
+                                    SelectedIndex = pageTop;
 
-                                if (es69ja27u < 0) es69ja27u = 0;
-                                etD7KFlsr = nLines;
+                                if (topitem < 0) topitem = 0;
+                                selectionOffset = nLines;
                             }
                         }
                         else
                         {
-                            int func0 = (nLines + 1) * ((int)Math.Ceiling(((double)(SelectedIndex + 1)) / ((double)(nLines + 1))) - 1);
-                            es69ja27u = func0;
+                            int pageTop = (nLines + 1) * ((int)Math.Ceiling(((double)(SelectedIndex + 1)) / ((double)(nLines + 1))) - 1);
+                            topitem = pageTop;
 
-                            if (epjPa2Cxy && !eyLYbv1X1G)
-                                SelectedIndex = func0;
+                            if (pageJump && !wrapArmed)
+                                SelectedIndex = pageTop;
 
-                            if (es69ja27u < 0) es69ja27u = 0;
-                            etD7KFlsr = nLines;
+                            if (topitem < 0) topitem = 0;
+                            selectionOffset = nLines;
                         }
                     }
 
                     // If above the top
-                    if (e3YwJXYGr < es69ja27u && e3YwJXYGr != -1)
+                    if (selectedindex < topitem && selectedindex != -1)
                     {
-                        if (!eYG4RsDpq)
+                        if (!artworkGrid)
                         {
-                            if (e0CGtMyb5 || ej9zZpjJm)
+                            if (isDragging || throwing)
                             {
-                                if (es69ja27u - 1 >= 0)
+                                if (topitem - 1 >= 0)
                                 {
-                                    es69ja27u = es69ja27u - 1;
-                                    if (es69ja27u < 0) es69ja27u = 0;
-                                    else if (es69ja27u > Items.Count - 1) es69ja27u = Items.Count - 1;
+                                    topitem = topitem - 1;
+                                    if (topitem < 0) topitem = 0;
+                                    else if (topitem > Items.Count - 1) topitem = Items.Count - 1;
 
-                                    etD7KFlsr = 0;
+                                    selectionOffset = 0;
                                 }
                             }
                             else
                             {
-                                int func0 = (nLines + 1) * ((int)Math.Ceiling(((double)(SelectedIndex + 1)) / ((double)(nLines + 1))) - 1);
-                                es69ja27u = func0;
+                                int pageTop = (nLines + 1) * ((int)Math.Ceiling(((double)(SelectedIndex + 1)) / ((double)(nLines + 1))) - 1);
+                                topitem = pageTop;
 
-                                if (epjPa2Cxy && !eyLYbv1X1G)
-                                    SelectedIndex = func0;
+                                if (pageJump && !wrapArmed)
+                                    SelectedIndex = pageTop;
 
-                                etD7KFlsr = 0;
+                                selectionOffset = 0;
                             }
                         }
                         else
                         {
-                            int func0 = (nLines + 1) * ((int)Math.Ceiling(((double)(SelectedIndex + 1)) / ((double)(nLines + 1))) - 1);
-                            es69ja27u = func0;
+                            int pageTop = (nLines + 1) * ((int)Math.Ceiling(((double)(SelectedIndex + 1)) / ((double)(nLines + 1))) - 1);
+                            topitem = pageTop;
 
-                            if (epjPa2Cxy && !eyLYbv1X1G)
-                                SelectedIndex = func0;
+                            if (pageJump && !wrapArmed)
+                                SelectedIndex = pageTop;
 
-                            etD7KFlsr = 0;
+                            selectionOffset = 0;
                         }
                     }
 
                     // Offset of the selection within the visible lines
-                    if (etD7KFlsr >= 0 && etD7KFlsr <= nLines)
-                        etD7KFlsr = e3YwJXYGr - es69ja27u;
+                    if (selectionOffset >= 0 && selectionOffset <= nLines)
+                        selectionOffset = selectedindex - topitem;
 
                     // The flag only applies to a single recalculation and is cleared each time.
-                    epjPa2Cxy = false;
+                    pageJump = false;
                 }
                 catch (Exception ex)
                 {
@@ -298,71 +298,71 @@ namespace valleza.Plugins
                 try
                 {
                     // With an empty list there is nothing to select, and the wrap flag is cleared.
-                    if (ekoQdXkYT.Count <= 0)
+                    if (items.Count <= 0)
                     {
-                        eyLYbv1X1G = false;
+                        wrapArmed = false;
                         return;
                     }
 
-                    if (eOVYvDgkRB != null)
+                    if (EndofList != null)
                     {
                         // With an end-of-list handler attached, an out-of-range index is handed to
                         // it and the selection does not change.
-                        if (nValue < 0 || nValue >= ekoQdXkYT.Count)
+                        if (nValue < 0 || nValue >= items.Count)
                         {
-                            eOVYvDgkRB(this, new EndofListArgs(nValue));
-                            if (ekoQdXkYT.Count > eBu0b0veK && eliinDKdm)
+                            EndofList(this, new EndofListArgs(nValue));
+                            if (items.Count > visibleitems && wrapEnabled)
                             {
-                                eyLYbv1X1G = true;
+                                wrapArmed = true;
                             }
                             return;
                         }
                     }
 
-                    if (nValue >= 0 && nValue < ekoQdXkYT.Count)
+                    if (nValue >= 0 && nValue < items.Count)
                     {
-                        e3YwJXYGr = nValue;
-                        eyLYbv1X1G = false;
+                        selectedindex = nValue;
+                        wrapArmed = false;
 
                         // Reaching either end of a list longer than one screen arms the wrap, so
                         // the next step past the end jumps to the other end.
-                        if ((e3YwJXYGr == 0 || e3YwJXYGr == ekoQdXkYT.Count - 1) && (ekoQdXkYT.Count > eBu0b0veK && eliinDKdm))
+                        if ((selectedindex == 0 || selectedindex == items.Count - 1) && (items.Count > visibleitems && wrapEnabled))
                         {
-                            eyLYbv1X1G = true;
+                            wrapArmed = true;
                         }
                     }
-                    else if (nValue < e3YwJXYGr)
+                    else if (nValue < selectedindex)
                     {
                         // Stepping below the start goes to the first item on the first try and
                         // wraps to the last once armed.
-                        if (!eyLYbv1X1G)
+                        if (!wrapArmed)
                         {
-                            e3YwJXYGr = 0;
-                            if (ekoQdXkYT.Count > eBu0b0veK && eliinDKdm)
+                            selectedindex = 0;
+                            if (items.Count > visibleitems && wrapEnabled)
                             {
-                                eyLYbv1X1G = true;
+                                wrapArmed = true;
                             }
                         }
                         else
                         {
-                            e3YwJXYGr = ekoQdXkYT.Count - 1;
+                            selectedindex = items.Count - 1;
                         }
                     }
                     else
                     {
                         // Stepping past the end goes to the last item on the first try and wraps
                         // to the first once armed.
-                        if (!eyLYbv1X1G)
+                        if (!wrapArmed)
                         {
-                            e3YwJXYGr = ekoQdXkYT.Count - 1;
-                            if (ekoQdXkYT.Count > eBu0b0veK && eliinDKdm)
+                            selectedindex = items.Count - 1;
+                            if (items.Count > visibleitems && wrapEnabled)
                             {
-                                eyLYbv1X1G = true;
+                                wrapArmed = true;
                             }
                         }
                         else
                         {
-                            e3YwJXYGr = 0;
+                            selectedindex = 0;
                         }
                     }
 
@@ -372,8 +372,8 @@ namespace valleza.Plugins
 
                     this.Invalidate();
 
-                    if (eHvYP71k9Y != null)
-                        eHvYP71k9Y(this, new EventArgs());
+                    if (SelectedIndexChanged != null)
+                        SelectedIndexChanged(this, new EventArgs());
 
 
                 }
@@ -392,7 +392,7 @@ namespace valleza.Plugins
             {
                 try
                 {
-                    return e1QqpNYLS.Count;
+                    return backHistory.Count;
                 }
                 catch (Exception ex)
                 {
@@ -410,13 +410,13 @@ namespace valleza.Plugins
             {
                 try
                 {
-                    eIReQ8amc = false;
-                    if (eRJY5LPmUp != null)
-                        eSWIdul0w = false;
+                    paintHighlightOverride = false;
+                    if (SingleClick != null)
+                        highlightActive = false;
 
                     // Going back with an empty history does nothing.
-                    if (e1QqpNYLS.Count > 0)
-                        e1QqpNYLS.RemoveAt(e1QqpNYLS.Count - 1);
+                    if (backHistory.Count > 0)
+                        backHistory.RemoveAt(backHistory.Count - 1);
                 }
                 catch (Exception ex)
                 {
@@ -431,7 +431,7 @@ namespace valleza.Plugins
                 try
                 {
                     // Stores the current item so that going back can return to this level.
-                    if (e1QqpNYLS != null) e1QqpNYLS.Add(AbsoluteItem);
+                    if (backHistory != null) backHistory.Add(AbsoluteItem);
                 }
                 catch (Exception ex)
                 {
@@ -445,7 +445,7 @@ namespace valleza.Plugins
             {
                 try
                 {
-                    e1QqpNYLS.Clear();
+                    backHistory.Clear();
                 }
                 catch (Exception ex)
                 {
@@ -459,7 +459,7 @@ namespace valleza.Plugins
             {
                 try
                 {
-                    if (e1QqpNYLS != null) e1QqpNYLS.Add(pitem);
+                    if (backHistory != null) backHistory.Add(pitem);
                 }
                 catch (Exception ex)
                 {
@@ -472,8 +472,8 @@ namespace valleza.Plugins
             // Access Methods
             public int ArtSpacerSize
             {
-                get { return eE8cYaO9y; }
-                set { eE8cYaO9y = value; }
+                get { return noImageScaleWidth; }
+                set { noImageScaleWidth = value; }
             }
 
             public new Font Font
@@ -494,11 +494,11 @@ namespace valleza.Plugins
             {
                 get
                 {
-                    return ef25E3b2t;
+                    return GridSmallFont;
                 }
                 set
                 {
-                    ef25E3b2t = value;
+                    GridSmallFont = value;
                 }
             }
 
@@ -506,7 +506,7 @@ namespace valleza.Plugins
             {
                 get
                 {
-                    return eC9l7UOms;
+                    return itemheight;
                 }
             }
 
@@ -514,7 +514,7 @@ namespace valleza.Plugins
             {
                 get
                 {
-                    return ekoQdXkYT;
+                    return items;
                 }
             }
 
@@ -522,20 +522,20 @@ namespace valleza.Plugins
             {
                 get
                 {
-                    return eZRKOPpCy;
+                    return selectmainbarcolor;
                 }
-                set { eZRKOPpCy = value; this.Invalidate(); }
+                set { selectmainbarcolor = value; this.Invalidate(); }
             }
 
             public string SelectHighlightText
             {
                 get
                 {
-                    return emcJ47Fux;
+                    return selectHighlightText;
                 }
                 set
                 {
-                    emcJ47Fux = value;
+                    selectHighlightText = value;
                 }
             }
 
@@ -543,22 +543,22 @@ namespace valleza.Plugins
             {
                 get
                 {
-                    return eCVSPPQ7x;
+                    return selectBarFontColor;
                 }
-                set { eCVSPPQ7x = value; }
+                set { selectBarFontColor = value; }
             }
 
             public int SelectBarTransparency
             {
                 get
                 {
-                    return e6KTcMLX3;
+                    return selectBarTransparency;
                 }
                 set
                 {
                     // Values outside the 0-255 alpha range are ignored and the old value is kept.
                     if (value < 0 || value > 255) return;
-                    e6KTcMLX3 = value;
+                    selectBarTransparency = value;
                     this.Invalidate();
                 }
             }
@@ -567,13 +567,13 @@ namespace valleza.Plugins
             {
                 get
                 {
-                    return e3YwJXYGr;
+                    return selectedindex;
                 }
                 set
                 {
                     // Setting an index outside the list is ignored; wrapping only happens through
                     // internal navigation.
-                    if (value >= 0 && value < ekoQdXkYT.Count)
+                    if (value >= 0 && value < items.Count)
                     {
                         gotoSelectedIndexEvent(value);
                     }
@@ -586,15 +586,15 @@ namespace valleza.Plugins
                 {
                     // When the last history entry is a folder, it is returned in place of the
                     // highlighted row.
-                    if (eRJY5LPmUp != null && e1QqpNYLS.Count > 0)
+                    if (SingleClick != null && backHistory.Count > 0)
                     {
-                        if (((CFListViewItem)e1QqpNYLS[e1QqpNYLS.Count - 1]).IsDir) return (CFListViewItem)e1QqpNYLS[e1QqpNYLS.Count - 1];
+                        if (((CFListViewItem)backHistory[backHistory.Count - 1]).IsDir) return (CFListViewItem)backHistory[backHistory.Count - 1];
                     }
 
                     // Returns null when nothing is selected or the index is past the end of the
                     // list.
-                    if (e3YwJXYGr == -1 || e3YwJXYGr >= ekoQdXkYT.Count || ekoQdXkYT.Count == 0) return null;
-                    else return (CFListViewItem)ekoQdXkYT[e3YwJXYGr];
+                    if (selectedindex == -1 || selectedindex >= items.Count || items.Count == 0) return null;
+                    else return (CFListViewItem)items[selectedindex];
                 }
             }
 
@@ -602,8 +602,8 @@ namespace valleza.Plugins
             {
                 get
                 {
-                    if (e3YwJXYGr == -1 || e3YwJXYGr >= ekoQdXkYT.Count || ekoQdXkYT.Count == 0) return null;
-                    else return (CFListViewItem)ekoQdXkYT[e3YwJXYGr];
+                    if (selectedindex == -1 || selectedindex >= items.Count || items.Count == 0) return null;
+                    else return (CFListViewItem)items[selectedindex];
                 }
             }
 
@@ -611,11 +611,11 @@ namespace valleza.Plugins
             {
                 get
                 {
-                    return ex9VqVZej;
+                    return newList;
                 }
                 set
                 {
-                    ex9VqVZej = value;
+                    newList = value;
                 }
             }
 
@@ -623,11 +623,11 @@ namespace valleza.Plugins
             {
                 get
                 {
-                    return emWbvPrxm;
+                    return singleClickAlways;
                 }
                 set
                 {
-                    emWbvPrxm = value;
+                    singleClickAlways = value;
                 }
             }
 
@@ -635,11 +635,11 @@ namespace valleza.Plugins
             {
                 get
                 {
-                    return ePMAQR41K;
+                    return disableKeyJump;
                 }
                 set
                 {
-                    ePMAQR41K = value;
+                    disableKeyJump = value;
                 }
             }
 
@@ -647,22 +647,22 @@ namespace valleza.Plugins
             {
                 get
                 {
-                    return eYG4RsDpq;
+                    return artworkGrid;
                 }
                 set
                 {
-                    eYG4RsDpq = value;
+                    artworkGrid = value;
                 }
             }
             public bool RotatePicture
             {
                 get
                 {
-                    return emskX8tL9;
+                    return rotatePicture;
                 }
                 set
                 {
-                    emskX8tL9 = value;
+                    rotatePicture = value;
                 }
             }
 
@@ -670,11 +670,11 @@ namespace valleza.Plugins
             {
                 get
                 {
-                    return eXndkocAu;
+                    return pictureMode;
                 }
                 set
                 {
-                    eXndkocAu = value;
+                    pictureMode = value;
                 }
             }
 
@@ -682,41 +682,41 @@ namespace valleza.Plugins
             {
                 get
                 {
-                    if (eSLYLcvU7F != null)
-                        return eSLYLcvU7F.Enabled;
+                    if (highlightTimer != null)
+                        return highlightTimer.Enabled;
                     else return false;
                 }
             }
 
             public bool PaintHighlightOverride
             {
-                get { return eIReQ8amc; }
-                set { eIReQ8amc = value; }
+                get { return paintHighlightOverride; }
+                set { paintHighlightOverride = value; }
             }
 
             public Size ArtSize
             {
-                set { eleD5HBj6 = value; recalcDisplay(); }
-                get { return eleD5HBj6; }
+                set { artCellSize = value; recalcDisplay(); }
+                get { return artCellSize; }
             }
 
             public int ArtColumns
             {
-                get { return eLHpWSYp5; }
+                get { return displayitemcount; }
             }
 
             public int ArtRows
             {
-                get { return e5xCh0w01; }
+                get { return gridRowCount; }
             }
 
             public int MaxLines
             {
                 get
                 {
-                    int nLines = eBu0b0veK;
-                    if (eYG4RsDpq)
-                        nLines = eLHpWSYp5 * e5xCh0w01 - 1;
+                    int nLines = visibleitems;
+                    if (artworkGrid)
+                        nLines = displayitemcount * gridRowCount - 1;
                     return nLines;
                 }
             }
@@ -725,32 +725,32 @@ namespace valleza.Plugins
             {
                 get
                 {
-                    return es69ja27u;
+                    return topitem;
                 }
             }
 
             public int RowSize
             {
-                get { return e0lXq9ohD; }
-                set { e0lXq9ohD = value; recalcDisplay(); }
+                get { return rowHeight; }
+                set { rowHeight = value; recalcDisplay(); }
             }
 
             public string Skin
             {
-                get { return eV4YWE1PRL; }
-                set { eV4YWE1PRL = value; }
+                get { return listSkin; }
+                set { listSkin = value; }
             }
 
             public double WidthRatio
             {
-                get { return eEyrq1HFR; }
-                set { eEyrq1HFR = value; }
+                get { return scaleWidth; }
+                set { scaleWidth = value; }
             }
 
             public double HeightRatio
             {
-                get { return eVLvKkZr2; }
-                set { eVLvKkZr2 = value; }
+                get { return scaleHeight; }
+                set { scaleHeight = value; }
             }
         } //<---- END CFListView CLASS
 
@@ -1127,8 +1127,7 @@ namespace valleza.Plugins
 
             private bool startButtonContains(Point pt)
             {
-                bool returnVal = false;
-                return returnVal;
+                return false;
             }
 
             private void tGesture_Tick(Object sender, System.EventArgs e)

@@ -25,7 +25,7 @@ namespace valleza.Plugins
                 distance = 10;
                 tGesture = new Timer();
                 tGesture.Tick += new EventHandler(tGesture_Tick);
-                recognizer = new eCysu20ZfAgJ0K2G5d();
+                recognizer = new LetterRecognizer();
                 recognizer.Initialize();
                 formGesture = new GestureForm();
                 formGesture.Bounds = area;
@@ -74,47 +74,47 @@ namespace valleza.Plugins
 
             /// <summary>
             /// The recogniser: the abstract contract of Recognizer, implemented by this class
-            /// (AddPoints is AddPoint, Recognize is ekAcjUXB48).
+            /// (AddPoints is AddPoint, Recognize is RecognizeLetter).
             /// </summary>
-            private abstract partial class eWXkEMpw2xtQT7dMor : Recognizer
+            private abstract partial class TemplateRecognizer : Recognizer
             {
                 // Number of templates.
-                protected int e1r6QZxtc;
+                protected int _templateCount;
                 // Points each stroke and template is resampled to.
-                protected int e2RmSwU00;
+                protected int _sampleCount;
                 // Template x and y, [template, point].
-                protected float[,] eliinDKdm;
-                protected float[,] e4Vnmhneu;
+                protected float[,] _templateX;
+                protected float[,] _templateY;
                 // Template names (letters).
-                protected string[] ebMtZRlSJ;
+                protected string[] _templateNames;
                 // Capacity of the raw point buffer.
-                protected int ex9VqVZej;
+                protected int _maxPoints;
                 // Number of raw points (the write position).
-                protected int eYG4RsDpq;
+                protected int _pointCount;
                 // Raw x and y.
-                protected int[] emskX8tL9;
-                protected int[] eXndkocAu;
+                protected int[] _pointsX;
+                protected int[] _pointsY;
                 // The input resampled and normalised, x and y.
-                protected float[] eSWIdul0w;
-                protected float[] eIReQ8amc;
+                protected float[] _inputX;
+                protected float[] _inputY;
                 // Scratch normalised x and y.
-                protected float[] emWbvPrxm;
-                protected float[] ePMAQR41K;
+                protected float[] _normX;
+                protected float[] _normY;
                 // Cumulative path length.
-                protected float[] eleD5HBj6;
+                protected float[] _pathLength;
                 // Distance of the input to each template.
-                protected float[] ef25E3b2t;
+                protected float[] _distances;
 
                 public override void AddPoints(Point point, bool reset)
                 {
                     AddPoint(point, reset);
                 }
 
-                public abstract string ekAcjUXB48();
+                public abstract string RecognizeLetter();
 
                 public override string Recognize()
                 {
-                    return ekAcjUXB48();
+                    return RecognizeLetter();
                 }
             }
         }

@@ -6,11 +6,6 @@ namespace valleza.Plugins
     {
         public partial class CFLabel
         {
-            // The handler lists onDown / onClick (storage), under the names fireDown,
-            // fireClick, LabelClick and makesound use.
-            private MouseEventHandler e1th5E8sr { get { return onDown; } set { onDown = value; } }
-            private MouseEventHandler ekVOOqo7d { get { return onClick; } set { onClick = value; } }
-
             /// <summary>
             /// True while the scroller moves the text (doscroll).
             /// </summary>
@@ -20,9 +15,9 @@ namespace valleza.Plugins
         public partial struct skinButton
         {
             // Handlers of ButtonDown, ButtonClick and the slider tick.
-            private MouseEventHandler esyNI3rX2;
-            private MouseEventHandler eUdhBCYXY;
-            private MouseEventHandler eEJYMbwm8;
+            private MouseEventHandler downHandlers;
+            private MouseEventHandler clickHandlers;
+            private MouseEventHandler tickHandlers;
         }
     }
 }

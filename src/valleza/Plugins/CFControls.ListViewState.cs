@@ -23,144 +23,112 @@ namespace valleza.Plugins
             /// <summary>
             /// The 2000 ms highlight timer ran out: the keyboard highlight ends.
             /// </summary>
-            private void esyNI3rX2(object sender, EventArgs e)
+            private void HighlightTimer_Tick(object sender, EventArgs e)
             {
-                eSLYLcvU7F.Enabled = false;
-                eSWIdul0w = false;
+                highlightTimer.Enabled = false;
+                highlightActive = false;
                 this.Invalidate();
             }
 
-            #region State named in three generations (one storage, the other names over it)
-            // Items: items (storage), ekoQdXkYT, _itmViewItems.
-            private ArrayList ekoQdXkYT { get { return items; } set { items = value; } }
+            #region Storage, and the names the paint code reads some of it by
+            // Items: items, also read as _itmViewItems.
             private ArrayList _itmViewItems { get { return items; } set { items = value; } }
-            // Selected index: selectedindex (storage), e3YwJXYGr, SimpleLVI.
-            private int e3YwJXYGr { get { return selectedindex; } set { selectedindex = value; } }
+            // Selected index: selectedindex, also read as SimpleLVI.
             private int SimpleLVI { get { return selectedindex; } set { selectedindex = value; } }
-            // Top line: topitem (storage), es69ja27u, offSet.
-            private int es69ja27u { get { return topitem; } set { topitem = value; } }
+            // Top line: topitem, also read as offSet.
             private int offSet { get { return topitem; } set { topitem = value; } }
-            // Row height: itemheight (storage), eC9l7UOms, itemHeight.
-            private int eC9l7UOms { get { return itemheight; } set { itemheight = value; } }
+            // Row height: itemheight, also read as itemHeight.
             private int itemHeight { get { return itemheight; } set { itemheight = value; } }
-            // Visible lines: visibleitems (storage), eBu0b0veK, listDisplayCount.
-            private int eBu0b0veK { get { return visibleitems; } set { visibleitems = value; } }
+            // Visible lines: visibleitems, also read as listDisplayCount.
             private int listDisplayCount { get { return visibleitems; } set { visibleitems = value; } }
-            // Row icons: listimages / fblistimages (storage), imageIcons / fbImageIcons.
+            // Row icons: listimages / fblistimages, also read as imageIcons / fbImageIcons.
             private ArrayList imageIcons { get { return listimages; } set { listimages = value; } }
             private ArrayList fbImageIcons { get { return fblistimages; } set { fblistimages = value; } }
-            // The 350 ms paging timer: pagingTimer (storage), eCDYHrHdNy.
-            private Timer eCDYHrHdNy { get { return pagingTimer; } set { pagingTimer = value; } }
-            // The component container: components (storage), e5DB5yUh3.
-            private Container e5DB5yUh3 { get { return components; } set { components = value; } }
-            // Throw scrolling in progress and its 50 ms timer: throwing / throwtimer (storage).
-            private bool ej9zZpjJm { get { return throwing; } set { throwing = value; } }
-            private Timer eQXjVT9SK { get { return throwtimer; } set { throwtimer = value; } }
-            // The last press (drag anchor): lastMouseArgs (storage), eMmfAxxli.
-            private MouseEventArgs eMmfAxxli { get { return lastMouseArgs; } set { lastMouseArgs = value; } }
-            // Selection bar colour (SelectBarColor): selectmainbarcolor (storage), eZRKOPpCy.
+            // Selection bar colour (SelectBarColor).
             private Color selectmainbarcolor;
-            private Color eZRKOPpCy { get { return selectmainbarcolor; } set { selectmainbarcolor = value; } }
-            // Quick-search letter shown over the list: SimplePicture (storage), ePssrITpU.
-            private string SimplePicture;
-            private string ePssrITpU { get { return SimplePicture; } set { SimplePicture = value; } }
-            // Cached art-browse background: artworkbackground (storage), ehxUU163g.
+            // Quick-search letter shown over the list.
+            private string quickSearchLetter;
+            // Cached art-browse background.
             private Bitmap artworkbackground;
-            private Bitmap ehxUU163g { get { return artworkbackground; } set { artworkbackground = value; } }
-            // One paint that rebuilds the background: updatedisplay (storage), eFt3NqFQr.
+            // One paint that rebuilds the background.
             private bool updatedisplay;
-            private bool eFt3NqFQr { get { return updatedisplay; } set { updatedisplay = value; } }
-            // Art grid mode (ArtBrowse): artworkGrid (storage), eYG4RsDpq.
+            // Art grid mode (ArtBrowse).
             private bool artworkGrid;
-            private bool eYG4RsDpq { get { return artworkGrid; } set { artworkGrid = value; } }
-            // Grid columns and rows (ArtColumns, ArtRows): displayitemcount / gridRowCount (storage).
+            // Grid columns and rows (ArtColumns, ArtRows).
             private int displayitemcount;
             private int gridRowCount;
-            private int eLHpWSYp5 { get { return displayitemcount; } set { displayitemcount = value; } }
-            private int e5xCh0w01 { get { return gridRowCount; } set { gridRowCount = value; } }
-            // Width and height ratios (WidthRatio, HeightRatio): scaleWidth / scaleHeight (storage).
+            // Width and height ratios (WidthRatio, HeightRatio).
             private double scaleWidth = 1;
             private double scaleHeight = 1;
-            private double eEyrq1HFR { get { return scaleWidth; } set { scaleWidth = value; } }
-            private double eVLvKkZr2 { get { return scaleHeight; } set { scaleHeight = value; } }
-            // Art cell size (ArtSize): DisplayRect (storage), eleD5HBj6.
+            // Art cell; its size is ArtSize.
             private Rectangle DisplayRect;
-            private Size eleD5HBj6 { get { return DisplayRect.Size; } set { DisplayRect.Size = value; } }
-            // Spacer under the art (ArtSpacerSize): noImageScaleWidth (storage), eE8cYaO9y.
+            private Size artCellSize { get { return DisplayRect.Size; } set { DisplayRect.Size = value; } }
+            // Spacer under the art (ArtSpacerSize).
             private int noImageScaleWidth;
-            private int eE8cYaO9y { get { return noImageScaleWidth; } set { noImageScaleWidth = value; } }
-            // Art caption font (ArtFont): GridSmallFont (storage), ef25E3b2t.
+            // Art caption font (ArtFont).
             private Font GridSmallFont;
-            private Font ef25E3b2t { get { return GridSmallFont; } set { GridSmallFont = value; } }
-            // The events: the field-like events of CFControls.2.cs, under the names that raise them.
-            private EventHandler eRJY5LPmUp { get { return SingleClick; } set { SingleClick = value; } }
-            private EventHandler egiYDk61CQ { get { return DoubleClick; } set { DoubleClick = value; } }
-            private EventHandler eHvYP71k9Y { get { return SelectedIndexChanged; } set { SelectedIndexChanged = value; } }
-            private EventHandler eOVYvDgkRB { get { return EndofList; } set { EndofList = value; } }
-            private KeyEventHandler ebeYXxgR1V { get { return ListKeyDown; } set { ListKeyDown = value; } }
-            private KeyEventHandler eaGYrEhXyX { get { return ListKeyUp; } set { ListKeyUp = value; } }
             #endregion
 
-            #region State named only once
+            #region Flags, timers and settings
             // Flags behind NewList, RotatePicture, PictureMode, SingleClickAlways, DisableKeyJump
             // and PaintHighlightOverride.
-            private bool ex9VqVZej;
-            private bool emskX8tL9;
-            private bool eXndkocAu;
-            private bool emWbvPrxm;
-            private bool ePMAQR41K;
-            private bool eIReQ8amc;
+            private bool newList;
+            private bool rotatePicture;
+            private bool pictureMode;
+            private bool singleClickAlways;
+            private bool disableKeyJump;
+            private bool paintHighlightOverride;
             // Keyboard highlight active (set by key and wheel navigation).
-            private bool eSWIdul0w;
+            private bool highlightActive;
             // A page jump snaps the selection to the page top.
-            private bool epjPa2Cxy;
+            private bool pageJump;
             // Wrap at the list ends: armed, and enabled.
-            private bool eyLYbv1X1G;
-            private bool eliinDKdm;
+            private bool wrapArmed;
+            private bool wrapEnabled;
             // Dragging; throw-detect window open; throw stopping; scroll direction (true = forward).
-            private bool e0CGtMyb5;
-            private bool ejFOYDvuE;
-            private bool es2Y2DPwmg;
-            private bool esYYYZajof;
+            private bool isDragging;
+            private bool throwCheckOpen;
+            private bool throwStopping;
+            private bool scrollForward;
             // Timers: key search, quick search, edge repeat (600 ms each), throw check, highlight.
-            private Timer eXXETBlhs;
-            private Timer eooZgftre;
-            private Timer eMkyGkuoE;
-            private Timer ehtRRXKbO;
-            private Timer eSLYLcvU7F;
+            private Timer keySearchTimer;
+            private Timer quickSearchTimer;
+            private Timer repeatTimer;
+            private Timer throwCheckTimer;
+            private Timer highlightTimer;
             // Back history, and a second list.
-            private ArrayList e1QqpNYLS;
-            private ArrayList eQfFvIeq7;
+            private ArrayList backHistory;
+            private ArrayList secondList;
             // Selection offset in view; pressed row relative to the top (-1 none, -2 above,
             // -3 below); RowSize.
-            private int etD7KFlsr;
-            private int eITgJNKs3;
-            private int e0lXq9ohD;
+            private int selectionOffset;
+            private int pressedRow;
+            private int rowHeight;
             // SelectBarTransparency, SelectBarFontColor, SelectHighlightText, Skin.
-            private int e6KTcMLX3;
-            private Color eCVSPPQ7x;
-            private string emcJ47Fux;
-            private string eV4YWE1PRL;
-            private float[] ewoMgGADs;
+            private int selectBarTransparency;
+            private Color selectBarFontColor;
+            private string selectHighlightText;
+            private string listSkin;
+            private float[] stepsOfTen;
             // Typed key-search text; press Y; last Y.
-            private string ePfaBCjR2;
-            private int eFKYNprUmP;
-            private int esxYhlhOx8;
+            private string keySearchText;
+            private int pressY;
+            private int lastY;
             // Settings from throwscrolling.xml: QUICKSEARCH, ENABLED, CHECKINTERVAL, CLICKPAUSE,
             // THROWDETECT, MOUSEMOVECHANGE, SPEED1 to SPEED6, STOPSPEED.
-            private bool eteYxU1F86;
-            private bool e2FY8jCuEY;
-            private int ehLY6oJcar;
-            private int eFLYmCwrw4;
-            private int ewBYi1QZKt;
-            private int ecHYnhc6Lp;
-            private int eWUYtH11fy;
-            private int exYYVLrxnp;
-            private int eLwY4iRCst;
-            private int eNiYkbpxma;
-            private int eAnYdZG7Ay;
-            private int eJ6YIQBv0R;
-            private int ee3Ye4S4N7;
+            private bool quickSearchEnabled;
+            private bool throwScrollEnabled;
+            private int checkInterval;
+            private int clickPause;
+            private int throwDetect;
+            private int mouseMoveChange;
+            private int speed1;
+            private int speed2;
+            private int speed3;
+            private int speed4;
+            private int speed5;
+            private int speed6;
+            private int stopSpeed;
             // Art grid drawing state of RenderPaint.
             private bool grid_showArtwork;
             private bool grid_showMusicText;

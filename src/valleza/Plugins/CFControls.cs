@@ -716,7 +716,7 @@ namespace valleza.Plugins
                     float share = maxvalue == minvalue ? 0 : (float)(currentposition - minvalue) / (maxvalue - minvalue);
                     share = Math.Max(0, Math.Min(1, share));
                     // The helper counts angles anticlockwise (y up), so screen angles go in negated.
-                    Point[] needle = GrandFuncsPreachingDown(-arcstart, -(arcstart + sweep * share), false, needleradius, x, y, needlewidth);
+                    Point[] needle = NeedlePoints(-arcstart, -(arcstart + sweep * share), false, needleradius, x, y, needlewidth);
                     if (needle.Length < 3) return;
 
                     using (System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath())
@@ -737,12 +737,12 @@ namespace valleza.Plugins
             /// <param name="firstangle">starting angle of the needle</param>
             /// <param name="secondangle">goal angle of the needle</param>
             /// <param name="clockwise">directions of rotation</param>
-            /// <param name="magic">modifies the style of the needle rotation</param>
+            /// <param name="ringRadius">radius of the needle ring: the centre is origin + ringRadius, the arc points lie ringRadius + 10 from it</param>
             /// <param name="orgnlx">origin x of the needle</param>
             /// <param name="orgnly">origin y of the needle</param>
             /// <param name="width">width of the needle</param>
             /// <returns>an array of points that represents the cap end of the needle</returns>
-            internal static System.Drawing.Point[] GrandFuncsPreachingDown(float firstangle, float secondangle, bool clockwise, int magic, int orgnlx, int orgnly, int width)
+            internal static System.Drawing.Point[] NeedlePoints(float firstangle, float secondangle, bool clockwise, int ringRadius, int orgnlx, int orgnly, int width)
             {
                 List<System.Drawing.Point> points = new List<System.Drawing.Point>();
 
@@ -767,23 +767,23 @@ namespace valleza.Plugins
 
                 try
                 {
-                    // The first point is the centre (origin + magic), which the arc points are
+                    // The first point is the centre (origin + ringRadius), which the arc points are
                     // joined to.
-                    points.Add(new Point(orgnlx + magic, orgnly + magic));
+                    points.Add(new Point(orgnlx + ringRadius, orgnly + ringRadius));
 
                     // The loop steps 20 degrees at a time, clamped to the total span, so the final
                     // point always lands exactly on the end angle. A span of 0 yields one arc
                     // point.
                     for (int i = 0; ; )
                     {
-                        float angle = (float)(firstangle + (clockwise ? -1 * i : i));
+                        float angle = firstangle + (clockwise ? -1 * i : i);
 
                         // Degrees are converted to radians for Math.Cos and Math.Sin. Screen Y
                         // grows downwards, so the sine is subtracted.
-                        double x = ((float)angle) * (System.Math.PI / 180);
+                        double x = angle * (System.Math.PI / 180);
 
-                        int orgnlx2 = orgnlx + magic + (int)((magic + 10) * (System.Math.Cos(x)));
-                        int orgnly2 = orgnly + magic - (int)((magic + 10) * (System.Math.Sin(x)));
+                        int orgnlx2 = orgnlx + ringRadius + (int)((ringRadius + 10) * (System.Math.Cos(x)));
+                        int orgnly2 = orgnly + ringRadius - (int)((ringRadius + 10) * (System.Math.Sin(x)));
 
                         points.Add(new Point(orgnlx2, orgnly2));
 
@@ -791,7 +791,7 @@ namespace valleza.Plugins
 
                         i += 20;
 
-                        i = (int)(System.Math.Min(degrees, i));
+                        i = System.Math.Min(degrees, i);
                     }
                 }
                 catch (Exception e)

@@ -15,41 +15,41 @@ namespace valleza.Plugins
 	{
 		public partial class CFGestureArea : System.IDisposable
 		{
-			private abstract partial class eWXkEMpw2xtQT7dMor
+			private abstract partial class TemplateRecognizer
 			{
 				protected void Setup(int templateCount, int maxPoints)
 				{
-					e1r6QZxtc = templateCount;
+					_templateCount = templateCount;
 					// Every stroke and template is resampled to this fixed 25 points, so all
 					// distance arrays share this length.
-					e2RmSwU00 = 25;
-					eliinDKdm = new float[templateCount, e2RmSwU00];
-					e4Vnmhneu = new float[templateCount, e2RmSwU00];
-					ebMtZRlSJ = new string[templateCount];
+					_sampleCount = 25;
+					_templateX = new float[templateCount, _sampleCount];
+					_templateY = new float[templateCount, _sampleCount];
+					_templateNames = new string[templateCount];
 
-					ex9VqVZej = maxPoints;
-					eYG4RsDpq = 0;
+					_maxPoints = maxPoints;
+					_pointCount = 0;
 
-					emskX8tL9 = new int[maxPoints];
-					eXndkocAu = new int[maxPoints];
+					_pointsX = new int[maxPoints];
+					_pointsY = new int[maxPoints];
 
-					eSWIdul0w = new float[e2RmSwU00];
-					eIReQ8amc = new float[e2RmSwU00];
-					emWbvPrxm = new float[maxPoints];
-					ePMAQR41K = new float[maxPoints];
-					eleD5HBj6 = new float[maxPoints];
-					ef25E3b2t = new float[templateCount];
+					_inputX = new float[_sampleCount];
+					_inputY = new float[_sampleCount];
+					_normX = new float[maxPoints];
+					_normY = new float[maxPoints];
+					_pathLength = new float[maxPoints];
+					_distances = new float[templateCount];
 				}
 
 				public void AddPoint(System.Drawing.Point point, bool reset)
 				{
-					if (reset) eYG4RsDpq = 0;
+					if (reset) _pointCount = 0;
 					// A stroke longer than maxPoints keeps its start; each further point replaces
 					// the last one, so the stroke still ends where the pen is.
-					int at = System.Math.Min(eYG4RsDpq, ex9VqVZej - 1);
-					emskX8tL9[at] = point.X;
-					eXndkocAu[at] = point.Y;
-					eYG4RsDpq = at + 1;
+					int at = System.Math.Min(_pointCount, _maxPoints - 1);
+					_pointsX[at] = point.X;
+					_pointsY[at] = point.Y;
+					_pointCount = at + 1;
 				}
 
 				protected void Normalize(int[] xs, int[] ys, int count, float[] outX, float[] outY)
@@ -72,38 +72,38 @@ namespace valleza.Plugins
 					for (int r = 0; r < count; r++)
 					{
 						// A point collapses both axes; vertical and horizontal strokes collapse one.
-						if (shape.Equals("vertical") || shape.Equals("point")) { emWbvPrxm[r] = 0f; }
-						else { emWbvPrxm[r] = (0f + xs[r] - minX) / (0f + maxX - minX); }
-						if (shape.Equals("horizontal") || shape.Equals("point")) { ePMAQR41K[r] = 0f; }
-						else { ePMAQR41K[r] = (0f + ys[r] - minY) / (0f + maxY - minY); }
+						if (shape.Equals("vertical") || shape.Equals("point")) { _normX[r] = 0f; }
+						else { _normX[r] = (0f + xs[r] - minX) / (0f + maxX - minX); }
+						if (shape.Equals("horizontal") || shape.Equals("point")) { _normY[r] = 0f; }
+						else { _normY[r] = (0f + ys[r] - minY) / (0f + maxY - minY); }
 					}
-					eleD5HBj6[0] = 0f;
+					_pathLength[0] = 0f;
 					for (int t = 1; t < count; t++)
 					{
-						eleD5HBj6[t] = eleD5HBj6[t - 1] + (float)System.Math.Sqrt(
-							(emWbvPrxm[t] - emWbvPrxm[t - 1]) * (emWbvPrxm[t] - emWbvPrxm[t - 1])
-							+ (ePMAQR41K[t] - ePMAQR41K[t - 1]) * (ePMAQR41K[t] - ePMAQR41K[t - 1])
+						_pathLength[t] = _pathLength[t - 1] + (float)System.Math.Sqrt(
+							(_normX[t] - _normX[t - 1]) * (_normX[t] - _normX[t - 1])
+							+ (_normY[t] - _normY[t - 1]) * (_normY[t] - _normY[t - 1])
 						);
 					}
 
-					// Resamples to e2RmSwU00 points spaced evenly along the path; with 25 points,
+					// Resamples to _sampleCount points spaced evenly along the path; with 25 points,
 					// sample v sits at v/24 of the total length.
-					for (int v = 0; v < e2RmSwU00; v++)
+					for (int v = 0; v < _sampleCount; v++)
 					{
 						int index = 1;
-						float totalLength = eleD5HBj6[count - 1];
-						float fraction = (float)v / (float)(e2RmSwU00 - 1);
+						float totalLength = _pathLength[count - 1];
+						float fraction = (float)v / (float)(_sampleCount - 1);
 						float target = totalLength * fraction;
 						index = 1;
 						// The scan stops at the first cumulative length not below the target; the
 						// clamp after it keeps the last sample at count - 1.
-						for (; eleD5HBj6[index] < target; index++) { }
+						for (; _pathLength[index] < target; index++) { }
 						if (index > (count - 1)) { index = (count - 1); }
 						float weight;
-						if (eleD5HBj6[index] == eleD5HBj6[index - 1]) { weight = 0f; }
-						else { weight = (target - eleD5HBj6[index]) / (eleD5HBj6[index - 1] - eleD5HBj6[index]); }
-						outX[v] = weight * emWbvPrxm[index - 1] + (1f - weight) * emWbvPrxm[index];
-						outY[v] = weight * ePMAQR41K[index - 1] + (1f - weight) * ePMAQR41K[index];
+						if (_pathLength[index] == _pathLength[index - 1]) { weight = 0f; }
+						else { weight = (target - _pathLength[index]) / (_pathLength[index - 1] - _pathLength[index]); }
+						outX[v] = weight * _normX[index - 1] + (1f - weight) * _normX[index];
+						outY[v] = weight * _normY[index - 1] + (1f - weight) * _normY[index];
 					}
 				}
 
@@ -113,26 +113,26 @@ namespace valleza.Plugins
 					// reported.
 					if (xs.Length != count || ys.Length != count || names.Length != count) return;
 
-					float[] sampleX = new float[e2RmSwU00];
-					float[] sampleY = new float[e2RmSwU00];
+					float[] sampleX = new float[_sampleCount];
+					float[] sampleY = new float[_sampleCount];
 
 					for (int i = 0; i < count; i++)
 					{
-						for (int l = 0; l < e2RmSwU00; l++) { sampleX[l] = eliinDKdm[i, l]; sampleY[l] = e4Vnmhneu[i, l]; }
+						for (int l = 0; l < _sampleCount; l++) { sampleX[l] = _templateX[i, l]; sampleY[l] = _templateY[i, l]; }
 						Normalize(xs[i], ys[i], xs[i].Length, sampleX, sampleY);
-						for (int m = 0; m < e2RmSwU00; m++) { eliinDKdm[i, m] = sampleX[m]; e4Vnmhneu[i, m] = sampleY[m]; }
-						ebMtZRlSJ[i] = names[i];
+						for (int m = 0; m < _sampleCount; m++) { _templateX[i, m] = sampleX[m]; _templateY[i, m] = sampleY[m]; }
+						_templateNames[i] = names[i];
 					}
 				}
 
 				public string Match()
 				{
-					Normalize(emskX8tL9, eXndkocAu, eYG4RsDpq, eSWIdul0w, eIReQ8amc);
+					Normalize(_pointsX, _pointsY, _pointCount, _inputX, _inputY);
 					// Lower sums mean closer shapes; each sum adds 25 point-to-point distances in
 					// the unit square.
-					for (int i = 0; i < e1r6QZxtc; i++) { ef25E3b2t[i] = Distance(eSWIdul0w, eIReQ8amc, i); }
-					int best = IndexOfMin(ef25E3b2t);
-					return ebMtZRlSJ[best];
+					for (int i = 0; i < _templateCount; i++) { _distances[i] = Distance(_inputX, _inputY, i); }
+					int best = IndexOfMin(_distances);
+					return _templateNames[best];
 				}
 
 				public int IndexOfMin(float[] values)
@@ -162,11 +162,11 @@ namespace valleza.Plugins
 				public float Distance(float[] xs, float[] ys, int template)
 				{
 					float sum = 0f;
-					for (int i = 0; i < e2RmSwU00; i++)
+					for (int i = 0; i < _sampleCount; i++)
 					{
 						sum = (float)(sum + System.Math.Sqrt(
-							(eliinDKdm[template, i] - xs[i]) * (eliinDKdm[template, i] - xs[i])
-							+ (e4Vnmhneu[template, i] - ys[i]) * (e4Vnmhneu[template, i] - ys[i])
+							(_templateX[template, i] - xs[i]) * (_templateX[template, i] - xs[i])
+							+ (_templateY[template, i] - ys[i]) * (_templateY[template, i] - ys[i])
 						));
 					}
 					return sum;
@@ -174,12 +174,12 @@ namespace valleza.Plugins
 
 				public string Quadrant(int index)
 				{
-					if (index < 0 || index >= e2RmSwU00) return "wow";
+					if (index < 0 || index >= _sampleCount) return "wow";
 					// Coordinates exactly at 0.5 fail every test above and fall through to
 					// "bottomright"; y grows downward, so small y means top.
-					if (eSWIdul0w[index] < 0.5 && eIReQ8amc[index] < 0.5) return "topleft";
-					if (eSWIdul0w[index] > 0.5 && eIReQ8amc[index] < 0.5) return "topright";
-					if (eSWIdul0w[index] < 0.5 && eIReQ8amc[index] > 0.5) return "bottomleft";
+					if (_inputX[index] < 0.5 && _inputY[index] < 0.5) return "topleft";
+					if (_inputX[index] > 0.5 && _inputY[index] < 0.5) return "topright";
+					if (_inputX[index] < 0.5 && _inputY[index] > 0.5) return "bottomleft";
 					return "bottomright";
 				}
 
@@ -187,9 +187,9 @@ namespace valleza.Plugins
 				{
 					// Index 0 has no earlier sample, so it is rejected along with out-of-range
 					// indices.
-					if (index <= 0 || index >= e2RmSwU00) return "wow";
-					float dx = eSWIdul0w[index] - eSWIdul0w[index - 1];
-					float dy = eIReQ8amc[index] - eIReQ8amc[index - 1];
+					if (index <= 0 || index >= _sampleCount) return "wow";
+					float dx = _inputX[index] - _inputX[index - 1];
+					float dy = _inputY[index] - _inputY[index - 1];
 					string horizontal = "", vertical = "";
 					if (dx >= 0f) { horizontal = "right"; } else { horizontal = "left"; }
 					if (dy >= 0f) { vertical = "bottom"; } else { vertical = "top"; }
@@ -204,28 +204,28 @@ namespace valleza.Plugins
 					float min = 15f;
 					int first = 0, second = 0;
 
-					for (int t = 0; t < e1r6QZxtc; t++)
+					for (int t = 0; t < _templateCount; t++)
 					{
 
 						// Each template is fed back as a stroke scaled to 0..100 pixels, which
 						// overwrites the current input buffer and match scores.
-						for (int i = 0; i < e2RmSwU00; i++) { AddPoint(new System.Drawing.Point(((int)(eliinDKdm[t, i] * 100f)), ((int)(e4Vnmhneu[t, i] * 100f))), i == 0 ? true : false); }
+						for (int i = 0; i < _sampleCount; i++) { AddPoint(new System.Drawing.Point(((int)(_templateX[t, i] * 100f)), ((int)(_templateY[t, i] * 100f))), i == 0 ? true : false); }
 
 						Match();
-						int other = IndexOfClosestOther(ef25E3b2t, t);
+						int other = IndexOfClosestOther(_distances, t);
 						// With nothing under the limit, other is 0, which for template 0 is itself.
-						if (other != t && ef25E3b2t[other] < min) { min = ef25E3b2t[other]; first = t; second = other; }
+						if (other != t && _distances[other] < min) { min = _distances[other]; first = t; second = other; }
 					}
 					// The result reads as "first(name) - second(name) = distance" for the closest
 					// template pair found.
-					return (first + "(" + ebMtZRlSJ[first] + ") - " + second + "(" + ebMtZRlSJ[second] + ") = " + min);
+					return (first + "(" + _templateNames[first] + ") - " + second + "(" + _templateNames[second] + ") = " + min);
 				}
 			}
-			private partial class eCysu20ZfAgJ0K2G5d : CFGestureArea.eWXkEMpw2xtQT7dMor
+			private partial class LetterRecognizer : CFGestureArea.TemplateRecognizer
 			{
 				// One single-stroke template a letter, corner points on a 0..100 square (y grows
 				// downward); each starts and ends in the corners that its letter's checks in
-				// ekAcjUXB48 demand.
+				// RecognizeLetter demand.
 				static string[] Letters = { "A", "B", "C", "D", "E", "F", "G", "H", "I", "J", "K", "L", "M",
 					"N", "O", "P", "Q", "R", "S", "T", "U", "V", "W", "X", "Y", "Z" };
 
@@ -292,10 +292,10 @@ namespace valleza.Plugins
 					LoadTemplates(TemplateX, TemplateY, Letters, count);
 				}
 
-				public override string ekAcjUXB48()
+				public override string RecognizeLetter()
 				{
 					// A buffer holding a single point yields no letter.
-					if (eYG4RsDpq == 1) return "";
+					if (_pointCount == 1) return "";
 					string letter = Match();
 					// Corrections run in order and may chain, for example "\\" to "Q" to "K", so
 					// reordering them changes results.
@@ -303,15 +303,15 @@ namespace valleza.Plugins
 					{
 						if (Direction(3).Equals("topright") || Direction(3).Equals("righttop") || Direction(3).Equals("rightbottom")) letter = "E";
 					}
-					if (letter.Equals("B") && Quadrant(e2RmSwU00 - 1).Equals("bottomright")) letter = "H";
-					if (letter.Equals("H") && Quadrant(e2RmSwU00 - 1).Equals("bottomleft")) letter = "B";
+					if (letter.Equals("B") && Quadrant(_sampleCount - 1).Equals("bottomright")) letter = "H";
+					if (letter.Equals("H") && Quadrant(_sampleCount - 1).Equals("bottomleft")) letter = "B";
 
 					if (letter.Equals("U"))
 					{
 						if (Direction(1).Equals("topright") || Direction(1).Equals("topleft")) letter = "N";
 					}
 
-					if (letter.Equals("G") && eIReQ8amc[e2RmSwU00 - 1] < 0.3) letter = "O";
+					if (letter.Equals("G") && _inputY[_sampleCount - 1] < 0.3) letter = "O";
 
 					if (letter.Equals("\\") && Quadrant(0).Equals("topright")) letter = "Q";
 					if (letter.Equals("\\") || letter.Equals("T"))
@@ -333,26 +333,26 @@ namespace valleza.Plugins
 
 					// These checks reject a guess whose start or end corner does not fit the
 					// expected stroke, returning an empty string.
-					if (letter.Equals("A")) { if (!Quadrant(0).Equals("bottomleft") || !Quadrant(e2RmSwU00 - 1).Equals("bottomright")) return ""; }
-					if (letter.Equals("B")) { if (!Quadrant(0).Equals("topleft") || !Quadrant(e2RmSwU00 - 1).Equals("bottomleft")) return ""; }
-					if (letter.Equals("C")) { if (!Quadrant(0).Equals("topright") || !Quadrant(e2RmSwU00 - 1).Equals("bottomright")) return ""; }
-					if (letter.Equals("D")) { if (!Quadrant(0).Equals("bottomleft") || !Quadrant(e2RmSwU00 - 1).Equals("bottomleft")) return ""; }
-					if (letter.Equals("E")) { if (!Quadrant(e2RmSwU00 - 1).Equals("bottomright")) return ""; }
-					if (letter.Equals("F")) { if (!Quadrant(0).Equals("topright") || !Quadrant(e2RmSwU00 - 1).Equals("bottomleft")) return ""; }
-					if (letter.Equals("H")) { if (!Quadrant(0).Equals("topleft") || !Quadrant(e2RmSwU00 - 1).Equals("bottomright")) return ""; }
-					if (letter.Equals("J")) { if (!Quadrant(0).Equals("topright") || !Quadrant(e2RmSwU00 - 1).Equals("bottomleft")) return ""; }
-					if (letter.Equals("K")) { if (!Quadrant(0).Equals("topright") || !Quadrant(e2RmSwU00 - 1).Equals("bottomright")) return ""; }
-					if (letter.Equals("L")) { if (!Quadrant(0).Equals("topleft") || !Quadrant(e2RmSwU00 - 1).Equals("bottomright")) return ""; }
-					if (letter.Equals("M")) { if (!Quadrant(0).Equals("bottomleft") || !Quadrant(e2RmSwU00 - 1).Equals("bottomright")) return ""; }
-					if (letter.Equals("N")) { if (!Quadrant(0).Equals("bottomleft") || !Quadrant(e2RmSwU00 - 1).Equals("topright")) return ""; }
-					if (letter.Equals("Q")) { if (!Quadrant(0).Equals("topright") || !Quadrant(e2RmSwU00 - 1).Equals("bottomright")) return ""; }
-					if (letter.Equals("R")) { if (!Quadrant(0).Equals("bottomleft") || !Quadrant(e2RmSwU00 - 1).Equals("bottomright")) return ""; }
-					if (letter.Equals("S")) { if (!Quadrant(0).Equals("topright") || !Quadrant(e2RmSwU00 - 1).Equals("bottomleft")) return ""; }
-					if (letter.Equals("T")) { if (!Quadrant(0).Equals("topleft") || !Quadrant(e2RmSwU00 - 1).Equals("bottomright")) return ""; }
-					if (letter.Equals("U")) { if (!Quadrant(0).Equals("topleft") || !Quadrant(e2RmSwU00 - 1).Equals("topright")) return ""; }
-					if (letter.Equals("W")) { if (!Quadrant(0).Equals("topleft") || !Quadrant(e2RmSwU00 - 1).Equals("topright")) return ""; }
+					if (letter.Equals("A")) { if (!Quadrant(0).Equals("bottomleft") || !Quadrant(_sampleCount - 1).Equals("bottomright")) return ""; }
+					if (letter.Equals("B")) { if (!Quadrant(0).Equals("topleft") || !Quadrant(_sampleCount - 1).Equals("bottomleft")) return ""; }
+					if (letter.Equals("C")) { if (!Quadrant(0).Equals("topright") || !Quadrant(_sampleCount - 1).Equals("bottomright")) return ""; }
+					if (letter.Equals("D")) { if (!Quadrant(0).Equals("bottomleft") || !Quadrant(_sampleCount - 1).Equals("bottomleft")) return ""; }
+					if (letter.Equals("E")) { if (!Quadrant(_sampleCount - 1).Equals("bottomright")) return ""; }
+					if (letter.Equals("F")) { if (!Quadrant(0).Equals("topright") || !Quadrant(_sampleCount - 1).Equals("bottomleft")) return ""; }
+					if (letter.Equals("H")) { if (!Quadrant(0).Equals("topleft") || !Quadrant(_sampleCount - 1).Equals("bottomright")) return ""; }
+					if (letter.Equals("J")) { if (!Quadrant(0).Equals("topright") || !Quadrant(_sampleCount - 1).Equals("bottomleft")) return ""; }
+					if (letter.Equals("K")) { if (!Quadrant(0).Equals("topright") || !Quadrant(_sampleCount - 1).Equals("bottomright")) return ""; }
+					if (letter.Equals("L")) { if (!Quadrant(0).Equals("topleft") || !Quadrant(_sampleCount - 1).Equals("bottomright")) return ""; }
+					if (letter.Equals("M")) { if (!Quadrant(0).Equals("bottomleft") || !Quadrant(_sampleCount - 1).Equals("bottomright")) return ""; }
+					if (letter.Equals("N")) { if (!Quadrant(0).Equals("bottomleft") || !Quadrant(_sampleCount - 1).Equals("topright")) return ""; }
+					if (letter.Equals("Q")) { if (!Quadrant(0).Equals("topright") || !Quadrant(_sampleCount - 1).Equals("bottomright")) return ""; }
+					if (letter.Equals("R")) { if (!Quadrant(0).Equals("bottomleft") || !Quadrant(_sampleCount - 1).Equals("bottomright")) return ""; }
+					if (letter.Equals("S")) { if (!Quadrant(0).Equals("topright") || !Quadrant(_sampleCount - 1).Equals("bottomleft")) return ""; }
+					if (letter.Equals("T")) { if (!Quadrant(0).Equals("topleft") || !Quadrant(_sampleCount - 1).Equals("bottomright")) return ""; }
+					if (letter.Equals("U")) { if (!Quadrant(0).Equals("topleft") || !Quadrant(_sampleCount - 1).Equals("topright")) return ""; }
+					if (letter.Equals("W")) { if (!Quadrant(0).Equals("topleft") || !Quadrant(_sampleCount - 1).Equals("topright")) return ""; }
 					if (letter.Equals("Y")) { if (!Quadrant(0).Equals("topleft")) return ""; }
-					if (letter.Equals("Z")) { if (!Quadrant(0).Equals("topleft") || !Quadrant(e2RmSwU00 - 1).Equals("bottomright")) return ""; }
+					if (letter.Equals("Z")) { if (!Quadrant(0).Equals("topleft") || !Quadrant(_sampleCount - 1).Equals("bottomright")) return ""; }
 
 					return letter;
 				}
@@ -362,18 +362,18 @@ namespace valleza.Plugins
 					int count = 0;
 					// Only the last two thirds of the stroke are scanned, starting at index 8 for
 					// 25 points, so i - 1 is never negative.
-					for (int i = e2RmSwU00 / 3; i < e2RmSwU00; i++)
+					for (int i = _sampleCount / 3; i < _sampleCount; i++)
 					{
 						// A value above 0.4 means a segment climbing up the screen as x grows;
 						// when dx is zero the division gives infinity or NaN, and NaN never
 						// counts.
-						if ((-eIReQ8amc[i] + eIReQ8amc[i - 1]) / (eSWIdul0w[i] - eSWIdul0w[i - 1]) > 0.4)
+						if ((-_inputY[i] + _inputY[i - 1]) / (_inputX[i] - _inputX[i - 1]) > 0.4)
 						{
 							count++;
 						}
 					}
 
-					if (count > 1 && Direction(e2RmSwU00 - 1).Equals("bottomright")) return true;
+					if (count > 1 && Direction(_sampleCount - 1).Equals("bottomright")) return true;
 					return false;
 				}
 			}

@@ -95,8 +95,8 @@ namespace valleza.Plugins
                 // The handler list is a field of this struct, so subscribing through a copy (a
                 // value read from a list, property or array) adds the handler to that copy only;
                 // fireDown on the original will not see it.
-                add { esyNI3rX2 += value; }
-                remove { esyNI3rX2 -= value; }
+                add { downHandlers += value; }
+                remove { downHandlers -= value; }
             }
             /// <summary>
             /// Raised by fireClick; like ButtonDown it only stores handlers and relies on the host
@@ -104,8 +104,8 @@ namespace valleza.Plugins
             /// </summary>
             public event MouseEventHandler ButtonClick
             {
-                add { eUdhBCYXY += value; }
-                remove { eUdhBCYXY -= value; }
+                add { clickHandlers += value; }
+                remove { clickHandlers -= value; }
             }
 
             /// <summary>
@@ -115,9 +115,9 @@ namespace valleza.Plugins
             /// </summary>
             public void fireClick(System.Windows.Forms.MouseEventArgs e)
             {
-                if (eUdhBCYXY != null)
+                if (clickHandlers != null)
                 {
-                    eUdhBCYXY(this, e);
+                    clickHandlers(this, e);
                 }
             }
             /// <summary>
@@ -126,9 +126,9 @@ namespace valleza.Plugins
             /// </summary>
             public void fireDown(System.Windows.Forms.MouseEventArgs e)
             {
-                if (esyNI3rX2 != null)
+                if (downHandlers != null)
                 {
-                    esyNI3rX2(this, e);
+                    downHandlers(this, e);
                 }
             }
             /// <summary>
@@ -138,9 +138,9 @@ namespace valleza.Plugins
             /// </summary>
             public void fireTick(System.Windows.Forms.MouseEventArgs e)
             {
-                if (eEJYMbwm8 != null)
+                if (tickHandlers != null)
                 {
-                    eEJYMbwm8(this, e);
+                    tickHandlers(this, e);
                 }
             }
         }

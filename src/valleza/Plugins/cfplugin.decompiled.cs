@@ -11,58 +11,58 @@ namespace valleza.Plugins
 		{
 			protected void Init()
 			{
-				ex9VqVZej = false;
-				eYG4RsDpq = false;
-				emskX8tL9 = false;
-				eXndkocAu = false;
-				eSWIdul0w = false;
-				eIReQ8amc = false;
-				emWbvPrxm = false;
-				ePMAQR41K = false;
-				epjPa2Cxy = false;
-				e5DB5yUh3 = null;
-				eXXETBlhs = null;
-				eooZgftre = null;
-				eMkyGkuoE = null;
-				eQXjVT9SK = null;
-				ehtRRXKbO = null;
-				ekoQdXkYT = null;
-				eQfFvIeq7 = null;
-				e1QqpNYLS = null;
-				eE8cYaO9y = 0;
-				es69ja27u = 0;
-				e3YwJXYGr = -1;
-				etD7KFlsr = 0;
-				eITgJNKs3 = -1;
-				eC9l7UOms = 1;
-				eBu0b0veK = 0;
-				e6KTcMLX3 = 160;
-				eZRKOPpCy = System.Drawing.Color.Blue;
-				eCVSPPQ7x = System.Drawing.Color.White;
-				ewoMgGADs = new float[16];
-				ePfaBCjR2 = null;
-				ePssrITpU = null;
-				eMmfAxxli = null;
-				ehxUU163g = null;
-				eFt3NqFQr = false;
-				ejFOYDvuE = false;
-				e0CGtMyb5 = false;
-				ej9zZpjJm = false;
-				es2Y2DPwmg = false;
-				esYYYZajof = false;
-				eFKYNprUmP = 0;
-				esxYhlhOx8 = 0;
-				eV4YWE1PRL = "";
+				newList = false;
+				artworkGrid = false;
+				rotatePicture = false;
+				pictureMode = false;
+				highlightActive = false;
+				paintHighlightOverride = false;
+				singleClickAlways = false;
+				disableKeyJump = false;
+				pageJump = false;
+				components = null;
+				keySearchTimer = null;
+				quickSearchTimer = null;
+				repeatTimer = null;
+				throwtimer = null;
+				throwCheckTimer = null;
+				items = null;
+				secondList = null;
+				backHistory = null;
+				noImageScaleWidth = 0;
+				topitem = 0;
+				selectedindex = -1;
+				selectionOffset = 0;
+				pressedRow = -1;
+				itemheight = 1;
+				visibleitems = 0;
+				selectBarTransparency = 160;
+				selectmainbarcolor = System.Drawing.Color.Blue;
+				selectBarFontColor = System.Drawing.Color.White;
+				stepsOfTen = new float[16];
+				keySearchText = null;
+				quickSearchLetter = null;
+				lastMouseArgs = null;
+				artworkbackground = null;
+				updatedisplay = false;
+				throwCheckOpen = false;
+				isDragging = false;
+				throwing = false;
+				throwStopping = false;
+				scrollForward = false;
+				pressY = 0;
+				lastY = 0;
+				listSkin = "";
 				InitializeComponent();
 				Text = "";
-				eCDYHrHdNy = new System.Windows.Forms.Timer();
-				eCDYHrHdNy.Interval = 350;
-				eCDYHrHdNy.Enabled = false;
-				eCDYHrHdNy.Tick += pagingTimerTick;
-				eSLYLcvU7F = new System.Windows.Forms.Timer();
-				eSLYLcvU7F.Interval = 2000;
-				eSLYLcvU7F.Enabled = false;
-				eSLYLcvU7F.Tick += esyNI3rX2;
+				pagingTimer = new System.Windows.Forms.Timer();
+				pagingTimer.Interval = 350;
+				pagingTimer.Enabled = false;
+				pagingTimer.Tick += pagingTimerTick;
+				highlightTimer = new System.Windows.Forms.Timer();
+				highlightTimer.Interval = 2000;
+				highlightTimer.Enabled = false;
+				highlightTimer.Tick += HighlightTimer_Tick;
 				System.Xml.XmlDocument xmlDocument = new System.Xml.XmlDocument();
 				// With no resolver, the settings file cannot pull in external resources. Load is
 				// outside the try blocks, so a malformed file makes Init throw. A missing file is
@@ -78,137 +78,137 @@ namespace valleza.Plugins
 				// does not parse, so one bad entry does not reset the others.
 				try
 				{
-					eteYxU1F86 = bool.Parse(xmlDocument.SelectSingleNode("/SCROLLING/QUICKSEARCH").InnerText);
+					quickSearchEnabled = bool.Parse(xmlDocument.SelectSingleNode("/SCROLLING/QUICKSEARCH").InnerText);
 				}
 				catch
 				{
-					eteYxU1F86 = true;
+					quickSearchEnabled = true;
 				}
 				try
 				{
-					e2FY8jCuEY = bool.Parse(xmlDocument.SelectSingleNode("/SCROLLING/ENABLED").InnerText);
+					throwScrollEnabled = bool.Parse(xmlDocument.SelectSingleNode("/SCROLLING/ENABLED").InnerText);
 				}
 				catch
 				{
-					e2FY8jCuEY = true;
+					throwScrollEnabled = true;
 				}
 				try
 				{
-					ehLY6oJcar = int.Parse(xmlDocument.SelectSingleNode("/SCROLLING/CHECKINTERVAL").InnerText);
+					checkInterval = int.Parse(xmlDocument.SelectSingleNode("/SCROLLING/CHECKINTERVAL").InnerText);
 				}
 				catch
 				{
-					ehLY6oJcar = 400;
+					checkInterval = 400;
 				}
 				try
 				{
-					eFLYmCwrw4 = int.Parse(xmlDocument.SelectSingleNode("/SCROLLING/CLICKPAUSE").InnerText);
+					clickPause = int.Parse(xmlDocument.SelectSingleNode("/SCROLLING/CLICKPAUSE").InnerText);
 				}
 				catch
 				{
-					eFLYmCwrw4 = 250;
+					clickPause = 250;
 				}
 				try
 				{
-					ewBYi1QZKt = int.Parse(xmlDocument.SelectSingleNode("/SCROLLING/THROWDETECT").InnerText);
+					throwDetect = int.Parse(xmlDocument.SelectSingleNode("/SCROLLING/THROWDETECT").InnerText);
 				}
 				catch
 				{
-					ewBYi1QZKt = 50;
+					throwDetect = 50;
 				}
 				try
 				{
-					ecHYnhc6Lp = int.Parse(xmlDocument.SelectSingleNode("/SCROLLING/MOUSEMOVECHANGE").InnerText);
+					mouseMoveChange = int.Parse(xmlDocument.SelectSingleNode("/SCROLLING/MOUSEMOVECHANGE").InnerText);
 				}
 				catch
 				{
-					ecHYnhc6Lp = 10;
+					mouseMoveChange = 10;
 				}
 				try
 				{
-					eWUYtH11fy = int.Parse(xmlDocument.SelectSingleNode("/SCROLLING/SPEED1").InnerText);
+					speed1 = int.Parse(xmlDocument.SelectSingleNode("/SCROLLING/SPEED1").InnerText);
 				}
 				catch
 				{
-					eWUYtH11fy = 15;
+					speed1 = 15;
 				}
 				try
 				{
-					exYYVLrxnp = int.Parse(xmlDocument.SelectSingleNode("/SCROLLING/SPEED2").InnerText);
+					speed2 = int.Parse(xmlDocument.SelectSingleNode("/SCROLLING/SPEED2").InnerText);
 				}
 				catch
 				{
-					exYYVLrxnp = 25;
+					speed2 = 25;
 				}
 				try
 				{
-					eLwY4iRCst = int.Parse(xmlDocument.SelectSingleNode("/SCROLLING/SPEED3").InnerText);
+					speed3 = int.Parse(xmlDocument.SelectSingleNode("/SCROLLING/SPEED3").InnerText);
 				}
 				catch
 				{
-					eLwY4iRCst = 50;
+					speed3 = 50;
 				}
 				try
 				{
-					eNiYkbpxma = int.Parse(xmlDocument.SelectSingleNode("/SCROLLING/SPEED4").InnerText);
+					speed4 = int.Parse(xmlDocument.SelectSingleNode("/SCROLLING/SPEED4").InnerText);
 				}
 				catch
 				{
-					eNiYkbpxma = 65;
+					speed4 = 65;
 				}
 				try
 				{
-					eAnYdZG7Ay = int.Parse(xmlDocument.SelectSingleNode("/SCROLLING/SPEED5").InnerText);
+					speed5 = int.Parse(xmlDocument.SelectSingleNode("/SCROLLING/SPEED5").InnerText);
 				}
 				catch
 				{
-					eAnYdZG7Ay = 85;
+					speed5 = 85;
 				}
 				try
 				{
-					eJ6YIQBv0R = int.Parse(xmlDocument.SelectSingleNode("/SCROLLING/SPEED6").InnerText);
+					speed6 = int.Parse(xmlDocument.SelectSingleNode("/SCROLLING/SPEED6").InnerText);
 				}
 				catch
 				{
-					eJ6YIQBv0R = 100;
+					speed6 = 100;
 				}
 				try
 				{
-					ee3Ye4S4N7 = int.Parse(xmlDocument.SelectSingleNode("/SCROLLING/STOPSPEED").InnerText);
+					stopSpeed = int.Parse(xmlDocument.SelectSingleNode("/SCROLLING/STOPSPEED").InnerText);
 				}
 				catch
 				{
-					ee3Ye4S4N7 = 110;
+					stopSpeed = 110;
 				}
-				ekoQdXkYT = new ArrayList();
-				eQfFvIeq7 = new ArrayList();
-				e1QqpNYLS = new ArrayList();
-				eXXETBlhs = new System.Windows.Forms.Timer();
-				eXXETBlhs.Enabled = false;
-				eXXETBlhs.Interval = 600;
-				eXXETBlhs.Tick += KeySearchTimer_Tick;
-				eooZgftre = new System.Windows.Forms.Timer();
-				eooZgftre.Enabled = false;
-				eooZgftre.Interval = 600;
-				eooZgftre.Tick += QuickSearchTimer_Tick;
-				eMkyGkuoE = new System.Windows.Forms.Timer();
-				eMkyGkuoE.Enabled = false;
-				eMkyGkuoE.Interval = 600;
-				eMkyGkuoE.Tick += RepeatTimer_Tick;
-				eQXjVT9SK = new System.Windows.Forms.Timer();
-				eQXjVT9SK.Enabled = false;
-				eQXjVT9SK.Interval = 50;
-				eQXjVT9SK.Tick += ThrowScrollTimer_Tick;
-				ehtRRXKbO = new System.Windows.Forms.Timer();
-				ehtRRXKbO.Enabled = false;
+				items = new ArrayList();
+				secondList = new ArrayList();
+				backHistory = new ArrayList();
+				keySearchTimer = new System.Windows.Forms.Timer();
+				keySearchTimer.Enabled = false;
+				keySearchTimer.Interval = 600;
+				keySearchTimer.Tick += KeySearchTimer_Tick;
+				quickSearchTimer = new System.Windows.Forms.Timer();
+				quickSearchTimer.Enabled = false;
+				quickSearchTimer.Interval = 600;
+				quickSearchTimer.Tick += QuickSearchTimer_Tick;
+				repeatTimer = new System.Windows.Forms.Timer();
+				repeatTimer.Enabled = false;
+				repeatTimer.Interval = 600;
+				repeatTimer.Tick += RepeatTimer_Tick;
+				throwtimer = new System.Windows.Forms.Timer();
+				throwtimer.Enabled = false;
+				throwtimer.Interval = 50;
+				throwtimer.Tick += ThrowScrollTimer_Tick;
+				throwCheckTimer = new System.Windows.Forms.Timer();
+				throwCheckTimer.Enabled = false;
 				// CHECKINTERVAL must be read before this line, because the interval is copied
 				// here.
-				ehtRRXKbO.Interval = ehLY6oJcar;
-				ehtRRXKbO.Tick += ThrowCheckTimer_Tick;
-				for (int i = 0; i < ewoMgGADs.Length; i++)
+				throwCheckTimer.Interval = checkInterval;
+				throwCheckTimer.Tick += ThrowCheckTimer_Tick;
+				for (int i = 0; i < stepsOfTen.Length; i++)
 				{
 					// Fills the array with 0, 10, 20 and so on up to 150.
-					ewoMgGADs[i] = i * 10;
+					stepsOfTen[i] = i * 10;
 				}
 			}
 
@@ -216,16 +216,16 @@ namespace valleza.Plugins
 			{
 				try
 				{
-					int pageSize = eBu0b0veK;
-					if (eYG4RsDpq)
+					int pageSize = visibleitems;
+					if (artworkGrid)
 					{
 						// In grid mode a page is a full grid. The minus 1 here and the plus 1 in
 						// the call cancel out, so 4 columns by 3 rows moves 12 items.
-						pageSize = eLHpWSYp5 * e5xCh0w01 - 1;
+						pageSize = displayitemcount * gridRowCount - 1;
 					}
-					epjPa2Cxy = true;
-					ex9VqVZej = false;
-					gotoSelectedIndexEvent(e3YwJXYGr + pageSize + 1);
+					pageJump = true;
+					newList = false;
+					gotoSelectedIndexEvent(selectedindex + pageSize + 1);
 				}
 				catch (System.Exception ex)
 				{
@@ -237,14 +237,14 @@ namespace valleza.Plugins
 			{
 				try
 				{
-					int pageSize = eBu0b0veK;
-					if (eYG4RsDpq)
+					int pageSize = visibleitems;
+					if (artworkGrid)
 					{
-						pageSize = eLHpWSYp5 * e5xCh0w01 - 1;
+						pageSize = displayitemcount * gridRowCount - 1;
 					}
-					epjPa2Cxy = true;
-					ex9VqVZej = false;
-					gotoSelectedIndexEvent(e3YwJXYGr - pageSize - 1);
+					pageJump = true;
+					newList = false;
+					gotoSelectedIndexEvent(selectedindex - pageSize - 1);
 				}
 				catch (System.Exception ex)
 				{
@@ -254,14 +254,13 @@ namespace valleza.Plugins
 
 			private void InitializeComponent()
 			{
-				e5DB5yUh3 = new Container();
+				components = new Container();
 			}
 
 			public bool IsChecked(int pi_iNdx)
 			{
 				try
 				{
-					ArrayList items = ekoQdXkYT;
 					if (items.Count > 0 && pi_iNdx < items.Count)
 					{
 						return ((CFListViewItem)items[pi_iNdx]).Checked;
@@ -278,8 +277,8 @@ namespace valleza.Plugins
 			{
 				try
 				{
-					ejFOYDvuE = false;
-					ehtRRXKbO.Enabled = false;
+					throwCheckOpen = false;
+					throwCheckTimer.Enabled = false;
 				}
 				catch (System.Exception ex)
 				{
@@ -291,47 +290,47 @@ namespace valleza.Plugins
 			{
 				try
 				{
-					if (!es2Y2DPwmg)
+					if (!throwStopping)
 					{
-						if (ej9zZpjJm)
+						if (throwing)
 						{
-							if (!esYYYZajof)
+							if (!scrollForward)
 							{
 								gotoSelectedIndexEvent(TopLine - 1);
 							}
-							else if (esYYYZajof)
+							else if (scrollForward)
 							{
 								gotoSelectedIndexEvent(TopLine + MaxLines + 1);
 							}
-							ex9VqVZej = false;
+							newList = false;
 							// Each tick adds 1 ms to the interval, so the throw slows down. It
 							// stops once the interval would pass STOPSPEED or the selection
 							// reaches the first or last item. A throw started at 50 ms with
 							// STOPSPEED 110 runs about 60 ticks.
-							if (eQXjVT9SK.Interval + 1 > ee3Ye4S4N7 || SelectedIndex == 0 || SelectedIndex == Items.Count - 1)
+							if (throwtimer.Interval + 1 > stopSpeed || SelectedIndex == 0 || SelectedIndex == Items.Count - 1)
 							{
 								// The stop is done in two steps. This tick sets the flag and waits
 								// CLICKPAUSE, and the next tick clears the throw state, so a tap
 								// that lands right after a throw is not read as a click on a
 								// still-moving list.
-								es2Y2DPwmg = true;
-								eQXjVT9SK.Interval = eFLYmCwrw4;
+								throwStopping = true;
+								throwtimer.Interval = clickPause;
 							}
 							else
 							{
-								eQXjVT9SK.Interval++;
+								throwtimer.Interval++;
 							}
 						}
 						else
 						{
-							eQXjVT9SK.Enabled = false;
+							throwtimer.Enabled = false;
 						}
 					}
 					else
 					{
-						es2Y2DPwmg = false;
-						ej9zZpjJm = false;
-						eQXjVT9SK.Enabled = false;
+						throwStopping = false;
+						throwing = false;
+						throwtimer.Enabled = false;
 					}
 				}
 				catch (System.Exception ex)
@@ -344,29 +343,29 @@ namespace valleza.Plugins
 			{
 				try
 				{
-					if (!((CFPlugin)(object)Parent).CF_getGraffitiStylusDown())
+					if (!((CFPlugin)Parent).CF_getGraffitiStylusDown())
 					{
-						if (Math.Abs(eFKYNprUmP - esxYhlhOx8) <= ewBYi1QZKt && !ej9zZpjJm)
+						if (Math.Abs(pressY - lastY) <= throwDetect && !throwing)
 						{
-							e0CGtMyb5 = false;
+							isDragging = false;
 						}
-						if (eMmfAxxli != null && !e0CGtMyb5)
+						if (lastMouseArgs != null && !isDragging)
 						{
 							if (ArtBrowse)
 							{
-								eFt3NqFQr = true;
+								updatedisplay = true;
 							}
 							// The height is split into 36 bands for the quick-search index. The
 							// division is integer, so with Height 360 a press at Y 95 gives band
 							// 9.
-							SearchEntry(eMmfAxxli.Y / (Height / 36));
+							SearchEntry(lastMouseArgs.Y / (Height / 36));
 							Invalidate();
-							CFTools.writeLog("CFCONTROLS", "m_oTmrQuickSearch_Tick", "_buildbkimage = " + eFt3NqFQr);
+							CFTools.writeLog("CFCONTROLS", "m_oTmrQuickSearch_Tick", "_buildbkimage = " + updatedisplay);
 						}
 					}
 					// The timer is single-shot: it is switched off whether or not the stylus was
 					// down.
-					eooZgftre.Enabled = false;
+					quickSearchTimer.Enabled = false;
 				}
 				catch (System.Exception ex)
 				{
@@ -378,14 +377,14 @@ namespace valleza.Plugins
 			{
 				try
 				{
-					eMkyGkuoE.Enabled = false;
-					if (eMmfAxxli != null)
+					repeatTimer.Enabled = false;
+					if (lastMouseArgs != null)
 					{
 						// The release and press are replayed on the stored point, so holding past
 						// the edge keeps repeating every 600 ms. OnMouseDown turns this timer back
 						// on while the index stays at -2 or -3.
-						OnMouseUp(eMmfAxxli);
-						OnMouseDown(eMmfAxxli);
+						OnMouseUp(lastMouseArgs);
+						OnMouseDown(lastMouseArgs);
 					}
 				}
 				catch (System.Exception ex)
@@ -398,9 +397,9 @@ namespace valleza.Plugins
 			{
 				try
 				{
-					eXXETBlhs.Enabled = false;
+					keySearchTimer.Enabled = false;
 					okToSearch();
-					ePfaBCjR2 = null;
+					keySearchText = null;
 				}
 				catch (System.Exception ex)
 				{
@@ -412,28 +411,28 @@ namespace valleza.Plugins
 			{
 				try
 				{
-					eIReQ8amc = false;
-					if (eITgJNKs3 >= 0 && Enabled)
+					paintHighlightOverride = false;
+					if (pressedRow >= 0 && Enabled)
 					{
-						CheckItem(e3YwJXYGr);
+						CheckItem(selectedindex);
 					}
 					base.OnDoubleClick(e);
-					if (eRJY5LPmUp != null)
+					if (SingleClick != null)
 					{
-						eSWIdul0w = false;
+						highlightActive = false;
 					}
-					eooZgftre.Enabled = false;
-					eQXjVT9SK.Enabled = false;
-					ePssrITpU = null;
-					e0CGtMyb5 = false;
-					ej9zZpjJm = false;
-					if (egiYDk61CQ != null && eITgJNKs3 != -2 && eITgJNKs3 != -3)
+					quickSearchTimer.Enabled = false;
+					throwtimer.Enabled = false;
+					quickSearchLetter = null;
+					isDragging = false;
+					throwing = false;
+					if (DoubleClick != null && pressedRow != -2 && pressedRow != -3)
 					{
-						egiYDk61CQ(this, new EventArgs());
+						DoubleClick(this, new EventArgs());
 					}
-					else if (eRJY5LPmUp != null && eITgJNKs3 != -2 && eITgJNKs3 != -3 && AbsoluteItem != null && !AbsoluteItem.IsDir)
+					else if (SingleClick != null && pressedRow != -2 && pressedRow != -3 && AbsoluteItem != null && !AbsoluteItem.IsDir)
 					{
-						eRJY5LPmUp(this, new EventArgs());
+						SingleClick(this, new EventArgs());
 					}
 				}
 				catch (System.Exception ex)
@@ -442,15 +441,15 @@ namespace valleza.Plugins
 				}
 				try
 				{
-					if (ehxUU163g != null)
+					if (artworkbackground != null)
 					{
-						ehxUU163g.Dispose();
-						ehxUU163g = null;
+						artworkbackground.Dispose();
+						artworkbackground = null;
 					}
 				}
 				catch
 				{
-					ehxUU163g = null;
+					artworkbackground = null;
 				}
 				Invalidate();
 			}
@@ -459,31 +458,31 @@ namespace valleza.Plugins
 			{
 				try
 				{
-					eIReQ8amc = false;
+					paintHighlightOverride = false;
 					if (keyData == System.Windows.Forms.Keys.Up)
 					{
-						if (eRJY5LPmUp != null)
+						if (SingleClick != null)
 						{
-							eSWIdul0w = true;
-							eSLYLcvU7F.Enabled = false;
+							highlightActive = true;
+							highlightTimer.Enabled = false;
 							// Switching the timer off and on restarts its 2000 ms countdown from
 							// this key press.
-							eSLYLcvU7F.Enabled = true;
+							highlightTimer.Enabled = true;
 						}
-						gotoSelectedIndexEvent(e3YwJXYGr - 1);
-						ex9VqVZej = false;
+						gotoSelectedIndexEvent(selectedindex - 1);
+						newList = false;
 						return true;
 					}
 					if (keyData == System.Windows.Forms.Keys.Down)
 					{
-						if (eRJY5LPmUp != null)
+						if (SingleClick != null)
 						{
-							eSWIdul0w = true;
-							eSLYLcvU7F.Enabled = false;
-							eSLYLcvU7F.Enabled = true;
+							highlightActive = true;
+							highlightTimer.Enabled = false;
+							highlightTimer.Enabled = true;
 						}
-						gotoSelectedIndexEvent(e3YwJXYGr + 1);
-						ex9VqVZej = false;
+						gotoSelectedIndexEvent(selectedindex + 1);
+						newList = false;
 						return true;
 					}
 					return base.ProcessCmdKey(ref msg, keyData);
@@ -497,9 +496,9 @@ namespace valleza.Plugins
 
 			protected override void OnKeyUp(System.Windows.Forms.KeyEventArgs e)
 			{
-				if (eaGYrEhXyX != null)
+				if (ListKeyUp != null)
 				{
-					eaGYrEhXyX(this, e);
+					ListKeyUp(this, e);
 				}
 			}
 
@@ -507,35 +506,35 @@ namespace valleza.Plugins
 			{
 				try
 				{
-					CFTools.writeLog("CFListView KeyDown", ((object)e.KeyCode).ToString());
+					CFTools.writeLog("CFListView KeyDown", e.KeyCode.ToString());
 					switch (e.KeyCode)
 					{
 					case System.Windows.Forms.Keys.Tab:
-						if (((CFPlugin)(object)Parent).Owner != null && ((CFPlugin)(object)Parent).Owner.GetType().ToString().ToLower() == "valleza.cfmain")
+						if (((CFPlugin)Parent).Owner != null && ((CFPlugin)Parent).Owner.GetType().ToString().ToLower() == "valleza.cfmain")
 						{
-							((CFPlugin)(object)((CFPlugin)(object)Parent).Owner).eU5bgWaGJX = true;
-							if (((CFPlugin)(object)((CFPlugin)(object)Parent).Owner).eNSbbOUeXD)
+							((CFPlugin)((CFPlugin)Parent).Owner).eU5bgWaGJX = true;
+							if (((CFPlugin)((CFPlugin)Parent).Owner).eNSbbOUeXD)
 							{
-								((CFPlugin)(object)((CFPlugin)(object)Parent).Owner).eNSbbOUeXD = false;
-								((CFPlugin)(object)((CFPlugin)(object)Parent).Owner).eOJSLJrVQ(true);
-								((CFPlugin)(object)((CFPlugin)(object)Parent).Owner).buttonLocation = ((CFPlugin)(object)((CFPlugin)(object)Parent).Owner).eTfbw5uyGP;
+								((CFPlugin)((CFPlugin)Parent).Owner).eNSbbOUeXD = false;
+								((CFPlugin)((CFPlugin)Parent).Owner).eOJSLJrVQ(true);
+								((CFPlugin)((CFPlugin)Parent).Owner).buttonLocation = ((CFPlugin)((CFPlugin)Parent).Owner).eTfbw5uyGP;
 							}
-							((CFPlugin)(object)Parent).Owner.Focus();
+							((CFPlugin)Parent).Owner.Focus();
 							// Focus has moved to the owner, so the synthesized Down key arrives
 							// there and moves its own selection.
 							SendKeys.Send("{DOWN}");
 						}
-						else if ((CFPlugin)(object)Parent != null)
+						else if ((CFPlugin)Parent != null)
 						{
 							Enabled = false;
-							((CFPlugin)(object)Parent).eU5bgWaGJX = true;
-							if (((CFPlugin)(object)Parent).eNSbbOUeXD)
+							((CFPlugin)Parent).eU5bgWaGJX = true;
+							if (((CFPlugin)Parent).eNSbbOUeXD)
 							{
-								((CFPlugin)(object)Parent).eNSbbOUeXD = false;
-								((CFPlugin)(object)Parent).eOJSLJrVQ(true);
-								((CFPlugin)(object)Parent).buttonLocation = ((CFPlugin)(object)Parent).eTfbw5uyGP;
+								((CFPlugin)Parent).eNSbbOUeXD = false;
+								((CFPlugin)Parent).eOJSLJrVQ(true);
+								((CFPlugin)Parent).buttonLocation = ((CFPlugin)Parent).eTfbw5uyGP;
 							}
-							((CFPlugin)(object)Parent).Focus();
+							((CFPlugin)Parent).Focus();
 							SendKeys.Send("{DOWN}");
 						}
 						break;
@@ -546,57 +545,57 @@ namespace valleza.Plugins
 						pageDown();
 						break;
 					case System.Windows.Forms.Keys.Space:
-						if (ebeYXxgR1V == null)
+						if (ListKeyDown == null)
 						{
-							if (eRJY5LPmUp != null)
+							if (SingleClick != null)
 							{
-								e1QqpNYLS.Add(AbsoluteItem);
-								eRJY5LPmUp(this, new EventArgs());
+								backHistory.Add(AbsoluteItem);
+								SingleClick(this, new EventArgs());
 							}
-							else if (egiYDk61CQ != null)
+							else if (DoubleClick != null)
 							{
-								egiYDk61CQ(this, new EventArgs());
-								ex9VqVZej = false;
+								DoubleClick(this, new EventArgs());
+								newList = false;
 							}
 						}
 						else
 						{
-							ebeYXxgR1V(this, e);
+							ListKeyDown(this, e);
 						}
 						break;
 					case System.Windows.Forms.Keys.Return:
-						if (eRJY5LPmUp != null)
+						if (SingleClick != null)
 						{
-							e1QqpNYLS.Add(AbsoluteItem);
-							eRJY5LPmUp(this, new EventArgs());
+							backHistory.Add(AbsoluteItem);
+							SingleClick(this, new EventArgs());
 						}
-						else if (egiYDk61CQ != null)
+						else if (DoubleClick != null)
 						{
-							egiYDk61CQ(this, new EventArgs());
-							ex9VqVZej = false;
+							DoubleClick(this, new EventArgs());
+							newList = false;
 						}
 						break;
 					case System.Windows.Forms.Keys.End:
-						gotoSelectedIndexEvent(ekoQdXkYT.Count - 1);
-						ex9VqVZej = false;
+						gotoSelectedIndexEvent(items.Count - 1);
+						newList = false;
 						break;
 					case System.Windows.Forms.Keys.Home:
 						gotoSelectedIndexEvent(0);
-						ex9VqVZej = false;
+						newList = false;
 						break;
 					default:
 						// A letter or digit is appended to the key search text. KeySearchTimer
 						// fires 600 ms after this is enabled and then runs the search and clears
 						// the text.
-						if (!ePMAQR41K && char.IsLetterOrDigit((char)(int)e.KeyData) && e.KeyValue != byte.MaxValue)
+						if (!disableKeyJump && char.IsLetterOrDigit((char)e.KeyData) && e.KeyValue != byte.MaxValue)
 						{
-							eXXETBlhs.Enabled = true;
-							ePfaBCjR2 += ((char)e.KeyCode).ToString();
+							keySearchTimer.Enabled = true;
+							keySearchText += ((char)e.KeyCode).ToString();
 							e.Handled = true;
 						}
-						if (ebeYXxgR1V != null)
+						if (ListKeyDown != null)
 						{
-							ebeYXxgR1V(this, e);
+							ListKeyDown(this, e);
 						}
 						break;
 					}
@@ -613,13 +612,13 @@ namespace valleza.Plugins
 				try
 				{
 					NewList = false;
-					eSWIdul0w = true;
-					eIReQ8amc = false;
-					e0CGtMyb5 = false;
-					eQXjVT9SK.Enabled = false;
-					if (ekoQdXkYT.Count > 0 && Enabled)
+					highlightActive = true;
+					paintHighlightOverride = false;
+					isDragging = false;
+					throwtimer.Enabled = false;
+					if (items.Count > 0 && Enabled)
 					{
-						eMmfAxxli = e;
+						lastMouseArgs = e;
 						if (e.Button == MouseButtons.Left)
 						{
 							if (e.Y <= 0)
@@ -627,51 +626,51 @@ namespace valleza.Plugins
 								// -2 and -3 mark presses above and below the control. They start
 								// RepeatTimer and are excluded from activation in the double-click
 								// and mouse-up paths.
-								eITgJNKs3 = -2;
+								pressedRow = -2;
 								Invalidate();
 							}
 							if (e.Y >= Height)
 							{
-								eITgJNKs3 = -3;
+								pressedRow = -3;
 								Invalidate();
 							}
-							if (eITgJNKs3 == -2 || eITgJNKs3 == -3)
+							if (pressedRow == -2 || pressedRow == -3)
 							{
-								eMkyGkuoE.Enabled = true;
+								repeatTimer.Enabled = true;
 							}
 							else
 							{
-								CFTools.writeLog("CFCONTROLS", "OnMouseDown", "_quicksearch = " + eteYxU1F86);
+								CFTools.writeLog("CFCONTROLS", "OnMouseDown", "_quicksearch = " + quickSearchEnabled);
 								if (Parent != null && typeof(CFPlugin).IsInstanceOfType(Parent))
 								{
-									((CFPlugin)(object)Parent).CF_systemCommand(CF_Actions.CLICKSOUND);
+									((CFPlugin)Parent).CF_systemCommand(CF_Actions.CLICKSOUND);
 								}
-								if (eteYxU1F86)
+								if (quickSearchEnabled)
 								{
-									eooZgftre.Enabled = true;
+									quickSearchTimer.Enabled = true;
 								}
-								if (e2FY8jCuEY)
+								if (throwScrollEnabled)
 								{
-									ehtRRXKbO.Enabled = true;
-									eFKYNprUmP = e.Y;
-									esxYhlhOx8 = e.Y;
-									e0CGtMyb5 = true;
-									ejFOYDvuE = true;
+									throwCheckTimer.Enabled = true;
+									pressY = e.Y;
+									lastY = e.Y;
+									isDragging = true;
+									throwCheckOpen = true;
 								}
 							}
 						}
-						ePssrITpU = null;
+						quickSearchLetter = null;
 						try
 						{
-							if (ehxUU163g != null)
+							if (artworkbackground != null)
 							{
-								ehxUU163g.Dispose();
-								ehxUU163g = null;
+								artworkbackground.Dispose();
+								artworkbackground = null;
 							}
 						}
 						catch
 						{
-							ehxUU163g = null;
+							artworkbackground = null;
 						}
 					}
 				}
@@ -686,41 +685,41 @@ namespace valleza.Plugins
 			{
 				try
 				{
-					if (((CFPlugin)(object)Parent).CF_displayHooks.rearScreen && CFPlugin.disableRearScreen)
+					if (((CFPlugin)Parent).CF_displayHooks.rearScreen && CFPlugin.disableRearScreen)
 					{
 						return;
 					}
-					if (ekoQdXkYT.Count > 0 && Enabled)
+					if (items.Count > 0 && Enabled)
 					{
-						if (e0CGtMyb5)
+						if (isDragging)
 						{
-							esxYhlhOx8 = e.Y;
-							int threshold = ecHYnhc6Lp;
+							lastY = e.Y;
+							int threshold = mouseMoveChange;
 							// A positive delta means the finger moved up, so the view advances.
-							// When the threshold is passed, the anchor eMmfAxxli is moved to the
+							// When the threshold is passed, the anchor lastMouseArgs is moved to the
 							// current point, so each further step of MOUSEMOVECHANGE pixels
 							// scrolls one more line. With threshold 10, an 11 px move scrolls
 							// once.
-							int delta = eMmfAxxli.Y - e.Y;
+							int delta = lastMouseArgs.Y - e.Y;
 							if (delta < threshold * -1)
 							{
-								esYYYZajof = false;
-								eMmfAxxli = e;
+								scrollForward = false;
+								lastMouseArgs = e;
 								gotoSelectedIndexEvent(TopLine - 1);
 							}
 							else if (delta > threshold)
 							{
-								esYYYZajof = true;
-								eMmfAxxli = e;
+								scrollForward = true;
+								lastMouseArgs = e;
 								gotoSelectedIndexEvent(TopLine + MaxLines + 1);
 							}
-							ex9VqVZej = false;
+							newList = false;
 						}
-						else if (ePssrITpU != null)
+						else if (quickSearchLetter != null)
 						{
-							string previousSearch = ePssrITpU;
+							string previousSearch = quickSearchLetter;
 							SearchEntry(e.Y / (Height / 36));
-							if (ePssrITpU != null && ePssrITpU != previousSearch)
+							if (quickSearchLetter != null && quickSearchLetter != previousSearch)
 							{
 								Invalidate();
 							}
@@ -738,70 +737,70 @@ namespace valleza.Plugins
 			{
 				try
 				{
-					if (((CFPlugin)(object)Parent).CF_displayHooks.rearScreen && CFPlugin.disableRearScreen)
+					if (((CFPlugin)Parent).CF_displayHooks.rearScreen && CFPlugin.disableRearScreen)
 					{
 						// On a disabled rear screen this returns before the base call, so MouseUp
 						// handlers never see the release.
 						return;
 					}
-					eooZgftre.Enabled = false;
-					eQXjVT9SK.Enabled = false;
-					eMkyGkuoE.Enabled = false;
-					eIReQ8amc = false;
+					quickSearchTimer.Enabled = false;
+					throwtimer.Enabled = false;
+					repeatTimer.Enabled = false;
+					paintHighlightOverride = false;
 					// A press that moved no more than THROWDETECT pixels is treated as a tap, not
 					// a drag. This has to run before the tap and throw branches below, which both
-					// test e0CGtMyb5.
-					if (Math.Abs(eFKYNprUmP - esxYhlhOx8) <= ewBYi1QZKt)
+					// test isDragging.
+					if (Math.Abs(pressY - lastY) <= throwDetect)
 					{
-						e0CGtMyb5 = false;
+						isDragging = false;
 					}
-					if (!((CFPlugin)(object)Parent).CF_getGraffitiStylusDown())
+					if (!((CFPlugin)Parent).CF_getGraffitiStylusDown())
 					{
-						if (!ej9zZpjJm && !e0CGtMyb5 && ekoQdXkYT.Count > 0 && Enabled)
+						if (!throwing && !isDragging && items.Count > 0 && Enabled)
 						{
-							if (ex9VqVZej)
+							if (newList)
 							{
-								if (e3YwJXYGr != -1)
+								if (selectedindex != -1)
 								{
-									eITgJNKs3 = e3YwJXYGr;
-									gotoSelectedIndexEvent(e3YwJXYGr);
-									ex9VqVZej = false;
+									pressedRow = selectedindex;
+									gotoSelectedIndexEvent(selectedindex);
+									newList = false;
 								}
 								else
 								{
-									eITgJNKs3 = 0;
+									pressedRow = 0;
 									gotoSelectedIndexEvent(0);
-									ex9VqVZej = false;
+									newList = false;
 								}
 								InvokeGotFocus(this, e);
 							}
-							else if (ePssrITpU == null)
+							else if (quickSearchLetter == null)
 							{
 								if (e.Y >= 0 && e.Y <= Height)
 								{
-									if (eYG4RsDpq)
+									if (artworkGrid)
 									{
 										// Grid hit test: the column comes from X divided by the
 										// cell width, plus the row (Y over the row height) times
-										// eLHpWSYp5. In a 4-wide grid, a press in the second row
+										// displayitemcount. In a 4-wide grid, a press in the second row
 										// and third column gives 2 + 4 * 1 = 6.
-										eITgJNKs3 = e.X / eleD5HBj6.Width + eLHpWSYp5 * (e.Y / (Height / e5xCh0w01));
+										pressedRow = e.X / artCellSize.Width + displayitemcount * (e.Y / (Height / gridRowCount));
 									}
 									else
 									{
-										eITgJNKs3 = e.Y / eC9l7UOms;
+										pressedRow = e.Y / itemheight;
 									}
-									// eITgJNKs3 is relative to the visible top, so the absolute
-									// index adds es69ja27u.
-									gotoSelectedIndexEvent(es69ja27u + eITgJNKs3);
+									// pressedRow is relative to the visible top, so the absolute
+									// index adds topitem.
+									gotoSelectedIndexEvent(topitem + pressedRow);
 								}
 								else
 								{
-									eITgJNKs3 = -1;
+									pressedRow = -1;
 								}
-								if ((eRJY5LPmUp != null && emWbvPrxm) || (eRJY5LPmUp != null && AbsoluteItem.IsDir))
+								if ((SingleClick != null && singleClickAlways) || (SingleClick != null && AbsoluteItem.IsDir))
 								{
-									if (eITgJNKs3 != -2 && eITgJNKs3 != -3)
+									if (pressedRow != -2 && pressedRow != -3)
 									{
 										Invalidate();
 										// The repaint runs before the event is raised, so the new
@@ -809,40 +808,40 @@ namespace valleza.Plugins
 										// DoEvents also lets other queued input run inside this
 										// handler.
 										System.Windows.Forms.Application.DoEvents();
-										if (eRJY5LPmUp != null)
+										if (SingleClick != null)
 										{
-											eSWIdul0w = false;
+											highlightActive = false;
 										}
-										e1QqpNYLS.Add(AbsoluteItem);
-										eRJY5LPmUp(this, new EventArgs());
+										backHistory.Add(AbsoluteItem);
+										SingleClick(this, new EventArgs());
 									}
 								}
 								Focus();
 							}
-							else if (ePssrITpU != null)
+							else if (quickSearchLetter != null)
 							{
-								ePfaBCjR2 = ePssrITpU;
-								ePssrITpU = null;
+								keySearchText = quickSearchLetter;
+								quickSearchLetter = null;
 								try
 								{
-									if (ehxUU163g != null)
+									if (artworkbackground != null)
 									{
-										ehxUU163g.Dispose();
-										ehxUU163g = null;
+										artworkbackground.Dispose();
+										artworkbackground = null;
 									}
 								}
 								catch
 								{
-									ehxUU163g = null;
+									artworkbackground = null;
 								}
 								Invalidate();
 								okToSearch();
 							}
 						}
-						else if (e0CGtMyb5 && ejFOYDvuE && ekoQdXkYT.Count > 0 && Enabled)
+						else if (isDragging && throwCheckOpen && items.Count > 0 && Enabled)
 						{
-							ej9zZpjJm = true;
-							int distance = Math.Abs(eFKYNprUmP - esxYhlhOx8);
+							throwing = true;
+							int distance = Math.Abs(pressY - lastY);
 							// The drag distance is bucketed against the control height, and a
 							// longer drag picks a shorter timer interval, which means a faster
 							// scroll. With Height 400 and RowSize 40, quarter is 100: over 360 px
@@ -851,37 +850,37 @@ namespace valleza.Plugins
 							int quarter = base.Bounds.Height / 4;
 							if (distance > base.Bounds.Height - RowSize)
 							{
-								eQXjVT9SK.Interval = eWUYtH11fy;
+								throwtimer.Interval = speed1;
 							}
 							else if (distance > base.Bounds.Height - quarter)
 							{
-								eQXjVT9SK.Interval = exYYVLrxnp;
+								throwtimer.Interval = speed2;
 							}
 							else if (distance > base.Bounds.Height - quarter * 2)
 							{
-								eQXjVT9SK.Interval = eLwY4iRCst;
+								throwtimer.Interval = speed3;
 							}
 							else if (distance > base.Bounds.Height - quarter * 3)
 							{
-								eQXjVT9SK.Interval = eNiYkbpxma;
+								throwtimer.Interval = speed4;
 							}
 							else if (distance > base.Bounds.Height - quarter * 4)
 							{
-								eQXjVT9SK.Interval = eAnYdZG7Ay;
+								throwtimer.Interval = speed5;
 							}
 							else
 							{
-								eQXjVT9SK.Interval = eJ6YIQBv0R;
+								throwtimer.Interval = speed6;
 							}
-							eQXjVT9SK.Enabled = true;
+							throwtimer.Enabled = true;
 						}
 						else
 						{
-							ejFOYDvuE = false;
-							ej9zZpjJm = false;
+							throwCheckOpen = false;
+							throwing = false;
 						}
 					}
-					e0CGtMyb5 = false;
+					isDragging = false;
 				}
 				catch (System.Exception ex)
 				{
@@ -894,22 +893,22 @@ namespace valleza.Plugins
 			{
 				try
 				{
-					if (!((CFPlugin)(object)Parent).CF_getGraffitiStylusDown())
+					if (!((CFPlugin)Parent).CF_getGraffitiStylusDown())
 					{
 						// One wheel notch is 120. The sign is reversed because a positive delta
 						// (wheel turned away) should move the selection up. A Delta of 240 moves
 						// up 2 items, and deltas under 120 move nothing.
 						int steps = e.Delta / 120;
-						if (ekoQdXkYT.Count > 0 && Enabled)
+						if (items.Count > 0 && Enabled)
 						{
-							if (eRJY5LPmUp != null)
+							if (SingleClick != null)
 							{
-								eSWIdul0w = true;
-								eSLYLcvU7F.Enabled = false;
-								eSLYLcvU7F.Enabled = true;
+								highlightActive = true;
+								highlightTimer.Enabled = false;
+								highlightTimer.Enabled = true;
 							}
-							gotoSelectedIndexEvent(e3YwJXYGr + -steps);
-							ex9VqVZej = false;
+							gotoSelectedIndexEvent(selectedindex + -steps);
+							newList = false;
 						}
 					}
 				}
@@ -933,7 +932,7 @@ namespace valleza.Plugins
 			{
 				try
 				{
-					if (((CFPlugin)(object)Parent).BackgroundImage != null)
+					if (((CFPlugin)Parent).BackgroundImage != null)
 					{
 						// The graphics may be translated, for example into a buffer. Adding the
 						// transform offset keeps the draw target aligned, and the source is taken
@@ -941,7 +940,7 @@ namespace valleza.Plugins
 						// matches the parent.
 						float offsetX = dstGr.Transform.OffsetX;
 						float offsetY = dstGr.Transform.OffsetY;
-						CFTools.ImageDisplay(dstGr, ((CFPlugin)(object)Parent).BackgroundImage, (int)((float)rect.X + offsetX), (int)((float)rect.Y + offsetY), rect.Width, rect.Height, Bounds.X + rect.X, Bounds.Y + rect.Y);
+						CFTools.ImageDisplay(dstGr, ((CFPlugin)Parent).BackgroundImage, (int)(rect.X + offsetX), (int)(rect.Y + offsetY), rect.Width, rect.Height, Bounds.X + rect.X, Bounds.Y + rect.Y);
 					}
 				}
 				catch (System.Exception ex)
