@@ -516,7 +516,7 @@ namespace valleza.Plugins
 							if (((CFPlugin)((CFPlugin)Parent).Owner).eNSbbOUeXD)
 							{
 								((CFPlugin)((CFPlugin)Parent).Owner).eNSbbOUeXD = false;
-								((CFPlugin)((CFPlugin)Parent).Owner).eOJSLJrVQ(true);
+								((CFPlugin)((CFPlugin)Parent).Owner).CF_updateButtonIndexes(true);
 								((CFPlugin)((CFPlugin)Parent).Owner).buttonLocation = ((CFPlugin)((CFPlugin)Parent).Owner).eTfbw5uyGP;
 							}
 							((CFPlugin)Parent).Owner.Focus();
@@ -531,7 +531,7 @@ namespace valleza.Plugins
 							if (((CFPlugin)Parent).eNSbbOUeXD)
 							{
 								((CFPlugin)Parent).eNSbbOUeXD = false;
-								((CFPlugin)Parent).eOJSLJrVQ(true);
+								((CFPlugin)Parent).CF_updateButtonIndexes(true);
 								((CFPlugin)Parent).buttonLocation = ((CFPlugin)Parent).eTfbw5uyGP;
 							}
 							((CFPlugin)Parent).Focus();

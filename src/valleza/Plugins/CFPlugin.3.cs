@@ -28,9 +28,9 @@ namespace valleza.Plugins
         {
             CFComPort[] ports = new CFComPort[0];
             int[] portNumbers = new int[0];
-            ArrayList ignorePorts = new ArrayList();
+            ArrayList parsedPorts = new ArrayList();
 
-            ArrayList alt = new ArrayList();
+            ArrayList portDigits = new ArrayList();
 
             try
             {
@@ -39,27 +39,27 @@ namespace valleza.Plugins
                 {
                     if (s != null)
                     {
-                        alt.Add(s.Replace("COM", "").Trim());
+                        portDigits.Add(s.Replace("COM", "").Trim());
                     }
                 }
 
-                for (int i = 0; i < alt.Count; i++)
+                for (int i = 0; i < portDigits.Count; i++)
                 {
                     try
                     {
-                        int portNum = int.Parse(alt[i].ToString());
-                        ignorePorts.Add(portNum);
+                        int portNum = int.Parse(portDigits[i].ToString());
+                        parsedPorts.Add(portNum);
                     }
                     catch { }
                 }
 
                 // The ports are sorted as numbers, so COM10 comes after COM9 rather than after
                 // COM1.
-                portNumbers = ignorePorts.ToArray(typeof(int)) as int[];
+                portNumbers = parsedPorts.ToArray(typeof(int)) as int[];
                 Array.Sort(portNumbers);
-                Hashtable portNames = exTbkhGhV();
+                Hashtable portNames = getSerialPortFriendlyNames();
 
-                ports = new CFComPort[ignorePorts.Count];
+                ports = new CFComPort[parsedPorts.Count];
 
                 for (int i = 0; i < portNumbers.Length; i++)
                 {
@@ -123,8 +123,7 @@ namespace valleza.Plugins
                     IntPtr bmpPt = myBitmap.GetHbitmap();
                     try
                     {
-                        System.Windows.Media.ImageSource bmpWpf = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bmpPt, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-                        source = bmpWpf;
+                        source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bmpPt, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
                     }
                     finally { Win32.DeleteObject(bmpPt); }
                 }
@@ -194,11 +193,11 @@ namespace valleza.Plugins
                     // Only the copy that is returned gets scaled. The cached image stays at its
                     // original size, so repeated calls never scale it twice. For example, a 100×50
                     // icon at 1.5×1.2 becomes 150×60.
-                    if (ejdzQFYTN() != 1.0 || e2RSSADZdS() != 1.0)
+                    if (getScaleSizeX() != 1.0 || getScaleSizeY() != 1.0)
                     {
-                        newwidth = (int)(source.Width * ejdzQFYTN());
-                        newheight = (int)(source.Height * e2RSSADZdS());
-                        if (source != null) { source = CFTools.ImageResize((Image)source, newwidth, newheight); }
+                        newwidth = (int)(source.Width * getScaleSizeX());
+                        newheight = (int)(source.Height * getScaleSizeY());
+                        if (source != null) { source = CFTools.ImageResize(source, newwidth, newheight); }
                     }
                 }
 
@@ -222,7 +221,7 @@ namespace valleza.Plugins
 
         protected string CF_GetIconPath(string icon, SkinReader pluginSkinReader)
         {
-            string icon2 = default;
+            string resolvedIcon = default;
             CF_Actions action = CF_Actions.NOTHING;
             string temp = icon.ToUpper();
 
@@ -231,13 +230,11 @@ namespace valleza.Plugins
             if (temp.StartsWith("VALLEZA.MAINBUTTON"))
             {
                 string number = temp.Remove(0, 18).Replace(":", "");
-                string path = CF_getMainButtonAction(int.Parse(number), eBeGXWH0nq ? ej1Gpnf9wt : -1, out action);
-
-                icon2 = path;
+                resolvedIcon = CF_getMainButtonAction(int.Parse(number), eBeGXWH0nq ? ej1Gpnf9wt : -1, out action);
             }
             else
             {
-                icon2 = icon;
+                resolvedIcon = icon;
             }
 
 
@@ -261,10 +258,10 @@ namespace valleza.Plugins
             // holds its action and whether that is enabled, which pick its icon. Both the result
             // and a failed lookup are cached, so a file added later is not seen until
             // ClearIconPathCache runs.
-            string key = action == CF_Actions.NOTHING ? icon2 : icon2 + "|" + action + "|" + CF3_getCFActionEnabled(action);
+            string key = action == CF_Actions.NOTHING ? resolvedIcon : resolvedIcon + "|" + action + "|" + CF3_getCFActionEnabled(action);
             if (!cache.TryGetValue(key, out string result))
             {
-                result = ReadIconPath(icon2, pluginSkinReader, action);
+                result = ReadIconPath(resolvedIcon, pluginSkinReader, action);
                 cache.Add(key, result);
             }
 
@@ -405,22 +402,22 @@ namespace valleza.Plugins
                     // Expected form is VALLEZA.PLUGIN.<plugin>.<icon>. If there is no second dot,
                     // IndexOf returns -1, the icon part becomes the whole remainder, and
                     // Substring(0, -1) throws.
-                    string tstr = cleanedUpIconText.Replace("VALLEZA.PLUGIN.", "");
-                    string pmo = tstr.Substring(tstr.IndexOf(".") + 1);
-                    tstr = tstr.Substring(0, tstr.IndexOf("."));
+                    string pluginPart = cleanedUpIconText.Replace("VALLEZA.PLUGIN.", "");
+                    string iconPart = pluginPart.Substring(pluginPart.IndexOf(".") + 1);
+                    pluginPart = pluginPart.Substring(0, pluginPart.IndexOf("."));
 
-                    CFPlugin pform = GetPluginForm(tstr);
+                    CFPlugin pform = GetPluginForm(pluginPart);
                     if (pform != null)
                     {
                         // The plugin's own skin table is searched first, then the global table,
                         // but the file path is always built from the plugin's skin folder (its
                         // skin path without a skin reader of its own).
-                        string s = SkinReader.GetSkinIconPath("", pmo, pform.pluginSkinReader);
+                        string s = SkinReader.GetSkinIconPath("", iconPart, pform.pluginSkinReader);
                         if (s == null || s == "")
                         {
                             if (pform.pluginSkinReader != null)
                             {
-                                s = SkinReader.GetSkinIconPath("", pmo, null);
+                                s = SkinReader.GetSkinIconPath("", iconPart, null);
                             }
                         }
                         if (s != null && s != "")
@@ -719,12 +716,12 @@ namespace valleza.Plugins
                 // Both images are scaled to the size derived from the off image (without one, the
                 // down image), so the two stay the same size. For example, 800×480 at 1.25×1.0
                 // becomes 1000×480.
-                if ((fmOffImage != null || fmDownImage != null) && (ejdzQFYTN() != 1.0 || e2RSSADZdS() != 1.0))
+                if ((fmOffImage != null || fmDownImage != null) && (getScaleSizeX() != 1.0 || getScaleSizeY() != 1.0))
                 {
-                    newwidth = (int)((fmOffImage ?? fmDownImage).Width * ejdzQFYTN());
-                    newheight = (int)((fmOffImage ?? fmDownImage).Height * e2RSSADZdS());
-                    if (fmOffImage != null) { fmOffImage = CFTools.ImageResize((Image)fmOffImage, newwidth, newheight); }
-                    if (fmDownImage != null) { fmDownImage = CFTools.ImageResize((Image)fmDownImage, newwidth, newheight); }
+                    newwidth = (int)((fmOffImage ?? fmDownImage).Width * getScaleSizeX());
+                    newheight = (int)((fmOffImage ?? fmDownImage).Height * getScaleSizeY());
+                    if (fmOffImage != null) { fmOffImage = CFTools.ImageResize(fmOffImage, newwidth, newheight); }
+                    if (fmDownImage != null) { fmDownImage = CFTools.ImageResize(fmDownImage, newwidth, newheight); }
                 }
 
                 eUBbHeC01c.eOJSLJrVQ = fmOffImage;

@@ -622,23 +622,23 @@ namespace valleza.Plugins
             {
                 if (desc == null) return;
 
-                string TextNoBrackets = desc.text;
+                string rawText = desc.text;
 
-                if (TextNoBrackets != null && TextNoBrackets != "")
+                if (rawText != null && rawText != "")
                 {
                     // Text wrapped in braces is literal and is not translated. "{Hello}" is shown
                     // as "Hello".
-                    if (TextNoBrackets[0] != '{')
+                    if (rawText[0] != '{')
                     {
                         if ((pluginLang != null) && (!desc.text.StartsWith("Valleza")))
                         {
-                            desc.text = pluginLang.ReadField(TextNoBrackets.Replace(".", "/").ToUpper());
+                            desc.text = pluginLang.ReadField(rawText.Replace(".", "/").ToUpper());
                             if (desc.text == "")
-                                desc.text = LanguageReader.GetText(TextNoBrackets.Replace(".", "/").ToUpper());
+                                desc.text = LanguageReader.GetText(rawText.Replace(".", "/").ToUpper());
                         }
                         else
                         {
-                            desc.text = LanguageReader.GetText(TextNoBrackets.Replace("Valleza.", "").Replace(".", "/").ToUpper());
+                            desc.text = LanguageReader.GetText(rawText.Replace("Valleza.", "").Replace(".", "/").ToUpper());
                         }
                     }
                     else

@@ -575,7 +575,7 @@ namespace valleza.Plugins
                 // source name is given.
                 if (sc.imagesource.controlname != "")
                 {
-                    Image imgs = null;
+                    Image sourceImage = null;
                     // Without a plugin skin reader, the path is resolved against the plugin skin
                     // path from the parameters. Forward slashes in the skin name are turned into
                     // the platform separator.
@@ -590,21 +590,21 @@ namespace valleza.Plugins
                     // several controls is loaded once and the same Image instance is shared.
                     if (SkinReader.imageCache.ContainsKey(fpath))
                     {
-                        imgs = (Image)SkinReader.imageCache[fpath];
+                        sourceImage = (Image)SkinReader.imageCache[fpath];
                     }
                     else if (File.Exists(fpath))
                     {
-                        imgs = CFTools.ImageFromFile(fpath);
-                        SkinReader.imageCache.Add(fpath, imgs);
+                        sourceImage = CFTools.ImageFromFile(fpath);
+                        SkinReader.imageCache.Add(fpath, sourceImage);
                     }
 
-                    if (imgs != null)
+                    if (sourceImage != null)
                     {
                         // The image is set through the control's upper-cased name. This works
                         // because Name was already assigned in that form above.
                         CF_setPictureImage(
                             sc.controlname.ToUpper(),
-                            imgs
+                            sourceImage
                             );
                     }
 
@@ -613,12 +613,12 @@ namespace valleza.Plugins
                 {
                     // A null result from the icon lookup is skipped, so an unknown icon leaves the
                     // picture box empty without raising an error.
-                    Image imgg = CF_getIconImage(sc.icon.controlname);
-                    if (imgg != null)
+                    Image iconPicture = CF_getIconImage(sc.icon.controlname);
+                    if (iconPicture != null)
                     {
                         CF_setPictureImage(
                             sc.controlname.ToUpper(),
-                            imgg
+                            iconPicture
                             );
                     }
                 }

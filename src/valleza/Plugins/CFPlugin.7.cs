@@ -681,27 +681,27 @@ namespace valleza.Plugins
                             // The enabled test is made on the target button once it is found.
                             {
 										
-                                int value = -1;
+                                int targetIndex = -1;
 
                                 exOGPlquIo.Enabled = false;
 
                                 // This converts the 1-based tab position back into an index into
-                                // buttonArray. If no entry matches, value stays -1 and nothing
+                                // buttonArray. If no entry matches, targetIndex stays -1 and nothing
                                 // happens.
                                 for (i = 0; i < buttonIndexes.Length; i++)
                                 {
                                     if (buttonLocation == i + 1)
                                     {
-                                        value = buttonIndexes[i].index;
+                                        targetIndex = buttonIndexes[i].index;
                                         break;
                                     }
                                 }
 
-                                if (value >= 0 && (!buttonArray[value].dynamicButton || buttonArray[value].buttonEnabled))
+                                if (targetIndex >= 0 && (!buttonArray[targetIndex].dynamicButton || buttonArray[targetIndex].buttonEnabled))
                                 {
                                     ey7S7OIQMj = true;
                                     buttonSelected = true;
-                                    currButton = buttonArray[value];
+                                    currButton = buttonArray[targetIndex];
                                     // The keyboard press acts like a touch press. It selects the
                                     // button, plays the click and starts the press timer, and the
                                     // action itself runs later on release.

@@ -371,15 +371,15 @@ namespace valleza.Plugins
                                         // handler, then to the button's owning plugin, stopping at
                                         // the first one that reports it handled. For a rear-screen
                                         // form the screen argument comes from the stored value.
-                                        // Otherwise it is 2 when the first parameter is
-                                        // "rearscreen" and -1 when it is not.
-                                        pluginActiveEvent = CF_pluginCMLCommand(myString, myCommands, CF_ButtonState.Click, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (myCommands.Length > 0 && myCommands[0].ToLower() == "rearscreen" ? 2 : -1));
+                                        // Otherwise it is ROUTE_REAR when the first parameter is
+                                        // "rearscreen" and ROUTE_MAIN when it is not.
+                                        pluginActiveEvent = CF_pluginCMLCommand(myString, myCommands, CF_ButtonState.Click, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (myCommands.Length > 0 && myCommands[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
                                         if (pluginActiveEvent == false)
-                                            pluginActiveEvent = eOMSHJ8N88.CF_Main_cmlCommand(myString, myCommands, CF_ButtonState.Click, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (myCommands.Length > 0 && myCommands[0].ToLower() == "rearscreen" ? 2 : -1));
+                                            pluginActiveEvent = eOMSHJ8N88.CF_Main_cmlCommand(myString, myCommands, CF_ButtonState.Click, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (myCommands.Length > 0 && myCommands[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
                                         // The owning plugin is skipped when it is this form, so
                                         // the same handler is not asked twice.
                                         if ((pluginActiveEvent == false) && (currButton.pluginOwner != null) && (currButton.pluginOwner != this))
-                                            pluginActiveEvent = currButton.pluginOwner.CF_pluginCMLCommand(myString, myCommands, CF_ButtonState.Click, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (myCommands.Length > 0 && myCommands[0].ToLower() == "rearscreen" ? 2 : -1));
+                                            pluginActiveEvent = currButton.pluginOwner.CF_pluginCMLCommand(myString, myCommands, CF_ButtonState.Click, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (myCommands.Length > 0 && myCommands[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
                                     }
 
                                     // If no CML handler took the command, the button's own Click
@@ -450,11 +450,11 @@ namespace valleza.Plugins
                                             // coordinates relative to the form, and the form's
                                             // screen origin is added before testing the mouse
                                             // position.
-                                            Rectangle volume = CF_createRect(SkinReader.ParseBounds(SkinReader.GetControlAttribute("Main", "Valleza.Main.VolumeUp", "bounds", null)));
-                                            Rectangle mute = CF_createRect(SkinReader.ParseBounds(SkinReader.GetControlAttribute("Main", "Valleza.Main.VolumeDown", "bounds", null)));
+                                            Rectangle volumeUpBounds = CF_createRect(SkinReader.ParseBounds(SkinReader.GetControlAttribute("Main", "Valleza.Main.VolumeUp", "bounds", null)));
+                                            Rectangle volumeDownBounds = CF_createRect(SkinReader.ParseBounds(SkinReader.GetControlAttribute("Main", "Valleza.Main.VolumeDown", "bounds", null)));
                                             
-                                            if ((Control.MousePosition.X >= cfmain.Bounds.X + mute.X && Control.MousePosition.X <= cfmain.Bounds.X + mute.X + mute.Width && Control.MousePosition.Y >= cfmain.Bounds.Y + mute.Y && Control.MousePosition.Y <= cfmain.Bounds.Y + mute.Y + mute.Height) ||
-                                                (Control.MousePosition.X >= cfmain.Bounds.X + volume.X && Control.MousePosition.X <= cfmain.Bounds.X + volume.X + volume.Width && Control.MousePosition.Y >= cfmain.Bounds.Y + volume.Y && Control.MousePosition.Y <= cfmain.Bounds.Y + volume.Y + volume.Height))
+                                            if ((Control.MousePosition.X >= cfmain.Bounds.X + volumeDownBounds.X && Control.MousePosition.X <= cfmain.Bounds.X + volumeDownBounds.X + volumeDownBounds.Width && Control.MousePosition.Y >= cfmain.Bounds.Y + volumeDownBounds.Y && Control.MousePosition.Y <= cfmain.Bounds.Y + volumeDownBounds.Y + volumeDownBounds.Height) ||
+                                                (Control.MousePosition.X >= cfmain.Bounds.X + volumeUpBounds.X && Control.MousePosition.X <= cfmain.Bounds.X + volumeUpBounds.X + volumeUpBounds.Width && Control.MousePosition.Y >= cfmain.Bounds.Y + volumeUpBounds.Y && Control.MousePosition.Y <= cfmain.Bounds.Y + volumeUpBounds.Y + volumeUpBounds.Height))
                                             {
                                                 evQS63iyHQ.Enabled = true;
                                                 CF_resetAutoHideTimer();
@@ -484,11 +484,11 @@ namespace valleza.Plugins
                                         // tested against the rear form.
                                         if (eS6Sk2IKMF.ToUpper() == "VOLUME")
                                         {
-                                            Rectangle volume = CF_createRect(SkinReader.ParseBounds(SkinReader.GetControlAttribute("RearScreen", "Valleza.Main.VolumeUp", "bounds", null)));
-                                            Rectangle mute = CF_createRect(SkinReader.ParseBounds(SkinReader.GetControlAttribute("RearScreen", "Valleza.Main.VolumeDown", "bounds", null)));
+                                            Rectangle volumeUpBounds = CF_createRect(SkinReader.ParseBounds(SkinReader.GetControlAttribute("RearScreen", "Valleza.Main.VolumeUp", "bounds", null)));
+                                            Rectangle volumeDownBounds = CF_createRect(SkinReader.ParseBounds(SkinReader.GetControlAttribute("RearScreen", "Valleza.Main.VolumeDown", "bounds", null)));
 
-                                            if ((Control.MousePosition.X >= rearscreen.Bounds.X + mute.X && Control.MousePosition.X <= rearscreen.Bounds.X + mute.X + mute.Width && Control.MousePosition.Y >= rearscreen.Bounds.Y + mute.Y && Control.MousePosition.Y <= rearscreen.Bounds.Y + mute.Y + mute.Height) ||
-                                                (Control.MousePosition.X >= rearscreen.Bounds.X + volume.X && Control.MousePosition.X <= rearscreen.Bounds.X + volume.X + volume.Width && Control.MousePosition.Y >= rearscreen.Bounds.Y + volume.Y && Control.MousePosition.Y <= rearscreen.Bounds.Y + volume.Y + volume.Height))
+                                            if ((Control.MousePosition.X >= rearscreen.Bounds.X + volumeDownBounds.X && Control.MousePosition.X <= rearscreen.Bounds.X + volumeDownBounds.X + volumeDownBounds.Width && Control.MousePosition.Y >= rearscreen.Bounds.Y + volumeDownBounds.Y && Control.MousePosition.Y <= rearscreen.Bounds.Y + volumeDownBounds.Y + volumeDownBounds.Height) ||
+                                                (Control.MousePosition.X >= rearscreen.Bounds.X + volumeUpBounds.X && Control.MousePosition.X <= rearscreen.Bounds.X + volumeUpBounds.X + volumeUpBounds.Width && Control.MousePosition.Y >= rearscreen.Bounds.Y + volumeUpBounds.Y && Control.MousePosition.Y <= rearscreen.Bounds.Y + volumeUpBounds.Y + volumeUpBounds.Height))
                                             {
                                                 evQS63iyHQ.Enabled = true;
                                                 CF_resetAutoHideTimer();
@@ -902,18 +902,18 @@ namespace valleza.Plugins
 
                                     if (newMyString != "")
                                     {
-                                        string[] temp = CFTools.ParseCMLParams(ref newMyString);
+                                        string[] holdParams = CFTools.ParseCMLParams(ref newMyString);
                                         // The order is the same as for clicks: this plugin, then
                                         // the main handler, then the owning plugin, using the
                                         // HoldTimeExp state.
-                                        sendPluginClickState = CF_pluginCMLCommand(newMyString, temp, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (temp.Length > 0 && temp[0].ToLower() == "rearscreen" ? 2 : -1));
+                                        sendPluginClickState = CF_pluginCMLCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
 
                                         if (sendPluginClickState == false)
-                                            sendPluginClickState = eOMSHJ8N88.CF_Main_cmlCommand(newMyString, temp, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (temp.Length > 0 && temp[0].ToLower() == "rearscreen" ? 2 : -1));
+                                            sendPluginClickState = eOMSHJ8N88.CF_Main_cmlCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
 
                                         // if not used by CF then try pluginOwner
                                         if ((sendPluginClickState == false) && (currButton.pluginOwner != null) && (currButton.pluginOwner != this))
-                                            sendPluginClickState = currButton.pluginOwner.CF_pluginCMLCommand(newMyString, temp, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (temp.Length > 0 && temp[0].ToLower() == "rearscreen" ? 2 : -1));
+                                            sendPluginClickState = currButton.pluginOwner.CF_pluginCMLCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
                                     }
                                 }
                             }
@@ -934,14 +934,14 @@ namespace valleza.Plugins
 
                                     if (newMyString != "")
                                     {
-                                        string[] temp = CFTools.ParseCMLParams(ref newMyString);
-                                        sendPluginClickState = CF_pluginCMLCommand(newMyString, temp, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (temp.Length > 0 && temp[0].ToLower() == "rearscreen" ? 2 : -1));
+                                        string[] holdParams = CFTools.ParseCMLParams(ref newMyString);
+                                        sendPluginClickState = CF_pluginCMLCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
 
                                         if (sendPluginClickState == false)
-                                            sendPluginClickState = eOMSHJ8N88.CF_Main_cmlCommand(newMyString, temp, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (temp.Length > 0 && temp[0].ToLower() == "rearscreen" ? 2 : -1));
+                                            sendPluginClickState = eOMSHJ8N88.CF_Main_cmlCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
 
                                         if ((sendPluginClickState == false) && (eZlS2D14jn.pluginOwner != null) && (eZlS2D14jn.pluginOwner != this))
-                                            sendPluginClickState = eZlS2D14jn.pluginOwner.CF_pluginCMLCommand(newMyString, temp, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (temp.Length > 0 && temp[0].ToLower() == "rearscreen" ? 2 : -1));
+                                            sendPluginClickState = eZlS2D14jn.pluginOwner.CF_pluginCMLCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
                                     }
                                 }
                             }
@@ -961,14 +961,14 @@ namespace valleza.Plugins
 
                                     if (newMyString != "")
                                     {
-                                        string[] temp = CFTools.ParseCMLParams(ref newMyString);
-                                        sendPluginClickState = CF_pluginCMLCommand(newMyString, temp, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (temp.Length > 0 && temp[0].ToLower() == "rearscreen" ? 2 : -1));
+                                        string[] holdParams = CFTools.ParseCMLParams(ref newMyString);
+                                        sendPluginClickState = CF_pluginCMLCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
 
                                         if (sendPluginClickState == false)
-                                            sendPluginClickState = eOMSHJ8N88.CF_Main_cmlCommand(newMyString, temp, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (temp.Length > 0 && temp[0].ToLower() == "rearscreen" ? 2 : -1));
+                                            sendPluginClickState = eOMSHJ8N88.CF_Main_cmlCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
 
                                         if ((sendPluginClickState == false) && (ebaSFu3oMU.pluginOwner != null) && (ebaSFu3oMU.pluginOwner != this))
-                                            sendPluginClickState = ebaSFu3oMU.pluginOwner.CF_pluginCMLCommand(newMyString, temp, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (temp.Length > 0 && temp[0].ToLower() == "rearscreen" ? 2 : -1));
+                                            sendPluginClickState = ebaSFu3oMU.pluginOwner.CF_pluginCMLCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
                                     }
                                 }
                             }

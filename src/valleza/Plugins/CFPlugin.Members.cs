@@ -221,10 +221,6 @@ namespace valleza.Plugins
         {
             InitButtonArray(forceRefresh, false);
         }
-        internal void eOJSLJrVQ(bool forceRefresh)
-        {
-            CF_updateButtonIndexes(forceRefresh);
-        }
 
         /// <summary>With usedefault, the saved place of the main menu's other button set goes back to the first button.</summary>
         private void setButtonDefaultLocations(bool usedefault)
@@ -253,8 +249,6 @@ namespace valleza.Plugins
         protected double getScaleSizeY() { return ScaleY; }
         protected float getPluginWidthRatio() { return (float)ScaleX; }
         protected float getPluginHeightRatio() { return (float)ScaleY; }
-        internal double ejdzQFYTN() { return ScaleX; }
-        internal double e2RSSADZdS() { return ScaleY; }
 
         #endregion
 
@@ -264,7 +258,7 @@ namespace valleza.Plugins
         // nothing has to be prepared.
         internal void LoadControlPreLoad(SkinReader.Control sc) { }
         internal void LoadControlPreLoad(CFIXml sc) { }
-        private void ResetXMLPluginControls(CFIXml plugin) { LoadControlPreLoad(plugin); }
+        private void ResetXMLPluginControls(CFIXml controlDef) { LoadControlPreLoad(controlDef); }
 
         /// <summary>Merges a control's inline style ("color:..;size:..px;...") into its font-class state.</summary>
         internal void HandleSharedState(CF.CF_SKIN_STATE state, string style)
@@ -276,14 +270,8 @@ namespace valleza.Plugins
             if (merged != state) state.CopyFrom(merged);
         }
 
-        /// <summary>COM port name to device friendly name (getSerialPortFriendlyNames).</summary>
-        private static System.Collections.Hashtable exTbkhGhV()
-        {
-            return getSerialPortFriendlyNames();
-        }
-
         /// <summary>The short name of this form's type ("valleza.numberpad" gives "NUMBERPAD").</summary>
-        private string ConvertToShortFileName()
+        private string GetShortTypeName()
         {
             string name = this.GetType().ToString();
             return name.Substring(name.LastIndexOf('.') + 1).ToUpper();

@@ -356,11 +356,11 @@ namespace valleza.Plugins
 			}
 		}
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		public void CF_fireTrackPositionChanged(int p)
+		public void CF_fireTrackPositionChanged(int trackPosition)
 		{
 			if(TrackPositionChanged != null)
 			{
-				TrackPositionChanged(this, new TrackPositionChangedArgs(p));
+				TrackPositionChanged(this, new TrackPositionChangedArgs(trackPosition));
 			}
 		}
 		[EditorBrowsable(EditorBrowsableState.Never)]

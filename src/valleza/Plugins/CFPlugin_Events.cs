@@ -125,14 +125,14 @@ namespace valleza.Plugins
 
 
 
-        private void createPluginList(CFIXml plugin)
+        private void createPluginList(CFIXml controlDef)
         {
             if (!Functions.IsAllowed(184)) { return; }
             try
             {
-                if( plugin == null) { return; } //return if no list found
+                if( controlDef == null) { return; } //return if no list found
 
-                ResetXMLPluginControls(plugin);
+                ResetXMLPluginControls(controlDef);
 
                 // The array is grown by one, with existing controls kept in order and the new one
                 // placed last at index cnt. The null check above returns before this, so a null
@@ -149,23 +149,23 @@ namespace valleza.Plugins
                 // skin.
                 if (ei4GJMkf93 != "" && ei4GJMkf93 != "bounds")
                 {
-                    String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), plugin.eMDbFCnj6, ei4GJMkf93, pluginSkinReader);
+                    String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), controlDef.eMDbFCnj6, ei4GJMkf93, pluginSkinReader);
                     if (tempbounds != "" )
                     {
-                       plugin.ewpvE9DiS = SkinReader.ParseBounds(tempbounds); 
+                       controlDef.ewpvE9DiS = SkinReader.ParseBounds(tempbounds); 
                     }
                 }
                 // Skin coordinates are scaled to the display and truncated. For example, X = 101
                 // at a width ratio of 1.5 gives 151.5, which becomes 151.
-                listviewArray[cnt].Bounds = new Rectangle((int)(plugin.ewpvE9DiS.X * getPluginWidthRatio()), (int)(plugin.ewpvE9DiS.Y * getPluginHeightRatio()), (int)(plugin.ewpvE9DiS.Width * getPluginWidthRatio()), (int)(plugin.ewpvE9DiS.Height * getPluginHeightRatio()));
+                listviewArray[cnt].Bounds = new Rectangle((int)(controlDef.ewpvE9DiS.X * getPluginWidthRatio()), (int)(controlDef.ewpvE9DiS.Y * getPluginHeightRatio()), (int)(controlDef.ewpvE9DiS.Width * getPluginWidthRatio()), (int)(controlDef.ewpvE9DiS.Height * getPluginHeightRatio()));
                 eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4 lv = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4();
-                if (SkinReader.skinStates.ContainsKey(plugin.eBTPl8T3h)) lv = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4(SkinReader.skinStates[plugin.eBTPl8T3h]);
-                SetFontSkinPluginControls(lv, plugin.edsh6ICPP);
+                if (SkinReader.skinStates.ContainsKey(controlDef.eBTPl8T3h)) lv = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4(SkinReader.skinStates[controlDef.eBTPl8T3h]);
+                SetFontSkinPluginControls(lv, controlDef.edsh6ICPP);
 
                 eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4 art = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4();
-                if (plugin.ekCZGyp82.eBTPl8T3h != "")
-                    if (SkinReader.skinStates.ContainsKey(plugin.ekCZGyp82.eBTPl8T3h)) art = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4(SkinReader.skinStates[plugin.ekCZGyp82.eBTPl8T3h]);
-                SetFontSkinPluginControls(art, plugin.ekCZGyp82.edsh6ICPP);
+                if (controlDef.ekCZGyp82.eBTPl8T3h != "")
+                    if (SkinReader.skinStates.ContainsKey(controlDef.ekCZGyp82.eBTPl8T3h)) art = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4(SkinReader.skinStates[controlDef.ekCZGyp82.eBTPl8T3h]);
+                SetFontSkinPluginControls(art, controlDef.ekCZGyp82.edsh6ICPP);
 
                 // The style string is a '|'-separated list of tokens. An empty string still splits
                 // into one empty token, which falls to the default branch and gives Regular.
@@ -272,39 +272,39 @@ namespace valleza.Plugins
 
 
                 listviewArray[cnt].BackColor = Color.Transparent;
-                listviewArray[cnt].SelectBarFontColor = ColorTranslator.FromHtml(plugin.ekCZGyp82.eaRnQATbC);
+                listviewArray[cnt].SelectBarFontColor = ColorTranslator.FromHtml(controlDef.ekCZGyp82.eaRnQATbC);
                 listviewArray[cnt].ForeColor = ColorTranslator.FromHtml(lv.eBTPl8T3h);
-                listviewArray[cnt].SelectBarColor = ColorTranslator.FromHtml(plugin.ekCZGyp82.eMDbFCnj6);
+                listviewArray[cnt].SelectBarColor = ColorTranslator.FromHtml(controlDef.ekCZGyp82.eMDbFCnj6);
                 // The font size is scaled by the width ratio, not the height ratio, so text
                 // follows the horizontal stretch.
                 listviewArray[cnt].Font = CF_getFont(lv.eaRnQATbC, lv.e3j67Pp7D * getPluginWidthRatio(), style);
                 // Row height is rounded rather than truncated. 45 at a height ratio of 1.25 gives
                 // 56.25, which becomes 56.
-                listviewArray[cnt].RowSize = (int)Math.Round(plugin.ekCZGyp82.eSkI8k16Q * getPluginHeightRatio());
-                listviewArray[cnt].ArtSpacerSize = (int)(plugin.ekCZGyp82.eK0RH5eW7 * getPluginHeightRatio());
+                listviewArray[cnt].RowSize = (int)Math.Round(controlDef.ekCZGyp82.eSkI8k16Q * getPluginHeightRatio());
+                listviewArray[cnt].ArtSpacerSize = (int)(controlDef.ekCZGyp82.eK0RH5eW7 * getPluginHeightRatio());
                 listviewArray[cnt].ArtFont = CF_getFont(art.eaRnQATbC, art.e3j67Pp7D * getPluginWidthRatio(), artstyle);
                 listviewArray[cnt].SelectBarTransparency = 100;
                 listviewArray[cnt].SelectedIndex = -1;
                 listviewArray[cnt].Transparency = 0;
                 listviewArray[cnt].WidthRatio = getPluginWidthRatio();
                 listviewArray[cnt].HeightRatio = getPluginHeightRatio();
-                listviewArray[cnt].ArtSize = new Size((int)Math.Round(plugin.ekCZGyp82.e3j67Pp7D * getPluginWidthRatio()), (int)Math.Round(plugin.ekCZGyp82.ee7N74HD9 * getPluginHeightRatio()));
+                listviewArray[cnt].ArtSize = new Size((int)Math.Round(controlDef.ekCZGyp82.e3j67Pp7D * getPluginWidthRatio()), (int)Math.Round(controlDef.ekCZGyp82.ee7N74HD9 * getPluginHeightRatio()));
                 listviewArray[cnt].Skin = CF_params.pluginSkin;
-                listviewArray[cnt].Name = plugin.eMDbFCnj6.ToUpper();
+                listviewArray[cnt].Name = controlDef.eMDbFCnj6.ToUpper();
                 // This stays null when no icon image is found, and the list then gets null rather
                 // than an empty list.
                 ArrayList iconImages = null;
-                if (plugin.ekCZGyp82.eQlmkcpel != null && plugin.ekCZGyp82.eQlmkcpel.Length > 0)
+                if (controlDef.ekCZGyp82.eQlmkcpel != null && controlDef.ekCZGyp82.eQlmkcpel.Length > 0)
                 {
-                    for (int i = 0; i < plugin.ekCZGyp82.eQlmkcpel.Length; i++)
+                    for (int i = 0; i < controlDef.ekCZGyp82.eQlmkcpel.Length; i++)
                     {
                         Image img = null;
                         // Icons with this flag set are first looked up through CF_getIconImage.
                         // The file search below runs only when that gives no image.
-                        if (plugin.ekCZGyp82.eQlmkcpel[i].eBTPl8T3h)
+                        if (controlDef.ekCZGyp82.eQlmkcpel[i].eBTPl8T3h)
                         {
                             
-                            img = CF_getIconImage(plugin.ekCZGyp82.eQlmkcpel[i].eMDbFCnj6);
+                            img = CF_getIconImage(controlDef.ekCZGyp82.eQlmkcpel[i].eMDbFCnj6);
                         }
                         if (img == null)
                         {
@@ -312,19 +312,19 @@ namespace valleza.Plugins
                             // folder, then the raw name under that folder, then the same two under
                             // the global skin folder. The global lookups are tried only when a
                             // plugin skin reader is present.
-                            string iconPath = Path.Combine(CF_params.pluginSkinPath, SkinReader.GetSkinImagePath(getSkinPanelName(), plugin.ekCZGyp82.eQlmkcpel[i].eMDbFCnj6, pluginSkinReader).Replace('/', Path.DirectorySeparatorChar));
+                            string iconPath = Path.Combine(CF_params.pluginSkinPath, SkinReader.GetSkinImagePath(getSkinPanelName(), controlDef.ekCZGyp82.eQlmkcpel[i].eMDbFCnj6, pluginSkinReader).Replace('/', Path.DirectorySeparatorChar));
                             if (!File.Exists(iconPath))
                             {
-                                iconPath = Path.Combine(CF_params.pluginSkinPath, plugin.ekCZGyp82.eQlmkcpel[i].eMDbFCnj6.Replace('/', Path.DirectorySeparatorChar));
+                                iconPath = Path.Combine(CF_params.pluginSkinPath, controlDef.ekCZGyp82.eQlmkcpel[i].eMDbFCnj6.Replace('/', Path.DirectorySeparatorChar));
                                 if (!File.Exists(iconPath) && pluginSkinReader != null)
                                 {
-                                    iconPath = CFTools.CombinePath(CFTools.StartupPath, "Skins", CF_params.pluginSkin, SkinReader.GetSkinImagePath(getSkinPanelName(), plugin.ekCZGyp82.eQlmkcpel[i].eMDbFCnj6, null).Replace('/', Path.DirectorySeparatorChar));
+                                    iconPath = CFTools.CombinePath(CFTools.StartupPath, "Skins", CF_params.pluginSkin, SkinReader.GetSkinImagePath(getSkinPanelName(), controlDef.ekCZGyp82.eQlmkcpel[i].eMDbFCnj6, null).Replace('/', Path.DirectorySeparatorChar));
                                     if (!File.Exists(iconPath))
                                     {
-                                        iconPath = CFTools.CombinePath(CFTools.StartupPath, "Skins", CF_params.pluginSkin, plugin.ekCZGyp82.eQlmkcpel[i].eMDbFCnj6.Replace('/', Path.DirectorySeparatorChar));
+                                        iconPath = CFTools.CombinePath(CFTools.StartupPath, "Skins", CF_params.pluginSkin, controlDef.ekCZGyp82.eQlmkcpel[i].eMDbFCnj6.Replace('/', Path.DirectorySeparatorChar));
                                         if (!File.Exists(iconPath))
                                         {
-                                            iconPath = CFTools.CombinePath(CFTools.StartupPath, "Skins", CF_params.pluginSkin, plugin.ekCZGyp82.eQlmkcpel[i].eMDbFCnj6.Replace('/', Path.DirectorySeparatorChar));
+                                            iconPath = CFTools.CombinePath(CFTools.StartupPath, "Skins", CF_params.pluginSkin, controlDef.ekCZGyp82.eQlmkcpel[i].eMDbFCnj6.Replace('/', Path.DirectorySeparatorChar));
                                         }
                                     }
                                 }
@@ -372,33 +372,33 @@ namespace valleza.Plugins
             }
         }
 
-        private void createPluginPanel(CFIXml plugin)
+        private void createPluginPanel(CFIXml controlDef)
         {
             if (Functions.IsAllowed(192) == false) { return; }
             try
             {
-                if (plugin == null) { return; } //return if no list found
+                if (controlDef == null) { return; } //return if no list found
 
-               ResetXMLPluginControls(plugin);
+               ResetXMLPluginControls(controlDef);
 
                int cnt = panelArray.Length;
-               CFControls.CFPanel[] newLV = new CFControls.CFPanel[cnt + 1];
-               panelArray.CopyTo(newLV, 0);
+               CFControls.CFPanel[] newPanelArray = new CFControls.CFPanel[cnt + 1];
+               panelArray.CopyTo(newPanelArray, 0);
                panelArray = new CFControls.CFPanel[cnt + 1];
-               newLV.CopyTo(panelArray, 0);
+               newPanelArray.CopyTo(panelArray, 0);
                panelArray[cnt] = new CFControls.CFPanel();
                if (ei4GJMkf93 != "" && ei4GJMkf93 != "bounds")
                {
-                   String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), plugin.eMDbFCnj6, ei4GJMkf93, pluginSkinReader);
+                   String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), controlDef.eMDbFCnj6, ei4GJMkf93, pluginSkinReader);
                    if (tempbounds != "")
                    {
-                       plugin.ewpvE9DiS = SkinReader.ParseBounds(tempbounds); 
+                       controlDef.ewpvE9DiS = SkinReader.ParseBounds(tempbounds); 
                    }
                }
-               panelArray[cnt].Bounds = new Rectangle((int)(plugin.ewpvE9DiS.X * getPluginWidthRatio()), (int)(plugin.ewpvE9DiS.Y * getPluginHeightRatio()), (int)(plugin.ewpvE9DiS.Width * getPluginWidthRatio()), (int)(plugin.ewpvE9DiS.Height * getPluginHeightRatio()));
+               panelArray[cnt].Bounds = new Rectangle((int)(controlDef.ewpvE9DiS.X * getPluginWidthRatio()), (int)(controlDef.ewpvE9DiS.Y * getPluginHeightRatio()), (int)(controlDef.ewpvE9DiS.Width * getPluginWidthRatio()), (int)(controlDef.ewpvE9DiS.Height * getPluginHeightRatio()));
                // Names are stored upper-cased, so later lookups by name must use the upper-cased
                // form.
-               panelArray[cnt].Name = plugin.eMDbFCnj6.ToUpper();
+               panelArray[cnt].Name = controlDef.eMDbFCnj6.ToUpper();
 
                this.Controls.Add(panelArray[cnt]);
             }
@@ -407,14 +407,14 @@ namespace valleza.Plugins
                 CFTools.writeError(e.Message, e.StackTrace);
             }
         }
-        private void createPluginVis(CFIXml plugin)
+        private void createPluginVis(CFIXml controlDef)
         {
             if (Functions.IsAllowed(196) == false) { return; }
             try
             {
-                if (plugin == null) { return; } //return if no list found
+                if (controlDef == null) { return; } //return if no list found
 
-                ResetXMLPluginControls(plugin);
+                ResetXMLPluginControls(controlDef);
 
                 int cnt = visArray.Length;
                 CFControls.CFVis[] newVisArray = new CFControls.CFVis[cnt + 1];
@@ -424,18 +424,18 @@ namespace valleza.Plugins
                 visArray[cnt] = new CFControls.CFVis();
                 if (ei4GJMkf93 != "" && ei4GJMkf93 != "bounds")
                 {
-                    String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), plugin.eMDbFCnj6, ei4GJMkf93, pluginSkinReader);
+                    String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), controlDef.eMDbFCnj6, ei4GJMkf93, pluginSkinReader);
                     if (tempbounds != "")
                     {
-                        plugin.ewpvE9DiS = SkinReader.ParseBounds(tempbounds); 
+                        controlDef.ewpvE9DiS = SkinReader.ParseBounds(tempbounds); 
                     }
                 }
 
-                visArray[cnt].Bounds = new Rectangle((int)(plugin.ewpvE9DiS.X * getPluginWidthRatio()), (int)(plugin.ewpvE9DiS.Y * getPluginHeightRatio()), (int)(plugin.ewpvE9DiS.Width * getPluginWidthRatio()), (int)(plugin.ewpvE9DiS.Height * getPluginHeightRatio()));
+                visArray[cnt].Bounds = new Rectangle((int)(controlDef.ewpvE9DiS.X * getPluginWidthRatio()), (int)(controlDef.ewpvE9DiS.Y * getPluginHeightRatio()), (int)(controlDef.ewpvE9DiS.Width * getPluginWidthRatio()), (int)(controlDef.ewpvE9DiS.Height * getPluginHeightRatio()));
                 // The drawing surface fills the visualizer from its own origin, so it uses the
                 // scaled width and height and not the parent offset.
                 visArray[cnt].picVis.Bounds = new Rectangle(0, 0, visArray[cnt].Bounds.Width, visArray[cnt].Bounds.Height);
-                visArray[cnt].Name = plugin.eMDbFCnj6.ToUpper();
+                visArray[cnt].Name = controlDef.eMDbFCnj6.ToUpper();
                 this.Controls.Add(visArray[cnt]);
             }
             catch (Exception e)
@@ -445,43 +445,43 @@ namespace valleza.Plugins
 
         }
 
-        private void createPluginCarousel(CFIXml plugin)
+        private void createPluginCarousel(CFIXml controlDef)
         {
             if (!Functions.IsAllowed(188)) { return; }
             try
             {
-                if (plugin == null) { return; } //return if no list found
+                if (controlDef == null) { return; } //return if no list found
 
                 int cnt = carouselArray.Length;
-                CFCarousel[] newLV = new CFCarousel[cnt + 1];
-                carouselArray.CopyTo(newLV, 0);
+                CFCarousel[] newCarouselArray = new CFCarousel[cnt + 1];
+                carouselArray.CopyTo(newCarouselArray, 0);
                 carouselArray = new CFCarousel[cnt + 1];
-                newLV.CopyTo(carouselArray, 0);
+                newCarouselArray.CopyTo(carouselArray, 0);
                 carouselArray[cnt] = new CFCarousel();
                 // The carousel is drawn inside a panel. createPluginPanel must run first, so that
                 // the panel exists and can be found by the same name below.
-                createPluginPanel(plugin);
+                createPluginPanel(controlDef);
 
                 // CF_getPanelID looks the panel up by the control name, so the name must match the
                 // one createPluginPanel just stored.
-                carouselArray[cnt].Panel = panelArray[CF_getPanelID(plugin.eMDbFCnj6)];
+                carouselArray[cnt].Panel = panelArray[CF_getPanelID(controlDef.eMDbFCnj6)];
                 carouselArray[cnt].Panel.BackColor = System.Drawing.Color.Transparent;
 
                 if (ei4GJMkf93 != "" && ei4GJMkf93 != "bounds")
                 {
-                    String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), plugin.eMDbFCnj6, ei4GJMkf93, pluginSkinReader);
+                    String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), controlDef.eMDbFCnj6, ei4GJMkf93, pluginSkinReader);
                     if (tempbounds != "")
                     {
-                        plugin.ewpvE9DiS = SkinReader.ParseBounds(tempbounds);
+                        controlDef.ewpvE9DiS = SkinReader.ParseBounds(tempbounds);
                     }
                 }
 
                
 
-               carouselArray[cnt].Bounds = new Rectangle((int)(plugin.ewpvE9DiS.X * getPluginWidthRatio()), (int)(plugin.ewpvE9DiS.Y * getPluginHeightRatio()), (int)(plugin.ewpvE9DiS.Width * getPluginWidthRatio()), (int)(plugin.ewpvE9DiS.Height * getPluginHeightRatio()));
+               carouselArray[cnt].Bounds = new Rectangle((int)(controlDef.ewpvE9DiS.X * getPluginWidthRatio()), (int)(controlDef.ewpvE9DiS.Y * getPluginHeightRatio()), (int)(controlDef.ewpvE9DiS.Width * getPluginWidthRatio()), (int)(controlDef.ewpvE9DiS.Height * getPluginHeightRatio()));
                 eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4 carousel = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4();
-                if (SkinReader.skinStates.ContainsKey(plugin.eBTPl8T3h)) carousel = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4(SkinReader.skinStates[plugin.eBTPl8T3h]);
-                SetFontSkinPluginControls(carousel, plugin.edsh6ICPP);
+                if (SkinReader.skinStates.ContainsKey(controlDef.eBTPl8T3h)) carousel = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4(SkinReader.skinStates[controlDef.eBTPl8T3h]);
+                SetFontSkinPluginControls(carousel, controlDef.edsh6ICPP);
                 String[] styles = carousel.ee7N74HD9.ToUpper().Split('|');
                 FontStyle[] fontSettings = new FontStyle[styles.Length];
                 for (int i = 0; i < styles.Length; i++)
@@ -525,48 +525,47 @@ namespace valleza.Plugins
 
 
 
-                carouselArray[cnt].Name = plugin.eMDbFCnj6.ToUpper();
+                carouselArray[cnt].Name = controlDef.eMDbFCnj6.ToUpper();
 
-                carouselArray[cnt].CMLAction = plugin.eSkI8k16Q;
-                carouselArray[cnt].CMLHoldAction = plugin.evcJPQE70;
-                carouselArray[cnt].HoldTime = plugin.eQlmkcpel;
-                carouselArray[cnt].HoldParam = plugin.efc2PQT8s;
+                carouselArray[cnt].CMLAction = controlDef.eSkI8k16Q;
+                carouselArray[cnt].CMLHoldAction = controlDef.evcJPQE70;
+                carouselArray[cnt].HoldTime = controlDef.eQlmkcpel;
+                carouselArray[cnt].HoldParam = controlDef.efc2PQT8s;
                 carouselArray[cnt].pluginOwner = this;
                 carouselArray[cnt].pluginSkinReader = pluginSkinReader;
-                carouselArray[cnt].carouselEnabled = plugin.ePeMevOAN;
+                carouselArray[cnt].carouselEnabled = controlDef.ePeMevOAN;
 
                 // The WPF Size takes doubles, so the scaled item size is not rounded here. For
                 // example, 120 at a width ratio of 1.25 stays 150.0.
-                carouselArray[cnt].ImageItemSize = new System.Windows.Size(plugin.ekCZGyp82.e3j67Pp7D * getPluginWidthRatio(), plugin.ekCZGyp82.ee7N74HD9 * getPluginHeightRatio());
+                carouselArray[cnt].ImageItemSize = new System.Windows.Size(controlDef.ekCZGyp82.e3j67Pp7D * getPluginWidthRatio(), controlDef.ekCZGyp82.ee7N74HD9 * getPluginHeightRatio());
 
-                if (plugin.etd3WbYYw.eMDbFCnj6 != null && plugin.etd3WbYYw.eMDbFCnj6 != "")
+                if (controlDef.etd3WbYYw.eMDbFCnj6 != null && controlDef.etd3WbYYw.eMDbFCnj6 != "")
                 {
                     // The path data is placed between literal double quotes (char 34) in a WPF
                     // Path element. A quote inside the data makes the XAML fail to parse, and the
                     // catch below logs that failure.
-                    string pathxaml = "<Path xmlns=" + (char)34 + "http://schemas.microsoft.com/winfx/2006/xaml/presentation" + (char)34 + " xmlns:x=" + (char)34 + "http://schemas.microsoft.com/winfx/2006/xaml" + (char)34 + " Data=" + (char)34 + plugin.etd3WbYYw.eMDbFCnj6 + (char)34 + "/>";
+                    string pathxaml = "<Path xmlns=" + (char)34 + "http://schemas.microsoft.com/winfx/2006/xaml/presentation" + (char)34 + " xmlns:x=" + (char)34 + "http://schemas.microsoft.com/winfx/2006/xaml" + (char)34 + " Data=" + (char)34 + controlDef.etd3WbYYw.eMDbFCnj6 + (char)34 + "/>";
                     CFTools.writeLog("CFPLUGIN", "SetCarouselSkin3", pathxaml);
-                    System.Windows.Shapes.Path p = (System.Windows.Shapes.Path)System.Windows.Markup.XamlReader.Parse(pathxaml);
-                    carouselArray[cnt].ItemPath = p;
+                    carouselArray[cnt].ItemPath = (System.Windows.Shapes.Path)System.Windows.Markup.XamlReader.Parse(pathxaml);
                 }
 
 
-                if (plugin.ekCZGyp82.eQlmkcpel != null && plugin.ekCZGyp82.eQlmkcpel.Length > 0)
+                if (controlDef.ekCZGyp82.eQlmkcpel != null && controlDef.ekCZGyp82.eQlmkcpel.Length > 0)
                 {
-                    for (int i = 0; i < plugin.ekCZGyp82.eQlmkcpel.Length; i++)
+                    for (int i = 0; i < controlDef.ekCZGyp82.eQlmkcpel.Length; i++)
                     {
                         string icon = null;
-                        if (plugin.ekCZGyp82.eQlmkcpel[i].eBTPl8T3h)
+                        if (controlDef.ekCZGyp82.eQlmkcpel[i].eBTPl8T3h)
                         {
 
                             // Only icons whose flag is set are resolved. An empty or null path
                             // adds no button.
-                            icon = CF_GetIconPath(plugin.ekCZGyp82.eQlmkcpel[i].eMDbFCnj6, pluginSkinReader);
+                            icon = CF_GetIconPath(controlDef.ekCZGyp82.eQlmkcpel[i].eMDbFCnj6, pluginSkinReader);
                         }
                         if (icon != null && icon != "")
                         {
-                            CFTools.writeLog("CFPLUGIN", "SetCarouselSkin4: Adding image button: ", plugin.eSkI8k16Q);
-                            carouselArray[cnt].AddButton(icon, plugin.ekCZGyp82.eQlmkcpel[i].eaRnQATbC);
+                            CFTools.writeLog("CFPLUGIN", "SetCarouselSkin4: Adding image button: ", controlDef.eSkI8k16Q);
+                            carouselArray[cnt].AddButton(icon, controlDef.ekCZGyp82.eQlmkcpel[i].eaRnQATbC);
                         }
                     }
                 }
@@ -597,10 +596,8 @@ namespace valleza.Plugins
             {
                 // The attribute string looks like "color:#FFFFFF;size:14px;style:bold". Empty
                 // entries, such as the one after a trailing ';', are skipped below.
-                string strLine = txtAttr;
-
                 String[] strPropList;
-                strPropList = strLine.Split(';');
+                strPropList = txtAttr.Split(';');
                 for (int i = 0; i < strPropList.Length; i++)
                 {
                     if (strPropList[i].ToString() == "") { continue; }

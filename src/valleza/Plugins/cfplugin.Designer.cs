@@ -5,24 +5,24 @@ namespace valleza.Plugins
 {
     public abstract partial class CFPlugin : CFForm
     {
-        private void PaintControls(System.Drawing.Rectangle a, System.Drawing.Graphics b)
+        private void PaintControls(System.Drawing.Rectangle clipRect, System.Drawing.Graphics canvas)
         {
             if (FeatureGate.Current.IsEnabled(256))
             {
                 try
                 {
-                    Graphics c = CreateGraphics();
+                    Graphics formGraphics = CreateGraphics();
 
                     int e;
                     for (e = 0; e < pictureboxArray.Length; e++)
                     {
                         if ((pictureboxArray[e].pbEnabled && pictureboxArray[e].IsBackground))
 
-                            if ((pictureboxArray[e].Draw || Rectangle.Intersect(a, pictureboxArray[e].Bounds) != Rectangle.Empty))
+                            if ((pictureboxArray[e].Draw || Rectangle.Intersect(clipRect, pictureboxArray[e].Bounds) != Rectangle.Empty))
                             {
                                 if (pictureboxArray[e].Image != null)
                                 {
-                                    b.DrawImage(pictureboxArray[e].Image, pictureboxArray[e].Bounds, 0, 0, pictureboxArray[e].Image.Width, pictureboxArray[e].Image.Height, GraphicsUnit.Pixel);
+                                    canvas.DrawImage(pictureboxArray[e].Image, pictureboxArray[e].Bounds, 0, 0, pictureboxArray[e].Image.Width, pictureboxArray[e].Image.Height, GraphicsUnit.Pixel);
                                 }
                             }
                     }
@@ -30,7 +30,7 @@ namespace valleza.Plugins
                     int f;
                     for (f = 0; f < buttonArray.Length; f++)
                     {
-                        if ((buttonArray[f].sliderControl && buttonArray[f].Draw && !buttonSelected) || ((buttonArray[f].alwaysDraw || (buttonArray[f].secondaryImageFlag && !buttonSelected)) && buttonArray[f].Draw) || ((buttonArray[f].alwaysDraw || (buttonArray[f].secondaryImageFlag && (!buttonSelected || DynamicSecondaryImage))) && Rectangle.Intersect(a, buttonArray[f].Bounds) != Rectangle.Empty) || (buttonArray[f].sliderControl && Rectangle.Intersect(a, buttonArray[f].Bounds) != Rectangle.Empty))
+                        if ((buttonArray[f].sliderControl && buttonArray[f].Draw && !buttonSelected) || ((buttonArray[f].alwaysDraw || (buttonArray[f].secondaryImageFlag && !buttonSelected)) && buttonArray[f].Draw) || ((buttonArray[f].alwaysDraw || (buttonArray[f].secondaryImageFlag && (!buttonSelected || DynamicSecondaryImage))) && Rectangle.Intersect(clipRect, buttonArray[f].Bounds) != Rectangle.Empty) || (buttonArray[f].sliderControl && Rectangle.Intersect(clipRect, buttonArray[f].Bounds) != Rectangle.Empty))
                         {
                             if (!buttonArray[f].sliderControl && !buttonArray[f].dynamicButton)
                             {
@@ -44,14 +44,14 @@ namespace valleza.Plugins
                                     button_bg = pagepressedbackground;
                                 }
 
-                                CFTools.ImageDisplay(b, button_bg, buttonArray[f].Bounds.X, buttonArray[f].Bounds.Y, buttonArray[f].Bounds.Width, buttonArray[f].Bounds.Height, buttonArray[f].Bounds.X, buttonArray[f].Bounds.Y);
+                                CFTools.ImageDisplay(canvas, button_bg, buttonArray[f].Bounds.X, buttonArray[f].Bounds.Y, buttonArray[f].Bounds.Width, buttonArray[f].Bounds.Height, buttonArray[f].Bounds.X, buttonArray[f].Bounds.Y);
                             }
                             else if (!buttonArray[f].sliderControl && buttonArray[f].dynamicButton && buttonArray[f].buttonEnabled)
                             {
                                 Image Button_bg = CF_getIconImage(buttonArray[f].downimage, buttonArray[f].pluginSkinReader);
                                 if (Button_bg != null)
                                 {
-                                    b.DrawImage(Button_bg, buttonArray[f].Bounds, 0, 0, Button_bg.Width, Button_bg.Height, GraphicsUnit.Pixel);
+                                    canvas.DrawImage(Button_bg, buttonArray[f].Bounds, 0, 0, Button_bg.Width, Button_bg.Height, GraphicsUnit.Pixel);
                                 }
                             }
 
@@ -61,7 +61,7 @@ namespace valleza.Plugins
                                 if (buttonArray[f].sliderbackground != null)
                                 {
                                     Image sliderBg = CFTools.ImageResize(buttonArray[f].sliderbackground, buttonArray[f].Bounds.Width, buttonArray[f].Bounds.Height);
-                                    b.DrawImage(sliderBg, new System.Drawing.Rectangle(buttonArray[f].Bounds.X, buttonArray[f].Bounds.Y, buttonArray[f].Bounds.Width, buttonArray[f].Bounds.Height), new System.Drawing.Rectangle(0, 0, buttonArray[f].Bounds.Width, buttonArray[f].Bounds.Height), GraphicsUnit.Pixel);
+                                    canvas.DrawImage(sliderBg, new System.Drawing.Rectangle(buttonArray[f].Bounds.X, buttonArray[f].Bounds.Y, buttonArray[f].Bounds.Width, buttonArray[f].Bounds.Height), new System.Drawing.Rectangle(0, 0, buttonArray[f].Bounds.Width, buttonArray[f].Bounds.Height), GraphicsUnit.Pixel);
                                     if (sliderBg != buttonArray[f].sliderbackground) sliderBg.Dispose();
                                 }
                                 // Draw Foreground
@@ -74,23 +74,23 @@ namespace valleza.Plugins
                                         {
                                             if (buttonArray[f].sliderAlignment == CFControls.CFSliderAlignment.LEFT)
                                             {
-                                                b.DrawImage(buttonArray[f].sliderforeground, new System.Drawing.Rectangle(buttonArray[f].Bounds.X, buttonArray[f].Bounds.Y, buttonArray[f].sliderBounds.X - buttonArray[f].Bounds.X + (buttonArray[f].sliderBounds.Width / 2), buttonArray[f].Bounds.Height), new System.Drawing.Rectangle(0, 0, buttonArray[f].sliderBounds.X - buttonArray[f].Bounds.X + (buttonArray[f].sliderBounds.Width / 2), buttonArray[f].Bounds.Height), GraphicsUnit.Pixel);
+                                                canvas.DrawImage(buttonArray[f].sliderforeground, new System.Drawing.Rectangle(buttonArray[f].Bounds.X, buttonArray[f].Bounds.Y, buttonArray[f].sliderBounds.X - buttonArray[f].Bounds.X + (buttonArray[f].sliderBounds.Width / 2), buttonArray[f].Bounds.Height), new System.Drawing.Rectangle(0, 0, buttonArray[f].sliderBounds.X - buttonArray[f].Bounds.X + (buttonArray[f].sliderBounds.Width / 2), buttonArray[f].Bounds.Height), GraphicsUnit.Pixel);
                                             }
                                             else
                                             {
                                                 // RIGHT: filled from the thumb's centre to the right end (as BOTTOM below).
-                                                b.DrawImage(buttonArray[f].sliderforeground, new System.Drawing.Rectangle(buttonArray[f].sliderBounds.X + (buttonArray[f].sliderBounds.Width / 2), buttonArray[f].Bounds.Y, (buttonArray[f].Bounds.X + buttonArray[f].Bounds.Width) - (buttonArray[f].sliderBounds.X + (buttonArray[f].sliderBounds.Width / 2)), buttonArray[f].Bounds.Height), new System.Drawing.Rectangle(buttonArray[f].sliderBounds.X + (buttonArray[f].sliderBounds.Width / 2) - buttonArray[f].Bounds.X, 0, (buttonArray[f].Bounds.X + buttonArray[f].Bounds.Width) - (buttonArray[f].sliderBounds.X + (buttonArray[f].sliderBounds.Width / 2)), buttonArray[f].Bounds.Height), GraphicsUnit.Pixel);
+                                                canvas.DrawImage(buttonArray[f].sliderforeground, new System.Drawing.Rectangle(buttonArray[f].sliderBounds.X + (buttonArray[f].sliderBounds.Width / 2), buttonArray[f].Bounds.Y, (buttonArray[f].Bounds.X + buttonArray[f].Bounds.Width) - (buttonArray[f].sliderBounds.X + (buttonArray[f].sliderBounds.Width / 2)), buttonArray[f].Bounds.Height), new System.Drawing.Rectangle(buttonArray[f].sliderBounds.X + (buttonArray[f].sliderBounds.Width / 2) - buttonArray[f].Bounds.X, 0, (buttonArray[f].Bounds.X + buttonArray[f].Bounds.Width) - (buttonArray[f].sliderBounds.X + (buttonArray[f].sliderBounds.Width / 2)), buttonArray[f].Bounds.Height), GraphicsUnit.Pixel);
                                             }
                                         }
                                         else
                                         {
                                             if (buttonArray[f].sliderAlignment == CFControls.CFSliderAlignment.BOTTOM)
                                             {
-                                                b.DrawImage(buttonArray[f].sliderforeground, new System.Drawing.Rectangle(buttonArray[f].Bounds.X, buttonArray[f].sliderBounds.Y + (buttonArray[f].sliderBounds.Height / 2), buttonArray[f].Bounds.Width, (buttonArray[f].Bounds.Y + buttonArray[f].Bounds.Height) - (buttonArray[f].sliderBounds.Y + (buttonArray[f].sliderBounds.Height / 2))), new System.Drawing.Rectangle(0, buttonArray[f].sliderBounds.Y + (buttonArray[f].sliderBounds.Height / 2) - buttonArray[f].Bounds.Y, buttonArray[f].Bounds.Width, (buttonArray[f].Bounds.Y + buttonArray[f].Bounds.Height) - (buttonArray[f].sliderBounds.Y + (buttonArray[f].sliderBounds.Height / 2))), GraphicsUnit.Pixel);
+                                                canvas.DrawImage(buttonArray[f].sliderforeground, new System.Drawing.Rectangle(buttonArray[f].Bounds.X, buttonArray[f].sliderBounds.Y + (buttonArray[f].sliderBounds.Height / 2), buttonArray[f].Bounds.Width, (buttonArray[f].Bounds.Y + buttonArray[f].Bounds.Height) - (buttonArray[f].sliderBounds.Y + (buttonArray[f].sliderBounds.Height / 2))), new System.Drawing.Rectangle(0, buttonArray[f].sliderBounds.Y + (buttonArray[f].sliderBounds.Height / 2) - buttonArray[f].Bounds.Y, buttonArray[f].Bounds.Width, (buttonArray[f].Bounds.Y + buttonArray[f].Bounds.Height) - (buttonArray[f].sliderBounds.Y + (buttonArray[f].sliderBounds.Height / 2))), GraphicsUnit.Pixel);
                                             }
                                             else
                                             {
-                                                b.DrawImage(buttonArray[f].sliderforeground, new System.Drawing.Rectangle(buttonArray[f].Bounds.X, buttonArray[f].Bounds.Y, buttonArray[f].Bounds.Width, buttonArray[f].sliderBounds.Y - buttonArray[f].Bounds.Y + (buttonArray[f].sliderBounds.Height / 2)), new System.Drawing.Rectangle(0, 0, buttonArray[f].Bounds.Width, buttonArray[f].sliderBounds.Y - buttonArray[f].Bounds.Y + (buttonArray[f].sliderBounds.Height / 2)), GraphicsUnit.Pixel);
+                                                canvas.DrawImage(buttonArray[f].sliderforeground, new System.Drawing.Rectangle(buttonArray[f].Bounds.X, buttonArray[f].Bounds.Y, buttonArray[f].Bounds.Width, buttonArray[f].sliderBounds.Y - buttonArray[f].Bounds.Y + (buttonArray[f].sliderBounds.Height / 2)), new System.Drawing.Rectangle(0, 0, buttonArray[f].Bounds.Width, buttonArray[f].sliderBounds.Y - buttonArray[f].Bounds.Y + (buttonArray[f].sliderBounds.Height / 2)), GraphicsUnit.Pixel);
                                             }
                                         }
 
@@ -102,7 +102,7 @@ namespace valleza.Plugins
                                     if (buttonArray[f].slideroff != null)
                                     {
 
-                                        b.DrawImageUnscaled(buttonArray[f].slideroff, buttonArray[f].sliderBounds.X, buttonArray[f].sliderBounds.Y);
+                                        canvas.DrawImageUnscaled(buttonArray[f].slideroff, buttonArray[f].sliderBounds.X, buttonArray[f].sliderBounds.Y);
                                     }
 
                                     // Draw Slider DOWN state
@@ -113,7 +113,7 @@ namespace valleza.Plugins
                                             if (buttonArray[f].sliderdown != null)
                                             {
 
-                                                b.DrawImageUnscaled(buttonArray[f].sliderdown, currButton.sliderBounds.X, currButton.sliderBounds.Y);
+                                                canvas.DrawImageUnscaled(buttonArray[f].sliderdown, currButton.sliderBounds.X, currButton.sliderBounds.Y);
                                             }
                                         }
                                     }
@@ -122,7 +122,7 @@ namespace valleza.Plugins
 
                         }
 
-                        if (buttonArray[f].Draw || Rectangle.Intersect(a, buttonArray[f].Bounds) != Rectangle.Empty)
+                        if (buttonArray[f].Draw || Rectangle.Intersect(clipRect, buttonArray[f].Bounds) != Rectangle.Empty)
                         {
                             if (buttonArray[f].dynamicButton && !buttonArray[f].alwaysDraw)
                             {
@@ -134,7 +134,7 @@ namespace valleza.Plugins
                                         if (Button_bg != null)
                                         {
 
-                                            b.DrawImage(Button_bg, buttonArray[f].Bounds, 0, 0, Button_bg.Width, Button_bg.Height, GraphicsUnit.Pixel);
+                                            canvas.DrawImage(Button_bg, buttonArray[f].Bounds, 0, 0, Button_bg.Width, Button_bg.Height, GraphicsUnit.Pixel);
                                         }
                                     }
                                     else
@@ -145,7 +145,7 @@ namespace valleza.Plugins
                                             if (Button_bg != null)
                                             {
 
-                                                b.DrawImage(Button_bg, buttonArray[f].Bounds, 0, 0, Button_bg.Width, Button_bg.Height, GraphicsUnit.Pixel);
+                                                canvas.DrawImage(Button_bg, buttonArray[f].Bounds, 0, 0, Button_bg.Width, Button_bg.Height, GraphicsUnit.Pixel);
                                             }
                                         }
                                     }
@@ -195,7 +195,7 @@ namespace valleza.Plugins
 
                                     rectIcon = new Rectangle(rectIcon.X + buttonArray[f].iconxoffset, rectIcon.Y + buttonArray[f].iconyoffset, rectIcon.Width, rectIcon.Height);
 
-                                    b.DrawImage(icon, rectIcon, 0, 0, icon.Width, icon.Height, GraphicsUnit.Pixel);
+                                    canvas.DrawImage(icon, rectIcon, 0, 0, icon.Width, icon.Height, GraphicsUnit.Pixel);
                                 }
                             }
                         }
@@ -223,7 +223,7 @@ namespace valleza.Plugins
                             if (!currButton.dynamicButton)
                             {
                                 CFTools.ImageDisplay(
-                                b,
+                                canvas,
                                 pagepressedbackground,
                                 currButton.Bounds.X,
                                 currButton.Bounds.Y,
@@ -237,7 +237,7 @@ namespace valleza.Plugins
                                 Image Button_bg_down = CF_getIconImage(currButton.downimage, currButton.pluginSkinReader);
                                 if (Button_bg_down != null)
                                 {
-                                    b.DrawImage(Button_bg_down, currButton.Bounds, 0, 0, Button_bg_down.Width, Button_bg_down.Height, GraphicsUnit.Pixel);
+                                    canvas.DrawImage(Button_bg_down, currButton.Bounds, 0, 0, Button_bg_down.Width, Button_bg_down.Height, GraphicsUnit.Pixel);
                                 }
                             }
                             Image active_icon = CF_getIconImage(currButton.iconId);
@@ -276,7 +276,7 @@ namespace valleza.Plugins
                                 rectIcon = new Rectangle(rectIcon.X + currButton.iconxoffset, rectIcon.Y + currButton.iconyoffset, rectIcon.Width, rectIcon.Height);
 
 
-                                b.DrawImage(active_icon, rectIcon, 0, 0, active_icon.Width, active_icon.Height, GraphicsUnit.Pixel);
+                                canvas.DrawImage(active_icon, rectIcon, 0, 0, active_icon.Width, active_icon.Height, GraphicsUnit.Pixel);
                             }
 
                         }
@@ -288,7 +288,7 @@ namespace valleza.Plugins
                     {
                         if ((pictureboxArray[g].pbEnabled && !pictureboxArray[g].IsBackground))
                         {
-                            if ((pictureboxArray[g].Draw || Rectangle.Intersect(a, pictureboxArray[g].Bounds) != Rectangle.Empty))
+                            if ((pictureboxArray[g].Draw || Rectangle.Intersect(clipRect, pictureboxArray[g].Bounds) != Rectangle.Empty))
                             {
 
                                 System.Drawing.Imaging.ImageAttributes ia = new System.Drawing.Imaging.ImageAttributes();
@@ -298,7 +298,7 @@ namespace valleza.Plugins
                                 }
                                 if (pictureboxArray[g].Image != null)
                                 {
-                                    b.DrawImage(pictureboxArray[g].Image, pictureboxArray[g].Bounds, 0, 0, pictureboxArray[g].Image.Width, pictureboxArray[g].Image.Height, GraphicsUnit.Pixel, ia);
+                                    canvas.DrawImage(pictureboxArray[g].Image, pictureboxArray[g].Bounds, 0, 0, pictureboxArray[g].Image.Width, pictureboxArray[g].Image.Height, GraphicsUnit.Pixel, ia);
 
                                 }
                                 ia.Dispose();
@@ -309,7 +309,7 @@ namespace valleza.Plugins
                     int h;
                     for (h = 0; h < positionindicatorArray.Length; h++)
                     {
-                        if (Rectangle.Intersect(a, positionindicatorArray[h].Bounds) != Rectangle.Empty)
+                        if (Rectangle.Intersect(clipRect, positionindicatorArray[h].Bounds) != Rectangle.Empty)
                         {
                             if (positionindicatorArray[h].offimage != null && positionindicatorArray[h].downimage != null)
                             {
@@ -354,11 +354,11 @@ namespace valleza.Plugins
                                 {
                                     if (positionindicatorArray[h].currentposition == (i + 1))
                                     {
-                                        b.DrawImage(positionindicatorArray[h].downimage, new System.Drawing.Rectangle(xPos, yPos, positionindicatorArray[h].indicatorImageBounds.Width, positionindicatorArray[h].indicatorImageBounds.Height), 0, 0, positionindicatorArray[h].indicatorImageBounds.Width, positionindicatorArray[h].indicatorImageBounds.Height, GraphicsUnit.Pixel);
+                                        canvas.DrawImage(positionindicatorArray[h].downimage, new System.Drawing.Rectangle(xPos, yPos, positionindicatorArray[h].indicatorImageBounds.Width, positionindicatorArray[h].indicatorImageBounds.Height), 0, 0, positionindicatorArray[h].indicatorImageBounds.Width, positionindicatorArray[h].indicatorImageBounds.Height, GraphicsUnit.Pixel);
                                     }
                                     else
                                     {
-                                        b.DrawImage(positionindicatorArray[h].offimage, new System.Drawing.Rectangle(xPos, yPos, positionindicatorArray[h].indicatorImageBounds.Width, positionindicatorArray[h].indicatorImageBounds.Height), 0, 0, positionindicatorArray[h].indicatorImageBounds.Width, positionindicatorArray[h].indicatorImageBounds.Height, GraphicsUnit.Pixel);
+                                        canvas.DrawImage(positionindicatorArray[h].offimage, new System.Drawing.Rectangle(xPos, yPos, positionindicatorArray[h].indicatorImageBounds.Width, positionindicatorArray[h].indicatorImageBounds.Height), 0, 0, positionindicatorArray[h].indicatorImageBounds.Width, positionindicatorArray[h].indicatorImageBounds.Height, GraphicsUnit.Pixel);
                                     }
                                     if (positionindicatorArray[h].orientation == CFControls.CFOrientation.HORIZONTAL)
                                     {
@@ -375,8 +375,8 @@ namespace valleza.Plugins
 
                     for (int m = 0; m < gaugeArray.Length; m++)
                     {
-                        if (Rectangle.Intersect(a, gaugeArray[m].Bounds) != Rectangle.Empty)
-                            gaugeArray[m].Draw(b);
+                        if (Rectangle.Intersect(clipRect, gaugeArray[m].Bounds) != Rectangle.Empty)
+                            gaugeArray[m].Draw(canvas);
                     }
 
                     int j;
@@ -384,7 +384,7 @@ namespace valleza.Plugins
                     {
                         if (labelArray[j].labelEnabled)
                         {
-                            if ((labelArray[j].Draw || Rectangle.Intersect(a, labelArray[j].Bounds) != Rectangle.Empty))
+                            if ((labelArray[j].Draw || Rectangle.Intersect(clipRect, labelArray[j].Bounds) != Rectangle.Empty))
                             {
                                 Image icon = CF_getIconImage(labelArray[j].iconId);
                                 if (icon != null)
@@ -407,10 +407,10 @@ namespace valleza.Plugins
                                     rectIcon = new Rectangle(rectIcon.X + labelArray[j].iconxoffset, rectIcon.Y + labelArray[j].iconyoffset, rectIcon.Width, rectIcon.Height);
 
 
-                                    b.DrawImage(icon, rectIcon, 0, 0, icon.Width, icon.Height, GraphicsUnit.Pixel);
+                                    canvas.DrawImage(icon, rectIcon, 0, 0, icon.Width, icon.Height, GraphicsUnit.Pixel);
                                 }
 
-                                b.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
+                                canvas.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
                                 Rectangle TextRectangle = labelArray[j].Bounds;
 
                                 StringFormat SF = new StringFormat();
@@ -455,22 +455,22 @@ namespace valleza.Plugins
                                     if (!hasLetters)
                                     {
 
-                                        b.DrawString(CFTools.checkTextLength(labelArray[j].Text, b, labelArray[j].Font, labelArray[j].Bounds.Width, CFTools.TextFormatFlag.StartEllipses), labelArray[j].Font, drawBrush, TextRectangle, SF);
+                                        canvas.DrawString(CFTools.checkTextLength(labelArray[j].Text, canvas, labelArray[j].Font, labelArray[j].Bounds.Width, CFTools.TextFormatFlag.StartEllipses), labelArray[j].Font, drawBrush, TextRectangle, SF);
                                     }
                                     else
                                     {
-                                        b.DrawString(CFTools.checkTextLength(labelArray[j].Text, b, labelArray[j].Font, labelArray[j].Bounds.Width, CFTools.TextFormatFlag.EndEllipses), labelArray[j].Font, drawBrush, TextRectangle, SF);
+                                        canvas.DrawString(CFTools.checkTextLength(labelArray[j].Text, canvas, labelArray[j].Font, labelArray[j].Bounds.Width, CFTools.TextFormatFlag.EndEllipses), labelArray[j].Font, drawBrush, TextRectangle, SF);
                                     }
                                 }
                                 else if ((this.GetType().ToString().ToLower() == "valleza.osk") &&
                                     (labelArray[j].Name.ToUpper() == "RESULT"))
                                 {
-                                    b.DrawString(CFTools.checkTextLength(labelArray[j].Text, b, labelArray[j].Font, labelArray[j].Bounds.Width, CFTools.TextFormatFlag.StartEllipses), labelArray[j].Font, drawBrush, TextRectangle, SF);
+                                    canvas.DrawString(CFTools.checkTextLength(labelArray[j].Text, canvas, labelArray[j].Font, labelArray[j].Bounds.Width, CFTools.TextFormatFlag.StartEllipses), labelArray[j].Font, drawBrush, TextRectangle, SF);
                                 }
                                 else if (labelArray[j].autosize)
                                 {
                                     Font autoFont = labelArray[j].Font;
-                                    int x = (CFTools.MeasureString(b, labelArray[j].Text, labelArray[j].Bounds, autoFont)).Width;
+                                    int x = (CFTools.MeasureString(canvas, labelArray[j].Text, labelArray[j].Bounds, autoFont)).Width;
                                     while (x >= (labelArray[j].Bounds.Width - 1))
                                     {
                                         if ((autoFont.Size - 1.0f) <= labelArray[j].autosizemin)
@@ -478,22 +478,22 @@ namespace valleza.Plugins
                                             break;
                                         }
                                         autoFont = CF_getFont(autoFont.Name, autoFont.Size - 1.0f, autoFont.Style);
-                                        x = (CFTools.MeasureString(b, labelArray[j].Text, labelArray[j].Bounds, autoFont)).Width;
+                                        x = (CFTools.MeasureString(canvas, labelArray[j].Text, labelArray[j].Bounds, autoFont)).Width;
                                     }
-                                    b.DrawString(labelArray[j].Text, autoFont, drawBrush, TextRectangle, SF);
+                                    canvas.DrawString(labelArray[j].Text, autoFont, drawBrush, TextRectangle, SF);
 
                                 }
                                 else if (!labelArray[j].wordWrap && labelArray[j].trimming)
                                 {
-                                    b.DrawString(CFTools.checkTextLength(labelArray[j].Text, b, labelArray[j].Font, labelArray[j].Bounds.Width, CFTools.TextFormatFlag.EndEllipses), labelArray[j].Font, drawBrush, TextRectangle, SF);
+                                    canvas.DrawString(CFTools.checkTextLength(labelArray[j].Text, canvas, labelArray[j].Font, labelArray[j].Bounds.Width, CFTools.TextFormatFlag.EndEllipses), labelArray[j].Font, drawBrush, TextRectangle, SF);
                                 }
                                 else if (!labelArray[j].wordWrap)
                                 {
-                                    b.DrawString(CFTools.checkTextLength(labelArray[j].Text, b, labelArray[j].Font, labelArray[j].Bounds.Width, CFTools.TextFormatFlag.NoEllipses), labelArray[j].Font, drawBrush, TextRectangle, SF);
+                                    canvas.DrawString(CFTools.checkTextLength(labelArray[j].Text, canvas, labelArray[j].Font, labelArray[j].Bounds.Width, CFTools.TextFormatFlag.NoEllipses), labelArray[j].Font, drawBrush, TextRectangle, SF);
                                 }
                                 else
                                 {
-                                    b.DrawString(labelArray[j].Text, labelArray[j].Font, drawBrush, TextRectangle, SF);
+                                    canvas.DrawString(labelArray[j].Text, labelArray[j].Font, drawBrush, TextRectangle, SF);
                                 }
                                 labelArray[j].Draw = false;
                                 drawBrush.Dispose();
@@ -504,9 +504,9 @@ namespace valleza.Plugins
 
                     int k;
                     for (k = 0; k < advancedlistindexerArray.Length; k++) {
-                        if ((advancedlistindexerArray[k].Text != null && advancedlistindexerArray[k].Text != "") && Rectangle.Intersect(a, advancedlistindexerArray[k].Bounds) != Rectangle.Empty)
+                        if ((advancedlistindexerArray[k].Text != null && advancedlistindexerArray[k].Text != "") && Rectangle.Intersect(clipRect, advancedlistindexerArray[k].Bounds) != Rectangle.Empty)
                         {
-                            b.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
+                            canvas.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
                             Color textColor = advancedlistindexerArray[k].ForeColor;
                             Rectangle TextRectangle = new Rectangle(advancedlistindexerArray[k].Bounds.X + advancedlistindexerArray[k].xoffset, advancedlistindexerArray[k].Bounds.Y + advancedlistindexerArray[k].yoffset, advancedlistindexerArray[k].Bounds.Width, advancedlistindexerArray[k].Bounds.Height);
 
@@ -570,16 +570,16 @@ namespace valleza.Plugins
                                         {
                                             if (advancedlistindexerArray[k].orientation == CFControls.CFOrientation.HORIZONTAL)
                                             {
-                                                b.DrawString(advancedlistindexerArray[k].Text.Substring(iLoop, 1), AutoSizeFont, drawBrush, new Rectangle(TextRectangle.X + TextRectangle.Width * iLoop, TextRectangle.Y, TextRectangle.Width, TextRectangle.Height), SF);
+                                                canvas.DrawString(advancedlistindexerArray[k].Text.Substring(iLoop, 1), AutoSizeFont, drawBrush, new Rectangle(TextRectangle.X + TextRectangle.Width * iLoop, TextRectangle.Y, TextRectangle.Width, TextRectangle.Height), SF);
                                             }
                                             else
                                             {
-                                                b.DrawString(advancedlistindexerArray[k].Text.Substring(iLoop, 1), AutoSizeFont, drawBrush, new Rectangle(TextRectangle.X, TextRectangle.Y + TextRectangle.Height * iLoop, TextRectangle.Width, TextRectangle.Height), SF);
+                                                canvas.DrawString(advancedlistindexerArray[k].Text.Substring(iLoop, 1), AutoSizeFont, drawBrush, new Rectangle(TextRectangle.X, TextRectangle.Y + TextRectangle.Height * iLoop, TextRectangle.Width, TextRectangle.Height), SF);
                                             }
                                         }
                                         finally
                                         {
-                                            if (drawBrush != null) ((IDisposable)drawBrush).Dispose();
+                                            if (drawBrush != null) drawBrush.Dispose();
                                         }
                                     }
                                 }
@@ -588,7 +588,7 @@ namespace valleza.Plugins
                             else if (textColor != Color.Empty)
                             {
                                 using (SolidBrush drawBrush = new SolidBrush(textColor))
-                                    b.DrawString(advancedlistindexerArray[k].Text, advancedlistindexerArray[k].Font, drawBrush, TextRectangle, SF);
+                                    canvas.DrawString(advancedlistindexerArray[k].Text, advancedlistindexerArray[k].Font, drawBrush, TextRectangle, SF);
                             }
                             SF.Dispose();
                         }
@@ -597,9 +597,9 @@ namespace valleza.Plugins
                     for (l = 0; l < buttonArray.Length; l++) {
                         if ((!buttonArray[l].sliderControl && buttonArray[l].Text != null && buttonArray[l].Text != ""))
                         {
-                            if ((!buttonArray[l].dynamicButton || buttonArray[l].buttonEnabled) && (((!buttonArray[l].dynamicButton || (buttonArray[l].dynamicButton && buttonArray[l].buttonEnabled)) && buttonArray[l].Draw) || Rectangle.Intersect(a, buttonArray[l].Bounds) != Rectangle.Empty))
+                            if ((!buttonArray[l].dynamicButton || buttonArray[l].buttonEnabled) && (((!buttonArray[l].dynamicButton || (buttonArray[l].dynamicButton && buttonArray[l].buttonEnabled)) && buttonArray[l].Draw) || Rectangle.Intersect(clipRect, buttonArray[l].Bounds) != Rectangle.Empty))
                             {
-                                b.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
+                                canvas.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
                                 Color textColor = buttonArray[l].ForeColor;
                                 if ((currButton != null && buttonArray[l].Name == currButton.Name && buttonSelected) || buttonArray[l].alwaysDraw)
                                 {
@@ -632,54 +632,54 @@ namespace valleza.Plugins
 
                                 System.Drawing.Brush drawBrush = new System.Drawing.SolidBrush(textColor);
 
-                                if (this.ConvertToShortFileName() == "NUMBERPAD")
+                                if (this.GetShortTypeName() == "NUMBERPAD")
                                 {
                                     Font TinyFont = CF_getFont(buttonArray[l].Font.FontFamily.Name, (float)(buttonArray[l].Font.Size * .5), buttonArray[l].Font.Style);
 
                                     switch (buttonArray[l].Name)
                                     {
                                         case "TWO":
-                                            b.DrawString("2", buttonArray[l].Font, drawBrush, TextRectangle, SF);
-                                            b.DrawString(buttonArray[l].Text, TinyFont, drawBrush, new Rectangle(TextRectangle.X + (int)CFTools.MeasureString(c, "2", buttonArray[l].Font).Width, TextRectangle.Y, TextRectangle.Width, TextRectangle.Height), SF);
+                                            canvas.DrawString("2", buttonArray[l].Font, drawBrush, TextRectangle, SF);
+                                            canvas.DrawString(buttonArray[l].Text, TinyFont, drawBrush, new Rectangle(TextRectangle.X + (int)CFTools.MeasureString(formGraphics, "2", buttonArray[l].Font).Width, TextRectangle.Y, TextRectangle.Width, TextRectangle.Height), SF);
                                             break;
 
                                         case "THREE":
-                                            b.DrawString("3", buttonArray[l].Font, drawBrush, TextRectangle, SF);
-                                            b.DrawString(buttonArray[l].Text, TinyFont, drawBrush, new Rectangle(TextRectangle.X + (int)CFTools.MeasureString(c, "3", buttonArray[l].Font).Width, TextRectangle.Y, TextRectangle.Width, TextRectangle.Height), SF);
+                                            canvas.DrawString("3", buttonArray[l].Font, drawBrush, TextRectangle, SF);
+                                            canvas.DrawString(buttonArray[l].Text, TinyFont, drawBrush, new Rectangle(TextRectangle.X + (int)CFTools.MeasureString(formGraphics, "3", buttonArray[l].Font).Width, TextRectangle.Y, TextRectangle.Width, TextRectangle.Height), SF);
                                             break;
 
                                         case "FOUR":
-                                            b.DrawString("4", buttonArray[l].Font, drawBrush, TextRectangle, SF);
-                                            b.DrawString(buttonArray[l].Text, TinyFont, drawBrush, new Rectangle(TextRectangle.X + (int)CFTools.MeasureString(c, "4", buttonArray[l].Font).Width, TextRectangle.Y, TextRectangle.Width, TextRectangle.Height), SF);
+                                            canvas.DrawString("4", buttonArray[l].Font, drawBrush, TextRectangle, SF);
+                                            canvas.DrawString(buttonArray[l].Text, TinyFont, drawBrush, new Rectangle(TextRectangle.X + (int)CFTools.MeasureString(formGraphics, "4", buttonArray[l].Font).Width, TextRectangle.Y, TextRectangle.Width, TextRectangle.Height), SF);
                                             break;
 
                                         case "FIVE":
-                                            b.DrawString("5", buttonArray[l].Font, drawBrush, TextRectangle, SF);
-                                            b.DrawString(buttonArray[l].Text, TinyFont, drawBrush, new Rectangle(TextRectangle.X + (int)CFTools.MeasureString(c, "5", buttonArray[l].Font).Width, TextRectangle.Y, TextRectangle.Width, TextRectangle.Height), SF);
+                                            canvas.DrawString("5", buttonArray[l].Font, drawBrush, TextRectangle, SF);
+                                            canvas.DrawString(buttonArray[l].Text, TinyFont, drawBrush, new Rectangle(TextRectangle.X + (int)CFTools.MeasureString(formGraphics, "5", buttonArray[l].Font).Width, TextRectangle.Y, TextRectangle.Width, TextRectangle.Height), SF);
                                             break;
 
                                         case "SIX":
-                                            b.DrawString("6", buttonArray[l].Font, drawBrush, TextRectangle, SF);
-                                            b.DrawString(buttonArray[l].Text, TinyFont, drawBrush, new Rectangle(TextRectangle.X + (int)CFTools.MeasureString(c, "6", buttonArray[l].Font).Width, TextRectangle.Y, TextRectangle.Width, TextRectangle.Height), SF);
+                                            canvas.DrawString("6", buttonArray[l].Font, drawBrush, TextRectangle, SF);
+                                            canvas.DrawString(buttonArray[l].Text, TinyFont, drawBrush, new Rectangle(TextRectangle.X + (int)CFTools.MeasureString(formGraphics, "6", buttonArray[l].Font).Width, TextRectangle.Y, TextRectangle.Width, TextRectangle.Height), SF);
                                             break;
 
                                         case "SEVEN":
-                                            b.DrawString("7", buttonArray[l].Font, drawBrush, TextRectangle, SF);
-                                            b.DrawString(buttonArray[l].Text, TinyFont, drawBrush, new Rectangle(TextRectangle.X + (int)CFTools.MeasureString(c, "7", buttonArray[l].Font).Width - 5, TextRectangle.Y, TextRectangle.Width, TextRectangle.Height), SF);
+                                            canvas.DrawString("7", buttonArray[l].Font, drawBrush, TextRectangle, SF);
+                                            canvas.DrawString(buttonArray[l].Text, TinyFont, drawBrush, new Rectangle(TextRectangle.X + (int)CFTools.MeasureString(formGraphics, "7", buttonArray[l].Font).Width - 5, TextRectangle.Y, TextRectangle.Width, TextRectangle.Height), SF);
                                             break;
 
                                         case "EIGHT":
-                                            b.DrawString("8", buttonArray[l].Font, drawBrush, TextRectangle, SF);
-                                            b.DrawString(buttonArray[l].Text, TinyFont, drawBrush, new Rectangle(TextRectangle.X + (int)CFTools.MeasureString(c, "8", buttonArray[l].Font).Width, TextRectangle.Y, TextRectangle.Width, TextRectangle.Height), SF);
+                                            canvas.DrawString("8", buttonArray[l].Font, drawBrush, TextRectangle, SF);
+                                            canvas.DrawString(buttonArray[l].Text, TinyFont, drawBrush, new Rectangle(TextRectangle.X + (int)CFTools.MeasureString(formGraphics, "8", buttonArray[l].Font).Width, TextRectangle.Y, TextRectangle.Width, TextRectangle.Height), SF);
                                             break;
 
                                         case "NINE":
-                                            b.DrawString("9", buttonArray[l].Font, drawBrush, TextRectangle, SF);
-                                            b.DrawString(buttonArray[l].Text, TinyFont, drawBrush, new Rectangle(TextRectangle.X + (int)CFTools.MeasureString(c, "9", buttonArray[l].Font).Width - 5, TextRectangle.Y, TextRectangle.Width, TextRectangle.Height), SF);
+                                            canvas.DrawString("9", buttonArray[l].Font, drawBrush, TextRectangle, SF);
+                                            canvas.DrawString(buttonArray[l].Text, TinyFont, drawBrush, new Rectangle(TextRectangle.X + (int)CFTools.MeasureString(formGraphics, "9", buttonArray[l].Font).Width - 5, TextRectangle.Y, TextRectangle.Width, TextRectangle.Height), SF);
                                             break;
 
                                         default:
-                                            b.DrawString(buttonArray[l].Text, buttonArray[l].Font, drawBrush, TextRectangle, SF);
+                                            canvas.DrawString(buttonArray[l].Text, buttonArray[l].Font, drawBrush, TextRectangle, SF);
                                             break;
                                     }
                                 }
@@ -688,11 +688,11 @@ namespace valleza.Plugins
                                     if (!buttonArray[l].wordWrap)
                                     {
 
-                                        b.DrawString(CFTools.checkTextLength(buttonArray[l].Text, b, buttonArray[l].Font, TextRectangle.Width, CFTools.TextFormatFlag.NoEllipses), buttonArray[l].Font, drawBrush, TextRectangle, SF);
+                                        canvas.DrawString(CFTools.checkTextLength(buttonArray[l].Text, canvas, buttonArray[l].Font, TextRectangle.Width, CFTools.TextFormatFlag.NoEllipses), buttonArray[l].Font, drawBrush, TextRectangle, SF);
                                     }
                                     else
                                     {
-                                        b.DrawString(buttonArray[l].Text, buttonArray[l].Font, drawBrush, TextRectangle, SF);
+                                        canvas.DrawString(buttonArray[l].Text, buttonArray[l].Font, drawBrush, TextRectangle, SF);
 
                                     }
 
@@ -702,7 +702,7 @@ namespace valleza.Plugins
                             }
                         }
                     }
-                    c.Dispose();
+                    formGraphics.Dispose();
                 }
                 catch (Exception ex)
                 {

@@ -27,8 +27,8 @@ namespace valleza.Plugins
                 if (sectionID == null || sectionID == "")
                     return;
 
-                string pluginConfig = eAZSiEZJHT;
-                bool useCustomSkinReader = (pluginConfig != null && pluginConfig != "");
+                string savedPluginName = eAZSiEZJHT;
+                bool useCustomSkinReader = (savedPluginName != null && savedPluginName != "");
 
                 // Remove any existing controls before we init section
                 CF_clearControls();
@@ -38,7 +38,7 @@ namespace valleza.Plugins
 
                 eS6Sk2IKMF = sectionID.ToUpper();
 
-                eAZSiEZJHT = pluginConfig;
+                eAZSiEZJHT = savedPluginName;
 
                 CFTools.writeLog("CFPLUGIN", "CF3_initSection", "sectionid = " + sectionID + ", plugin = " + useCustomSkinReader.ToString());
 
@@ -799,8 +799,8 @@ namespace valleza.Plugins
                             }
                             else if (activeControls[i].CF_ControlType == CFSkinControlType.PictureBox)
                             {
-                                Int32 mapID = CF_getPictureBoxID(activeControls[i].CF_ControlName);
-                                if (mapID >= 0)
+                                Int32 pictureBoxID = CF_getPictureBoxID(activeControls[i].CF_ControlName);
+                                if (pictureBoxID >= 0)
                                 {
                                     CF_setPictureBoxEnableFlag(activeControls[i].CF_ControlName, true);
                                 }
