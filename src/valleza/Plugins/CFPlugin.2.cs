@@ -12,14 +12,14 @@ namespace valleza.Plugins
         // this subroutine prompts Valleza to speak a message
         public void CF_textToSpeech(string text, bool synchronous)
         {
-            // Every wrapper in this class follows the same pattern. When eOMSHJ8N88 is null the
+            // Every wrapper in this class follows the same pattern. When s_mainForm is null the
             // call is skipped, and any exception is logged through CFTools.writeError instead of
             // being thrown. Callers therefore get the fallback value rather than an error.
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_textToSpeech(text, synchronous);       
+                    s_mainForm.CF_Main_textToSpeech(text, synchronous);       
                 }
             }
             catch (Exception ex)
@@ -33,9 +33,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_textToSpeechStop();       
+                    s_mainForm.CF_Main_textToSpeechStop();       
                 }
             }
             catch (Exception ex)
@@ -49,9 +49,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    return eOMSHJ8N88.CF_Main_getConfigFlag(configflag);
+                    return s_mainForm.CF_Main_getConfigFlag(configflag);
                 }
             }
             catch (Exception ex)
@@ -71,9 +71,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    return eOMSHJ8N88.CF_Main_getConfigFlag(configflag);
+                    return s_mainForm.CF_Main_getConfigFlag(configflag);
                 }
             }
             catch (Exception ex)
@@ -87,9 +87,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    return eOMSHJ8N88.CF_Main_getCallStatus();
+                    return s_mainForm.CF_Main_getCallStatus();
                 }
             }
             catch (Exception ex)
@@ -103,9 +103,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_setConfigFlag(configflag, flag);
+                    s_mainForm.CF_Main_setConfigFlag(configflag, flag);
                 }
             }
             catch (Exception ex)
@@ -119,9 +119,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    return eOMSHJ8N88.CF_Main_getConfigSetting(configsetting);
+                    return s_mainForm.CF_Main_getConfigSetting(configsetting);
                 }
             }
             catch (Exception ex)
@@ -139,9 +139,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    return eOMSHJ8N88.CF_Main_getConfigSetting(configsetting);
+                    return s_mainForm.CF_Main_getConfigSetting(configsetting);
                 }
             }
             catch (Exception ex)
@@ -158,11 +158,11 @@ namespace valleza.Plugins
         /// </summary>
         public static void CFS_pluginCommand(string plugin, string command, string param)
         {
-            if (eOMSHJ8N88 != null)
+            if (s_mainForm != null)
             {
                 // CF_Actions.PLUGIN is passed with an empty fifth argument, so the host gets the
                 // target plugin, command and parameter.
-                eOMSHJ8N88.CF_Main_systemCommands(CF_Actions.PLUGIN, plugin, command, param, "");
+                s_mainForm.CF_Main_systemCommands(CF_Actions.PLUGIN, plugin, command, param, "");
             }
         }
 
@@ -170,9 +170,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_setConfigSetting(configsetting, value);
+                    s_mainForm.CF_Main_setConfigSetting(configsetting, value);
                 }
             }
             catch (Exception ex)
@@ -186,9 +186,9 @@ namespace valleza.Plugins
             try
             {
                 // if the call is to the main object, pass the call through
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    return eOMSHJ8N88.CF_Main_getCDRipState();
+                    return s_mainForm.CF_Main_getCDRipState();
                 }
             }
             catch (Exception ex)
@@ -204,9 +204,9 @@ namespace valleza.Plugins
             try
             {
                 // if the call is to the main object, pass the call through
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    return eOMSHJ8N88.CF_Main_getPluginData(plugin, command, param);
+                    return s_mainForm.CF_Main_getPluginData(plugin, command, param);
                 }
             }
             catch (Exception ex)
@@ -226,9 +226,9 @@ namespace valleza.Plugins
 
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    audioLevel = eOMSHJ8N88.CF_Main_getAudioLevel(audiolevel);
+                    audioLevel = s_mainForm.CF_Main_getAudioLevel(audiolevel);
                 }
             }
             catch (Exception ex)
@@ -243,9 +243,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_setAudioLevel(audiolevel, level);
+                    s_mainForm.CF_Main_setAudioLevel(audiolevel, level);
                 }
             }
             catch (Exception ex)
@@ -261,9 +261,9 @@ namespace valleza.Plugins
 
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    level = eOMSHJ8N88.CF_Main_getMixerLevel(mixerdevice, mixerinput, recordingdevice);
+                    level = s_mainForm.CF_Main_getMixerLevel(mixerdevice, mixerinput, recordingdevice);
                 }
             }
             catch (Exception ex)
@@ -283,9 +283,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_setMixerLevel(mixerdevice, mixerinput, mixerlevel, showdialog, recordingdevice);
+                    s_mainForm.CF_Main_setMixerLevel(mixerdevice, mixerinput, mixerlevel, showdialog, recordingdevice);
                 }
             }
             catch (Exception ex)
@@ -298,9 +298,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_setMixerMute(mixerdevice, mixerinput, mixermute);
+                    s_mainForm.CF_Main_setMixerMute(mixerdevice, mixerinput, mixermute);
                 }
             }
             catch (Exception ex)
@@ -313,9 +313,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_setMixerMute(mixerdevice, mixerinput, mixermute, recordingdevice);
+                    s_mainForm.CF_Main_setMixerMute(mixerdevice, mixerinput, mixermute, recordingdevice);
                 }
             }
             catch (Exception ex)
@@ -329,9 +329,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_setMixerRecordSelection(mixerdevice, mixerinput);
+                    s_mainForm.CF_Main_setMixerRecordSelection(mixerdevice, mixerinput);
                 }
             }
             catch (Exception ex)
@@ -344,9 +344,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_startRecordVoice(mixerdevice, mixerinput, savetofile);
+                    s_mainForm.CF_Main_startRecordVoice(mixerdevice, mixerinput, savetofile);
                 }
             }
             catch (Exception ex)
@@ -363,9 +363,9 @@ namespace valleza.Plugins
 
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    voicefilename = eOMSHJ8N88.CF_Main_stopRecordVoice();
+                    voicefilename = s_mainForm.CF_Main_stopRecordVoice();
                 } 
             }
             catch (Exception ex)
@@ -384,9 +384,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_changeSkin(skin, nightskin);
+                    s_mainForm.CF_Main_changeSkin(skin, nightskin);
                 }
             }
             catch (Exception ex)
@@ -399,10 +399,10 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
                     // -1 is passed as the screen when none is given.
-                    eOMSHJ8N88.CF_Main_sectionFocus(tabbing, -1);
+                    s_mainForm.CF_Main_sectionFocus(tabbing, -1);
                 }
             }
             catch (Exception ex)
@@ -415,9 +415,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_sectionFocus(tabbing, screen);
+                    s_mainForm.CF_Main_sectionFocus(tabbing, screen);
                 }
             }
             catch (Exception ex)
@@ -445,9 +445,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    return eOMSHJ8N88.CF_Main_getAudioFileDuration(filename);
+                    return s_mainForm.CF_Main_getAudioFileDuration(filename);
                 }
             }
             catch (Exception ex)
@@ -463,9 +463,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    return eOMSHJ8N88.CF_Main_playAudioFile(filename, handler);
+                    return s_mainForm.CF_Main_playAudioFile(filename, handler);
                 }
             }
             catch (Exception ex)
@@ -482,9 +482,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_controlAudioFile(channelhandle, audioaction);
+                    s_mainForm.CF_Main_controlAudioFile(channelhandle, audioaction);
                 }
             }
             catch (Exception ex)
@@ -499,10 +499,10 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
                     // A null user agent is passed when none is given.
-                    return eOMSHJ8N88.CF_Main_playAudioStream(audiourl, handler, null);
+                    return s_mainForm.CF_Main_playAudioStream(audiourl, handler, null);
                 }
             }
             catch (Exception ex)
@@ -517,9 +517,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    return eOMSHJ8N88.CF_Main_playAudioStream(audiourl, handler, useragent);
+                    return s_mainForm.CF_Main_playAudioStream(audiourl, handler, useragent);
                 }
             }
             catch (Exception ex)
@@ -533,9 +533,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_controlAudioStream(channelhandle, audioaction);
+                    s_mainForm.CF_Main_controlAudioStream(channelhandle, audioaction);
                 }
             }
             catch (Exception ex)
@@ -547,9 +547,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    return eOMSHJ8N88.CF_Main_getAudioStatus(channelhandle);
+                    return s_mainForm.CF_Main_getAudioStatus(channelhandle);
                 }
             }
             catch (Exception ex)
@@ -567,9 +567,9 @@ namespace valleza.Plugins
 
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    data = eOMSHJ8N88.CF_Main_navGetInfo(gpsinfo);
+                    data = s_mainForm.CF_Main_navGetInfo(gpsinfo);
                 }
             }
             catch (Exception ex)
@@ -588,9 +588,9 @@ namespace valleza.Plugins
 
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    data = eOMSHJ8N88.CF_Main_navGetInfoBundle();
+                    data = s_mainForm.CF_Main_navGetInfoBundle();
                 }
             }
             catch (Exception ex)
@@ -605,9 +605,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_navSetDestination(navLocation, openNav, fullScreen);
+                    s_mainForm.CF_Main_navSetDestination(navLocation, openNav, fullScreen);
                 }
             }
             catch (Exception ex)
@@ -619,10 +619,10 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
                     // This overload never opens the navigation screen and never goes full screen.
-                    eOMSHJ8N88.CF_Main_navSetDestination(navLocation, false, false);
+                    s_mainForm.CF_Main_navSetDestination(navLocation, false, false);
                 }
             }
             catch (Exception ex)
@@ -637,9 +637,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    return eOMSHJ8N88.CF_Main_navGetDestination();
+                    return s_mainForm.CF_Main_navGetDestination();
                 }
             }
             catch (Exception ex)
@@ -655,9 +655,9 @@ namespace valleza.Plugins
         {
              try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    return eOMSHJ8N88.CF_Main_navGetLocation();
+                    return s_mainForm.CF_Main_navGetLocation();
                 }
             }
             catch (Exception ex)
@@ -672,9 +672,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    return eOMSHJ8N88.CF_Main_navIsVisible();
+                    return s_mainForm.CF_Main_navIsVisible();
                 }
             }
             catch (Exception ex)
@@ -689,9 +689,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_navZoomIn();
+                    s_mainForm.CF_Main_navZoomIn();
                 }
             }
             catch (Exception ex)
@@ -704,9 +704,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_navZoomOut();
+                    s_mainForm.CF_Main_navZoomOut();
                 }
             }
             catch (Exception ex)
@@ -719,9 +719,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_navCancelRoute();
+                    s_mainForm.CF_Main_navCancelRoute();
                 }
             }
             catch (Exception ex)
@@ -734,9 +734,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_navShowMenu();
+                    s_mainForm.CF_Main_navShowMenu();
                 }
             }
             catch (Exception ex)
@@ -749,9 +749,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_navShowViewMenu();
+                    s_mainForm.CF_Main_navShowViewMenu();
                 }
             }
             catch (Exception ex)
@@ -768,9 +768,9 @@ namespace valleza.Plugins
 
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    return eOMSHJ8N88.CF_Main_navGetPOICategories();
+                    return s_mainForm.CF_Main_navGetPOICategories();
                 }
             }
             catch (Exception ex)
@@ -787,9 +787,9 @@ namespace valleza.Plugins
 
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    return eOMSHJ8N88.CF_Main_navGetPOISubCategories(poinumber);
+                    return s_mainForm.CF_Main_navGetPOISubCategories(poinumber);
                 }
             }
             catch (Exception ex)
@@ -806,9 +806,9 @@ namespace valleza.Plugins
 
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    return eOMSHJ8N88.CF_Main_navGetPOILocations(poinumber, subpoinumber);
+                    return s_mainForm.CF_Main_navGetPOILocations(poinumber, subpoinumber);
                 }
             }
             catch (Exception ex)
@@ -824,9 +824,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    return eOMSHJ8N88.CF_Main_navIsPOICategoryVisible(poinumber);
+                    return s_mainForm.CF_Main_navIsPOICategoryVisible(poinumber);
                 }
             }
             catch (Exception ex)
@@ -841,9 +841,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_navShowPOICategory(poinumber, visible);
+                    s_mainForm.CF_Main_navShowPOICategory(poinumber, visible);
                 }
             }
             catch (Exception ex)
@@ -858,9 +858,9 @@ namespace valleza.Plugins
 
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    return eOMSHJ8N88.CF_Main_navGetHistory(maxlocations);
+                    return s_mainForm.CF_Main_navGetHistory(maxlocations);
                 }
             }
             catch (Exception ex)
@@ -876,9 +876,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_closeApplication();
+                    s_mainForm.CF_Main_closeApplication();
                 }
             }
             catch (Exception ex)
@@ -894,12 +894,12 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
                     // This short overload fixes the remaining host arguments: music is not paused,
                     // the program is treated as a GUI application, the mixer device and input are
                     // empty, and display 1 is used.
-                    eOMSHJ8N88.CF_Main_loadExternalApplication(appdisplayname, false, true, "", "", 1, apppath, appparams,
+                    s_mainForm.CF_Main_loadExternalApplication(appdisplayname, false, true, "", "", 1, apppath, appparams,
                         appwindowname, appstartfullscreen);
                 }
             }
@@ -915,9 +915,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_loadExternalApplication(appdisplayname, apppausemusic, guiapplication, mixerdevice,
+                    s_mainForm.CF_Main_loadExternalApplication(appdisplayname, apppausemusic, guiapplication, mixerdevice,
                         mixerinput, display, apppath, appparams, appwindowname, appstartfullscreen);
                 }
             }
@@ -931,9 +931,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_initRecord(inputdevice, inputline);
+                    s_mainForm.CF_Main_initRecord(inputdevice, inputline);
                 }
             }
             catch (Exception ex)
@@ -946,9 +946,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_bassSetVis(stream, pause, zone);
+                    s_mainForm.CF_Main_bassSetVis(stream, pause, zone);
                 }
             }
             catch (Exception ex)
@@ -964,9 +964,9 @@ namespace valleza.Plugins
 
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    playbackdevices = eOMSHJ8N88.CF_Main_getPlaybackDevices();
+                    playbackdevices = s_mainForm.CF_Main_getPlaybackDevices();
                 }
             }
             catch (Exception ex)
@@ -983,9 +983,9 @@ namespace valleza.Plugins
 
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    recorddevices = eOMSHJ8N88.CF_Main_getRecordDevices();
+                    recorddevices = s_mainForm.CF_Main_getRecordDevices();
                 }
             }
             catch (Exception ex)
@@ -1000,9 +1000,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_clearRecordBuffer(play);
+                    s_mainForm.CF_Main_clearRecordBuffer(play);
                 }
             }
             catch (Exception ex)
@@ -1015,9 +1015,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    return eOMSHJ8N88.CF_Main_getTagInformation(filename);
+                    return s_mainForm.CF_Main_getTagInformation(filename);
                 }
             }
             catch (Exception ex)
@@ -1033,9 +1033,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    return eOMSHJ8N88.CF_Main_getTagInformationStream(channelhandle);
+                    return s_mainForm.CF_Main_getTagInformationStream(channelhandle);
                 }
             }
             catch (Exception ex)
@@ -1050,9 +1050,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_updateBufferStatus(plugin, buffermode);
+                    s_mainForm.CF_Main_updateBufferStatus(plugin, buffermode);
                 }
             }
             catch (Exception ex)
@@ -1065,12 +1065,12 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
                     // The single file is wrapped in a one-element array so that both overloads
                     // call the same host method.
                     string[] files = new string[1] { file };
-                    return eOMSHJ8N88.CF_Main_checkFormat(files, extType);
+                    return s_mainForm.CF_Main_checkFormat(files, extType);
                 }
             }
             catch (Exception ex)
@@ -1085,9 +1085,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    return eOMSHJ8N88.CF_Main_checkFormat(files, extType);
+                    return s_mainForm.CF_Main_checkFormat(files, extType);
                 }
             }
             catch (Exception ex)
@@ -1182,10 +1182,10 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
                     // This overload always replaces the playlist; it never appends to it.
-                    eOMSHJ8N88.CF_Main_loadMediaPlaylist(playitems, startindex, piclist, false);
+                    s_mainForm.CF_Main_loadMediaPlaylist(playitems, startindex, piclist, false);
                 }
             }
             catch (Exception ex)
@@ -1197,9 +1197,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_loadMediaPlaylist(playitems, startindex, piclist, appendToExisting);
+                    s_mainForm.CF_Main_loadMediaPlaylist(playitems, startindex, piclist, appendToExisting);
                 }
             }
             catch (Exception ex)
@@ -1212,10 +1212,10 @@ namespace valleza.Plugins
         {
             try
             {
-                // With eBeGXWH0nq set, ej1Gpnf9wt is passed as the screen argument; otherwise -1
+                // With rearScreen set, currentDisplayNumber is passed as the screen argument; otherwise -1
                 // is passed, the same value CF_sectionFocus(bool) sends.
-                if (eOMSHJ8N88 != null)
-                    return eOMSHJ8N88.CF_Main_getVisibleModal(eBeGXWH0nq ? ej1Gpnf9wt: -1);
+                if (s_mainForm != null)
+                    return s_mainForm.CF_Main_getVisibleModal(rearScreen ? currentDisplayNumber: -1);
                 // With no host, false is returned before the try block ends.
                 return false;
             }
@@ -1231,11 +1231,11 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
                     // This chooses the screen argument the same way CF_getVisibleModal does, so
                     // the getter and setter always pass the same value.
-                    eOMSHJ8N88.CF_Main_setVisibleModal(visible, eBeGXWH0nq ? ej1Gpnf9wt : -1);
+                    s_mainForm.CF_Main_setVisibleModal(visible, rearScreen ? currentDisplayNumber : -1);
                 }
             }
             catch (Exception ex)
@@ -1248,9 +1248,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_dial(number);
+                    s_mainForm.CF_Main_dial(number);
                 }
             }
             catch (Exception ex)
@@ -1263,9 +1263,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_setPlayPauseButton(pause, zone);
+                    s_mainForm.CF_Main_setPlayPauseButton(pause, zone);
                 }
             }
             catch (Exception ex)
@@ -1283,9 +1283,9 @@ namespace valleza.Plugins
 	{
 		try
 		{
-			if (eOMSHJ8N88 != null)
+			if (s_mainForm != null)
 			{
-				eOMSHJ8N88.CF_Main_oemCommand(command, key);
+				s_mainForm.CF_Main_oemCommand(command, key);
 			}
 		}
 		catch (Exception ex)
@@ -1299,9 +1299,9 @@ namespace valleza.Plugins
 	{
 		try
 		{
-			if (eOMSHJ8N88 != null)
+			if (s_mainForm != null)
 			{
-				eOMSHJ8N88.CF_Main_mixerCommand(command, param);
+				s_mainForm.CF_Main_mixerCommand(command, param);
 			}
 		}
 		catch (Exception ex)
@@ -1315,9 +1315,9 @@ namespace valleza.Plugins
 	{
 		try
 		{
-			if (eOMSHJ8N88 != null)
+			if (s_mainForm != null)
 			{
-				eOMSHJ8N88.CF_Main_vrCommand(command, param);
+				s_mainForm.CF_Main_vrCommand(command, param);
 			}
 		}
 		catch (Exception ex)
@@ -1331,9 +1331,9 @@ namespace valleza.Plugins
 	{
 		try
 		{
-			if (eOMSHJ8N88 != null)
+			if (s_mainForm != null)
 			{
-				eOMSHJ8N88.CF_Main_btCommand(command, param);
+				s_mainForm.CF_Main_btCommand(command, param);
 			}
 		}
 		catch (Exception ex)
@@ -1347,9 +1347,9 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    eOMSHJ8N88.CF_Main_loadHotkey(key, cmlcommand);
+                    s_mainForm.CF_Main_loadHotkey(key, cmlcommand);
                 }
             }
             catch (Exception ex)
@@ -1540,13 +1540,13 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
                     // The action the host passes back through the out parameter is thrown away;
                     // only the returned string is used.
                     CF_Actions dummy;
                     // The out argument has to be supplied, even though its value is not used.
-                    return eOMSHJ8N88.CF_Main_getButtonAction(number, zone, out dummy);
+                    return s_mainForm.CF_Main_getButtonAction(number, zone, out dummy);
                 }
                 return string.Empty;
             }

@@ -89,9 +89,9 @@ namespace valleza.Plugins
         {
             // Nothing is logged until a config is loaded and the add-on has a non-empty name,
             // because the log path is built from that name.
-            if (pluginConfig == null || eAZSiEZJHT == null || eAZSiEZJHT == "") { return; }
+            if (pluginConfig == null || CF_params.pluginName == null || CF_params.pluginName == "") { return; }
 
-            string cflogpath = (!e2rGtvBZdO ? CFTools.AppDataPath : CFTools.AppDataPathGlobal) + Path.DirectorySeparatorChar + "Plugins" + Path.DirectorySeparatorChar + CFTools.ConvertTextCase(eAZSiEZJHT, TextCases.TitleCase) + Path.DirectorySeparatorChar + "runtime.log";
+            string cflogpath = (!_CF_UseGlobalConfig ? CFTools.AppDataPath : CFTools.AppDataPathGlobal) + Path.DirectorySeparatorChar + "Plugins" + Path.DirectorySeparatorChar + CFTools.ConvertTextCase(CF_params.pluginName, TextCases.TitleCase) + Path.DirectorySeparatorChar + "runtime.log";
             // A "startup" line is written only once, before the first message of each run.
             if (e5ESXFQAnm)
             {
@@ -99,7 +99,7 @@ namespace valleza.Plugins
                 e5ESXFQAnm = false;
             }
             CFTools.writeModuleLog(msg, cflogpath);
-            if (writemain) { CFTools.writeLog(eAZSiEZJHT.ToUpper(), msg); }         
+            if (writemain) { CFTools.writeLog(CF_params.pluginName.ToUpper(), msg); }         
         }
 
         protected Image CF_getIconImage(string icon)
@@ -141,7 +141,7 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null) { eOMSHJ8N88.CF_Main_clearPlaylists(); }
+                if (s_mainForm != null) { s_mainForm.CF_Main_clearPlaylists(); }
             }
             catch (Exception e)
             {
@@ -154,7 +154,7 @@ namespace valleza.Plugins
             action = CF_Actions.NOTHING;
             try
             {
-                if (eOMSHJ8N88 != null){ return eOMSHJ8N88.CF_Main_getButtonAction(number,zone,out action); }
+                if (s_mainForm != null){ return s_mainForm.CF_Main_getButtonAction(number,zone,out action); }
             }
             catch (Exception e)
             {
@@ -230,7 +230,7 @@ namespace valleza.Plugins
             if (temp.StartsWith("VALLEZA.MAINBUTTON"))
             {
                 string number = temp.Remove(0, 18).Replace(":", "");
-                resolvedIcon = CF_getMainButtonAction(int.Parse(number), eBeGXWH0nq ? ej1Gpnf9wt : -1, out action);
+                resolvedIcon = CF_getMainButtonAction(int.Parse(number), rearScreen ? currentDisplayNumber : -1, out action);
             }
             else
             {
@@ -507,18 +507,18 @@ namespace valleza.Plugins
         public void CF_loadButtonIcons(string buttonName, string _offimage, string _downimage)
         {
             // Buttons not found on this form are looked up on the main form. This assumes
-            // eOMSHJ8N88 is a CFPlugin and not null.
+            // s_mainForm is a CFPlugin and not null.
             int id = CF_getButtonID(buttonName);
             if (id == -1)
             {
                 //Is it a main button?
-                id = ((CFPlugin)eOMSHJ8N88).CF_getButtonID(buttonName);
+                id = ((CFPlugin)s_mainForm).CF_getButtonID(buttonName);
                 if (id == -1) { return; }
                  
-                if (!((CFPlugin)eOMSHJ8N88).buttonArray[id].dynamicButton) { return; } // only dynamic main buttons may be changed
-                ((CFPlugin)eOMSHJ8N88).buttonArray[id].offimage = _offimage;
-                ((CFPlugin)eOMSHJ8N88).buttonArray[id].downimage = _downimage;
-                ((CFPlugin)eOMSHJ8N88).Invalidate(((CFPlugin)eOMSHJ8N88).buttonArray[id].Bounds);
+                if (!((CFPlugin)s_mainForm).buttonArray[id].dynamicButton) { return; } // only dynamic main buttons may be changed
+                ((CFPlugin)s_mainForm).buttonArray[id].offimage = _offimage;
+                ((CFPlugin)s_mainForm).buttonArray[id].downimage = _downimage;
+                ((CFPlugin)s_mainForm).Invalidate(((CFPlugin)s_mainForm).buttonArray[id].Bounds);
             }
             else
             {
@@ -535,11 +535,11 @@ namespace valleza.Plugins
             if (id == -1)
             {
                 //Is it a main button?
-                id = ((CFPlugin)eOMSHJ8N88).CF_getButtonID(buttonName);
+                id = ((CFPlugin)s_mainForm).CF_getButtonID(buttonName);
                 if (id == -1) { return; }
 
-                ((CFPlugin)eOMSHJ8N88).buttonArray[id].iconId = iconid;
-                ((CFPlugin)eOMSHJ8N88).Invalidate(((CFPlugin)eOMSHJ8N88).buttonArray[id].Bounds);
+                ((CFPlugin)s_mainForm).buttonArray[id].iconId = iconid;
+                ((CFPlugin)s_mainForm).Invalidate(((CFPlugin)s_mainForm).buttonArray[id].Bounds);
             }
             else
             {
@@ -724,11 +724,11 @@ namespace valleza.Plugins
                     if (fmDownImage != null) { fmDownImage = CFTools.ImageResize(fmDownImage, newwidth, newheight); }
                 }
 
-                eUBbHeC01c.eOJSLJrVQ = fmOffImage;
-                eUBbHeC01c.egwGN4O5q = fmDownImage;
-                // The off image is shown first. The down image is kept in eUBbHeC01c for the
+                pagebackground = fmOffImage;
+                pagepressedbackground = fmDownImage;
+                // The off image is shown first. The down image is kept in pagepressedbackground for the
                 // pressed state.
-                BackgroundImage = eUBbHeC01c.eOJSLJrVQ;
+                BackgroundImage = pagebackground;
 
             }
             catch (Exception e)

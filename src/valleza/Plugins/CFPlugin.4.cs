@@ -104,7 +104,7 @@ namespace valleza.Plugins
         /// <summary>
         /// The host does the work for main-screen controls. The show set goes to
         /// CF_Main_mainControlsRemove and the hide set goes to CF_Main_mainControlsCreate, which
-        /// mirrors ControlsRestore. Nothing is sent to the host when eOMSHJ8N88 is null.
+        /// mirrors ControlsRestore. Nothing is sent to the host when s_mainForm is null.
         /// </summary>
         public void CF3_mainControlsRestore(string sectionID, string controlSetShow, string controlSetHide, bool restoreNowPlaying)
         {
@@ -123,8 +123,8 @@ namespace valleza.Plugins
                     for (int i = 0; i < showbuttons.Length; i++)
                         show[i] = new CFControlDesc(showbuttons[i].name, showbuttons[i].displaytext, (showbuttons[i].buttondesc.action != ""), showbuttons[i].type, sectionID, this);
 
-                    if (eOMSHJ8N88 != null)
-                        eOMSHJ8N88.CF_Main_mainControlsRemove(this, show);
+                    if (s_mainForm != null)
+                        s_mainForm.CF_Main_mainControlsRemove(this, show);
                 }
 
 
@@ -141,8 +141,8 @@ namespace valleza.Plugins
                     // controlSet is cleared before the host call, so the host does its work with
                     // the shared value already empty.
                     SkinReader.controlSet = "";
-                    if (eOMSHJ8N88 != null)
-                        eOMSHJ8N88.CF_Main_mainControlsCreate(this, hide, restoreNowPlaying);
+                    if (s_mainForm != null)
+                        s_mainForm.CF_Main_mainControlsCreate(this, hide, restoreNowPlaying);
                 }
             }
             catch (Exception ex)
@@ -270,15 +270,15 @@ namespace valleza.Plugins
         }
 
         /// <summary>
-        /// A zone of -1 is what the overload without a zone passes. Errors and a null eOMSHJ8N88
+        /// A zone of -1 is what the overload without a zone passes. Errors and a null s_mainForm
         /// are swallowed, so the update is simply dropped.
         /// </summary>
         public void CF3_updateSectionText(CF_Sections section, string labelName, string text, int zone)
         {
             try
             {
-                if (eOMSHJ8N88 != null)
-                    eOMSHJ8N88.CF_Main_updateSectionText(section, labelName, text, zone);
+                if (s_mainForm != null)
+                    s_mainForm.CF_Main_updateSectionText(section, labelName, text, zone);
             }
             catch (Exception e)
             {
@@ -287,15 +287,15 @@ namespace valleza.Plugins
         }
 
         /// <summary>
-        /// Returns Stopped when eOMSHJ8N88 is null or the host call throws, so callers cannot tell
+        /// Returns Stopped when s_mainForm is null or the host call throws, so callers cannot tell
         /// "no host" from a stopped player.
         /// </summary>
         protected CF_AudioStatus CF4_getMainAudioStatus()
         {
             try
             {
-                if (eOMSHJ8N88 != null)
-                    return eOMSHJ8N88.CF_Main_getMainAudioStatus();
+                if (s_mainForm != null)
+                    return s_mainForm.CF_Main_getMainAudioStatus();
             }
             catch (Exception e)
             {
@@ -307,7 +307,7 @@ namespace valleza.Plugins
 
         /// <summary>
         /// Each item maps to a fixed "Valleza." key, with zone -1. An unmapped item, a null
-        /// eOMSHJ8N88 or a host error all return an empty string, never null.
+        /// s_mainForm or a host error all return an empty string, never null.
         /// </summary>
         protected String CF4_getCMLData(CF_CMLTextItems textitem)
         {
@@ -315,42 +315,42 @@ namespace valleza.Plugins
 
             try
             {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
                     switch (textitem)
                     {
                         case CF_CMLTextItems.MainTitle:
-                            text = eOMSHJ8N88.CF_Main_getCMLText("Valleza.Main.Title", -1);
+                            text = s_mainForm.CF_Main_getCMLText("Valleza.Main.Title", -1);
                             break;
                         case CF_CMLTextItems.MediaTitle:
-                            text = eOMSHJ8N88.CF_Main_getCMLText("Valleza.Currentmedia.Title", -1);
+                            text = s_mainForm.CF_Main_getCMLText("Valleza.Currentmedia.Title", -1);
                             break;
                         case CF_CMLTextItems.MediaArtist:
-                            text = eOMSHJ8N88.CF_Main_getCMLText("Valleza.Currentmedia.Artist", -1);
+                            text = s_mainForm.CF_Main_getCMLText("Valleza.Currentmedia.Artist", -1);
                             break;
                         case CF_CMLTextItems.MediaStation:
-                            text = eOMSHJ8N88.CF_Main_getCMLText("Valleza.Currentmedia.Station", -1);
+                            text = s_mainForm.CF_Main_getCMLText("Valleza.Currentmedia.Station", -1);
                             break;
                         case CF_CMLTextItems.MediaMode:
-                            text = eOMSHJ8N88.CF_Main_getCMLText("Valleza.Currentmedia.Mode", -1);
+                            text = s_mainForm.CF_Main_getCMLText("Valleza.Currentmedia.Mode", -1);
                             break;
                         case CF_CMLTextItems.MediaSource:
-                            text = eOMSHJ8N88.CF_Main_getCMLText("Valleza.Currentmedia.Source", -1);
+                            text = s_mainForm.CF_Main_getCMLText("Valleza.Currentmedia.Source", -1);
                             break;
                         case CF_CMLTextItems.MediaFileName:
-                            text = eOMSHJ8N88.CF_Main_getCMLText("Valleza.Currentmedia.Filename", -1);
+                            text = s_mainForm.CF_Main_getCMLText("Valleza.Currentmedia.Filename", -1);
                             break;
                         case CF_CMLTextItems.MediaAlbum:
-                            text = eOMSHJ8N88.CF_Main_getCMLText("Valleza.Currentmedia.Album", -1);
+                            text = s_mainForm.CF_Main_getCMLText("Valleza.Currentmedia.Album", -1);
                             break;
                         case CF_CMLTextItems.MediaDuration:
-                            text = eOMSHJ8N88.CF_Main_getCMLText("Valleza.Currentmedia.Duration", -1);
+                            text = s_mainForm.CF_Main_getCMLText("Valleza.Currentmedia.Duration", -1);
                             break;
                         case CF_CMLTextItems.MediaPosition:
-                            text = eOMSHJ8N88.CF_Main_getCMLText("Valleza.Currentmedia.Position", -1);
+                            text = s_mainForm.CF_Main_getCMLText("Valleza.Currentmedia.Position", -1);
                             break;
                         case CF_CMLTextItems.MediaSliderPosition:
-                            text = eOMSHJ8N88.CF_Main_getCMLText("Valleza.Currentmedia.SliderPosition", -1);
+                            text = s_mainForm.CF_Main_getCMLText("Valleza.Currentmedia.SliderPosition", -1);
                             break;
                         default:
                             break;
@@ -374,8 +374,8 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
-                    return eOMSHJ8N88.CF_Main_getCallList(listtype);
+                if (s_mainForm != null)
+                    return s_mainForm.CF_Main_getCallList(listtype);
             }
             catch (Exception e)
             {

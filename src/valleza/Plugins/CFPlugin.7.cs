@@ -23,7 +23,7 @@ namespace valleza.Plugins
             {
                 // Input arriving through the rear-screen path is dropped entirely while the rear
                 // screen is disabled.
-                if (eBeGXWH0nq && CFPlugin.disableRearScreen) return;
+                if (rearScreen && CFPlugin.disableRearScreen) return;
 
                 // The press flag and both timers are cleared before hit testing, so a touch that
                 // hits nothing leaves no stale hold or repeat timing behind.
@@ -238,7 +238,7 @@ namespace valleza.Plugins
         {
             try
             {
-				if (eBeGXWH0nq && CFPlugin.disableRearScreen) return;
+				if (rearScreen && CFPlugin.disableRearScreen) return;
 				
 				// This logs the position stored at mouse-down, not the mouse-up position.
 				CFTools.writeLog("CFPLUGIN", "TEST mouseup", "x = " + ehxS820j2Z.X.ToString() + ", y = " + ehxS820j2Z.Y.ToString(), CFTools.DebugLevel.FIVE);
@@ -332,15 +332,15 @@ namespace valleza.Plugins
 									// Rear-screen input keeps its own route. Otherwise a first
 									// parameter of "rearscreen" in any case routes the command to
 									// the rear screen.
-									donepluginCMD = CF_pluginCMLCommand(partialstring, cml_params, state,  (eBeGXWH0nq ? ej1Gpnf9wt : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen"? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
+									donepluginCMD = CF_pluginCMLCommand(partialstring, cml_params, state,  (rearScreen ? currentDisplayNumber : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen"? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
                                     //check for skin or global
                                     if (!donepluginCMD)
-                                        donepluginCMD = eOMSHJ8N88.CF_Main_cmlCommand(partialstring, cml_params, state,  (eBeGXWH0nq ? ej1Gpnf9wt : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen"? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
+                                        donepluginCMD = s_mainForm.CF_Main_cmlCommand(partialstring, cml_params, state,  (rearScreen ? currentDisplayNumber : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen"? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
 
                                     // The owner is skipped when it is this plugin, so a command is
                                     // never offered to the same plugin twice.
                                     if (!donepluginCMD && currButton.pluginOwner != null && !ReferenceEquals(currButton.pluginOwner, this))
-                                        donepluginCMD = currButton.pluginOwner.CF_pluginCMLCommand(partialstring, cml_params, state,  (eBeGXWH0nq ? ej1Gpnf9wt : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen"? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
+                                        donepluginCMD = currButton.pluginOwner.CF_pluginCMLCommand(partialstring, cml_params, state,  (rearScreen ? currentDisplayNumber : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen"? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
 
                                 }
                                 catch (Exception E)
@@ -430,7 +430,7 @@ namespace valleza.Plugins
 
                         if (state == CF_ButtonState.Click)
                         {
-						    CF_systemCommand(CF_Actions.CLICKSOUND, (eBeGXWH0nq? "REARSCREEN" : ""));
+						    CF_systemCommand(CF_Actions.CLICKSOUND, (rearScreen? "REARSCREEN" : ""));
                         }
 
 			
@@ -441,14 +441,14 @@ namespace valleza.Plugins
                             {
                                 string[] cml_params = CFTools.ParseCMLParams(ref partialstring);
 
-                                donepluginCMD = CF_pluginCMLCommand(partialstring, cml_params, state,  (eBeGXWH0nq ? ej1Gpnf9wt : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
+                                donepluginCMD = CF_pluginCMLCommand(partialstring, cml_params, state,  (rearScreen ? currentDisplayNumber : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
                                 //check for skin or global
 
                                 if (!donepluginCMD)
-                                    donepluginCMD = eOMSHJ8N88.CF_Main_cmlCommand(partialstring, cml_params, state, (eBeGXWH0nq ? ej1Gpnf9wt : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
+                                    donepluginCMD = s_mainForm.CF_Main_cmlCommand(partialstring, cml_params, state, (rearScreen ? currentDisplayNumber : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
 
 						        if (!donepluginCMD && eZlS2D14jn.pluginOwner != null && !ReferenceEquals(eZlS2D14jn.pluginOwner, this))
-                                    donepluginCMD = eZlS2D14jn.pluginOwner.CF_pluginCMLCommand(partialstring, cml_params, state,  (eBeGXWH0nq ? ej1Gpnf9wt : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
+                                    donepluginCMD = eZlS2D14jn.pluginOwner.CF_pluginCMLCommand(partialstring, cml_params, state,  (rearScreen ? currentDisplayNumber : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
 
                             }
                             catch (Exception E)
@@ -491,7 +491,7 @@ namespace valleza.Plugins
                         // Labels play the click sound only when makesound() allows it.
                         if (state == CF_ButtonState.Click && ebaSFu3oMU.makesound())
 						{
-                            CF_systemCommand(CF_Actions.CLICKSOUND, (eBeGXWH0nq? "REARSCREEN" : ""));
+                            CF_systemCommand(CF_Actions.CLICKSOUND, (rearScreen? "REARSCREEN" : ""));
 						}			
 
 						//check for Plugin CML Command
@@ -500,13 +500,13 @@ namespace valleza.Plugins
                             try
                             {
                                 string[] cml_params = CFTools.ParseCMLParams(ref partialstring);
-                                donepluginCMD = CF_pluginCMLCommand(partialstring, cml_params, state,(eBeGXWH0nq ? ej1Gpnf9wt : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
+                                donepluginCMD = CF_pluginCMLCommand(partialstring, cml_params, state,(rearScreen ? currentDisplayNumber : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
                                 //check for skin or global
                                 if ( !donepluginCMD )
-                                    donepluginCMD = eOMSHJ8N88.CF_Main_cmlCommand(partialstring, cml_params, state, (eBeGXWH0nq ? ej1Gpnf9wt : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
+                                    donepluginCMD = s_mainForm.CF_Main_cmlCommand(partialstring, cml_params, state, (rearScreen ? currentDisplayNumber : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
 
 						        if (!donepluginCMD && ebaSFu3oMU.pluginOwner != null && !ReferenceEquals(ebaSFu3oMU.pluginOwner, this))
-                                    donepluginCMD = ebaSFu3oMU.pluginOwner.CF_pluginCMLCommand(partialstring, cml_params, state, (eBeGXWH0nq ? ej1Gpnf9wt : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
+                                    donepluginCMD = ebaSFu3oMU.pluginOwner.CF_pluginCMLCommand(partialstring, cml_params, state, (rearScreen ? currentDisplayNumber : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
 
                             }
                             catch (Exception E)
@@ -627,7 +627,7 @@ namespace valleza.Plugins
 
                 if (state == CF_ButtonState.Click)
                 {
-                    CF_systemCommand(CF_Actions.CLICKSOUND, eBeGXWH0nq ? "REARSCREEN" : "");
+                    CF_systemCommand(CF_Actions.CLICKSOUND, rearScreen ? "REARSCREEN" : "");
                 }
 
                 //check for Plugin CML Command
@@ -637,13 +637,13 @@ namespace valleza.Plugins
                     {
                         string[] cml_params = CFTools.ParseCMLParams(ref partialstring);
 
-                        donepluginCMD = CF_pluginCMLCommand(partialstring, cml_params, state, eBeGXWH0nq ? ej1Gpnf9wt : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
+                        donepluginCMD = CF_pluginCMLCommand(partialstring, cml_params, state, rearScreen ? currentDisplayNumber : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
                         //check for skin or global
                         if (!donepluginCMD)
-                            donepluginCMD = eOMSHJ8N88.CF_Main_cmlCommand(partialstring, cml_params, state, eBeGXWH0nq ? ej1Gpnf9wt : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
+                            donepluginCMD = s_mainForm.CF_Main_cmlCommand(partialstring, cml_params, state, rearScreen ? currentDisplayNumber : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
 
                         if (!donepluginCMD && this.erZSKDhXvP.pluginOwner != null && !ReferenceEquals(this.erZSKDhXvP.pluginOwner, this))
-                            donepluginCMD = this.erZSKDhXvP.pluginOwner.CF_pluginCMLCommand(partialstring, cml_params, state, eBeGXWH0nq ? ej1Gpnf9wt : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
+                            donepluginCMD = this.erZSKDhXvP.pluginOwner.CF_pluginCMLCommand(partialstring, cml_params, state, rearScreen ? currentDisplayNumber : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
                     }
                     catch (Exception ex)
                     {
@@ -663,7 +663,7 @@ namespace valleza.Plugins
                     e.Handled = true;
 				
                 // Keys are ignored for rear-screen input and whenever this flag is set.
-                if (eBeGXWH0nq || eLwSnqMyFR)
+                if (rearScreen || eLwSnqMyFR)
                     return;
 
                 CF_stopAutoHideTimer(false);
@@ -705,7 +705,7 @@ namespace valleza.Plugins
                                     // The keyboard press acts like a touch press. It selects the
                                     // button, plays the click and starts the press timer, and the
                                     // action itself runs later on release.
-                                    CF_systemCommand(CF_Actions.CLICKSOUND, eBeGXWH0nq ? "REARSCREEN" : "");
+                                    CF_systemCommand(CF_Actions.CLICKSOUND, rearScreen ? "REARSCREEN" : "");
 
                                     //start the looper
                                     ensSA93p4n = true;

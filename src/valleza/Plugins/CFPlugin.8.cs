@@ -37,7 +37,7 @@ namespace valleza.Plugins
 
                     // While either of these flags is set, keys are ignored entirely, including
                     // Tab, Enter and Space.
-                    if (eBeGXWH0nq == true || eLwSnqMyFR == true)
+                    if (rearScreen == true || eLwSnqMyFR == true)
                         return;
 
                     // Determines what to do depending on what key was pressed
@@ -373,13 +373,13 @@ namespace valleza.Plugins
                                         // form the screen argument comes from the stored value.
                                         // Otherwise it is ROUTE_REAR when the first parameter is
                                         // "rearscreen" and ROUTE_MAIN when it is not.
-                                        pluginActiveEvent = CF_pluginCMLCommand(myString, myCommands, CF_ButtonState.Click, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (myCommands.Length > 0 && myCommands[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
+                                        pluginActiveEvent = CF_pluginCMLCommand(myString, myCommands, CF_ButtonState.Click, (rearScreen == true) ? currentDisplayNumber : (myCommands.Length > 0 && myCommands[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
                                         if (pluginActiveEvent == false)
-                                            pluginActiveEvent = eOMSHJ8N88.CF_Main_cmlCommand(myString, myCommands, CF_ButtonState.Click, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (myCommands.Length > 0 && myCommands[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
+                                            pluginActiveEvent = s_mainForm.CF_Main_cmlCommand(myString, myCommands, CF_ButtonState.Click, (rearScreen == true) ? currentDisplayNumber : (myCommands.Length > 0 && myCommands[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
                                         // The owning plugin is skipped when it is this form, so
                                         // the same handler is not asked twice.
                                         if ((pluginActiveEvent == false) && (currButton.pluginOwner != null) && (currButton.pluginOwner != this))
-                                            pluginActiveEvent = currButton.pluginOwner.CF_pluginCMLCommand(myString, myCommands, CF_ButtonState.Click, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (myCommands.Length > 0 && myCommands[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
+                                            pluginActiveEvent = currButton.pluginOwner.CF_pluginCMLCommand(myString, myCommands, CF_ButtonState.Click, (rearScreen == true) ? currentDisplayNumber : (myCommands.Length > 0 && myCommands[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
                                     }
 
                                     // If no CML handler took the command, the button's own Click
@@ -559,7 +559,7 @@ namespace valleza.Plugins
                         // the wrap-around came from there.
                         if (buttonLocation - 1 < 1)
                         {
-                            _defaultButtonIndex = eeKS5V17el;
+                            _defaultButtonIndex = buttonEndIndex;
                             break;
                         }
                         else
@@ -583,9 +583,9 @@ namespace valleza.Plugins
                             buttonSelected = true;
                             currButton = mybutton;
                             // Unselect button first
-                            if ((egiSz3TgL9 == false) && (es7SNIF122 == true) && (buttonLocation == 1) && (eeKS5V17el >= 0) && (eeKS5V17el < buttonArray.Length))
+                            if ((egiSz3TgL9 == false) && (es7SNIF122 == true) && (buttonLocation == 1) && (buttonEndIndex >= 0) && (buttonEndIndex < buttonArray.Length))
                             {
-                                CF_setButtonOff(buttonArray[eeKS5V17el].Name);
+                                CF_setButtonOff(buttonArray[buttonEndIndex].Name);
                             }
                             else
                             {
@@ -666,7 +666,7 @@ namespace valleza.Plugins
                         // wrap-around came from there.
                         if (buttonLocation + 1 > buttonIndexes.Length)
                         {
-                            _defaultButtonIndex = eGYSDcrFCS;
+                            _defaultButtonIndex = buttonStartIndex;
                             break;
                         }
                         else
@@ -692,9 +692,9 @@ namespace valleza.Plugins
                             buttonSelected = true;
                             currButton = mybutton;
                             // Unselect button first
-                            if ((egiSz3TgL9 == false) && (es7SNIF122 == true) && (buttonLocation == buttonIndexes.Length) && (eGYSDcrFCS >= 0) && (eGYSDcrFCS < buttonArray.Length))
+                            if ((egiSz3TgL9 == false) && (es7SNIF122 == true) && (buttonLocation == buttonIndexes.Length) && (buttonStartIndex >= 0) && (buttonStartIndex < buttonArray.Length))
                             {
-                                CF_setButtonOff(buttonArray[eGYSDcrFCS].Name);
+                                CF_setButtonOff(buttonArray[buttonStartIndex].Name);
                             }
                             else
                             {
@@ -887,7 +887,7 @@ namespace valleza.Plugins
                             // no hold, as on mouse-up.
                             if (eosSPMRX4W >= currButton.HoldTime && currButton.HoldTime > 0)
                             {
-                                CF_systemCommand(CF_Actions.BEEPSOUND, (eBeGXWH0nq == true) ? "REARSCREEN" : "");// only executed with time
+                                CF_systemCommand(CF_Actions.BEEPSOUND, (rearScreen == true) ? "REARSCREEN" : "");// only executed with time
 
                                 // For any HoldParam other than 1, the plugin's own timer handler
                                 // runs. A HoldParam of 1 dispatches the CMLHoldAction string
@@ -906,14 +906,14 @@ namespace valleza.Plugins
                                         // The order is the same as for clicks: this plugin, then
                                         // the main handler, then the owning plugin, using the
                                         // HoldTimeExp state.
-                                        sendPluginClickState = CF_pluginCMLCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
+                                        sendPluginClickState = CF_pluginCMLCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (rearScreen == true) ? currentDisplayNumber : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
 
                                         if (sendPluginClickState == false)
-                                            sendPluginClickState = eOMSHJ8N88.CF_Main_cmlCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
+                                            sendPluginClickState = s_mainForm.CF_Main_cmlCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (rearScreen == true) ? currentDisplayNumber : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
 
                                         // if not used by CF then try pluginOwner
                                         if ((sendPluginClickState == false) && (currButton.pluginOwner != null) && (currButton.pluginOwner != this))
-                                            sendPluginClickState = currButton.pluginOwner.CF_pluginCMLCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
+                                            sendPluginClickState = currButton.pluginOwner.CF_pluginCMLCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (rearScreen == true) ? currentDisplayNumber : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
                                     }
                                 }
                             }
@@ -923,7 +923,7 @@ namespace valleza.Plugins
                         {
                             if (eosSPMRX4W >= eZlS2D14jn.HoldTime && eZlS2D14jn.HoldTime > 0)
                             {
-                                CF_systemCommand(CF_Actions.BEEPSOUND, (eBeGXWH0nq == true) ? "REARSCREEN" : "");// only executed with time
+                                CF_systemCommand(CF_Actions.BEEPSOUND, (rearScreen == true) ? "REARSCREEN" : "");// only executed with time
 
                                 if (eZlS2D14jn.HoldParam != 1)
                                     pluginTimer_Tick(null, null);
@@ -935,13 +935,13 @@ namespace valleza.Plugins
                                     if (newMyString != "")
                                     {
                                         string[] holdParams = CFTools.ParseCMLParams(ref newMyString);
-                                        sendPluginClickState = CF_pluginCMLCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
+                                        sendPluginClickState = CF_pluginCMLCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (rearScreen == true) ? currentDisplayNumber : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
 
                                         if (sendPluginClickState == false)
-                                            sendPluginClickState = eOMSHJ8N88.CF_Main_cmlCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
+                                            sendPluginClickState = s_mainForm.CF_Main_cmlCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (rearScreen == true) ? currentDisplayNumber : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
 
                                         if ((sendPluginClickState == false) && (eZlS2D14jn.pluginOwner != null) && (eZlS2D14jn.pluginOwner != this))
-                                            sendPluginClickState = eZlS2D14jn.pluginOwner.CF_pluginCMLCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
+                                            sendPluginClickState = eZlS2D14jn.pluginOwner.CF_pluginCMLCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (rearScreen == true) ? currentDisplayNumber : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
                                     }
                                 }
                             }
@@ -950,7 +950,7 @@ namespace valleza.Plugins
                         {
                             if (eosSPMRX4W >= ebaSFu3oMU.HoldTime && ebaSFu3oMU.HoldTime > 0)
                             {
-                                CF_systemCommand(CF_Actions.BEEPSOUND, (eBeGXWH0nq == true) ? "REARSCREEN" : "");// only executed with time
+                                CF_systemCommand(CF_Actions.BEEPSOUND, (rearScreen == true) ? "REARSCREEN" : "");// only executed with time
 
                                 if (ebaSFu3oMU.HoldParam != 1)
                                     pluginTimer_Tick(null, null);
@@ -962,13 +962,13 @@ namespace valleza.Plugins
                                     if (newMyString != "")
                                     {
                                         string[] holdParams = CFTools.ParseCMLParams(ref newMyString);
-                                        sendPluginClickState = CF_pluginCMLCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
+                                        sendPluginClickState = CF_pluginCMLCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (rearScreen == true) ? currentDisplayNumber : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
 
                                         if (sendPluginClickState == false)
-                                            sendPluginClickState = eOMSHJ8N88.CF_Main_cmlCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
+                                            sendPluginClickState = s_mainForm.CF_Main_cmlCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (rearScreen == true) ? currentDisplayNumber : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
 
                                         if ((sendPluginClickState == false) && (ebaSFu3oMU.pluginOwner != null) && (ebaSFu3oMU.pluginOwner != this))
-                                            sendPluginClickState = ebaSFu3oMU.pluginOwner.CF_pluginCMLCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (eBeGXWH0nq == true) ? ej1Gpnf9wt : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
+                                            sendPluginClickState = ebaSFu3oMU.pluginOwner.CF_pluginCMLCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (rearScreen == true) ? currentDisplayNumber : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
                                     }
                                 }
                             }

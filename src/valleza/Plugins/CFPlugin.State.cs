@@ -7,9 +7,9 @@ using static valleza.Plugins.CFControls;
 namespace valleza.Plugins
 {
     /// <summary>
-    /// The state of CFPlugin: its fields, events and constructor. The partial files name the same
-    /// value in up to three generations (plain, _CF_* and obfuscated). Each value is stored once,
-    /// mostly in CF_params and CF_displayHooks, and the other names are properties over it.
+    /// The state of CFPlugin: its fields, events and constructor. Some values have a second name
+    /// (the _CF_* names); each value is stored once, mostly in CF_params and CF_displayHooks, and the
+    /// other names are properties over it.
     /// </summary>
     public abstract partial class CFPlugin : CFForm
     {
@@ -18,7 +18,6 @@ namespace valleza.Plugins
         /// <summary>The host program. It is set by the host; every plugin shares it.</summary>
         public static ICFMain s_mainForm;
         internal static ICFMain mainClass { get => s_mainForm; set => s_mainForm = value; }
-        internal static ICFMain eOMSHJ8N88 { get => s_mainForm; set => s_mainForm = value; }
         internal static ICFMain _CF_Main { get => s_mainForm; set => s_mainForm = value; }
 
         /// <summary>Drops all input that arrives through a rear-screen form.</summary>
@@ -39,40 +38,29 @@ namespace valleza.Plugins
 
         // Plugin name (non-empty means the plugin has its own skin reader).
         internal string plugin { get => CF_params.pluginName; set => CF_params.pluginName = value; }
-        internal string eAZSiEZJHT { get => CF_params.pluginName; set => CF_params.pluginName = value; }
         internal string _CF_Plugin_Instance { get => CF_params.pluginName; set => CF_params.pluginName = value; }
         internal string _CF_pluginInstance;
 
         internal bool _CF_isGUI { get => CF_params.isGUI; set => CF_params.isGUI = value; }
-        internal bool ehSGKbZOUV { get => CF_params.isGUI; set => CF_params.isGUI = value; }
 
         // Skin and language last loaded.
         internal string pluginSkin { get => CF_params.pluginSkin; set => CF_params.pluginSkin = value; }
-        internal string e6UGADA7tk { get => CF_params.pluginSkin; set => CF_params.pluginSkin = value; }
         internal string _CF_Plugin_Theme { get => CF_params.pluginSkin; set => CF_params.pluginSkin = value; }
-        internal string e44GxkBTMa { get => CF_params.pluginLanguage; set => CF_params.pluginLanguage = value; }
         internal string _CF_Plugin_Language { get => CF_params.pluginLanguage; set => CF_params.pluginLanguage = value; }
 
         // Skin, language and config paths.
         internal string pluginSkinPath { get => CF_params.pluginSkinPath; set => CF_params.pluginSkinPath = value; }
-        internal string eeIGYkQuiM { get => CF_params.pluginSkinPath; set => CF_params.pluginSkinPath = value; }
-        internal string ecmGUkGXrc { get => CF_params.pluginLanguagePath; set => CF_params.pluginLanguagePath = value; }
         internal string _CF_LanguagePath { get => CF_params.pluginLanguagePath; set => CF_params.pluginLanguagePath = value; }
-        internal string eBYGy4xgva { get => CF_params.pluginLanguageFile; set => CF_params.pluginLanguageFile = value; }
         internal string _CF_LanguageFile { get => CF_params.pluginLanguageFile; set => CF_params.pluginLanguageFile = value; }
-        internal string eGvGaht8wg { get => CF_params.pluginConfigFile; set => CF_params.pluginConfigFile = value; }
         internal string _CF_PluginConfigFile { get => CF_params.pluginConfigFile; set => CF_params.pluginConfigFile = value; }
         internal string _CF_PluginConfigPath;
         /// <summary>Config and log live under AppDataPathGlobal instead of AppDataPath.</summary>
         internal bool _CF_UseGlobalConfig;
-        internal bool e2rGtvBZdO { get => _CF_UseGlobalConfig; set => _CF_UseGlobalConfig = value; }
 
         // Display number (1-based) and rear-screen flag.
         internal int currentDisplayNumber { get => CF_displayHooks.displayNumber; set => CF_displayHooks.displayNumber = value; }
-        internal int ej1Gpnf9wt { get => CF_displayHooks.displayNumber; set => CF_displayHooks.displayNumber = value; }
         internal int _CF_screenIndex { get => CF_displayHooks.displayNumber; set => CF_displayHooks.displayNumber = value; }
         internal bool rearScreen { get => CF_displayHooks.rearScreen; set => CF_displayHooks.rearScreen = value; }
-        internal bool eBeGXWH0nq { get => CF_displayHooks.rearScreen; set => CF_displayHooks.rearScreen = value; }
         internal bool _CF_isScreen { get => CF_displayHooks.rearScreen; set => CF_displayHooks.rearScreen = value; }
 
         // Other start-up values of CF3_initPlugin.
@@ -103,13 +91,10 @@ namespace valleza.Plugins
         // Width and height ratio per display.
         internal double[] widthRatios;
         internal double[] heightRatios;
-        internal double[] eScGLq7sf9 { get => widthRatios; set => widthRatios = value; }
-        internal double[] eaGG0mCJhZ { get => heightRatios; set => heightRatios = value; }
 
         // Page images (off and down) drawn behind the controls.
         internal Image pagebackground;
         internal Image pagepressedbackground;
-        internal CFPageImages eUBbHeC01c;
         /// <summary>A background image was missing and a placeholder was used.</summary>
         internal bool eEFGcTGPQc;
 
@@ -150,8 +135,6 @@ namespace valleza.Plugins
         internal int buttonLocation;
         internal int buttonStartIndex;
         internal int buttonEndIndex;
-        internal int eGYSDcrFCS { get => buttonStartIndex; set => buttonStartIndex = value; }
-        internal int eeKS5V17el { get => buttonEndIndex; set => buttonEndIndex = value; }
         internal CFButton currButton;
         internal bool buttonSelected;
         internal bool EnterSpaceKeyUp;
@@ -270,15 +253,6 @@ namespace valleza.Plugins
             Maximized
         }
 
-        /// <summary>The page images under the names CF_loadImages uses.</summary>
-        internal sealed class CFPageImages
-        {
-            private readonly CFPlugin owner;
-            internal CFPageImages(CFPlugin owner) { this.owner = owner; }
-            internal Image eOJSLJrVQ { get => owner.pagebackground; set => owner.pagebackground = value; }
-            internal Image egwGN4O5q { get => owner.pagepressedbackground; set => owner.pagepressedbackground = value; }
-        }
-
         #endregion
 
         #region Constructor
@@ -304,8 +278,6 @@ namespace valleza.Plugins
         protected CFPlugin()
         {
             EmptyControlArrays();
-
-            eUBbHeC01c = new CFPageImages(this);
 
             // Press/hold progress, hold action, keyboard highlight, focus return and CML text refresh.
             e8dSBjUmBK = new Timer();

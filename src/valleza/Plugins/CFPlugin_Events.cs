@@ -26,24 +26,24 @@ namespace valleza.Plugins
             {
                 CF_updateCMLText();
                 this.Visible = true; //show the form:
-                // Which of the two fields holds this form depends on eBeGXWH0nq.
-                if (!eBeGXWH0nq) { eQZbelrcRJ = this; } else { eyebva0pRQ = this; }
+                // Which of the two fields holds this form depends on rearScreen.
+                if (!rearScreen) { eQZbelrcRJ = this; } else { eyebva0pRQ = this; }
 
                 // Win32 (user32) is missing off Windows (Mono on Linux): the rest of the handler still runs.
                 try {
-                if (eOMSHJ8N88 != null)
+                if (s_mainForm != null)
                 {
-                    // The value passed depends on eBeGXWH0nq: ej1Gpnf9wt when it is set, and -1
+                    // The value passed depends on rearScreen: currentDisplayNumber when it is set, and -1
                     // when it is not.
-                    if (eOMSHJ8N88.CF_Main_getVisibleModal(eBeGXWH0nq ? ej1Gpnf9wt : -1))
+                    if (s_mainForm.CF_Main_getVisibleModal(rearScreen ? currentDisplayNumber : -1))
                     {
-                        if (!eBeGXWH0nq && this.GetRearForm() != null)
+                        if (!rearScreen && this.GetRearForm() != null)
                         {
                             Win32.EnableWindow(this.GetRearForm().Handle, true);
 
                             // Other visible forms are re-enabled only when no modal is showing for
-                            // ej1Gpnf9wt. Forms owned by the main form are left as they are.
-                            if (eOMSHJ8N88.CF_Main_getVisibleModal(ej1Gpnf9wt) == false)
+                            // currentDisplayNumber. Forms owned by the main form are left as they are.
+                            if (s_mainForm.CF_Main_getVisibleModal(currentDisplayNumber) == false)
                             {
                                 FormCollection forms = Application.OpenForms;
                                 for (int i = 0; i < forms.Count; i++)
@@ -55,12 +55,12 @@ namespace valleza.Plugins
                                 }
                             }
                         }
-                        else if (eBeGXWH0nq || CF_displayHooks.displayNumber > 1)//if it's on a second screen then the main form has the opposite issue so active plugins get disabled
+                        else if (rearScreen || CF_displayHooks.displayNumber > 1)//if it's on a second screen then the main form has the opposite issue so active plugins get disabled
                         {
-                            if (eOMSHJ8N88 != null)
+                            if (s_mainForm != null)
                             {
                                 Win32.EnableWindow(this.GetMainForm().Handle, true);
-                                if (eOMSHJ8N88.CF_Main_getVisibleModal(-1) == false)
+                                if (s_mainForm.CF_Main_getVisibleModal(-1) == false)
                                 {
                                     FormCollection forms = Application.OpenForms;
                                     for (int i = 0; i < forms.Count; i++)
@@ -75,9 +75,9 @@ namespace valleza.Plugins
                         }
                     }
 
-                    // The argument is the reverse of the one in the check above: ej1Gpnf9wt when
-                    // eBeGXWH0nq is false.
-                    if (eOMSHJ8N88.CF_Main_getVisibleModal(eBeGXWH0nq == false ? ej1Gpnf9wt : -1))
+                    // The argument is the reverse of the one in the check above: currentDisplayNumber when
+                    // rearScreen is false.
+                    if (s_mainForm.CF_Main_getVisibleModal(rearScreen == false ? currentDisplayNumber : -1))
                     {
                         Win32.EnableWindow(this.Handle, true);
                     }

@@ -8,7 +8,7 @@ namespace valleza.Plugins
     /// <summary>
     /// The interface of the host program (the main form, a CFPlugin of type valleza.CFMain). Every
     /// plugin reaches the host through the one static reference CFPlugin.s_mainForm (also named
-    /// mainClass, _CF_Main and eOMSHJ8N88), which the host sets.
+    /// mainClass and _CF_Main), which the host sets.
     /// </summary>
     public interface ICFMain
     {

@@ -27,7 +27,7 @@ namespace valleza.Plugins
                 if (sectionID == null || sectionID == "")
                     return;
 
-                string savedPluginName = eAZSiEZJHT;
+                string savedPluginName = CF_params.pluginName;
                 bool useCustomSkinReader = (savedPluginName != null && savedPluginName != "");
 
                 // Remove any existing controls before we init section
@@ -38,7 +38,7 @@ namespace valleza.Plugins
 
                 eS6Sk2IKMF = sectionID.ToUpper();
 
-                eAZSiEZJHT = savedPluginName;
+                CF_params.pluginName = savedPluginName;
 
                 CFTools.writeLog("CFPLUGIN", "CF3_initSection", "sectionid = " + sectionID + ", plugin = " + useCustomSkinReader.ToString());
 
@@ -56,32 +56,32 @@ namespace valleza.Plugins
                     {
                         pluginSkinReader = null;
 
-                        e6UGADA7tk = SkinReader.currentSkin;
-                        e44GxkBTMa = CF_getConfigSetting(CF_ConfigSettings.Language);
+                        CF_params.pluginSkin = SkinReader.currentSkin;
+                        CF_params.pluginLanguage = CF_getConfigSetting(CF_ConfigSettings.Language);
 
-                        eeIGYkQuiM = CFTools.StartupPath + Path.DirectorySeparatorChar + "Skins" + Path.DirectorySeparatorChar + CF_params.pluginSkin;
-                        ecmGUkGXrc = CFTools.StartupPath + Path.DirectorySeparatorChar + "Languages";
-                        eBYGy4xgva = CF_params.pluginLanguagePath + Path.DirectorySeparatorChar + CF_params.pluginLanguage + ".xml";
+                        CF_params.pluginSkinPath = CFTools.StartupPath + Path.DirectorySeparatorChar + "Skins" + Path.DirectorySeparatorChar + CF_params.pluginSkin;
+                        CF_params.pluginLanguagePath = CFTools.StartupPath + Path.DirectorySeparatorChar + "Languages";
+                        CF_params.pluginLanguageFile = CF_params.pluginLanguagePath + Path.DirectorySeparatorChar + CF_params.pluginLanguage + ".xml";
 
-                        eGvGaht8wg = CFPath.SystemConfigFile;
+                        CF_params.pluginConfigFile = CFPath.SystemConfigFile;
                     }
                     else if (pluginSkinReader == null || pluginLang == null)
                     {
                         CFTools.writeLog("CFPLUGIN", "CF3_initSection", "Calling CF_initPlugin() to initialize plugin skin and lang readers");
-                        CF3_initPlugin(eAZSiEZJHT, ehSGKbZOUV);
+                        CF3_initPlugin(CF_params.pluginName, CF_params.isGUI);
                     }
-                    else if (e6UGADA7tk != CF_getConfigSetting(CF_ConfigSettings.Skin) || e44GxkBTMa != CF_getConfigSetting(CF_ConfigSettings.Language))
+                    else if (CF_params.pluginSkin != CF_getConfigSetting(CF_ConfigSettings.Skin) || CF_params.pluginLanguage != CF_getConfigSetting(CF_ConfigSettings.Language))
                     {
                         CFTools.writeLog("CFPLUGIN", "CF3_initSection", "Calling CF_initPlugin() due to skin/lang change");
-                        CF3_initPlugin(eAZSiEZJHT, ehSGKbZOUV);
+                        CF3_initPlugin(CF_params.pluginName, CF_params.isGUI);
                     }
                     else if (reinitPlugins)
                     {
                         CFTools.writeLog("CFPLUGIN", "CF3_initSection", "Calling CF_initPlugin() due to resolution change");
-                        CF3_initPlugin(eAZSiEZJHT, ehSGKbZOUV);
+                        CF3_initPlugin(CF_params.pluginName, CF_params.isGUI);
                     }
 
-                    CFTools.writeLog("CFPLUGIN", "CF3_initSection", "skin = " + e6UGADA7tk + ", lang = " + e44GxkBTMa);
+                    CFTools.writeLog("CFPLUGIN", "CF3_initSection", "skin = " + CF_params.pluginSkin + ", lang = " + CF_params.pluginLanguage);
 
                     bool disableAutoSize = false;
                     // A missing or non-boolean attribute makes Parse throw, and the empty catch
@@ -93,15 +93,15 @@ namespace valleza.Plugins
                     // before. The log loop below then reports the earlier values.
                     if (!disableAutoSize)
                     {
-                        eScGLq7sf9 = pluginSkinReader == null ? SkinReader.mainSkinWidthRatio : pluginSkinReader.skinWidthRatio;
-                        eaGG0mCJhZ = pluginSkinReader == null ? SkinReader.mainSkinHeightRatio : pluginSkinReader.skinHeightRatio;
+                        widthRatios = pluginSkinReader == null ? SkinReader.mainSkinWidthRatio : pluginSkinReader.skinWidthRatio;
+                        heightRatios = pluginSkinReader == null ? SkinReader.mainSkinHeightRatio : pluginSkinReader.skinHeightRatio;
                     }
 
                     // This indexes the height array by the width array's length, so both arrays
                     // must have one entry per monitor.
-                    for (Int32 i = 0; i < eScGLq7sf9.Length; i++)
+                    for (Int32 i = 0; i < widthRatios.Length; i++)
                     {
-                        CFTools.writeLog("CFPLUGIN", "CF3_initSection", "Skin Ratios " + (i + 1).ToString() + ": width = " + eScGLq7sf9[i] + ", height = " + eaGG0mCJhZ[i]);
+                        CFTools.writeLog("CFPLUGIN", "CF3_initSection", "Skin Ratios " + (i + 1).ToString() + ": width = " + widthRatios[i] + ", height = " + heightRatios[i]);
                     }
 
                     // An empty override falls back to the "Off" and "Down" image IDs. An empty
@@ -124,11 +124,11 @@ namespace valleza.Plugins
                         CF_loadImages(offImagePath, downImagePath, sectionID);
                     }
 
-                    eirGIehJPl = CFTools.StartupPath + Path.DirectorySeparatorChar + "Skins" + Path.DirectorySeparatorChar + e6UGADA7tk + Path.DirectorySeparatorChar + "Icons" + Path.DirectorySeparatorChar + "generic.png";
+                    eirGIehJPl = CFTools.StartupPath + Path.DirectorySeparatorChar + "Skins" + Path.DirectorySeparatorChar + CF_params.pluginSkin + Path.DirectorySeparatorChar + "Icons" + Path.DirectorySeparatorChar + "generic.png";
                 }
                 catch (Exception ex)
                 {
-                    CFTools.writeError("CF3_initSection (" + eAZSiEZJHT + ") 1: " + ex.Message, ex.StackTrace);
+                    CFTools.writeError("CF3_initSection (" + CF_params.pluginName + ") 1: " + ex.Message, ex.StackTrace);
                 }
 
                 // Initialize controls based on skin
@@ -256,13 +256,13 @@ namespace valleza.Plugins
                         }
                         catch (Exception ex)
                         {
-                            CFTools.writeError("CF3_initSection (" + eAZSiEZJHT + ") 2a: " + ex.Message, ex.StackTrace);
+                            CFTools.writeError("CF3_initSection (" + CF_params.pluginName + ") 2a: " + ex.Message, ex.StackTrace);
                         }
                     }
                 }
                 catch (Exception ex)
                 {
-                    CFTools.writeError("CF3_initSection (" + eAZSiEZJHT + ") 2b: " + ex.Message, ex.StackTrace);
+                    CFTools.writeError("CF3_initSection (" + CF_params.pluginName + ") 2b: " + ex.Message, ex.StackTrace);
                 }
 
                 try
@@ -311,27 +311,27 @@ namespace valleza.Plugins
                         // = 100, ratio 1.5, xOffset 0 and a monitor origin of 1920 give 150 + 1920
                         // = 2070, and width 400 becomes 600. With disableautosize the ratio is 1,
                         // so the skin values are used as pixels.
-                        this.Bounds = new Rectangle((Int32)(skinBoundsValue.X * (disableAutoSize ? 1 : SkinReader.mainSkinWidthRatio[ej1Gpnf9wt - 1])) + SkinReader.xOffset + CFTools.AllScreens[ej1Gpnf9wt - 1].Bounds.X,
-                            (Int32)(skinBoundsValue.Y * (disableAutoSize ? 1 : SkinReader.mainSkinHeightRatio[ej1Gpnf9wt - 1])) + SkinReader.yOffset + CFTools.AllScreens[ej1Gpnf9wt - 1].Bounds.Y,
-                            (Int32)(skinBoundsValue.Width * (disableAutoSize ? 1 : SkinReader.mainSkinWidthRatio[ej1Gpnf9wt - 1])),
-                            (Int32)(skinBoundsValue.Height * (disableAutoSize ? 1 : SkinReader.mainSkinHeightRatio[ej1Gpnf9wt - 1])));
+                        this.Bounds = new Rectangle((Int32)(skinBoundsValue.X * (disableAutoSize ? 1 : SkinReader.mainSkinWidthRatio[currentDisplayNumber - 1])) + SkinReader.xOffset + CFTools.AllScreens[currentDisplayNumber - 1].Bounds.X,
+                            (Int32)(skinBoundsValue.Y * (disableAutoSize ? 1 : SkinReader.mainSkinHeightRatio[currentDisplayNumber - 1])) + SkinReader.yOffset + CFTools.AllScreens[currentDisplayNumber - 1].Bounds.Y,
+                            (Int32)(skinBoundsValue.Width * (disableAutoSize ? 1 : SkinReader.mainSkinWidthRatio[currentDisplayNumber - 1])),
+                            (Int32)(skinBoundsValue.Height * (disableAutoSize ? 1 : SkinReader.mainSkinHeightRatio[currentDisplayNumber - 1])));
                     }
                     else
                     {
                         // This is the same placement rule, but it takes the ratios from the
                         // plugin's own skin reader, which must be non-null here because this
                         // branch only runs when a custom skin reader is in use.
-                        this.Bounds = new Rectangle((Int32)(skinBoundsValue.X * (disableAutoSize ? 1 : pluginSkinReader.skinWidthRatio[ej1Gpnf9wt - 1])) + SkinReader.xOffset + CFTools.AllScreens[ej1Gpnf9wt - 1].Bounds.X, 
-                            (Int32)(skinBoundsValue.Y * (disableAutoSize ? 1 : pluginSkinReader.skinHeightRatio[ej1Gpnf9wt - 1])) + SkinReader.yOffset + CFTools.AllScreens[ej1Gpnf9wt - 1].Bounds.Y, 
-                            (Int32)(skinBoundsValue.Width * (disableAutoSize ? 1 : pluginSkinReader.skinWidthRatio[ej1Gpnf9wt - 1])), 
-                            (Int32)(skinBoundsValue.Height * (disableAutoSize ? 1 : pluginSkinReader.skinHeightRatio[ej1Gpnf9wt - 1])));
+                        this.Bounds = new Rectangle((Int32)(skinBoundsValue.X * (disableAutoSize ? 1 : pluginSkinReader.skinWidthRatio[currentDisplayNumber - 1])) + SkinReader.xOffset + CFTools.AllScreens[currentDisplayNumber - 1].Bounds.X, 
+                            (Int32)(skinBoundsValue.Y * (disableAutoSize ? 1 : pluginSkinReader.skinHeightRatio[currentDisplayNumber - 1])) + SkinReader.yOffset + CFTools.AllScreens[currentDisplayNumber - 1].Bounds.Y, 
+                            (Int32)(skinBoundsValue.Width * (disableAutoSize ? 1 : pluginSkinReader.skinWidthRatio[currentDisplayNumber - 1])), 
+                            (Int32)(skinBoundsValue.Height * (disableAutoSize ? 1 : pluginSkinReader.skinHeightRatio[currentDisplayNumber - 1])));
                     }
 
                     CFTools.writeLog("CFPLUGIN", "CF3_initSection", "Adjusted Skin Bounds = " + this.Bounds.X + ";" + this.Bounds.Y + ";" + this.Bounds.Width + ";" + this.Bounds.Height + ", disableautosize = " + disableAutoSize);
                 }
                 catch (Exception ex)
                 {
-                    CFTools.writeError("CF3_initSection (" + eAZSiEZJHT + ") 3: " + ex.Message, ex.StackTrace);
+                    CFTools.writeError("CF3_initSection (" + CF_params.pluginName + ") 3: " + ex.Message, ex.StackTrace);
                 }
 
                 // Auto hide settings
@@ -378,7 +378,7 @@ namespace valleza.Plugins
                 }
                 catch (Exception ex)
                 {
-                    CFTools.writeError("CF3_initSection (" + eAZSiEZJHT + ") 4: " + ex.Message, ex.StackTrace);
+                    CFTools.writeError("CF3_initSection (" + CF_params.pluginName + ") 4: " + ex.Message, ex.StackTrace);
                 }
 
                 // This flag is set only for the MAIN section of the main skin. It is never cleared
@@ -418,7 +418,7 @@ namespace valleza.Plugins
                     String[] cmlParams = CFTools.ParseCMLParams(ref command);
 
                     // Call CF's CML command exec.
-                    result = eOMSHJ8N88.CF_Main_cmlCommand(command, cmlParams, bstate, zone);
+                    result = s_mainForm.CF_Main_cmlCommand(command, cmlParams, bstate, zone);
                 }
             }
             catch (Exception ex)
@@ -433,7 +433,7 @@ namespace valleza.Plugins
         protected bool CF3_createVoiceCommand(string speechtext, string cmlcommand)
         {
             bool retval = false;
-            try { retval = eOMSHJ8N88.CF_Main_createVoiceCommand(speechtext, cmlcommand); }
+            try { retval = s_mainForm.CF_Main_createVoiceCommand(speechtext, cmlcommand); }
             catch (Exception ex) { CFTools.writeError(ex.Message, ex.StackTrace); }
             return retval;
         }
@@ -443,8 +443,8 @@ namespace valleza.Plugins
             try
             {
                 // With no host there is nothing to reload and the call does nothing.
-                if (eOMSHJ8N88 != null)
-                    eOMSHJ8N88.CF_Main_reloadConfigFiles();
+                if (s_mainForm != null)
+                    s_mainForm.CF_Main_reloadConfigFiles();
             }
             catch (Exception ex)
             { CFTools.writeError(ex.Message, ex.StackTrace); }
@@ -458,8 +458,8 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
-                    return eOMSHJ8N88.CF_Main_databaseQuery(querytext);
+                if (s_mainForm != null)
+                    return s_mainForm.CF_Main_databaseQuery(querytext);
             }
             catch (Exception ex)
             { CFTools.writeError(ex.Message, ex.StackTrace); }
@@ -470,8 +470,8 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
-                    eOMSHJ8N88.CF_Main_databaseNonQuery(querytext);
+                if (s_mainForm != null)
+                    s_mainForm.CF_Main_databaseNonQuery(querytext);
             }
             catch (Exception ex)
             { CFTools.writeError(ex.Message, ex.StackTrace); }
@@ -485,10 +485,10 @@ namespace valleza.Plugins
                 this.ClearIconPathCache();
 
                 // Set the enable flag
-                eOMSHJ8N88.CF_Main_enableCFAction(action, enable);
+                s_mainForm.CF_Main_enableCFAction(action, enable);
 
                 // Invalidate main order to refresh display
-                ((Control)eOMSHJ8N88).Invalidate();
+                ((Control)s_mainForm).Invalidate();
             }
             catch (Exception ex)
             { CFTools.writeError(ex.Message, ex.StackTrace); }
@@ -500,7 +500,7 @@ namespace valleza.Plugins
 
             // This has no null check on the host; a missing host throws, is logged, and gives
             // false.
-            try { result = eOMSHJ8N88.CF_Main_getCFActionEnabled(action); }
+            try { result = s_mainForm.CF_Main_getCFActionEnabled(action); }
             catch (Exception ex)
             { CFTools.writeError(ex.Message, ex.StackTrace); }
 
@@ -515,10 +515,10 @@ namespace valleza.Plugins
                 this.ClearIconPathCache();
 
                 // Set the enable flag
-                eOMSHJ8N88.CF_Main_enableCMLCommand(cmlcommand, enable);
+                s_mainForm.CF_Main_enableCMLCommand(cmlcommand, enable);
 
                 // Invalidate main order to refresh display
-                ((Control)eOMSHJ8N88).Invalidate();
+                ((Control)s_mainForm).Invalidate();
 
                 // Redraw the carousel
                 if (carousels != null)
@@ -549,7 +549,7 @@ namespace valleza.Plugins
         {
             bool result = false;
 
-            try { result = eOMSHJ8N88.CF_Main_getCMLCommandEnabled(cmlcommand); }
+            try { result = s_mainForm.CF_Main_getCMLCommandEnabled(cmlcommand); }
             catch (Exception ex)
             { CFTools.writeError(ex.Message, ex.StackTrace); }
 
@@ -563,8 +563,8 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
-                    return eOMSHJ8N88.CF_Main_getContact(name);
+                if (s_mainForm != null)
+                    return s_mainForm.CF_Main_getContact(name);
             }
             catch (Exception ex)
             { CFTools.writeError(ex.Message, ex.StackTrace); }
@@ -575,8 +575,8 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
-                    eOMSHJ8N88.CF_Main_setMainBackground(filename);
+                if (s_mainForm != null)
+                    s_mainForm.CF_Main_setMainBackground(filename);
             }
             catch (Exception ex)
             { CFTools.writeError(ex.Message, ex.StackTrace); }
@@ -586,8 +586,8 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
-                    eOMSHJ8N88.CF_Main_raisePluginEvent(e);
+                if (s_mainForm != null)
+                    s_mainForm.CF_Main_raisePluginEvent(e);
             }
             catch (Exception ex)
             { CFTools.writeError(ex.Message, ex.StackTrace); }
@@ -597,8 +597,8 @@ namespace valleza.Plugins
         {
             try
             {
-                if (eOMSHJ8N88 != null)
-                    eOMSHJ8N88.CF_Main_systemRestart();
+                if (s_mainForm != null)
+                    s_mainForm.CF_Main_systemRestart();
             }
             catch (Exception ex)
             { CFTools.writeError(ex.Message, ex.StackTrace); }
@@ -609,7 +609,7 @@ namespace valleza.Plugins
             // This starts as an empty array, so callers get an empty array rather than null when
             // there is no host or the call fails.
             CFAppInfo[] result = new CFAppInfo[0];
-            try { if (eOMSHJ8N88 != null) result = eOMSHJ8N88.CF_Main_getInstalledAppInfo(); }
+            try { if (s_mainForm != null) result = s_mainForm.CF_Main_getInstalledAppInfo(); }
             catch (Exception ex)
             { CFTools.writeError(ex.Message, ex.StackTrace); }
             return result;
@@ -620,7 +620,7 @@ namespace valleza.Plugins
             // Failure is the result whenever the host call throws.
             CFAppInstallStatus result = CFAppInstallStatus.Failure;
             // This short form installs without upgrade and adds a button action.
-            try { result = eOMSHJ8N88.CF_Main_installAppPackage(packagepath, showstatus, false, true); }
+            try { result = s_mainForm.CF_Main_installAppPackage(packagepath, showstatus, false, true); }
             catch (Exception ex)
             { CFTools.writeError(ex.Message, ex.StackTrace); }
             return result;
@@ -629,7 +629,7 @@ namespace valleza.Plugins
         protected CFAppInstallStatus CF3_installAppPackage(string packagepath, bool showstatus, bool upgrade, bool addbuttonaction)
         {
             CFAppInstallStatus result = CFAppInstallStatus.Failure;
-            try { result = eOMSHJ8N88.CF_Main_installAppPackage(packagepath, showstatus, upgrade, addbuttonaction); }
+            try { result = s_mainForm.CF_Main_installAppPackage(packagepath, showstatus, upgrade, addbuttonaction); }
             catch (Exception ex)
             { CFTools.writeError(ex.Message, ex.StackTrace); }
             return result;
@@ -638,7 +638,7 @@ namespace valleza.Plugins
         protected bool CF3_removeAppPackage(CFAppInfo appinfo, bool showconfirm, bool showstatus)
         {
             bool result = false;
-            try { result = eOMSHJ8N88.CF_Main_removeAppPackage(appinfo, showconfirm, showstatus); }
+            try { result = s_mainForm.CF_Main_removeAppPackage(appinfo, showconfirm, showstatus); }
             catch (Exception ex)
             { CFTools.writeError(ex.Message, ex.StackTrace); }
             return result;
@@ -646,14 +646,14 @@ namespace valleza.Plugins
 
         protected void CF3_mainControlsRemove(CFControlDesc[] controls)
         {
-            try { if (eOMSHJ8N88 != null) eOMSHJ8N88.CF_Main_mainControlsRemove(this, controls); }
+            try { if (s_mainForm != null) s_mainForm.CF_Main_mainControlsRemove(this, controls); }
             catch (Exception ex)
             { CFTools.writeError(ex.Message, ex.StackTrace); }
         }
 
         protected void CF3_mainControlsCreate(CFControlDesc[] controls, bool restorenowplaying)
         {
-            try { if (eOMSHJ8N88 != null) eOMSHJ8N88.CF_Main_mainControlsCreate(this, controls, restorenowplaying); }
+            try { if (s_mainForm != null) s_mainForm.CF_Main_mainControlsCreate(this, controls, restorenowplaying); }
             catch (Exception ex)
             { CFTools.writeError(ex.Message, ex.StackTrace); }
         }
@@ -848,9 +848,9 @@ namespace valleza.Plugins
                     {
                         controls[i] = (new CFControlDesc(activeControls[i].CF_ControlName, activeControls[i].CF_OperationType, activeControls[i].CF_Options.setFlag != "", activeControls[i].CF_ControlType, sectionID, this));
                     }
-                    if (eOMSHJ8N88 != null)
+                    if (s_mainForm != null)
                     {
-                        eOMSHJ8N88.CF_Main_mainControlsRemove(this, controls);
+                        s_mainForm.CF_Main_mainControlsRemove(this, controls);
                     }
                 }
 
@@ -864,9 +864,9 @@ namespace valleza.Plugins
                     {
                         controls[i] = (new CFControlDesc(activeControls[i].CF_ControlName, activeControls[i].CF_OperationType, activeControls[i].CF_Options.setFlag != "", activeControls[i].CF_ControlType, sectionID, this));
                     }
-                    if (eOMSHJ8N88 != null)
+                    if (s_mainForm != null)
                     {
-                        eOMSHJ8N88.CF_Main_mainControlsCreate(this, controls, false);
+                        s_mainForm.CF_Main_mainControlsCreate(this, controls, false);
                     }
                 }
             }
