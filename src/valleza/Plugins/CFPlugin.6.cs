@@ -13,7 +13,7 @@ namespace valleza.Plugins
         /// exception is logged and never rethrown, so one bad definition does not stop the rest of
         /// the form from loading.
         /// </summary>
-        private void onCreateButtonControl(eYjHIxh0Gew3qaEt9f.e2M0I7CcuTBMIaGfrw controlDef)
+        private void onCreateButtonControl(CFIXml controlDef)
         {
             {
                 try
@@ -37,29 +37,29 @@ namespace valleza.Plugins
                     // empty string, the bounds from the definition stay in use.
                     if (this.ei4GJMkf93 != "" && this.ei4GJMkf93 != "bounds")
                     {
-                        string controlAttribute = SkinReader.GetControlAttribute(this.getSection(), controlDef.eMDbFCnj6, this.ei4GJMkf93, this.pluginSkinReader);
+                        string controlAttribute = SkinReader.GetControlAttribute(this.getSection(), controlDef.info.Id, this.ei4GJMkf93, this.pluginSkinReader);
                         if (controlAttribute != "")
                         {
-                            controlDef.ewpvE9DiS = SkinReader.ParseBounds(controlAttribute);
+                            controlDef.info.Bounds = SkinReader.ParseBounds(controlAttribute);
                         }
                     }
                     // Skin coordinates are scaled to the screen: X and Width use the getScaleSizeX()
                     // factor, Y and Height use getScaleSizeY(). For example, X 100 with a factor of
                     // 1.5 gives 150. The int cast truncates, so 101 * 1.5 = 151.5 becomes 151.
-                    this.buttonArray[newIndex].Bounds = new Rectangle((int)(controlDef.ewpvE9DiS.X * this.getScaleSizeX()), (int)(controlDef.ewpvE9DiS.Y * this.getScaleSizeY()), (int)(controlDef.ewpvE9DiS.Width * this.getScaleSizeX()), (int)(controlDef.ewpvE9DiS.Height * this.getScaleSizeY()));
-                    // If no entry is keyed by eBTPl8T3h, the button keeps the default-constructed
-                    // style.
-                    eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4 fontState = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4();
-                    if (SkinReader.skinStates.ContainsKey(controlDef.eBTPl8T3h))
+                    this.buttonArray[newIndex].Bounds = new Rectangle((int)(controlDef.info.Bounds.X * this.getScaleSizeX()), (int)(controlDef.info.Bounds.Y * this.getScaleSizeY()), (int)(controlDef.info.Bounds.Width * this.getScaleSizeX()), (int)(controlDef.info.Bounds.Height * this.getScaleSizeY()));
+                    // If the skin has no font class of that id, the button keeps the
+                    // default-constructed style.
+                    CF.CF_SKIN_STATE fontState = new CF.CF_SKIN_STATE();
+                    if (SkinReader.skinStates.ContainsKey(controlDef.info.FontClass))
                     {
-                        fontState = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4(SkinReader.skinStates[controlDef.eBTPl8T3h]);
+                        fontState = new CF.CF_SKIN_STATE(SkinReader.skinStates[controlDef.info.FontClass]);
                     }
-                    // HandleSharedState merges the inline style edsh6ICPP into fontState before any
-                    // of its fields are read below.
-                    HandleSharedState(fontState, controlDef.edsh6ICPP);
+                    // HandleSharedState merges the control's inline font style into fontState before
+                    // any of its fields are read below.
+                    HandleSharedState(fontState, controlDef.info.FontStyle);
                     // The font style string is split on '|', so "Bold|Italic" yields two tokens.
                     // Unknown or empty tokens map to Regular.
-                    string[] styleTokens = fontState.ee7N74HD9.ToUpper().Split(new char[]
+                    string[] styleTokens = fontState.strFontStyle.ToUpper().Split(new char[]
                     {
                         '|'
                     });
@@ -103,7 +103,7 @@ namespace valleza.Plugins
                         }
                     }
                     // Alignment matching ignores case. Any unrecognised value falls back to LEFT.
-                    switch (fontState.eK0RH5eW7.ToUpper())
+                    switch (fontState.strAlignment.ToUpper())
                     {
                         case "LEFT":
                             this.buttonArray[newIndex].Alignment = CFControls.CFLabelAlign.LEFT;
@@ -121,7 +121,7 @@ namespace valleza.Plugins
                     // Default is set first, so a value outside lower/upper/title leaves the text
                     // case unchanged.
                     this.buttonArray[newIndex].textcase = TextCases.Default;
-                    switch (fontState.eQlmkcpel.ToLower())
+                    switch (fontState.strTextCase.ToLower())
                     {
                         case "lower":
                             this.buttonArray[newIndex].textcase = TextCases.LowerCase;
@@ -133,30 +133,30 @@ namespace valleza.Plugins
                             this.buttonArray[newIndex].textcase = TextCases.TitleCase;
                             break;
                     }
-                    this.buttonArray[newIndex].CMLAction = controlDef.eSkI8k16Q;
-                    this.buttonArray[newIndex].CMLHoldAction = controlDef.evcJPQE70;
-                    this.buttonArray[newIndex].HoldTime = controlDef.eQlmkcpel;
-                    this.buttonArray[newIndex].HoldParam = controlDef.efc2PQT8s;
-                    this.buttonArray[newIndex].CMLText = controlDef.ee7N74HD9;
-                    this.buttonArray[newIndex].alwaysDraw = controlDef.ewhEuYWYD;
-                    this.buttonArray[newIndex].TabIndex = controlDef.eGeLV5RfS;
-                    this.buttonArray[newIndex].buttonEnabled = controlDef.ePeMevOAN;
+                    this.buttonArray[newIndex].CMLAction = controlDef.info.Action;
+                    this.buttonArray[newIndex].CMLHoldAction = controlDef.info.HoldAction;
+                    this.buttonArray[newIndex].HoldTime = controlDef.info.HoldTime;
+                    this.buttonArray[newIndex].HoldParam = controlDef.info.HoldParam;
+                    this.buttonArray[newIndex].CMLText = controlDef.info.CmlText;
+                    this.buttonArray[newIndex].alwaysDraw = controlDef.info.DownState;
+                    this.buttonArray[newIndex].TabIndex = controlDef.info.TabIndex;
+                    this.buttonArray[newIndex].buttonEnabled = controlDef.info.Enabled;
                     this.buttonArray[newIndex].secondaryImageFlag = false;
                     this.buttonArray[newIndex].sliderControl = false;
                     this.buttonArray[newIndex].Draw = true;
-                    this.buttonArray[newIndex].wordWrap = fontState.evcJPQE70;
-                    this.buttonArray[newIndex].Name = controlDef.eMDbFCnj6.ToUpper();
+                    this.buttonArray[newIndex].wordWrap = fontState.bitWordWrap;
+                    this.buttonArray[newIndex].Name = controlDef.info.Id.ToUpper();
                     this.buttonArray[newIndex].pluginSkinReader = this.pluginSkinReader;
-                    this.buttonArray[newIndex].togglegroup = controlDef.e0QoaP8pN;
-                    this.buttonArray[newIndex].ForeColor = ColorTranslator.FromHtml(fontState.eBTPl8T3h);
-                    this.buttonArray[newIndex].SecondColor = ColorTranslator.FromHtml(fontState.edsh6ICPP);
+                    this.buttonArray[newIndex].togglegroup = controlDef.info.ToggleGroup;
+                    this.buttonArray[newIndex].ForeColor = ColorTranslator.FromHtml(fontState.colorPrimary);
+                    this.buttonArray[newIndex].SecondColor = ColorTranslator.FromHtml(fontState.colorSecondary);
                     // The font size is scaled by the horizontal factor only. For example, size 20
                     // at a factor of 1.5 gives 30 points, whatever the vertical factor is.
-                    this.buttonArray[newIndex].Font = base.CF_getFont(fontState.eaRnQATbC, (float)((float)fontState.e3j67Pp7D * this.getScaleSizeX()), style);
-                    this.buttonArray[newIndex].xoffset = (int)((float)fontState.efc2PQT8s * this.getScaleSizeX());
-                    this.buttonArray[newIndex].yoffset = (int)((float)fontState.eC2UoXJrd * this.getScaleSizeY());
-                    this.buttonArray[newIndex].buttonText = controlDef.eK0RH5eW7;
-                    this.buttonArray[newIndex].forcemouseup = controlDef.eW49xuPO8;
+                    this.buttonArray[newIndex].Font = base.CF_getFont(fontState.strFontName, (float)((float)fontState.intFontSize * this.getScaleSizeX()), style);
+                    this.buttonArray[newIndex].xoffset = (int)((float)fontState.intOffsetX * this.getScaleSizeX());
+                    this.buttonArray[newIndex].yoffset = (int)((float)fontState.intOffsetY * this.getScaleSizeY());
+                    this.buttonArray[newIndex].buttonText = controlDef.info.TextEnabled;
+                    this.buttonArray[newIndex].forcemouseup = controlDef.info.ForceMouseUp;
                     // Text is assigned only when the definition asks for button text or eEFGcTGPQc
                     // is set. Otherwise Text keeps whatever the new button starts with.
                     if (this.buttonArray[newIndex].buttonText || this.eEFGcTGPQc)
@@ -165,49 +165,49 @@ namespace valleza.Plugins
                         // Default keeps the text exactly as written.
                         if (this.buttonArray[newIndex].textcase == TextCases.LowerCase)
                         {
-                            this.buttonArray[newIndex].Text = CFTools.ConvertTextCase(controlDef.e3j67Pp7D, TextCases.LowerCase);
+                            this.buttonArray[newIndex].Text = CFTools.ConvertTextCase(controlDef.info.Text, TextCases.LowerCase);
                         }
                         else
                         {
                             if (this.buttonArray[newIndex].textcase == TextCases.UpperCase)
                             {
-                                this.buttonArray[newIndex].Text = CFTools.ConvertTextCase(controlDef.e3j67Pp7D, TextCases.UpperCase);
+                                this.buttonArray[newIndex].Text = CFTools.ConvertTextCase(controlDef.info.Text, TextCases.UpperCase);
                             }
                             else
                             {
                                 if (this.buttonArray[newIndex].textcase == TextCases.TitleCase)
                                 {
-                                    this.buttonArray[newIndex].Text = CFTools.ConvertTextCase(controlDef.e3j67Pp7D, TextCases.TitleCase);
+                                    this.buttonArray[newIndex].Text = CFTools.ConvertTextCase(controlDef.info.Text, TextCases.TitleCase);
                                 }
                                 else
                                 {
-                                    this.buttonArray[newIndex].Text = controlDef.e3j67Pp7D;
+                                    this.buttonArray[newIndex].Text = controlDef.info.Text;
                                 }
                             }
                         }
                     }
-                    this.buttonArray[newIndex].iconId = controlDef.etcYpLc7O.eMDbFCnj6;
+                    this.buttonArray[newIndex].iconId = controlDef.info.Icon.Image;
                     // Icon alignment is LEFT unless the value reads RIGHT or CENTER, compared
                     // without regard to case.
                     CFControls.CFIconAlign iconAlignment = CFControls.CFIconAlign.LEFT;
-                    if (controlDef.etcYpLc7O.eaRnQATbC.ToUpper() == "RIGHT")
+                    if (controlDef.info.Icon.Align.ToUpper() == "RIGHT")
                     {
                         iconAlignment = CFControls.CFIconAlign.RIGHT;
                     }
                     else
                     {
-                        if (controlDef.etcYpLc7O.eaRnQATbC.ToUpper() == "CENTER")
+                        if (controlDef.info.Icon.Align.ToUpper() == "CENTER")
                         {
                             iconAlignment = CFControls.CFIconAlign.CENTER;
                         }
                     }
                     this.buttonArray[newIndex].iconAlignment = iconAlignment;
-                    this.buttonArray[newIndex].iconSizeRatio = controlDef.etcYpLc7O.eBTPl8T3h;
+                    this.buttonArray[newIndex].iconSizeRatio = controlDef.info.Icon.SizeRatio;
                     // If an icon offset cannot be computed, it falls back to 0, and the button is
                     // still built.
                     try
                     {
-                        this.buttonArray[newIndex].iconxoffset = (int)((float)controlDef.etcYpLc7O.edsh6ICPP * this.getScaleSizeX());
+                        this.buttonArray[newIndex].iconxoffset = (int)((float)controlDef.info.Icon.XOffset * this.getScaleSizeX());
                     }
                     catch
                     {
@@ -215,16 +215,16 @@ namespace valleza.Plugins
                     }
                     try
                     {
-                        this.buttonArray[newIndex].iconyoffset = (int)((float)controlDef.etcYpLc7O.eSkI8k16Q * this.getScaleSizeY());
+                        this.buttonArray[newIndex].iconyoffset = (int)((float)controlDef.info.Icon.YOffset * this.getScaleSizeY());
                     }
                     catch
                     {
                         this.buttonArray[newIndex].iconyoffset = 0;
                     }
-                    this.buttonArray[newIndex].dynamicButton = controlDef.epJTIre4I.eMDbFCnj6;
-                    this.buttonArray[newIndex].offimage = controlDef.epJTIre4I.eaRnQATbC;
-                    this.buttonArray[newIndex].downimage = controlDef.epJTIre4I.eBTPl8T3h;
-                    this.buttonArray[newIndex].disabledimage = controlDef.epJTIre4I.edsh6ICPP;
+                    this.buttonArray[newIndex].dynamicButton = controlDef.info.ButtonImages.Dynamic;
+                    this.buttonArray[newIndex].offimage = controlDef.info.ButtonImages.OffImage;
+                    this.buttonArray[newIndex].downimage = controlDef.info.ButtonImages.DownImage;
+                    this.buttonArray[newIndex].disabledimage = controlDef.info.ButtonImages.DisabledImage;
                 }
                 catch (Exception ex)
                 {
@@ -239,7 +239,7 @@ namespace valleza.Plugins
         /// the slideroff image. The thumb starts at the bottom of a vertical track or the right end
         /// of a horizontal one. A null controlDef adds nothing, and exceptions are logged.
         /// </summary>
-        private void onCreateSliderControl(eYjHIxh0Gew3qaEt9f.e2M0I7CcuTBMIaGfrw controlDef)
+        private void onCreateSliderControl(CFIXml controlDef)
         {
             {
                 try
@@ -263,28 +263,28 @@ namespace valleza.Plugins
                     int thumbHeight = 0;
                     if (this.ei4GJMkf93 != "" && this.ei4GJMkf93 != "bounds")
                     {
-                        string controlAttribute = SkinReader.GetControlAttribute(this.getSection(), controlDef.eMDbFCnj6, this.ei4GJMkf93, this.pluginSkinReader);
+                        string controlAttribute = SkinReader.GetControlAttribute(this.getSection(), controlDef.info.Id, this.ei4GJMkf93, this.pluginSkinReader);
                         if (controlAttribute != "")
                         {
-                            controlDef.ewpvE9DiS = SkinReader.ParseBounds(controlAttribute);
+                            controlDef.info.Bounds = SkinReader.ParseBounds(controlAttribute);
                         }
                     }
-                    this.buttonArray[newIndex].CMLAction = controlDef.eSkI8k16Q;
-                    this.buttonArray[newIndex].CMLText = controlDef.ee7N74HD9;
-                    this.buttonArray[newIndex].sliderEnabled = controlDef.el60fZxdX;
-                    this.buttonArray[newIndex].sliderbackground = this.CF_getIconImage(controlDef.epQfWkGZu);
-                    this.buttonArray[newIndex].sliderforeground = this.CF_getIconImage(controlDef.e5RHECRY4);
-                    this.buttonArray[newIndex].slideroff = this.CF_getIconImage(controlDef.eagFIQBI2);
-                    this.buttonArray[newIndex].sliderdown = this.CF_getIconImage(controlDef.eI0BAgTtb);
+                    this.buttonArray[newIndex].CMLAction = controlDef.info.Action;
+                    this.buttonArray[newIndex].CMLText = controlDef.info.CmlText;
+                    this.buttonArray[newIndex].sliderEnabled = controlDef.info.SliderEnabled;
+                    this.buttonArray[newIndex].sliderbackground = this.CF_getIconImage(controlDef.info.SliderBackground);
+                    this.buttonArray[newIndex].sliderforeground = this.CF_getIconImage(controlDef.info.SliderForeground);
+                    this.buttonArray[newIndex].slideroff = this.CF_getIconImage(controlDef.info.SliderOff);
+                    this.buttonArray[newIndex].sliderdown = this.CF_getIconImage(controlDef.info.SliderDown);
                     // Orientation is trimmed and compared without regard to case. A null or
                     // unknown value gives VERTICAL.
-                    if (controlDef.eJxKWDhG9 != null && controlDef.eJxKWDhG9.Trim().ToLower() == "horizontal")
+                    if (controlDef.info.Orientation != null && controlDef.info.Orientation.Trim().ToLower() == "horizontal")
                     {
                         this.buttonArray[newIndex].orientation = CFControls.CFOrientation.HORIZONTAL;
                     }
                     else
                     {
-                        if (controlDef.eJxKWDhG9 != null && controlDef.eJxKWDhG9.Trim().ToLower() == "vertical")
+                        if (controlDef.info.Orientation != null && controlDef.info.Orientation.Trim().ToLower() == "vertical")
                         {
                             this.buttonArray[newIndex].orientation = CFControls.CFOrientation.VERTICAL;
                         }
@@ -295,25 +295,25 @@ namespace valleza.Plugins
                     }
                     // Alignment accepts left, right, top or bottom. Anything else, including null,
                     // gives TOP.
-                    if (controlDef.euDqsUTai != null && controlDef.euDqsUTai.Trim().ToLower() == "left")
+                    if (controlDef.info.SliderAlignment != null && controlDef.info.SliderAlignment.Trim().ToLower() == "left")
                     {
                         this.buttonArray[newIndex].sliderAlignment = CFControls.CFSliderAlignment.LEFT;
                     }
                     else
                     {
-                        if (controlDef.euDqsUTai != null && controlDef.euDqsUTai.Trim().ToLower() == "right")
+                        if (controlDef.info.SliderAlignment != null && controlDef.info.SliderAlignment.Trim().ToLower() == "right")
                         {
                             this.buttonArray[newIndex].sliderAlignment = CFControls.CFSliderAlignment.RIGHT;
                         }
                         else
                         {
-                            if (controlDef.euDqsUTai != null && controlDef.euDqsUTai.Trim().ToLower() == "top")
+                            if (controlDef.info.SliderAlignment != null && controlDef.info.SliderAlignment.Trim().ToLower() == "top")
                             {
                                 this.buttonArray[newIndex].sliderAlignment = CFControls.CFSliderAlignment.TOP;
                             }
                             else
                             {
-                                if (controlDef.euDqsUTai != null && controlDef.euDqsUTai.Trim().ToLower() == "bottom")
+                                if (controlDef.info.SliderAlignment != null && controlDef.info.SliderAlignment.Trim().ToLower() == "bottom")
                                 {
                                     this.buttonArray[newIndex].sliderAlignment = CFControls.CFSliderAlignment.BOTTOM;
                                 }
@@ -336,47 +336,47 @@ namespace valleza.Plugins
                     // thumb give y = 220.
                     if (this.buttonArray[newIndex].orientation == CFControls.CFOrientation.VERTICAL)
                     {
-                        if (thumbWidth > (int)(controlDef.ewpvE9DiS.Width * this.getScaleSizeX()))
+                        if (thumbWidth > (int)(controlDef.info.Bounds.Width * this.getScaleSizeX()))
                         {
-                            x = (int)(controlDef.ewpvE9DiS.X * this.getScaleSizeX()) - (thumbWidth - (int)(controlDef.ewpvE9DiS.Width * this.getScaleSizeX())) / 2;
+                            x = (int)(controlDef.info.Bounds.X * this.getScaleSizeX()) - (thumbWidth - (int)(controlDef.info.Bounds.Width * this.getScaleSizeX())) / 2;
                         }
                         else
                         {
-                            x = (int)(controlDef.ewpvE9DiS.X * this.getScaleSizeX()) + ((int)(controlDef.ewpvE9DiS.Width * this.getScaleSizeX()) - thumbWidth) / 2;
+                            x = (int)(controlDef.info.Bounds.X * this.getScaleSizeX()) + ((int)(controlDef.info.Bounds.Width * this.getScaleSizeX()) - thumbWidth) / 2;
                         }
-                        y = (int)(controlDef.ewpvE9DiS.Y * this.getScaleSizeY()) + (int)(controlDef.ewpvE9DiS.Height * this.getScaleSizeY()) - thumbHeight;
+                        y = (int)(controlDef.info.Bounds.Y * this.getScaleSizeY()) + (int)(controlDef.info.Bounds.Height * this.getScaleSizeY()) - thumbHeight;
                     }
                     else
                     {
                         // In a horizontal slider the thumb is centred across the track height the
                         // same way. It rests at the right end: x = track X + track width - thumb
                         // width.
-                        if (thumbHeight > (int)(controlDef.ewpvE9DiS.Height * this.getScaleSizeY()))
+                        if (thumbHeight > (int)(controlDef.info.Bounds.Height * this.getScaleSizeY()))
                         {
-                            y = (int)(controlDef.ewpvE9DiS.Y * this.getScaleSizeY()) - (thumbHeight - (int)(controlDef.ewpvE9DiS.Height * this.getScaleSizeY())) / 2;
+                            y = (int)(controlDef.info.Bounds.Y * this.getScaleSizeY()) - (thumbHeight - (int)(controlDef.info.Bounds.Height * this.getScaleSizeY())) / 2;
                         }
                         else
                         {
-                            y = (int)(controlDef.ewpvE9DiS.Y * this.getScaleSizeY()) + ((int)(controlDef.ewpvE9DiS.Height * this.getScaleSizeY()) - thumbHeight) / 2;
+                            y = (int)(controlDef.info.Bounds.Y * this.getScaleSizeY()) + ((int)(controlDef.info.Bounds.Height * this.getScaleSizeY()) - thumbHeight) / 2;
                         }
-                        x = (int)(controlDef.ewpvE9DiS.X * this.getScaleSizeX()) + (int)(controlDef.ewpvE9DiS.Width * this.getScaleSizeX()) - thumbWidth;
+                        x = (int)(controlDef.info.Bounds.X * this.getScaleSizeX()) + (int)(controlDef.info.Bounds.Width * this.getScaleSizeX()) - thumbWidth;
                     }
-                    this.buttonArray[newIndex].Bounds = new Rectangle((int)(controlDef.ewpvE9DiS.X * this.getScaleSizeX()), (int)(controlDef.ewpvE9DiS.Y * this.getScaleSizeY()), (int)(controlDef.ewpvE9DiS.Width * this.getScaleSizeX()), (int)(controlDef.ewpvE9DiS.Height * this.getScaleSizeY()));
+                    this.buttonArray[newIndex].Bounds = new Rectangle((int)(controlDef.info.Bounds.X * this.getScaleSizeX()), (int)(controlDef.info.Bounds.Y * this.getScaleSizeY()), (int)(controlDef.info.Bounds.Width * this.getScaleSizeX()), (int)(controlDef.info.Bounds.Height * this.getScaleSizeY()));
                     this.buttonArray[newIndex].sliderBounds = new Rectangle(x, y, thumbWidth, thumbHeight);
                     // The resting position computed above becomes the maximum. The scaled track
                     // origin is the minimum. Thumb travel runs between these two values.
                     this.buttonArray[newIndex].sliderMaxY = y;
-                    this.buttonArray[newIndex].sliderMinY = (int)(controlDef.ewpvE9DiS.Y * this.getScaleSizeY());
+                    this.buttonArray[newIndex].sliderMinY = (int)(controlDef.info.Bounds.Y * this.getScaleSizeY());
                     this.buttonArray[newIndex].sliderMaxX = x;
-                    this.buttonArray[newIndex].sliderMinX = (int)(controlDef.ewpvE9DiS.X * this.getScaleSizeX());
-                    this.buttonArray[newIndex].TabIndex = controlDef.eGeLV5RfS;
-                    this.buttonArray[newIndex].buttonEnabled = controlDef.ePeMevOAN;
+                    this.buttonArray[newIndex].sliderMinX = (int)(controlDef.info.Bounds.X * this.getScaleSizeX());
+                    this.buttonArray[newIndex].TabIndex = controlDef.info.TabIndex;
+                    this.buttonArray[newIndex].buttonEnabled = controlDef.info.Enabled;
                     this.buttonArray[newIndex].secondaryImageFlag = false;
-                    this.buttonArray[newIndex].sliderMax = controlDef.eiyQupM7M;
-                    this.buttonArray[newIndex].sliderMin = controlDef.eEsy6F6pt;
+                    this.buttonArray[newIndex].sliderMax = controlDef.info.Max;
+                    this.buttonArray[newIndex].sliderMin = controlDef.info.Min;
                     this.buttonArray[newIndex].sliderControl = true;
                     this.buttonArray[newIndex].Draw = true;
-                    this.buttonArray[newIndex].Name = controlDef.eMDbFCnj6.ToUpper();
+                    this.buttonArray[newIndex].Name = controlDef.info.Id.ToUpper();
                     this.buttonArray[newIndex].xoffset = 0;
                     this.buttonArray[newIndex].yoffset = 0;
                     this.buttonArray[newIndex].Text = "";
@@ -399,7 +399,7 @@ namespace valleza.Plugins
         /// the existing list whose name matches the upper-cased, trimmed name is reconfigured in
         /// place. If no such list exists, the method returns without changes.
         /// </summary>
-        private void onCreateAdvancedList(eYjHIxh0Gew3qaEt9f.e2M0I7CcuTBMIaGfrw controlDef)
+        private void onCreateAdvancedList(CFIXml controlDef)
         {
             {
                 try
@@ -421,7 +421,7 @@ namespace valleza.Plugins
                     }
                     else
                     {
-                        listIndex = this.CF_getAdvancedListID(controlDef.eMDbFCnj6.ToUpper().Trim());
+                        listIndex = this.CF_getAdvancedListID(controlDef.info.Id.ToUpper().Trim());
                     }
                     if (listIndex == -1)
                     {
@@ -429,10 +429,10 @@ namespace valleza.Plugins
                     }
                     if (this.ei4GJMkf93 != "" && this.ei4GJMkf93 != "bounds")
                     {
-                        string controlAttribute = SkinReader.GetControlAttribute(this.getSection(), controlDef.eMDbFCnj6, this.ei4GJMkf93, this.pluginSkinReader);
+                        string controlAttribute = SkinReader.GetControlAttribute(this.getSection(), controlDef.info.Id, this.ei4GJMkf93, this.pluginSkinReader);
                         if (controlAttribute != "")
                         {
-                            controlDef.ewpvE9DiS = SkinReader.ParseBounds(controlAttribute);
+                            controlDef.info.Bounds = SkinReader.ParseBounds(controlAttribute);
                         }
                     }
                     // The selected row is kept only when an existing list is reconfigured. It is
@@ -445,36 +445,36 @@ namespace valleza.Plugins
                     // ScaleRatio holds the same two factors used for Bounds, so list content
                     // scales the same way as the control.
                     this.advancedlistArray[listIndex].ScaleRatio = new PointF((float)this.getScaleSizeX(), (float)this.getScaleSizeY());
-                    this.advancedlistArray[listIndex].Bounds = new Rectangle((int)(controlDef.ewpvE9DiS.X * this.getScaleSizeX()), (int)(controlDef.ewpvE9DiS.Y * this.getScaleSizeY()), (int)(controlDef.ewpvE9DiS.Width * this.getScaleSizeX()), (int)(controlDef.ewpvE9DiS.Height * this.getScaleSizeY()));
+                    this.advancedlistArray[listIndex].Bounds = new Rectangle((int)(controlDef.info.Bounds.X * this.getScaleSizeX()), (int)(controlDef.info.Bounds.Y * this.getScaleSizeY()), (int)(controlDef.info.Bounds.Width * this.getScaleSizeX()), (int)(controlDef.info.Bounds.Height * this.getScaleSizeY()));
                     this.advancedlistArray[listIndex].UpdateBackground(this);
                     // The data XML is looked up first under the plugin's skin path, then under
                     // Skins\<current skin> in the startup folder. '/' in the skin path is turned
                     // into the platform separator. If neither file exists, xmlDataSet is left as
                     // it was.
-                    if (this.pluginSkinReader != null && File.Exists(this.pluginSkinReader.skinPath + Path.DirectorySeparatorChar + controlDef.eCNCgAyCk.ee7N74HD9.Replace("/", Path.DirectorySeparatorChar.ToString())))
+                    if (this.pluginSkinReader != null && File.Exists(this.pluginSkinReader.skinPath + Path.DirectorySeparatorChar + controlDef.info.AdvancedList.XmlFile.Replace("/", Path.DirectorySeparatorChar.ToString())))
                     {
                         this.advancedlistArray[listIndex].xmlDataSet = new System.Data.DataSet();
                         this.advancedlistArray[listIndex].xmlBindingSource = new System.Windows.Forms.BindingSource();
                         // The schema, when its file exists, is read before the data so the tables
                         // take its column types. Without a schema, ReadXml infers the tables from
                         // the data.
-                        if (File.Exists(this.pluginSkinReader.skinPath + Path.DirectorySeparatorChar + controlDef.eCNCgAyCk.eSkI8k16Q.Replace("/", Path.DirectorySeparatorChar.ToString())))
+                        if (File.Exists(this.pluginSkinReader.skinPath + Path.DirectorySeparatorChar + controlDef.info.AdvancedList.XsdFile.Replace("/", Path.DirectorySeparatorChar.ToString())))
                         {
-                            this.advancedlistArray[listIndex].xmlDataSet.ReadXmlSchema(this.pluginSkinReader.skinPath + Path.DirectorySeparatorChar + controlDef.eCNCgAyCk.eSkI8k16Q.Replace("/", Path.DirectorySeparatorChar.ToString()));
+                            this.advancedlistArray[listIndex].xmlDataSet.ReadXmlSchema(this.pluginSkinReader.skinPath + Path.DirectorySeparatorChar + controlDef.info.AdvancedList.XsdFile.Replace("/", Path.DirectorySeparatorChar.ToString()));
                         }
-                        this.advancedlistArray[listIndex].xmlDataSet.ReadXml(this.pluginSkinReader.skinPath + Path.DirectorySeparatorChar + controlDef.eCNCgAyCk.ee7N74HD9.Replace("/", Path.DirectorySeparatorChar.ToString()));
+                        this.advancedlistArray[listIndex].xmlDataSet.ReadXml(this.pluginSkinReader.skinPath + Path.DirectorySeparatorChar + controlDef.info.AdvancedList.XmlFile.Replace("/", Path.DirectorySeparatorChar.ToString()));
                     }
                     else
                     {
-                        if (File.Exists(CFTools.StartupPath + Path.DirectorySeparatorChar + "Skins" + Path.DirectorySeparatorChar + SkinReader.currentSkin + Path.DirectorySeparatorChar + controlDef.eCNCgAyCk.ee7N74HD9.Replace("/", Path.DirectorySeparatorChar.ToString())))
+                        if (File.Exists(CFTools.StartupPath + Path.DirectorySeparatorChar + "Skins" + Path.DirectorySeparatorChar + SkinReader.currentSkin + Path.DirectorySeparatorChar + controlDef.info.AdvancedList.XmlFile.Replace("/", Path.DirectorySeparatorChar.ToString())))
                         {
                             this.advancedlistArray[listIndex].xmlDataSet = new System.Data.DataSet();
                             this.advancedlistArray[listIndex].xmlBindingSource = new System.Windows.Forms.BindingSource();
-                            if (File.Exists(CFTools.StartupPath + Path.DirectorySeparatorChar + "Skins" + Path.DirectorySeparatorChar + SkinReader.currentSkin + Path.DirectorySeparatorChar + controlDef.eCNCgAyCk.eSkI8k16Q.Replace("/", Path.DirectorySeparatorChar.ToString())))
+                            if (File.Exists(CFTools.StartupPath + Path.DirectorySeparatorChar + "Skins" + Path.DirectorySeparatorChar + SkinReader.currentSkin + Path.DirectorySeparatorChar + controlDef.info.AdvancedList.XsdFile.Replace("/", Path.DirectorySeparatorChar.ToString())))
                             {
-                                this.advancedlistArray[listIndex].xmlDataSet.ReadXmlSchema(CFTools.StartupPath + Path.DirectorySeparatorChar + "Skins" + Path.DirectorySeparatorChar + SkinReader.currentSkin + Path.DirectorySeparatorChar + controlDef.eCNCgAyCk.eSkI8k16Q.Replace("/", Path.DirectorySeparatorChar.ToString()));
+                                this.advancedlistArray[listIndex].xmlDataSet.ReadXmlSchema(CFTools.StartupPath + Path.DirectorySeparatorChar + "Skins" + Path.DirectorySeparatorChar + SkinReader.currentSkin + Path.DirectorySeparatorChar + controlDef.info.AdvancedList.XsdFile.Replace("/", Path.DirectorySeparatorChar.ToString()));
                             }
-                            this.advancedlistArray[listIndex].xmlDataSet.ReadXml(CFTools.StartupPath + Path.DirectorySeparatorChar + "Skins" + Path.DirectorySeparatorChar + SkinReader.currentSkin + Path.DirectorySeparatorChar + controlDef.eCNCgAyCk.ee7N74HD9.Replace("/", Path.DirectorySeparatorChar.ToString()));
+                            this.advancedlistArray[listIndex].xmlDataSet.ReadXml(CFTools.StartupPath + Path.DirectorySeparatorChar + "Skins" + Path.DirectorySeparatorChar + SkinReader.currentSkin + Path.DirectorySeparatorChar + controlDef.info.AdvancedList.XmlFile.Replace("/", Path.DirectorySeparatorChar.ToString()));
                         }
                     }
                     this.advancedlistArray[listIndex].AllowIndexer = true;
@@ -494,7 +494,7 @@ namespace valleza.Plugins
                     this.advancedlistArray[listIndex].EnablePaging = false;
                     this.advancedlistArray[listIndex].ExcludeOpacityMask = new Rectangle(0, 0, 0, 0);
                     this.advancedlistArray[listIndex].Margin = new System.Windows.Forms.Padding(20, 0, 20, 0);
-                    this.advancedlistArray[listIndex].Name = controlDef.eMDbFCnj6.ToUpper();
+                    this.advancedlistArray[listIndex].Name = controlDef.info.Id.ToUpper();
                     this.advancedlistArray[listIndex].OpacityMask = null;
                     this.advancedlistArray[listIndex].Position = new Point(0, 0);
                     this.advancedlistArray[listIndex].ScrollingAlignment = 0;
@@ -588,12 +588,12 @@ namespace valleza.Plugins
                             });
                         }
                     }
-                    this.advancedlistArray[listIndex].TabIndex = controlDef.eGeLV5RfS;
+                    this.advancedlistArray[listIndex].TabIndex = controlDef.info.TabIndex;
                     this.advancedlistArray[listIndex].MinScrollDistance = SkinReader.minscrolldistance;
                     this.advancedlistArray[listIndex].DecellerationFactor = SkinReader.decellerationfactor;
                     this.advancedlistArray[listIndex].HoldTimeFactor = SkinReader.holdtimefactor;
                     this.advancedlistArray[listIndex].DistanceFactor = SkinReader.distancefactor;
-                    this.advancedlistArray[listIndex].action = controlDef.eSkI8k16Q;
+                    this.advancedlistArray[listIndex].action = controlDef.info.Action;
                     // An action of the form "letterpicker:<list name>:<main column>:<picker
                     // column>" makes this list the letter picker for the named main list. It must
                     // have exactly four colon-separated parts.
@@ -644,7 +644,7 @@ namespace valleza.Plugins
                     {
                         this.advancedlistArray[listIndex].Refresh();
                     }
-                    this.advancedlistArray[listIndex].TemplateFile = controlDef.eCNCgAyCk.eMDbFCnj6;
+                    this.advancedlistArray[listIndex].TemplateFile = controlDef.info.AdvancedList.Layout;
                     // The data binding is set last, after the list is added or refreshed.
                     // DataMember is always the first table. A data set with no tables throws here,
                     // and the exception is logged.

@@ -189,11 +189,11 @@ namespace valleza.Plugins
         // GetSkinControlDesc gives null when the section has no such control; nothing is created then.
         private void setButton(SkinReader.ControlDescription desc)
         {
-            if (desc != null) onCreateButtonControl(new eYjHIxh0Gew3qaEt9f.e2M0I7CcuTBMIaGfrw(desc.info));
+            if (desc != null) onCreateButtonControl(new CFIXml(desc.info));
         }
         private void prepareSlider(SkinReader.ControlDescription desc)
         {
-            if (desc != null) onCreateSliderControl(new eYjHIxh0Gew3qaEt9f.e2M0I7CcuTBMIaGfrw(desc.info));
+            if (desc != null) onCreateSliderControl(new CFIXml(desc.info));
         }
         private void setLabel(SkinReader.ControlDescription desc)
         {
@@ -264,10 +264,7 @@ namespace valleza.Plugins
         internal void HandleSharedState(CF.CF_SKIN_STATE state, string style)
         {
             if (style == null || style == "") return;
-            eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4 merged = state as eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4;
-            if (merged == null) merged = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4(state);
-            SetFontSkinPluginControls(merged, style);
-            if (merged != state) state.CopyFrom(merged);
+            SetFontSkinPluginControls(state, style);
         }
 
         /// <summary>The short name of this form's type ("valleza.numberpad" gives "NUMBERPAD").</summary>

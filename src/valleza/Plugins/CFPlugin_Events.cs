@@ -149,27 +149,27 @@ namespace valleza.Plugins
                 // skin.
                 if (ei4GJMkf93 != "" && ei4GJMkf93 != "bounds")
                 {
-                    String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), controlDef.eMDbFCnj6, ei4GJMkf93, pluginSkinReader);
+                    String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), controlDef.info.Id, ei4GJMkf93, pluginSkinReader);
                     if (tempbounds != "" )
                     {
-                       controlDef.ewpvE9DiS = SkinReader.ParseBounds(tempbounds); 
+                       controlDef.info.Bounds = SkinReader.ParseBounds(tempbounds); 
                     }
                 }
                 // Skin coordinates are scaled to the display and truncated. For example, X = 101
                 // at a width ratio of 1.5 gives 151.5, which becomes 151.
-                listviewArray[cnt].Bounds = new Rectangle((int)(controlDef.ewpvE9DiS.X * getPluginWidthRatio()), (int)(controlDef.ewpvE9DiS.Y * getPluginHeightRatio()), (int)(controlDef.ewpvE9DiS.Width * getPluginWidthRatio()), (int)(controlDef.ewpvE9DiS.Height * getPluginHeightRatio()));
-                eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4 lv = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4();
-                if (SkinReader.skinStates.ContainsKey(controlDef.eBTPl8T3h)) lv = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4(SkinReader.skinStates[controlDef.eBTPl8T3h]);
-                SetFontSkinPluginControls(lv, controlDef.edsh6ICPP);
+                listviewArray[cnt].Bounds = new Rectangle((int)(controlDef.info.Bounds.X * getPluginWidthRatio()), (int)(controlDef.info.Bounds.Y * getPluginHeightRatio()), (int)(controlDef.info.Bounds.Width * getPluginWidthRatio()), (int)(controlDef.info.Bounds.Height * getPluginHeightRatio()));
+                CF.CF_SKIN_STATE lv = new CF.CF_SKIN_STATE();
+                if (SkinReader.skinStates.ContainsKey(controlDef.info.FontClass)) lv = new CF.CF_SKIN_STATE(SkinReader.skinStates[controlDef.info.FontClass]);
+                SetFontSkinPluginControls(lv, controlDef.info.FontStyle);
 
-                eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4 art = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4();
-                if (controlDef.ekCZGyp82.eBTPl8T3h != "")
-                    if (SkinReader.skinStates.ContainsKey(controlDef.ekCZGyp82.eBTPl8T3h)) art = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4(SkinReader.skinStates[controlDef.ekCZGyp82.eBTPl8T3h]);
-                SetFontSkinPluginControls(art, controlDef.ekCZGyp82.edsh6ICPP);
+                CF.CF_SKIN_STATE art = new CF.CF_SKIN_STATE();
+                if (controlDef.info.ListView.ArtFontClass != "")
+                    if (SkinReader.skinStates.ContainsKey(controlDef.info.ListView.ArtFontClass)) art = new CF.CF_SKIN_STATE(SkinReader.skinStates[controlDef.info.ListView.ArtFontClass]);
+                SetFontSkinPluginControls(art, controlDef.info.ListView.ArtFontStyle);
 
                 // The style string is a '|'-separated list of tokens. An empty string still splits
                 // into one empty token, which falls to the default branch and gives Regular.
-                String[] styles = lv.ee7N74HD9.ToUpper().Split('|');
+                String[] styles = lv.strFontStyle.ToUpper().Split('|');
                 FontStyle[] fontSettings = new FontStyle[styles.Length];
                 for (int i = 0; i < styles.Length; i++)
                 {
@@ -213,7 +213,7 @@ namespace valleza.Plugins
 
                 // Same token-to-flag mapping as for the list font, here applied to the art font
                 // style.
-                String[] artStyles = art.ee7N74HD9.ToUpper().Split('|');
+                String[] artStyles = art.strFontStyle.ToUpper().Split('|');
                 FontStyle[] artFontSettings = new FontStyle[artStyles.Length];
                 for (int i = 0; i < artStyles.Length; i++)
                 {
@@ -256,7 +256,7 @@ namespace valleza.Plugins
                 listviewArray[cnt].textcase = TextCases.Default;
                 // The case token is compared lower-cased, so "Upper", "UPPER" and "upper" all
                 // match; any other value, including empty, keeps TextCases.Default set just above.
-                switch (lv.eQlmkcpel.ToLower())
+                switch (lv.strTextCase.ToLower())
                 {
                     case "lower":
                         listviewArray[cnt].textcase = TextCases.LowerCase;
@@ -272,39 +272,39 @@ namespace valleza.Plugins
 
 
                 listviewArray[cnt].BackColor = Color.Transparent;
-                listviewArray[cnt].SelectBarFontColor = ColorTranslator.FromHtml(controlDef.ekCZGyp82.eaRnQATbC);
-                listviewArray[cnt].ForeColor = ColorTranslator.FromHtml(lv.eBTPl8T3h);
-                listviewArray[cnt].SelectBarColor = ColorTranslator.FromHtml(controlDef.ekCZGyp82.eMDbFCnj6);
+                listviewArray[cnt].SelectBarFontColor = ColorTranslator.FromHtml(controlDef.info.ListView.SelectedFontColor);
+                listviewArray[cnt].ForeColor = ColorTranslator.FromHtml(lv.colorPrimary);
+                listviewArray[cnt].SelectBarColor = ColorTranslator.FromHtml(controlDef.info.ListView.HighlightColor);
                 // The font size is scaled by the width ratio, not the height ratio, so text
                 // follows the horizontal stretch.
-                listviewArray[cnt].Font = CF_getFont(lv.eaRnQATbC, lv.e3j67Pp7D * getPluginWidthRatio(), style);
+                listviewArray[cnt].Font = CF_getFont(lv.strFontName, lv.intFontSize * getPluginWidthRatio(), style);
                 // Row height is rounded rather than truncated. 45 at a height ratio of 1.25 gives
                 // 56.25, which becomes 56.
-                listviewArray[cnt].RowSize = (int)Math.Round(controlDef.ekCZGyp82.eSkI8k16Q * getPluginHeightRatio());
-                listviewArray[cnt].ArtSpacerSize = (int)(controlDef.ekCZGyp82.eK0RH5eW7 * getPluginHeightRatio());
-                listviewArray[cnt].ArtFont = CF_getFont(art.eaRnQATbC, art.e3j67Pp7D * getPluginWidthRatio(), artstyle);
+                listviewArray[cnt].RowSize = (int)Math.Round(controlDef.info.ListView.RowHeight * getPluginHeightRatio());
+                listviewArray[cnt].ArtSpacerSize = (int)(controlDef.info.ListView.ArtSpacer * getPluginHeightRatio());
+                listviewArray[cnt].ArtFont = CF_getFont(art.strFontName, art.intFontSize * getPluginWidthRatio(), artstyle);
                 listviewArray[cnt].SelectBarTransparency = 100;
                 listviewArray[cnt].SelectedIndex = -1;
                 listviewArray[cnt].Transparency = 0;
                 listviewArray[cnt].WidthRatio = getPluginWidthRatio();
                 listviewArray[cnt].HeightRatio = getPluginHeightRatio();
-                listviewArray[cnt].ArtSize = new Size((int)Math.Round(controlDef.ekCZGyp82.e3j67Pp7D * getPluginWidthRatio()), (int)Math.Round(controlDef.ekCZGyp82.ee7N74HD9 * getPluginHeightRatio()));
+                listviewArray[cnt].ArtSize = new Size((int)Math.Round(controlDef.info.ListView.ArtWidth * getPluginWidthRatio()), (int)Math.Round(controlDef.info.ListView.ArtHeight * getPluginHeightRatio()));
                 listviewArray[cnt].Skin = CF_params.pluginSkin;
-                listviewArray[cnt].Name = controlDef.eMDbFCnj6.ToUpper();
+                listviewArray[cnt].Name = controlDef.info.Id.ToUpper();
                 // This stays null when no icon image is found, and the list then gets null rather
                 // than an empty list.
                 ArrayList iconImages = null;
-                if (controlDef.ekCZGyp82.eQlmkcpel != null && controlDef.ekCZGyp82.eQlmkcpel.Length > 0)
+                if (controlDef.info.ListView.Images != null && controlDef.info.ListView.Images.Length > 0)
                 {
-                    for (int i = 0; i < controlDef.ekCZGyp82.eQlmkcpel.Length; i++)
+                    for (int i = 0; i < controlDef.info.ListView.Images.Length; i++)
                     {
                         Image img = null;
                         // Icons with this flag set are first looked up through CF_getIconImage.
                         // The file search below runs only when that gives no image.
-                        if (controlDef.ekCZGyp82.eQlmkcpel[i].eBTPl8T3h)
+                        if (controlDef.info.ListView.Images[i].IsIcon)
                         {
                             
-                            img = CF_getIconImage(controlDef.ekCZGyp82.eQlmkcpel[i].eMDbFCnj6);
+                            img = CF_getIconImage(controlDef.info.ListView.Images[i].Path);
                         }
                         if (img == null)
                         {
@@ -312,19 +312,19 @@ namespace valleza.Plugins
                             // folder, then the raw name under that folder, then the same two under
                             // the global skin folder. The global lookups are tried only when a
                             // plugin skin reader is present.
-                            string iconPath = Path.Combine(CF_params.pluginSkinPath, SkinReader.GetSkinImagePath(getSkinPanelName(), controlDef.ekCZGyp82.eQlmkcpel[i].eMDbFCnj6, pluginSkinReader).Replace('/', Path.DirectorySeparatorChar));
+                            string iconPath = Path.Combine(CF_params.pluginSkinPath, SkinReader.GetSkinImagePath(getSkinPanelName(), controlDef.info.ListView.Images[i].Path, pluginSkinReader).Replace('/', Path.DirectorySeparatorChar));
                             if (!File.Exists(iconPath))
                             {
-                                iconPath = Path.Combine(CF_params.pluginSkinPath, controlDef.ekCZGyp82.eQlmkcpel[i].eMDbFCnj6.Replace('/', Path.DirectorySeparatorChar));
+                                iconPath = Path.Combine(CF_params.pluginSkinPath, controlDef.info.ListView.Images[i].Path.Replace('/', Path.DirectorySeparatorChar));
                                 if (!File.Exists(iconPath) && pluginSkinReader != null)
                                 {
-                                    iconPath = CFTools.CombinePath(CFTools.StartupPath, "Skins", CF_params.pluginSkin, SkinReader.GetSkinImagePath(getSkinPanelName(), controlDef.ekCZGyp82.eQlmkcpel[i].eMDbFCnj6, null).Replace('/', Path.DirectorySeparatorChar));
+                                    iconPath = CFTools.CombinePath(CFTools.StartupPath, "Skins", CF_params.pluginSkin, SkinReader.GetSkinImagePath(getSkinPanelName(), controlDef.info.ListView.Images[i].Path, null).Replace('/', Path.DirectorySeparatorChar));
                                     if (!File.Exists(iconPath))
                                     {
-                                        iconPath = CFTools.CombinePath(CFTools.StartupPath, "Skins", CF_params.pluginSkin, controlDef.ekCZGyp82.eQlmkcpel[i].eMDbFCnj6.Replace('/', Path.DirectorySeparatorChar));
+                                        iconPath = CFTools.CombinePath(CFTools.StartupPath, "Skins", CF_params.pluginSkin, controlDef.info.ListView.Images[i].Path.Replace('/', Path.DirectorySeparatorChar));
                                         if (!File.Exists(iconPath))
                                         {
-                                            iconPath = CFTools.CombinePath(CFTools.StartupPath, "Skins", CF_params.pluginSkin, controlDef.ekCZGyp82.eQlmkcpel[i].eMDbFCnj6.Replace('/', Path.DirectorySeparatorChar));
+                                            iconPath = CFTools.CombinePath(CFTools.StartupPath, "Skins", CF_params.pluginSkin, controlDef.info.ListView.Images[i].Path.Replace('/', Path.DirectorySeparatorChar));
                                         }
                                     }
                                 }
@@ -389,16 +389,16 @@ namespace valleza.Plugins
                panelArray[cnt] = new CFControls.CFPanel();
                if (ei4GJMkf93 != "" && ei4GJMkf93 != "bounds")
                {
-                   String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), controlDef.eMDbFCnj6, ei4GJMkf93, pluginSkinReader);
+                   String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), controlDef.info.Id, ei4GJMkf93, pluginSkinReader);
                    if (tempbounds != "")
                    {
-                       controlDef.ewpvE9DiS = SkinReader.ParseBounds(tempbounds); 
+                       controlDef.info.Bounds = SkinReader.ParseBounds(tempbounds); 
                    }
                }
-               panelArray[cnt].Bounds = new Rectangle((int)(controlDef.ewpvE9DiS.X * getPluginWidthRatio()), (int)(controlDef.ewpvE9DiS.Y * getPluginHeightRatio()), (int)(controlDef.ewpvE9DiS.Width * getPluginWidthRatio()), (int)(controlDef.ewpvE9DiS.Height * getPluginHeightRatio()));
+               panelArray[cnt].Bounds = new Rectangle((int)(controlDef.info.Bounds.X * getPluginWidthRatio()), (int)(controlDef.info.Bounds.Y * getPluginHeightRatio()), (int)(controlDef.info.Bounds.Width * getPluginWidthRatio()), (int)(controlDef.info.Bounds.Height * getPluginHeightRatio()));
                // Names are stored upper-cased, so later lookups by name must use the upper-cased
                // form.
-               panelArray[cnt].Name = controlDef.eMDbFCnj6.ToUpper();
+               panelArray[cnt].Name = controlDef.info.Id.ToUpper();
 
                this.Controls.Add(panelArray[cnt]);
             }
@@ -424,18 +424,18 @@ namespace valleza.Plugins
                 visArray[cnt] = new CFControls.CFVis();
                 if (ei4GJMkf93 != "" && ei4GJMkf93 != "bounds")
                 {
-                    String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), controlDef.eMDbFCnj6, ei4GJMkf93, pluginSkinReader);
+                    String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), controlDef.info.Id, ei4GJMkf93, pluginSkinReader);
                     if (tempbounds != "")
                     {
-                        controlDef.ewpvE9DiS = SkinReader.ParseBounds(tempbounds); 
+                        controlDef.info.Bounds = SkinReader.ParseBounds(tempbounds); 
                     }
                 }
 
-                visArray[cnt].Bounds = new Rectangle((int)(controlDef.ewpvE9DiS.X * getPluginWidthRatio()), (int)(controlDef.ewpvE9DiS.Y * getPluginHeightRatio()), (int)(controlDef.ewpvE9DiS.Width * getPluginWidthRatio()), (int)(controlDef.ewpvE9DiS.Height * getPluginHeightRatio()));
+                visArray[cnt].Bounds = new Rectangle((int)(controlDef.info.Bounds.X * getPluginWidthRatio()), (int)(controlDef.info.Bounds.Y * getPluginHeightRatio()), (int)(controlDef.info.Bounds.Width * getPluginWidthRatio()), (int)(controlDef.info.Bounds.Height * getPluginHeightRatio()));
                 // The drawing surface fills the visualizer from its own origin, so it uses the
                 // scaled width and height and not the parent offset.
                 visArray[cnt].picVis.Bounds = new Rectangle(0, 0, visArray[cnt].Bounds.Width, visArray[cnt].Bounds.Height);
-                visArray[cnt].Name = controlDef.eMDbFCnj6.ToUpper();
+                visArray[cnt].Name = controlDef.info.Id.ToUpper();
                 this.Controls.Add(visArray[cnt]);
             }
             catch (Exception e)
@@ -464,25 +464,25 @@ namespace valleza.Plugins
 
                 // CF_getPanelID looks the panel up by the control name, so the name must match the
                 // one createPluginPanel just stored.
-                carouselArray[cnt].Panel = panelArray[CF_getPanelID(controlDef.eMDbFCnj6)];
+                carouselArray[cnt].Panel = panelArray[CF_getPanelID(controlDef.info.Id)];
                 carouselArray[cnt].Panel.BackColor = System.Drawing.Color.Transparent;
 
                 if (ei4GJMkf93 != "" && ei4GJMkf93 != "bounds")
                 {
-                    String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), controlDef.eMDbFCnj6, ei4GJMkf93, pluginSkinReader);
+                    String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), controlDef.info.Id, ei4GJMkf93, pluginSkinReader);
                     if (tempbounds != "")
                     {
-                        controlDef.ewpvE9DiS = SkinReader.ParseBounds(tempbounds);
+                        controlDef.info.Bounds = SkinReader.ParseBounds(tempbounds);
                     }
                 }
 
                
 
-               carouselArray[cnt].Bounds = new Rectangle((int)(controlDef.ewpvE9DiS.X * getPluginWidthRatio()), (int)(controlDef.ewpvE9DiS.Y * getPluginHeightRatio()), (int)(controlDef.ewpvE9DiS.Width * getPluginWidthRatio()), (int)(controlDef.ewpvE9DiS.Height * getPluginHeightRatio()));
-                eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4 carousel = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4();
-                if (SkinReader.skinStates.ContainsKey(controlDef.eBTPl8T3h)) carousel = new eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4(SkinReader.skinStates[controlDef.eBTPl8T3h]);
-                SetFontSkinPluginControls(carousel, controlDef.edsh6ICPP);
-                String[] styles = carousel.ee7N74HD9.ToUpper().Split('|');
+               carouselArray[cnt].Bounds = new Rectangle((int)(controlDef.info.Bounds.X * getPluginWidthRatio()), (int)(controlDef.info.Bounds.Y * getPluginHeightRatio()), (int)(controlDef.info.Bounds.Width * getPluginWidthRatio()), (int)(controlDef.info.Bounds.Height * getPluginHeightRatio()));
+                CF.CF_SKIN_STATE carousel = new CF.CF_SKIN_STATE();
+                if (SkinReader.skinStates.ContainsKey(controlDef.info.FontClass)) carousel = new CF.CF_SKIN_STATE(SkinReader.skinStates[controlDef.info.FontClass]);
+                SetFontSkinPluginControls(carousel, controlDef.info.FontStyle);
+                String[] styles = carousel.strFontStyle.ToUpper().Split('|');
                 FontStyle[] fontSettings = new FontStyle[styles.Length];
                 for (int i = 0; i < styles.Length; i++)
                 {
@@ -525,47 +525,47 @@ namespace valleza.Plugins
 
 
 
-                carouselArray[cnt].Name = controlDef.eMDbFCnj6.ToUpper();
+                carouselArray[cnt].Name = controlDef.info.Id.ToUpper();
 
-                carouselArray[cnt].CMLAction = controlDef.eSkI8k16Q;
-                carouselArray[cnt].CMLHoldAction = controlDef.evcJPQE70;
-                carouselArray[cnt].HoldTime = controlDef.eQlmkcpel;
-                carouselArray[cnt].HoldParam = controlDef.efc2PQT8s;
+                carouselArray[cnt].CMLAction = controlDef.info.Action;
+                carouselArray[cnt].CMLHoldAction = controlDef.info.HoldAction;
+                carouselArray[cnt].HoldTime = controlDef.info.HoldTime;
+                carouselArray[cnt].HoldParam = controlDef.info.HoldParam;
                 carouselArray[cnt].pluginOwner = this;
                 carouselArray[cnt].pluginSkinReader = pluginSkinReader;
-                carouselArray[cnt].carouselEnabled = controlDef.ePeMevOAN;
+                carouselArray[cnt].carouselEnabled = controlDef.info.Enabled;
 
                 // The WPF Size takes doubles, so the scaled item size is not rounded here. For
                 // example, 120 at a width ratio of 1.25 stays 150.0.
-                carouselArray[cnt].ImageItemSize = new System.Windows.Size(controlDef.ekCZGyp82.e3j67Pp7D * getPluginWidthRatio(), controlDef.ekCZGyp82.ee7N74HD9 * getPluginHeightRatio());
+                carouselArray[cnt].ImageItemSize = new System.Windows.Size(controlDef.info.ListView.ArtWidth * getPluginWidthRatio(), controlDef.info.ListView.ArtHeight * getPluginHeightRatio());
 
-                if (controlDef.etd3WbYYw.eMDbFCnj6 != null && controlDef.etd3WbYYw.eMDbFCnj6 != "")
+                if (controlDef.info.CarouselPath.Data != null && controlDef.info.CarouselPath.Data != "")
                 {
                     // The path data is placed between literal double quotes (char 34) in a WPF
                     // Path element. A quote inside the data makes the XAML fail to parse, and the
                     // catch below logs that failure.
-                    string pathxaml = "<Path xmlns=" + (char)34 + "http://schemas.microsoft.com/winfx/2006/xaml/presentation" + (char)34 + " xmlns:x=" + (char)34 + "http://schemas.microsoft.com/winfx/2006/xaml" + (char)34 + " Data=" + (char)34 + controlDef.etd3WbYYw.eMDbFCnj6 + (char)34 + "/>";
+                    string pathxaml = "<Path xmlns=" + (char)34 + "http://schemas.microsoft.com/winfx/2006/xaml/presentation" + (char)34 + " xmlns:x=" + (char)34 + "http://schemas.microsoft.com/winfx/2006/xaml" + (char)34 + " Data=" + (char)34 + controlDef.info.CarouselPath.Data + (char)34 + "/>";
                     CFTools.writeLog("CFPLUGIN", "SetCarouselSkin3", pathxaml);
                     carouselArray[cnt].ItemPath = (System.Windows.Shapes.Path)System.Windows.Markup.XamlReader.Parse(pathxaml);
                 }
 
 
-                if (controlDef.ekCZGyp82.eQlmkcpel != null && controlDef.ekCZGyp82.eQlmkcpel.Length > 0)
+                if (controlDef.info.ListView.Images != null && controlDef.info.ListView.Images.Length > 0)
                 {
-                    for (int i = 0; i < controlDef.ekCZGyp82.eQlmkcpel.Length; i++)
+                    for (int i = 0; i < controlDef.info.ListView.Images.Length; i++)
                     {
                         string icon = null;
-                        if (controlDef.ekCZGyp82.eQlmkcpel[i].eBTPl8T3h)
+                        if (controlDef.info.ListView.Images[i].IsIcon)
                         {
 
                             // Only icons whose flag is set are resolved. An empty or null path
                             // adds no button.
-                            icon = CF_GetIconPath(controlDef.ekCZGyp82.eQlmkcpel[i].eMDbFCnj6, pluginSkinReader);
+                            icon = CF_GetIconPath(controlDef.info.ListView.Images[i].Path, pluginSkinReader);
                         }
                         if (icon != null && icon != "")
                         {
-                            CFTools.writeLog("CFPLUGIN", "SetCarouselSkin4: Adding image button: ", controlDef.eSkI8k16Q);
-                            carouselArray[cnt].AddButton(icon, controlDef.ekCZGyp82.eQlmkcpel[i].eaRnQATbC);
+                            CFTools.writeLog("CFPLUGIN", "SetCarouselSkin4: Adding image button: ", controlDef.info.Action);
+                            carouselArray[cnt].AddButton(icon, controlDef.info.ListView.Images[i].Action);
                         }
                     }
                 }
@@ -589,7 +589,7 @@ namespace valleza.Plugins
         /// Overrides the font fields of a skin font entry with inline attributes from the control
         /// definition. Unknown names are ignored.
         /// </summary>
-        private void SetFontSkinPluginControls(eQs7WlNUAJQbCPiBDy.elZdYWc1nSvNmHwmN4 cfSkinCtrl, string txtAttr)
+        private void SetFontSkinPluginControls(CF.CF_SKIN_STATE cfSkinCtrl, string txtAttr)
         {
             if (!Functions.IsAllowed(200)) { return; }
             try
@@ -607,20 +607,20 @@ namespace valleza.Plugins
                     switch (strPropList[i].ToString().Split(':')[0].ToUpper())
                     {
                         case "COLOR":
-                            cfSkinCtrl.eBTPl8T3h = strPropList[i].ToString().Split(':')[1];
+                            cfSkinCtrl.colorPrimary = strPropList[i].ToString().Split(':')[1];
                             break;
                         case "COLOR2":
-                            cfSkinCtrl.edsh6ICPP = strPropList[i].ToString().Split(':')[1];
+                            cfSkinCtrl.colorSecondary = strPropList[i].ToString().Split(':')[1];
                             break;
                         case "COLORDISABLED":
-                            cfSkinCtrl.eSkI8k16Q = strPropList[i].ToString().Split(':')[1];
+                            cfSkinCtrl.disabledColor = strPropList[i].ToString().Split(':')[1];
                             break;
                         case "ALIGN":
-                            cfSkinCtrl.eK0RH5eW7 = strPropList[i].ToString().Split(':')[1];
+                            cfSkinCtrl.strAlignment = strPropList[i].ToString().Split(':')[1];
                             break;
                         case "TEXTCASE":
                         case "CASE":
-                            cfSkinCtrl.eQlmkcpel = strPropList[i].ToString().Split(':')[1];
+                            cfSkinCtrl.strTextCase = strPropList[i].ToString().Split(':')[1];
                             break;
                         case "SIZE":
                             try
@@ -628,7 +628,7 @@ namespace valleza.Plugins
                                 // Spaces and "px" are stripped before parsing, so "14 px" becomes
                                 // 14. A value that does not parse leaves the earlier size
                                 // unchanged.
-                                cfSkinCtrl.e3j67Pp7D = Int32.Parse(strPropList[i].ToString().Split(':')[1].Replace(" ", "").Replace("px", ""));
+                                cfSkinCtrl.intFontSize = Int32.Parse(strPropList[i].ToString().Split(':')[1].Replace(" ", "").Replace("px", ""));
                             }
                             catch { }
                             break;
@@ -637,17 +637,17 @@ namespace valleza.Plugins
                             // token is appended. The check after the append also clears it when
                             // the new token itself contains "none". For example, "bold" then
                             // "italic" gives "bold|italic", and a later "none" gives "".
-                            if (cfSkinCtrl.ee7N74HD9.IndexOf("none") != -1) { cfSkinCtrl.ee7N74HD9 = ""; }
-                            if (cfSkinCtrl.ee7N74HD9 != "") { cfSkinCtrl.ee7N74HD9 += "|"; }
-                            cfSkinCtrl.ee7N74HD9 += strPropList[i].ToString().Split(':')[1];
-                            if (cfSkinCtrl.ee7N74HD9.IndexOf("none") != -1) { cfSkinCtrl.ee7N74HD9 = ""; }
+                            if (cfSkinCtrl.strFontStyle.IndexOf("none") != -1) { cfSkinCtrl.strFontStyle = ""; }
+                            if (cfSkinCtrl.strFontStyle != "") { cfSkinCtrl.strFontStyle += "|"; }
+                            cfSkinCtrl.strFontStyle += strPropList[i].ToString().Split(':')[1];
+                            if (cfSkinCtrl.strFontStyle.IndexOf("none") != -1) { cfSkinCtrl.strFontStyle = ""; }
                             break;
                         case "WRAP":
                             try
                             {
                                 // Only "true" or "false", in any case, parse. Anything else leaves
                                 // the wrap setting as it was.
-                                cfSkinCtrl.evcJPQE70 = Boolean.Parse(strPropList[i].ToString().Split(':')[1].Trim());
+                                cfSkinCtrl.bitWordWrap = Boolean.Parse(strPropList[i].ToString().Split(':')[1].Trim());
                             }
                             catch { }
                             break;
@@ -655,14 +655,14 @@ namespace valleza.Plugins
                             try
                             {
                                 // Offsets are parsed like SIZE, so "-3px" becomes -3.
-                                cfSkinCtrl.efc2PQT8s = Int32.Parse(strPropList[i].ToString().Split(':')[1].Replace(" ", "").Replace("px", ""));
+                                cfSkinCtrl.intOffsetX = Int32.Parse(strPropList[i].ToString().Split(':')[1].Replace(" ", "").Replace("px", ""));
                             }
                             catch { }
                             break;
                         case "YOFFSET":
                             try
                             {
-                                cfSkinCtrl.eC2UoXJrd = Int32.Parse(strPropList[i].ToString().Split(':')[1].Replace(" ", "").Replace("px", ""));
+                                cfSkinCtrl.intOffsetY = Int32.Parse(strPropList[i].ToString().Split(':')[1].Replace(" ", "").Replace("px", ""));
                             }
                             catch { }
                             break;

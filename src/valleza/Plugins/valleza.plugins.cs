@@ -208,7 +208,7 @@ namespace valleza.Plugins
 
                                 case CFSkinControlType.Button:
                                     if (CF_displayHooks.loadControl.buttons)
-                                        onCreateButtonControl(new eYjHIxh0Gew3qaEt9f.e2M0I7CcuTBMIaGfrw(skinControls[i]));
+                                        onCreateButtonControl(new CFIXml(skinControls[i]));
                                     break;
 
                                 case CFSkinControlType.PictureBox:
@@ -225,7 +225,7 @@ namespace valleza.Plugins
                                 // slider flag.
                                 case CFSkinControlType.Slider:
                                     if (CF_displayHooks.loadControl.buttons)
-                                        onCreateSliderControl(new eYjHIxh0Gew3qaEt9f.e2M0I7CcuTBMIaGfrw(skinControls[i]));
+                                        onCreateSliderControl(new CFIXml(skinControls[i]));
                                     break;
 
                                 case CFSkinControlType.ListView:
@@ -235,7 +235,7 @@ namespace valleza.Plugins
 
                                 case CFSkinControlType.AdvancedList:
                                     if (CF_displayHooks.loadControl.advlistviews)
-                                        onCreateAdvancedList(new eYjHIxh0Gew3qaEt9f.e2M0I7CcuTBMIaGfrw(skinControls[i]));
+                                        onCreateAdvancedList(new CFIXml(skinControls[i]));
                                     break;
 
                                 case CFSkinControlType.Panel:
