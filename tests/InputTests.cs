@@ -323,7 +323,7 @@ namespace valleza.Plugins.Tests
             plugin.Visible = true;
             Assert.Equal("Song", plugin.labelArray[0].Text);
             Assert.Contains("CF_Main_mainControlsCreate(, [NOWPLAYING], False)", host.Calls);
-            Assert.True(plugin.eC5SUipqO6.Enabled);
+            Assert.True(plugin.updateTextTimer.Enabled);
 
             // Hidden: the host is asked to restore the main controls the plugin changed.
             host.Calls.Clear();
@@ -339,7 +339,7 @@ namespace valleza.Plugins.Tests
             host.Calls.Clear();
             plugin.Visible = true;
             Assert.Contains("CF_Main_mainControlsCreate(, [NOWPLAYING], False)", host.Calls);
-            Assert.True(plugin.eC5SUipqO6.Enabled);
+            Assert.True(plugin.updateTextTimer.Enabled);
         }
     }
 }

@@ -512,12 +512,12 @@ namespace valleza.Plugins
 					case System.Windows.Forms.Keys.Tab:
 						if (((CFPlugin)Parent).Owner != null && ((CFPlugin)Parent).Owner.GetType().ToString().ToLower() == "valleza.cfmain")
 						{
-							((CFPlugin)((CFPlugin)Parent).Owner).eU5bgWaGJX = true;
-							if (((CFPlugin)((CFPlugin)Parent).Owner).eNSbbOUeXD)
+							((CFPlugin)((CFPlugin)Parent).Owner).ignoreNextTab = true;
+							if (((CFPlugin)((CFPlugin)Parent).Owner).secondButtonSet)
 							{
-								((CFPlugin)((CFPlugin)Parent).Owner).eNSbbOUeXD = false;
+								((CFPlugin)((CFPlugin)Parent).Owner).secondButtonSet = false;
 								((CFPlugin)((CFPlugin)Parent).Owner).CF_updateButtonIndexes(true);
-								((CFPlugin)((CFPlugin)Parent).Owner).buttonLocation = ((CFPlugin)((CFPlugin)Parent).Owner).eTfbw5uyGP;
+								((CFPlugin)((CFPlugin)Parent).Owner).buttonLocation = ((CFPlugin)((CFPlugin)Parent).Owner).savedButtonLocation;
 							}
 							((CFPlugin)Parent).Owner.Focus();
 							// Focus has moved to the owner, so the synthesized Down key arrives
@@ -527,12 +527,12 @@ namespace valleza.Plugins
 						else if ((CFPlugin)Parent != null)
 						{
 							Enabled = false;
-							((CFPlugin)Parent).eU5bgWaGJX = true;
-							if (((CFPlugin)Parent).eNSbbOUeXD)
+							((CFPlugin)Parent).ignoreNextTab = true;
+							if (((CFPlugin)Parent).secondButtonSet)
 							{
-								((CFPlugin)Parent).eNSbbOUeXD = false;
+								((CFPlugin)Parent).secondButtonSet = false;
 								((CFPlugin)Parent).CF_updateButtonIndexes(true);
-								((CFPlugin)Parent).buttonLocation = ((CFPlugin)Parent).eTfbw5uyGP;
+								((CFPlugin)Parent).buttonLocation = ((CFPlugin)Parent).savedButtonLocation;
 							}
 							((CFPlugin)Parent).Focus();
 							SendKeys.Send("{DOWN}");

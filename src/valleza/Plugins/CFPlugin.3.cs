@@ -93,10 +93,10 @@ namespace valleza.Plugins
 
             string cflogpath = (!_CF_UseGlobalConfig ? CFTools.AppDataPath : CFTools.AppDataPathGlobal) + Path.DirectorySeparatorChar + "Plugins" + Path.DirectorySeparatorChar + CFTools.ConvertTextCase(CF_params.pluginName, TextCases.TitleCase) + Path.DirectorySeparatorChar + "runtime.log";
             // A "startup" line is written only once, before the first message of each run.
-            if (e5ESXFQAnm)
+            if (firstPluginLog)
             {
                 CFTools.writeModuleLog("startup", cflogpath);
-                e5ESXFQAnm = false;
+                firstPluginLog = false;
             }
             CFTools.writeModuleLog(msg, cflogpath);
             if (writemain) { CFTools.writeLog(CF_params.pluginName.ToUpper(), msg); }         
@@ -215,8 +215,8 @@ namespace valleza.Plugins
         /// </summary>
         public void ClearIconPathCache()
         {
-            exGbSJZKaO.Clear();
-            eLUbGy1hyu.Clear();
+            iconPathCache.Clear();
+            readerIconPathCaches.Clear();
         }
 
         protected string CF_GetIconPath(string icon, SkinReader pluginSkinReader)
@@ -243,15 +243,15 @@ namespace valleza.Plugins
             // different files in different skins. A null reader shares a single common cache.
             if (pluginSkinReader != null)
             {
-                if (!eLUbGy1hyu.TryGetValue(pluginSkinReader, out cache))
+                if (!readerIconPathCaches.TryGetValue(pluginSkinReader, out cache))
                 {
                     cache = new Dictionary<string, string>();
-                    eLUbGy1hyu.Add(pluginSkinReader, cache);
+                    readerIconPathCaches.Add(pluginSkinReader, cache);
                 }
             }
             else
             {
-                cache = exGbSJZKaO;
+                cache = iconPathCache;
             }
 
             // The cache key is the resolved name, not the original token; a main button's also
@@ -270,7 +270,7 @@ namespace valleza.Plugins
 
         /// <summary>
         /// Resolves an icon token to a file path by trying candidates in a fixed order. If no
-        /// candidate exists, the result is always eirGIehJPl. Exceptions are logged and also end in
+        /// candidate exists, the result is always genericIconPath. Exceptions are logged and also end in
         /// that fallback.
         /// </summary>
         string ReadIconPath(string iconName, SkinReader skinReader, CF_Actions action)
@@ -442,9 +442,9 @@ namespace valleza.Plugins
                     {
                         iconPath = CF_GetIconPath(cleanedUpIconText.Replace("VALLEZA.CFACTIONS.", ""), skinReader);
                         // The recursive lookup is used only if it found a real file. Getting
-                        // eirGIehJPl back means it failed, and the direct file probes below are
+                        // genericIconPath back means it failed, and the direct file probes below are
                         // tried instead.
-                        if(iconPath != eirGIehJPl && File.Exists(iconPath))
+                        if(iconPath != genericIconPath && File.Exists(iconPath))
                             return iconPath;
                     }
                     // Probe order here: skin root, skin Icons folder, global skin root, global
@@ -499,7 +499,7 @@ namespace valleza.Plugins
 
             if (!File.Exists(iconPath))
             {
-                iconPath = eirGIehJPl;
+                iconPath = genericIconPath;
             }
 
             return iconPath;
@@ -563,7 +563,7 @@ namespace valleza.Plugins
                 Image fmDownImage = null;
                 // The flag is set again below whenever either image file is missing and a plain
                 // grey 848×480 placeholder is used instead.
-                eEFGcTGPQc = false;
+                placeholderBackground = false;
 
                 if (_offimage != null && _offimage != "")
                 {
@@ -633,7 +633,7 @@ namespace valleza.Plugins
                     }
                     else
                     {
-                        eEFGcTGPQc = true;
+                        placeholderBackground = true;
                         Bitmap bitmap = new Bitmap(848, 480);
                         Graphics graph = Graphics.FromImage(bitmap);
                         using (Brush fillBrush = new SolidBrush(Color.LightGray))
@@ -700,7 +700,7 @@ namespace valleza.Plugins
                     }
                     else
                     {
-                        eEFGcTGPQc = true;
+                        placeholderBackground = true;
                         Bitmap bitmap = new Bitmap(848, 480);
                         Graphics graph = Graphics.FromImage(bitmap);
                         using (Brush fillBrush = new SolidBrush(Color.DarkGray))

@@ -666,12 +666,12 @@ namespace valleza.Plugins
 
                 gaugeArray[oldcount] = new CFControls.CFGauge();
 
-                // When ei4GJMkf93 names an attribute other than "bounds", that attribute's value
+                // When boundsAttribute names an attribute other than "bounds", that attribute's value
                 // replaces the skin position. If the attribute is missing or empty, the skin
                 // position is kept.
-                if (ei4GJMkf93 != "" && ei4GJMkf93 != "bounds")
+                if (boundsAttribute != "" && boundsAttribute != "bounds")
                 {
-                    string offsetString = SkinReader.GetControlAttribute(this.getSection(), desc.name, ei4GJMkf93, pluginSkinReader);
+                    string offsetString = SkinReader.GetControlAttribute(this.getSection(), desc.name, boundsAttribute, pluginSkinReader);
                     if (offsetString != "")
                         desc.xyPosition = SkinReader.ParseBounds(offsetString);
                 }

@@ -39,14 +39,14 @@ namespace valleza.Plugins
 
                 // Bounds ---
                 string strbounds;
-                // An override attribute is looked up only when ei4GJMkf93 names something other
+                // An override attribute is looked up only when boundsAttribute names something other
                 // than the default "bounds". An empty string returned by the lookup keeps the
                 // bounds already parsed from the skin.
-                if (ei4GJMkf93 != "" && ei4GJMkf93 != "bounds")
+                if (boundsAttribute != "" && boundsAttribute != "bounds")
                 {
                     // The result is written back into sc, so the replacement bounds also apply to
                     // any later use of this same skin control object.
-                    strbounds = SkinReader.GetControlAttribute(GetControlBaseName(), sc.controlname, ei4GJMkf93, pluginSkinReader);
+                    strbounds = SkinReader.GetControlAttribute(GetControlBaseName(), sc.controlname, boundsAttribute, pluginSkinReader);
                     if (strbounds != "")
                         sc.controlboundary = SkinReader.ParseBounds(strbounds);
                 }
@@ -215,9 +215,9 @@ namespace valleza.Plugins
 
                 // Bounds ---
                 string strbounds;
-                if (ei4GJMkf93 != "" && ei4GJMkf93 != "bounds")
+                if (boundsAttribute != "" && boundsAttribute != "bounds")
                 {
-                    strbounds = SkinReader.GetControlAttribute(GetControlBaseName(), sc.controlname, ei4GJMkf93, pluginSkinReader);
+                    strbounds = SkinReader.GetControlAttribute(GetControlBaseName(), sc.controlname, boundsAttribute, pluginSkinReader);
                     if (strbounds != "")
                         sc.controlboundary = SkinReader.ParseBounds(strbounds);
                 }
@@ -260,9 +260,9 @@ namespace valleza.Plugins
                 positionindicatorArray[cindex] = new CFControls.CFPositionIndicator();
 
                 // Bounds ---
-                if (ei4GJMkf93 != "" && ei4GJMkf93 != "bounds")
+                if (boundsAttribute != "" && boundsAttribute != "bounds")
                 {
-                    string strbounds = SkinReader.GetControlAttribute(GetControlBaseName(), sc.controlname, ei4GJMkf93, pluginSkinReader);
+                    string strbounds = SkinReader.GetControlAttribute(GetControlBaseName(), sc.controlname, boundsAttribute, pluginSkinReader);
                     if (strbounds != "")
                         sc.controlboundary = SkinReader.ParseBounds(strbounds);
                 }
@@ -352,9 +352,9 @@ namespace valleza.Plugins
 
                 // Bounds ---
                 string strbounds;
-                if (ei4GJMkf93 != "" && ei4GJMkf93 != "bounds")
+                if (boundsAttribute != "" && boundsAttribute != "bounds")
                 {
-                    strbounds = SkinReader.GetControlAttribute(GetControlBaseName(), sc.controlname, ei4GJMkf93, pluginSkinReader);
+                    strbounds = SkinReader.GetControlAttribute(GetControlBaseName(), sc.controlname, boundsAttribute, pluginSkinReader);
                     if (strbounds != "")
                         sc.controlboundary = SkinReader.ParseBounds(strbounds);
                 }
@@ -534,9 +534,9 @@ namespace valleza.Plugins
 
                 // Bounds ---
                 string strbounds;
-                if (ei4GJMkf93 != "" && ei4GJMkf93 != "bounds")
+                if (boundsAttribute != "" && boundsAttribute != "bounds")
                 {
-                    strbounds = SkinReader.GetControlAttribute(GetControlBaseName(), sc.controlname, ei4GJMkf93, pluginSkinReader);
+                    strbounds = SkinReader.GetControlAttribute(GetControlBaseName(), sc.controlname, boundsAttribute, pluginSkinReader);
                     if (strbounds != "")
                         sc.controlboundary = SkinReader.ParseBounds(strbounds);
                 }
@@ -650,9 +650,9 @@ namespace valleza.Plugins
                 picturebox2Array[cindex] = new CFControls.CFPictureBox2();
 
                 // Bounds ---
-                if (ei4GJMkf93 != "" && ei4GJMkf93 != "bounds")
+                if (boundsAttribute != "" && boundsAttribute != "bounds")
                 {
-                    string strbounds = SkinReader.GetControlAttribute(GetControlBaseName(), sc.controlname, ei4GJMkf93, pluginSkinReader);
+                    string strbounds = SkinReader.GetControlAttribute(GetControlBaseName(), sc.controlname, boundsAttribute, pluginSkinReader);
                     if (strbounds != "")
                         sc.controlboundary = SkinReader.ParseBounds(strbounds);
                 }

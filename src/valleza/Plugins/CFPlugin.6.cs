@@ -32,12 +32,12 @@ namespace valleza.Plugins
                     this.buttonArray = new CFControls.CFButton[newIndex + 1];
                     grownButtons.CopyTo(this.buttonArray, 0);
                     this.buttonArray[newIndex] = new CFControls.CFButton();
-                    // When ei4GJMkf93 names an attribute other than "bounds", the skin value of
+                    // When boundsAttribute names an attribute other than "bounds", the skin value of
                     // that attribute replaces the definition's bounds. If the lookup returns an
                     // empty string, the bounds from the definition stay in use.
-                    if (this.ei4GJMkf93 != "" && this.ei4GJMkf93 != "bounds")
+                    if (this.boundsAttribute != "" && this.boundsAttribute != "bounds")
                     {
-                        string controlAttribute = SkinReader.GetControlAttribute(this.getSection(), controlDef.info.Id, this.ei4GJMkf93, this.pluginSkinReader);
+                        string controlAttribute = SkinReader.GetControlAttribute(this.getSection(), controlDef.info.Id, this.boundsAttribute, this.pluginSkinReader);
                         if (controlAttribute != "")
                         {
                             controlDef.info.Bounds = SkinReader.ParseBounds(controlAttribute);
@@ -157,9 +157,9 @@ namespace valleza.Plugins
                     this.buttonArray[newIndex].yoffset = (int)((float)fontState.intOffsetY * this.getScaleSizeY());
                     this.buttonArray[newIndex].buttonText = controlDef.info.TextEnabled;
                     this.buttonArray[newIndex].forcemouseup = controlDef.info.ForceMouseUp;
-                    // Text is assigned only when the definition asks for button text or eEFGcTGPQc
+                    // Text is assigned only when the definition asks for button text or placeholderBackground
                     // is set. Otherwise Text keeps whatever the new button starts with.
-                    if (this.buttonArray[newIndex].buttonText || this.eEFGcTGPQc)
+                    if (this.buttonArray[newIndex].buttonText || this.placeholderBackground)
                     {
                         // The skin's case rule is applied once, here, to the definition text.
                         // Default keeps the text exactly as written.
@@ -261,9 +261,9 @@ namespace valleza.Plugins
                     int y = 0;
                     int thumbWidth = 0;
                     int thumbHeight = 0;
-                    if (this.ei4GJMkf93 != "" && this.ei4GJMkf93 != "bounds")
+                    if (this.boundsAttribute != "" && this.boundsAttribute != "bounds")
                     {
-                        string controlAttribute = SkinReader.GetControlAttribute(this.getSection(), controlDef.info.Id, this.ei4GJMkf93, this.pluginSkinReader);
+                        string controlAttribute = SkinReader.GetControlAttribute(this.getSection(), controlDef.info.Id, this.boundsAttribute, this.pluginSkinReader);
                         if (controlAttribute != "")
                         {
                             controlDef.info.Bounds = SkinReader.ParseBounds(controlAttribute);
@@ -427,9 +427,9 @@ namespace valleza.Plugins
                     {
                         return;
                     }
-                    if (this.ei4GJMkf93 != "" && this.ei4GJMkf93 != "bounds")
+                    if (this.boundsAttribute != "" && this.boundsAttribute != "bounds")
                     {
-                        string controlAttribute = SkinReader.GetControlAttribute(this.getSection(), controlDef.info.Id, this.ei4GJMkf93, this.pluginSkinReader);
+                        string controlAttribute = SkinReader.GetControlAttribute(this.getSection(), controlDef.info.Id, this.boundsAttribute, this.pluginSkinReader);
                         if (controlAttribute != "")
                         {
                             controlDef.info.Bounds = SkinReader.ParseBounds(controlAttribute);

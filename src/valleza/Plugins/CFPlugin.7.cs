@@ -27,15 +27,15 @@ namespace valleza.Plugins
 
                 // The press flag and both timers are cleared before hit testing, so a touch that
                 // hits nothing leaves no stale hold or repeat timing behind.
-                ensSA93p4n = false;
-                egjSyscXji.Enabled = false;
-                e8dSBjUmBK.Enabled = false;
+                pressActive = false;
+                pressRepeatTimer.Enabled = false;
+                pressTimer.Enabled = false;
                     
                 // The event args are kept so later handlers can read the press position. The
                 // mouse-up log line reads them instead of its own args.
-                ehxS820j2Z = e;
+                mouseDownArgs = e;
 
-                CFTools.writeLog("CFPLUGIN", "TEST mousedown", "x = " + ehxS820j2Z.X.ToString() + ", y = " + ehxS820j2Z.Y.ToString(), CFTools.DebugLevel.FIVE);
+                CFTools.writeLog("CFPLUGIN", "TEST mousedown", "x = " + mouseDownArgs.X.ToString() + ", y = " + mouseDownArgs.Y.ToString(), CFTools.DebugLevel.FIVE);
 
                 // Any button or label still drawn as pressed is released before a new target is
                 // chosen.
@@ -62,14 +62,14 @@ namespace valleza.Plugins
                                 // A picture counts as a target only if it has a down or click
                                 // handler or a CML action. Otherwise the touch falls through to
                                 // the controls beneath it.
-                                e4gSJxfTik = true;
-                                eZlS2D14jn = pictureboxArray[p];
+                                pictureBoxSelected = true;
+                                currPictureBox = pictureboxArray[p];
 
                                 // Every hit follows the same pattern: set the press flag and start
                                 // this timer. Mouse-up reads the flag to decide whether
                                 // CF_systemTick must run once.
-                                ensSA93p4n = true;
-                                e8dSBjUmBK.Enabled = true;
+                                pressActive = true;
+                                pressTimer.Enabled = true;
                                 return;
                             }
                         }
@@ -90,11 +90,11 @@ namespace valleza.Plugins
                             //label clicked
                             if (labelArray[l].HasDown || labelArray[l].HasClick || !string.IsNullOrEmpty(labelArray[l].CMLAction))
                             {
-                                eTGScVqj8L = true;
-                                ebaSFu3oMU = labelArray[l];
+                                labelSelected = true;
+                                currLabel = labelArray[l];
 
-                                ensSA93p4n = true;
-                                e8dSBjUmBK.Enabled = true;
+                                pressActive = true;
+                                pressTimer.Enabled = true;
                                 return;
                             }
                         }
@@ -112,14 +112,14 @@ namespace valleza.Plugins
                                 // An indexer is taken only when it is enabled and is tied to a
                                 // list ID. Its area is invalidated so it redraws in its pressed
                                 // position.
-                                ep0Sq9OtF4 = true;
-                                eYySsNwh9g = advancedlistindexerArray[ali];
+                                indexerSelected = true;
+                                currIndexer = advancedlistindexerArray[ali];
 
                                 //MoveIndexer
-                                Invalidate(eYySsNwh9g.Bounds);
+                                Invalidate(currIndexer.Bounds);
 
-                                ensSA93p4n = true;
-                                e8dSBjUmBK.Enabled = true;
+                                pressActive = true;
+                                pressTimer.Enabled = true;
                                 return;
                             }
                         }
@@ -161,8 +161,8 @@ namespace valleza.Plugins
                                 // Mouse-up then runs the normal button action path for it.
                                 buttonSelected = true;
                                 currButton = buttonArray[b];
-                                ensSA93p4n = true;
-                                e8dSBjUmBK.Enabled = true;
+                                pressActive = true;
+                                pressTimer.Enabled = true;
 
                                 // Only the slider's column over the button's full height is
                                 // repainted, which covers both the old and the new thumb position.
@@ -196,8 +196,8 @@ namespace valleza.Plugins
 
                                 buttonSelected = true;
                                 currButton = buttonArray[b];
-                                ensSA93p4n = true;
-                                e8dSBjUmBK.Enabled = true;
+                                pressActive = true;
+                                pressTimer.Enabled = true;
 
                                 Invalidate(new Rectangle(currButton.sliderBounds.X, currButton.Bounds.Y, currButton.sliderBounds.Width, currButton.Bounds.Height));
 
@@ -210,8 +210,8 @@ namespace valleza.Plugins
                         {
                             buttonSelected = true;
                             currButton = buttonArray[b];
-                            ensSA93p4n = true;
-                            e8dSBjUmBK.Enabled = true;
+                            pressActive = true;
+                            pressTimer.Enabled = true;
 
                             Invalidate(buttonArray[b].Bounds);
                             return;
@@ -241,18 +241,18 @@ namespace valleza.Plugins
 				if (rearScreen && CFPlugin.disableRearScreen) return;
 				
 				// This logs the position stored at mouse-down, not the mouse-up position.
-				CFTools.writeLog("CFPLUGIN", "TEST mouseup", "x = " + ehxS820j2Z.X.ToString() + ", y = " + ehxS820j2Z.Y.ToString(), CFTools.DebugLevel.FIVE);
+				CFTools.writeLog("CFPLUGIN", "TEST mouseup", "x = " + mouseDownArgs.X.ToString() + ", y = " + mouseDownArgs.Y.ToString(), CFTools.DebugLevel.FIVE);
 
-                egjSyscXji.Enabled = false;
-                e8dSBjUmBK.Enabled = false;
-                eS9SayRKC1.Enabled = false;
+                pressRepeatTimer.Enabled = false;
+                pressTimer.Enabled = false;
+                holdActionTimer.Enabled = false;
                 
 				CF_ButtonState state = CF_ButtonState.Click;
-                if (ensSA93p4n)
+                if (pressActive)
                 {
                     // A press that set the flag gets one final tick before the action is run.
                     CF_systemTick();
-                    ensSA93p4n = false;
+                    pressActive = false;
                 }
     
                 // A dynamic button that was disabled while it was held runs no action; it is
@@ -298,7 +298,7 @@ namespace valleza.Plugins
 
 							// A hold needs a positive HoldTime. The press time must have reached
 							// it. With HoldTime 0, every release counts as a plain click.
-							if (eosSPMRX4W >= currButton.HoldTime && currButton.HoldTime > 0)
+							if (holdTicks >= currButton.HoldTime && currButton.HoldTime > 0)
                             {
                                 state = CF_ButtonState.HoldClick;
                             }
@@ -404,9 +404,9 @@ namespace valleza.Plugins
 
 
                 #region picturebox action use
-                else if (e4gSJxfTik) //action was a picturebox
+                else if (pictureBoxSelected) //action was a picturebox
                 {
-                    e4gSJxfTik = false;
+                    pictureBoxSelected = false;
 							
                     CF_resetAutoHideTimer();
                     
@@ -417,15 +417,15 @@ namespace valleza.Plugins
 					{
 						bool donepluginCMD = false;
 
-						string partialstring = eZlS2D14jn.CMLAction;
+						string partialstring = currPictureBox.CMLAction;
 									
-                        if (eosSPMRX4W >= eZlS2D14jn.HoldTime && eZlS2D14jn.HoldTime > 0)
+                        if (holdTicks >= currPictureBox.HoldTime && currPictureBox.HoldTime > 0)
                         {
                             state = CF_ButtonState.HoldClick;
                         }
-                        if (state == CF_ButtonState.HoldClick && eZlS2D14jn.CMLHoldAction != "")
+                        if (state == CF_ButtonState.HoldClick && currPictureBox.CMLHoldAction != "")
                         {
-                            partialstring = eZlS2D14jn.CMLHoldAction;
+                            partialstring = currPictureBox.CMLHoldAction;
                         }
 
                         if (state == CF_ButtonState.Click)
@@ -447,8 +447,8 @@ namespace valleza.Plugins
                                 if (!donepluginCMD)
                                     donepluginCMD = s_mainForm.CF_Main_cmlCommand(partialstring, cml_params, state, (rearScreen ? currentDisplayNumber : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
 
-						        if (!donepluginCMD && eZlS2D14jn.pluginOwner != null && !ReferenceEquals(eZlS2D14jn.pluginOwner, this))
-                                    donepluginCMD = eZlS2D14jn.pluginOwner.CF_pluginCMLCommand(partialstring, cml_params, state,  (rearScreen ? currentDisplayNumber : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
+						        if (!donepluginCMD && currPictureBox.pluginOwner != null && !ReferenceEquals(currPictureBox.pluginOwner, this))
+                                    donepluginCMD = currPictureBox.pluginOwner.CF_pluginCMLCommand(partialstring, cml_params, state,  (rearScreen ? currentDisplayNumber : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
 
                             }
                             catch (Exception E)
@@ -458,7 +458,7 @@ namespace valleza.Plugins
 					    }
 					
 						if(!donepluginCMD)
-                            eZlS2D14jn.fireClick(e);
+                            currPictureBox.fireClick(e);
 
 					}
 					
@@ -467,9 +467,9 @@ namespace valleza.Plugins
                 #endregion
 			
                 #region label use
-                else if (eTGScVqj8L) //action was a label
+                else if (labelSelected) //action was a label
                 {
-                    eTGScVqj8L = false;
+                    labelSelected = false;
 
                     CF_resetAutoHideTimer();
                   
@@ -477,19 +477,19 @@ namespace valleza.Plugins
 					{
 						bool donepluginCMD = false;
 
-						string partialstring = ebaSFu3oMU.CMLAction;
+						string partialstring = currLabel.CMLAction;
 
-                        if (eosSPMRX4W >= ebaSFu3oMU.HoldTime && ebaSFu3oMU.HoldTime > 0)
+                        if (holdTicks >= currLabel.HoldTime && currLabel.HoldTime > 0)
                         {
                             state = CF_ButtonState.HoldClick;
                         }
-                        if (state == CF_ButtonState.HoldClick && ebaSFu3oMU.CMLHoldAction != "")
+                        if (state == CF_ButtonState.HoldClick && currLabel.CMLHoldAction != "")
                         {
-                            partialstring = ebaSFu3oMU.CMLHoldAction;
+                            partialstring = currLabel.CMLHoldAction;
                         }
 
                         // Labels play the click sound only when makesound() allows it.
-                        if (state == CF_ButtonState.Click && ebaSFu3oMU.makesound())
+                        if (state == CF_ButtonState.Click && currLabel.makesound())
 						{
                             CF_systemCommand(CF_Actions.CLICKSOUND, (rearScreen? "REARSCREEN" : ""));
 						}			
@@ -505,8 +505,8 @@ namespace valleza.Plugins
                                 if ( !donepluginCMD )
                                     donepluginCMD = s_mainForm.CF_Main_cmlCommand(partialstring, cml_params, state, (rearScreen ? currentDisplayNumber : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
 
-						        if (!donepluginCMD && ebaSFu3oMU.pluginOwner != null && !ReferenceEquals(ebaSFu3oMU.pluginOwner, this))
-                                    donepluginCMD = ebaSFu3oMU.pluginOwner.CF_pluginCMLCommand(partialstring, cml_params, state, (rearScreen ? currentDisplayNumber : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
+						        if (!donepluginCMD && currLabel.pluginOwner != null && !ReferenceEquals(currLabel.pluginOwner, this))
+                                    donepluginCMD = currLabel.pluginOwner.CF_pluginCMLCommand(partialstring, cml_params, state, (rearScreen ? currentDisplayNumber : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)valleza.Plugins.CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN)));
 
                             }
                             catch (Exception E)
@@ -516,7 +516,7 @@ namespace valleza.Plugins
 					    }
 					
 						if(!donepluginCMD)
-                            ebaSFu3oMU.fireClick(e);
+                            currLabel.fireClick(e);
 						
                     }
                 } //end label use
@@ -524,9 +524,9 @@ namespace valleza.Plugins
 
                 #region advanced list indexer
 
-                else if (ep0Sq9OtF4) //action was an advanced list indexer
+                else if (indexerSelected) //action was an advanced list indexer
                 {
-                    ep0Sq9OtF4 = false;
+                    indexerSelected = false;
 
                     CF_resetAutoHideTimer();
                   
@@ -536,19 +536,19 @@ namespace valleza.Plugins
                     if (!CFControls.graffitiStylusWasDown)
 					{
                         // stop Scrolling
-                        int indexerID = CF_getAdvancedListID(eYySsNwh9g.AdvancedListID);
+                        int indexerID = CF_getAdvancedListID(currIndexer.AdvancedListID);
                         if ( indexerID != -1 )
                         {
                             advancedlistArray[indexerID].stopIndexer();
                         }
-                        eYySsNwh9g.currentposition = -1;
+                        currIndexer.currentposition = -1;
                     }
-                    Invalidate(eYySsNwh9g.Bounds);
+                    Invalidate(currIndexer.Bounds);
                 } 
                 #endregion
 	
                 #region carousel use
-                else if (this.etESIFk5P4) //action was a carousel
+                else if (this.carouselSelected) //action was a carousel
                 {
                     CF_carouselMouseUp(state);
                 } //end carousel use
@@ -562,13 +562,13 @@ namespace valleza.Plugins
 
             // The gesture area is enabled again after every release, but only if it is configured
             // and not disabled.
-            if (e0ZbfdcjKF && CFControls.CFGestureArea.ConfigEnabled && ! CFControls.CFGestureArea.Disabled() )
+            if (reenableGestureArea && CFControls.CFGestureArea.ConfigEnabled && ! CFControls.CFGestureArea.Disabled() )
                 CFControls.CFGestureArea.enableGestureArea(true);
 				
             // Stylus and hold-time state are reset on every release, even after an exception, so
             // the next press starts fresh.
             CFControls.graffitiStylusWasDown = false;
-            eosSPMRX4W = 0;
+            holdTicks = 0;
         }
 
         /// <summary>
@@ -584,11 +584,11 @@ namespace valleza.Plugins
                     //carousel press
                     if (!string.IsNullOrEmpty(carouselArray[c].CMLAction))
                     {
-                        etESIFk5P4 = true;
-                        erZSKDhXvP = carouselArray[c];
+                        carouselSelected = true;
+                        currCarousel = carouselArray[c];
 
-                        ensSA93p4n = true;
-                        e8dSBjUmBK.Enabled = true;
+                        pressActive = true;
+                        pressTimer.Enabled = true;
                         return true;
                     }
                 }
@@ -602,7 +602,7 @@ namespace valleza.Plugins
         /// </summary>
         private void CF_carouselMouseUp(CF_ButtonState state)
         {
-            this.etESIFk5P4 = false;
+            this.carouselSelected = false;
 
 
             CF_resetAutoHideTimer();
@@ -614,15 +614,15 @@ namespace valleza.Plugins
             {
                 bool donepluginCMD = false;
 
-                string partialstring = this.erZSKDhXvP.CMLAction;
+                string partialstring = this.currCarousel.CMLAction;
 
-                if (this.eosSPMRX4W >= this.erZSKDhXvP.HoldTime && this.erZSKDhXvP.HoldTime > 0)
+                if (this.holdTicks >= this.currCarousel.HoldTime && this.currCarousel.HoldTime > 0)
                 {
                     state = CF_ButtonState.HoldClick;
                 }
-                if (state == CF_ButtonState.HoldClick && this.erZSKDhXvP.CMLHoldAction != "")
+                if (state == CF_ButtonState.HoldClick && this.currCarousel.CMLHoldAction != "")
                 {
-                    partialstring = this.erZSKDhXvP.CMLHoldAction;
+                    partialstring = this.currCarousel.CMLHoldAction;
                 }
 
                 if (state == CF_ButtonState.Click)
@@ -642,8 +642,8 @@ namespace valleza.Plugins
                         if (!donepluginCMD)
                             donepluginCMD = s_mainForm.CF_Main_cmlCommand(partialstring, cml_params, state, rearScreen ? currentDisplayNumber : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
 
-                        if (!donepluginCMD && this.erZSKDhXvP.pluginOwner != null && !ReferenceEquals(this.erZSKDhXvP.pluginOwner, this))
-                            donepluginCMD = this.erZSKDhXvP.pluginOwner.CF_pluginCMLCommand(partialstring, cml_params, state, rearScreen ? currentDisplayNumber : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
+                        if (!donepluginCMD && this.currCarousel.pluginOwner != null && !ReferenceEquals(this.currCarousel.pluginOwner, this))
+                            donepluginCMD = this.currCarousel.pluginOwner.CF_pluginCMLCommand(partialstring, cml_params, state, rearScreen ? currentDisplayNumber : (cml_params.Length > 0 && cml_params[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
                     }
                     catch (Exception ex)
                     {
@@ -663,7 +663,7 @@ namespace valleza.Plugins
                     e.Handled = true;
 				
                 // Keys are ignored for rear-screen input and whenever this flag is set.
-                if (rearScreen || eLwSnqMyFR)
+                if (rearScreen || keysDisabled)
                     return;
 
                 CF_stopAutoHideTimer(false);
@@ -676,14 +676,14 @@ namespace valleza.Plugins
                         // Return and Space act only when a button position from the tab order is
                         // known and within range. The first flag blocks key repeat from triggering
                         // the button again while the key is held.
-                        if (!ey7S7OIQMj && es7SNIF122 && buttonLocation > 0 && buttonLocation <= buttonIndexes.Length)
+                        if (!enterSpaceKeyDown && keyboardHighlight && buttonLocation > 0 && buttonLocation <= buttonIndexes.Length)
                         {
                             // The enabled test is made on the target button once it is found.
                             {
 										
                                 int targetIndex = -1;
 
-                                exOGPlquIo.Enabled = false;
+                                keyboardHighlightTimer.Enabled = false;
 
                                 // This converts the 1-based tab position back into an index into
                                 // buttonArray. If no entry matches, targetIndex stays -1 and nothing
@@ -699,7 +699,7 @@ namespace valleza.Plugins
 
                                 if (targetIndex >= 0 && (!buttonArray[targetIndex].dynamicButton || buttonArray[targetIndex].buttonEnabled))
                                 {
-                                    ey7S7OIQMj = true;
+                                    enterSpaceKeyDown = true;
                                     buttonSelected = true;
                                     currButton = buttonArray[targetIndex];
                                     // The keyboard press acts like a touch press. It selects the
@@ -708,8 +708,8 @@ namespace valleza.Plugins
                                     CF_systemCommand(CF_Actions.CLICKSOUND, rearScreen ? "REARSCREEN" : "");
 
                                     //start the looper
-                                    ensSA93p4n = true;
-                                    e8dSBjUmBK.Enabled = true;
+                                    pressActive = true;
+                                    pressTimer.Enabled = true;
                                 }
                             }
                         }

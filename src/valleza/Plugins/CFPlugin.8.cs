@@ -37,7 +37,7 @@ namespace valleza.Plugins
 
                     // While either of these flags is set, keys are ignored entirely, including
                     // Tab, Enter and Space.
-                    if (rearScreen == true || eLwSnqMyFR == true)
+                    if (rearScreen == true || keysDisabled == true)
                         return;
 
                     // Determines what to do depending on what key was pressed
@@ -67,8 +67,8 @@ namespace valleza.Plugins
                                 {
                                     // Turning the timer off and on again restarts its interval, so
                                     // the timer starts counting again from this key press.
-                                    exOGPlquIo.Enabled = false;
-                                    exOGPlquIo.Enabled = true;
+                                    keyboardHighlightTimer.Enabled = false;
+                                    keyboardHighlightTimer.Enabled = true;
                                     buttonSelected = true;
                                     currButton = mybutton;
 
@@ -78,7 +78,7 @@ namespace valleza.Plugins
                                     // of its height per key press.
                                     MouseEventArgs mouseArg = new MouseEventArgs(MouseButtons.Left, 1, mybutton.sliderBounds.X, ((mybutton.sliderBounds.Height + mybutton.sliderBounds.Y) - (mybutton.sliderBounds.Height / 4)), 0);
 
-                                    if (buttonSelected == true && es7SNIF122 == true)
+                                    if (buttonSelected == true && keyboardHighlight == true)
                                     {
                                         // Used to allow moving after a mouse slider change.
                                         if ((mouseArg.Y - (currButton.sliderBounds.Height / 2)) <= currButton.sliderMaxY &&
@@ -134,8 +134,8 @@ namespace valleza.Plugins
 
                                 if (mybutton.sliderControl == true)
                                 {
-                                    exOGPlquIo.Enabled = false;
-                                    exOGPlquIo.Enabled = true;
+                                    keyboardHighlightTimer.Enabled = false;
+                                    keyboardHighlightTimer.Enabled = true;
                                     buttonSelected = true;
                                     currButton = mybutton;
 
@@ -145,7 +145,7 @@ namespace valleza.Plugins
                                     // press.
                                     MouseEventArgs mouseArg = new MouseEventArgs(MouseButtons.Left, 1, mybutton.sliderBounds.X, (mybutton.sliderBounds.Y + (mybutton.sliderBounds.Height / 4)), 0);
                                     
-                                    if (buttonSelected == true && es7SNIF122 == true)
+                                    if (buttonSelected == true && keyboardHighlight == true)
                                     {
                                         // Used to allow moving after a mouse slider change.
                                         if ((mouseArg.Y - (currButton.sliderBounds.Height / 2)) <= currButton.sliderMaxY &&
@@ -189,7 +189,7 @@ namespace valleza.Plugins
                             {
                                 // Only the main form handles Tab itself. Any other screen passes
                                 // focus to its own controls or back to its owner.
-                                if (eU5bgWaGJX == false && this.GetType().ToString().ToLower() == ("valleza.cfmain"))
+                                if (ignoreNextTab == false && this.GetType().ToString().ToLower() == ("valleza.cfmain"))
                                 {
                                     string currentScreen;
                                     // Outside the main menu, Tab clears the highlight and moves
@@ -200,36 +200,36 @@ namespace valleza.Plugins
                                         CF_moveButtonOff();
                                         CF_sectionFocus(true);
                                     }
-                                    else if (eNSbbOUeXD == false)
+                                    else if (secondButtonSet == false)
                                     {
                                         // Entering the second button set: the current location is
                                         // saved so the next Tab can restore it. Navigation
                                         // restarts at location 1, and the synthetic Down key
                                         // highlights it.
-                                        eNSbbOUeXD = true;
+                                        secondButtonSet = true;
                                         CF_updateButtonIndexes(true);
-                                        egoS105yRj = false;
+                                        locationStepped = false;
                                         // The location is saved before buttonLocation is
                                         // overwritten. Reversing these two lines would lose the
                                         // position to return to.
-                                        eTfbw5uyGP = buttonLocation;
+                                        savedButtonLocation = buttonLocation;
                                         buttonLocation = 1;
                                         SendKeys.Send("{DOWN}");
                                     }
-                                    else if (eNSbbOUeXD == true)
+                                    else if (secondButtonSet == true)
                                     {
                                         // Leaving the second button set restores the saved
                                         // location. The cleared step flag makes the synthetic Down
                                         // highlight that saved button rather than the one after
                                         // it.
-                                        eNSbbOUeXD = false;
+                                        secondButtonSet = false;
                                         CF_updateButtonIndexes(true);
-                                        egoS105yRj = false;
-                                        buttonLocation = eTfbw5uyGP;
+                                        locationStepped = false;
+                                        buttonLocation = savedButtonLocation;
                                         SendKeys.Send("{DOWN}");
                                     }
                                 }
-                                else if (eU5bgWaGJX == false && this.GetType().ToString().ToLower() != ("valleza.cfmain"))
+                                else if (ignoreNextTab == false && this.GetType().ToString().ToLower() != ("valleza.cfmain"))
                                 {
                                     bool focusd = false;
                                     // Mixer screens are hosted inside another form. Tab returns
@@ -244,11 +244,11 @@ namespace valleza.Plugins
                                             if (((CFPlugin)this.Parent).Owner.GetType().ToString().ToLower() == ("valleza.cfmain"))
                                             {
                                                 CF_moveButtonOff();
-                                                if (((CFPlugin)((CFPlugin)this.Parent).Owner).eNSbbOUeXD == true)
+                                                if (((CFPlugin)((CFPlugin)this.Parent).Owner).secondButtonSet == true)
                                                 {
-                                                    ((CFPlugin)((CFPlugin)this.Parent).Owner).eNSbbOUeXD = false;
+                                                    ((CFPlugin)((CFPlugin)this.Parent).Owner).secondButtonSet = false;
                                                     ((CFPlugin)((CFPlugin)this.Parent).Owner).CF_updateButtonIndexes(true);
-                                                    ((CFPlugin)((CFPlugin)this.Parent).Owner).buttonLocation = ((CFPlugin)((CFPlugin)this.Parent).Owner).eTfbw5uyGP;
+                                                    ((CFPlugin)((CFPlugin)this.Parent).Owner).buttonLocation = ((CFPlugin)((CFPlugin)this.Parent).Owner).savedButtonLocation;
                                                 }
                                                 focusd = true;
                                                 ((CFPlugin)this.Parent).Owner.Focus();
@@ -270,7 +270,7 @@ namespace valleza.Plugins
                                                     if (Controls[i].Visible)
                                                     {
                                                         CF_moveButtonOff();
-                                                        egoS105yRj = false;
+                                                        locationStepped = false;
                                                         Controls[i].Enabled = true;
                                                         Controls[i].Focus();
                                                         focusd = true;
@@ -288,7 +288,7 @@ namespace valleza.Plugins
                                                     if (Controls[i].GetType().ToString() == ("valleza.mixereq") || Controls[i].GetType().ToString() == ("valleza.mixerlevels") || Controls[i].GetType().ToString() == ("valleza.mixermain"))
                                                     {
                                                         CF_moveButtonOff();
-                                                        egoS105yRj = false;
+                                                        locationStepped = false;
                                                         Controls[i].Enabled = true;
                                                         Controls[i].Focus();
                                                         focusd = true;
@@ -305,22 +305,22 @@ namespace valleza.Plugins
                                             if (this.Owner != null)
                                             {
                                                 CF_moveButtonOff();
-                                                if (((CFPlugin)this.Owner).eNSbbOUeXD == true)
+                                                if (((CFPlugin)this.Owner).secondButtonSet == true)
                                                 {
-                                                    ((CFPlugin)this.Owner).eNSbbOUeXD = false;
+                                                    ((CFPlugin)this.Owner).secondButtonSet = false;
                                                     ((CFPlugin)this.Owner).CF_updateButtonIndexes(true);
-                                                    ((CFPlugin)this.Owner).buttonLocation = ((CFPlugin)this.Owner).eTfbw5uyGP;
+                                                    ((CFPlugin)this.Owner).buttonLocation = ((CFPlugin)this.Owner).savedButtonLocation;
                                                 }
                                                 this.Owner.Focus();
                                                 SendKeys.Send("{DOWN}");
                                             }
                                     }
                                 }
-                                else if (eU5bgWaGJX == true)
+                                else if (ignoreNextTab == true)
                                 {
                                     // This flag makes exactly one Tab key-up be ignored, and then
                                     // it is cleared.
-                                    eU5bgWaGJX = false;
+                                    ignoreNextTab = false;
                                 }
                             }
                             break;
@@ -328,16 +328,16 @@ namespace valleza.Plugins
                         case Keys.Space:
                             // Releasing Enter or Space stops any hold timing. The three timers are
                             // disabled first so a pending hold action cannot fire after the click.
-                            ey7S7OIQMj = false;
+                            enterSpaceKeyDown = false;
                             // EnterSpaceKeyUp is true only while the click is being dispatched,
                             // and it is reset after the switch.
                             EnterSpaceKeyUp = true;
-                            egjSyscXji.Enabled = false;
-                            e8dSBjUmBK.Enabled = false;
-                            eS9SayRKC1.Enabled = false;
+                            pressRepeatTimer.Enabled = false;
+                            pressTimer.Enabled = false;
+                            holdActionTimer.Enabled = false;
                             // The click runs only while a button is highlighted by the keyboard
                             // and buttonLocation is within the tab order.
-                            if (es7SNIF122 == true && buttonLocation > 0 && buttonLocation <= buttonIndexes.Length && buttonSelected == true)
+                            if (keyboardHighlight == true && buttonLocation > 0 && buttonLocation <= buttonIndexes.Length && buttonSelected == true)
                             {                                
                                 // A dynamic button must also be enabled. Static buttons always
                                 // respond.
@@ -361,7 +361,7 @@ namespace valleza.Plugins
                                     bool pluginActiveEvent = false;
                                     // If a CML Action was provided. As with the mouse, a press
                                     // counts as a click unless a positive HoldTime was reached.
-                                    if (currButton.CMLAction != "" && (currButton.HoldTime <= 0 || eosSPMRX4W < currButton.HoldTime))
+                                    if (currButton.CMLAction != "" && (currButton.HoldTime <= 0 || holdTicks < currButton.HoldTime))
                                     {
                                         string myString = currButton.CMLAction;            
                                         string[] myCommands;
@@ -444,7 +444,7 @@ namespace valleza.Plugins
                                         // While the volume control is showing, hovering over the
                                         // main volume up or down buttons keeps this form visible
                                         // and restarts the auto-hide countdown.
-                                        if (eS6Sk2IKMF.ToUpper() == "VOLUME")
+                                        if (currentSection.ToUpper() == "VOLUME")
                                         {
                                             // The button rectangles are read from the skin in
                                             // coordinates relative to the form, and the form's
@@ -456,7 +456,7 @@ namespace valleza.Plugins
                                             if ((Control.MousePosition.X >= cfmain.Bounds.X + volumeDownBounds.X && Control.MousePosition.X <= cfmain.Bounds.X + volumeDownBounds.X + volumeDownBounds.Width && Control.MousePosition.Y >= cfmain.Bounds.Y + volumeDownBounds.Y && Control.MousePosition.Y <= cfmain.Bounds.Y + volumeDownBounds.Y + volumeDownBounds.Height) ||
                                                 (Control.MousePosition.X >= cfmain.Bounds.X + volumeUpBounds.X && Control.MousePosition.X <= cfmain.Bounds.X + volumeUpBounds.X + volumeUpBounds.Width && Control.MousePosition.Y >= cfmain.Bounds.Y + volumeUpBounds.Y && Control.MousePosition.Y <= cfmain.Bounds.Y + volumeUpBounds.Y + volumeUpBounds.Height))
                                             {
-                                                evQS63iyHQ.Enabled = true;
+                                                focusTimer.Enabled = true;
                                                 CF_resetAutoHideTimer();
                                                 return;
                                             }
@@ -465,10 +465,10 @@ namespace valleza.Plugins
                                         // Anywhere else over the main form, this form hides, and
                                         // the follow-up timer is started if one exists.
                                         this.Visible = false;
-                                        eIgSm54gYg = true;
-                                        if (eGdS01xH9X != null)
+                                        autoHidden = true;
+                                        if (delayHideTimer != null)
                                         {
-                                            eGdS01xH9X.Enabled = true;
+                                            delayHideTimer.Enabled = true;
                                         }
                                     }
                     }
@@ -482,7 +482,7 @@ namespace valleza.Plugins
                                         // This is the same volume exception as above, but the
                                         // rectangles are read from the RearScreen skin section and
                                         // tested against the rear form.
-                                        if (eS6Sk2IKMF.ToUpper() == "VOLUME")
+                                        if (currentSection.ToUpper() == "VOLUME")
                                         {
                                             Rectangle volumeUpBounds = CF_createRect(SkinReader.ParseBounds(SkinReader.GetControlAttribute("RearScreen", "Valleza.Main.VolumeUp", "bounds", null)));
                                             Rectangle volumeDownBounds = CF_createRect(SkinReader.ParseBounds(SkinReader.GetControlAttribute("RearScreen", "Valleza.Main.VolumeDown", "bounds", null)));
@@ -490,7 +490,7 @@ namespace valleza.Plugins
                                             if ((Control.MousePosition.X >= rearscreen.Bounds.X + volumeDownBounds.X && Control.MousePosition.X <= rearscreen.Bounds.X + volumeDownBounds.X + volumeDownBounds.Width && Control.MousePosition.Y >= rearscreen.Bounds.Y + volumeDownBounds.Y && Control.MousePosition.Y <= rearscreen.Bounds.Y + volumeDownBounds.Y + volumeDownBounds.Height) ||
                                                 (Control.MousePosition.X >= rearscreen.Bounds.X + volumeUpBounds.X && Control.MousePosition.X <= rearscreen.Bounds.X + volumeUpBounds.X + volumeUpBounds.Width && Control.MousePosition.Y >= rearscreen.Bounds.Y + volumeUpBounds.Y && Control.MousePosition.Y <= rearscreen.Bounds.Y + volumeUpBounds.Y + volumeUpBounds.Height))
                                             {
-                                                evQS63iyHQ.Enabled = true;
+                                                focusTimer.Enabled = true;
                                                 CF_resetAutoHideTimer();
                                                 return;
                                             }
@@ -498,10 +498,10 @@ namespace valleza.Plugins
                                         }
 
                                         this.Visible = false;
-                                        eIgSm54gYg = true;
-                                        if (eGdS01xH9X != null)
+                                        autoHidden = true;
+                                        if (delayHideTimer != null)
                                         {
-                                            eGdS01xH9X.Enabled = true;
+                                            delayHideTimer.Enabled = true;
                                         }
                                     }
 
@@ -527,12 +527,12 @@ namespace valleza.Plugins
                     CF_updateButtonIndexes(false);
 
                     int oldLocationButton = buttonLocation;
-                    bool oldLocationDown = egoS105yRj;
+                    bool oldLocationDown = locationStepped;
                     // The first step after the highlight was cleared stays on the current
                     // location, so the saved button itself lights up. Only later steps advance.
-                    if (egoS105yRj == true)
+                    if (locationStepped == true)
                         buttonLocation = buttonLocation + 1;
-                    egoS105yRj = true;
+                    locationStepped = true;
 
                     int _buttonIndex = -1;
                     int _defaultButtonIndex = -1;
@@ -583,28 +583,28 @@ namespace valleza.Plugins
                             buttonSelected = true;
                             currButton = mybutton;
                             // Unselect button first
-                            if ((egiSz3TgL9 == false) && (es7SNIF122 == true) && (buttonLocation == 1) && (buttonEndIndex >= 0) && (buttonEndIndex < buttonArray.Length))
+                            if ((highlightAlwaysDraw == false) && (keyboardHighlight == true) && (buttonLocation == 1) && (buttonEndIndex >= 0) && (buttonEndIndex < buttonArray.Length))
                             {
                                 CF_setButtonOff(buttonArray[buttonEndIndex].Name);
                             }
                             else
                             {
-                                if ((egiSz3TgL9 == false) && (es7SNIF122 == true) && (_defaultButtonIndex < buttonArray.Length && _defaultButtonIndex >= 0))
+                                if ((highlightAlwaysDraw == false) && (keyboardHighlight == true) && (_defaultButtonIndex < buttonArray.Length && _defaultButtonIndex >= 0))
                                 {
                                     CF_setButtonOff(buttonArray[_defaultButtonIndex].Name);
                                 }
                             }
-                            es7SNIF122 = true;
+                            keyboardHighlight = true;
 
                             // Reset timer
-                            exOGPlquIo.Enabled = false;
-                            exOGPlquIo.Enabled = true;
+                            keyboardHighlightTimer.Enabled = false;
+                            keyboardHighlightTimer.Enabled = true;
 
                             // Draw new highlighted button
                             this.Invalidate(mybutton.Bounds);
                             // The alwaysDraw flag is recorded for the new button, so the next move
                             // knows whether to switch it off.
-                            egiSz3TgL9 = mybutton.alwaysDraw;
+                            highlightAlwaysDraw = mybutton.alwaysDraw;
                             CF_setButtonOn(mybutton.Name);
                         }
                         else
@@ -612,7 +612,7 @@ namespace valleza.Plugins
                             // Rolling back here keeps buttonLocation and the step flag unchanged
                             // after an unsuccessful step.
                             buttonLocation = oldLocationButton;
-                            egoS105yRj = oldLocationDown;
+                            locationStepped = oldLocationDown;
                         }
                     }
                 }
@@ -633,13 +633,13 @@ namespace valleza.Plugins
                     CF_updateButtonIndexes(false);
 
                     int oldLocationButton = buttonLocation;
-                    bool oldLocationDown = egoS105yRj;
+                    bool oldLocationDown = locationStepped;
                     CFTools.writeLog("CFPLUGIN", "moveButtonUp", "buttonLocation = " + buttonLocation);
                     // The first step after the highlight was cleared stays on the current
                     // location. Later steps move back by one.
-                    if (egoS105yRj == true)
+                    if (locationStepped == true)
                         buttonLocation--;
-                    egoS105yRj = true;
+                    locationStepped = true;
 
                     int _buttonIndex = -1;
                     int _defaultButtonIndex = -1;
@@ -692,35 +692,35 @@ namespace valleza.Plugins
                             buttonSelected = true;
                             currButton = mybutton;
                             // Unselect button first
-                            if ((egiSz3TgL9 == false) && (es7SNIF122 == true) && (buttonLocation == buttonIndexes.Length) && (buttonStartIndex >= 0) && (buttonStartIndex < buttonArray.Length))
+                            if ((highlightAlwaysDraw == false) && (keyboardHighlight == true) && (buttonLocation == buttonIndexes.Length) && (buttonStartIndex >= 0) && (buttonStartIndex < buttonArray.Length))
                             {
                                 CF_setButtonOff(buttonArray[buttonStartIndex].Name);
                             }
                             else
                             {
-                                if ((egiSz3TgL9 == false) && (es7SNIF122 == true) && (_defaultButtonIndex < buttonArray.Length && _defaultButtonIndex >= 0))
+                                if ((highlightAlwaysDraw == false) && (keyboardHighlight == true) && (_defaultButtonIndex < buttonArray.Length && _defaultButtonIndex >= 0))
                                 {
                                     CF_setButtonOff(buttonArray[_defaultButtonIndex].Name);
                                 }
                             }
                             CFTools.writeLog("CFPLUGIN", "moveButtonUp", "buttonLocation = " + buttonLocation + ", mybutton = " + mybutton.Name);
 
-                            es7SNIF122 = true;
+                            keyboardHighlight = true;
 
                             // Reset timer
-                            exOGPlquIo.Enabled = false;
-                            exOGPlquIo.Enabled = true;
+                            keyboardHighlightTimer.Enabled = false;
+                            keyboardHighlightTimer.Enabled = true;
 
                             // Draw new highlighted button
                             this.Invalidate(mybutton.Bounds);
                         
-                            egiSz3TgL9 = mybutton.alwaysDraw;
+                            highlightAlwaysDraw = mybutton.alwaysDraw;
                             CF_setButtonOn(mybutton.Name);
                         }
                         else
                         {
                             buttonLocation = oldLocationButton;
-                            egoS105yRj = oldLocationDown;
+                            locationStepped = oldLocationDown;
                         }
                     }
                 }
@@ -745,7 +745,7 @@ namespace valleza.Plugins
             {
                 if (buttonSelected == true)
                 {
-                    if (egiSz3TgL9 == false && es7SNIF122 == true)
+                    if (highlightAlwaysDraw == false && keyboardHighlight == true)
                     {
                         CF_setButtonOff(currButton.Name);
                     }
@@ -756,9 +756,9 @@ namespace valleza.Plugins
                     }
                     // Clearing the step flag makes the next arrow key re-highlight the saved
                     // location before moving on.
-                    egoS105yRj = false;
-                    es7SNIF122 = false;
-                    exOGPlquIo.Enabled = false;
+                    locationStepped = false;
+                    keyboardHighlight = false;
+                    keyboardHighlightTimer.Enabled = false;
                     // Re-enable a control
                     for (int i = 0; i < Controls.Count; i++)
                     {
@@ -785,7 +785,7 @@ namespace valleza.Plugins
                 this.BeginInvoke(new MouseEventHandler(CF_pluginMouseEvent), new object[] { sender, e });
                 return;
             }
-            eM4S3Xv6p8 = e;
+            lastMouseEvent = e;
         }
 
         /// <summary>
@@ -806,12 +806,12 @@ namespace valleza.Plugins
                 }
                 // The form hides only while it is visible and does not have focus, and only when
                 // the mouse is over the main or rear form.
-                if (eS6SZaRIgS == true && this.Visible == true && this.Focused == false)
+                if (lostFocusHide == true && this.Visible == true && this.Focused == false)
                 {
-                    eIgSm54gYg = true;
-                    if (eGdS01xH9X != null)
+                    autoHidden = true;
+                    if (delayHideTimer != null)
                     {
-                        eGdS01xH9X.Enabled = true;
+                        delayHideTimer.Enabled = true;
                     }
                     cfmain = GetMainForm();
                     rearscreen = GetRearForm();
@@ -870,7 +870,7 @@ namespace valleza.Plugins
                 {
                     // This counter increases once per tick while a button is held. The Enter/Space
                     // handler compares it with HoldTime to decide between a click and a hold.
-                    eosSPMRX4W++;
+                    holdTicks++;
                     bool sendPluginClickState = false;
                     string newMyString = "";
 
@@ -885,7 +885,7 @@ namespace valleza.Plugins
                             // Once a positive HoldTime is reached, a beep sounds on every tick
                             // after that, because the counter is not reset here. HoldTime 0 means
                             // no hold, as on mouse-up.
-                            if (eosSPMRX4W >= currButton.HoldTime && currButton.HoldTime > 0)
+                            if (holdTicks >= currButton.HoldTime && currButton.HoldTime > 0)
                             {
                                 CF_systemCommand(CF_Actions.BEEPSOUND, (rearScreen == true) ? "REARSCREEN" : "");// only executed with time
 
@@ -898,7 +898,7 @@ namespace valleza.Plugins
                                 {
                                     newMyString = currButton.CMLHoldAction;
                                     // This timer is stopped before the hold command is dispatched.
-                                    eS9SayRKC1.Enabled = false;
+                                    holdActionTimer.Enabled = false;
 
                                     if (newMyString != "")
                                     {
@@ -919,18 +919,18 @@ namespace valleza.Plugins
                             }
                         }
                         // Only used for when the mouse is passed over the buttons and the button on has a timer
-                        else if (e4gSJxfTik == true)
+                        else if (pictureBoxSelected == true)
                         {
-                            if (eosSPMRX4W >= eZlS2D14jn.HoldTime && eZlS2D14jn.HoldTime > 0)
+                            if (holdTicks >= currPictureBox.HoldTime && currPictureBox.HoldTime > 0)
                             {
                                 CF_systemCommand(CF_Actions.BEEPSOUND, (rearScreen == true) ? "REARSCREEN" : "");// only executed with time
 
-                                if (eZlS2D14jn.HoldParam != 1)
+                                if (currPictureBox.HoldParam != 1)
                                     pluginTimer_Tick(null, null);
                                 else
                                 {
-                                    newMyString = eZlS2D14jn.CMLHoldAction;
-                                    eS9SayRKC1.Enabled = false;
+                                    newMyString = currPictureBox.CMLHoldAction;
+                                    holdActionTimer.Enabled = false;
 
                                     if (newMyString != "")
                                     {
@@ -940,24 +940,24 @@ namespace valleza.Plugins
                                         if (sendPluginClickState == false)
                                             sendPluginClickState = s_mainForm.CF_Main_cmlCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (rearScreen == true) ? currentDisplayNumber : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
 
-                                        if ((sendPluginClickState == false) && (eZlS2D14jn.pluginOwner != null) && (eZlS2D14jn.pluginOwner != this))
-                                            sendPluginClickState = eZlS2D14jn.pluginOwner.CF_pluginCMLCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (rearScreen == true) ? currentDisplayNumber : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
+                                        if ((sendPluginClickState == false) && (currPictureBox.pluginOwner != null) && (currPictureBox.pluginOwner != this))
+                                            sendPluginClickState = currPictureBox.pluginOwner.CF_pluginCMLCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (rearScreen == true) ? currentDisplayNumber : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
                                     }
                                 }
                             }
                         }
-                        else if (eTGScVqj8L == true)
+                        else if (labelSelected == true)
                         {
-                            if (eosSPMRX4W >= ebaSFu3oMU.HoldTime && ebaSFu3oMU.HoldTime > 0)
+                            if (holdTicks >= currLabel.HoldTime && currLabel.HoldTime > 0)
                             {
                                 CF_systemCommand(CF_Actions.BEEPSOUND, (rearScreen == true) ? "REARSCREEN" : "");// only executed with time
 
-                                if (ebaSFu3oMU.HoldParam != 1)
+                                if (currLabel.HoldParam != 1)
                                     pluginTimer_Tick(null, null);
                                 else
                                 {
-                                    newMyString = ebaSFu3oMU.CMLHoldAction;
-                                    eS9SayRKC1.Enabled = false;
+                                    newMyString = currLabel.CMLHoldAction;
+                                    holdActionTimer.Enabled = false;
 
                                     if (newMyString != "")
                                     {
@@ -967,8 +967,8 @@ namespace valleza.Plugins
                                         if (sendPluginClickState == false)
                                             sendPluginClickState = s_mainForm.CF_Main_cmlCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (rearScreen == true) ? currentDisplayNumber : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
 
-                                        if ((sendPluginClickState == false) && (ebaSFu3oMU.pluginOwner != null) && (ebaSFu3oMU.pluginOwner != this))
-                                            sendPluginClickState = ebaSFu3oMU.pluginOwner.CF_pluginCMLCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (rearScreen == true) ? currentDisplayNumber : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
+                                        if ((sendPluginClickState == false) && (currLabel.pluginOwner != null) && (currLabel.pluginOwner != this))
+                                            sendPluginClickState = currLabel.pluginOwner.CF_pluginCMLCommand(newMyString, holdParams, CF_ButtonState.HoldTimeExp, (rearScreen == true) ? currentDisplayNumber : (holdParams.Length > 0 && holdParams[0].ToLower() == "rearscreen" ? (int)CF_Actions.ROUTE_REAR : (int)CF_Actions.ROUTE_MAIN));
                                     }
                                 }
                             }
@@ -988,7 +988,7 @@ namespace valleza.Plugins
         private void CF_pluginFocusTimer_Tick(object sender, EventArgs e)
         {
             // This timer runs once: it stops itself and then gives focus back to this form.
-            evQS63iyHQ.Enabled = false;
+            focusTimer.Enabled = false;
             this.Focus();
         }
     }

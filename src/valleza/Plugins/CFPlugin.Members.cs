@@ -73,7 +73,7 @@ namespace valleza.Plugins
             // The keyboard order holds only enabled buttons; as after Tab's rebuild, the next
             // arrow key starts at its first entry.
             CF_updateButtonIndexes(true);
-            egoS105yRj = false;
+            locationStepped = false;
             this.Invalidate(buttonArray[id].Bounds);
         }
 
@@ -174,11 +174,11 @@ namespace valleza.Plugins
         /// </summary>
         private void CF_downLabelAction(bool down, bool update)
         {
-            if (ebaSFu3oMU == null) return;
-            if (!down && !eTGScVqj8L) return;
-            eTGScVqj8L = down;
-            ebaSFu3oMU.Draw = true;
-            this.Invalidate(ebaSFu3oMU.Bounds);
+            if (currLabel == null) return;
+            if (!down && !labelSelected) return;
+            labelSelected = down;
+            currLabel.Draw = true;
+            this.Invalidate(currLabel.Bounds);
             if (update) this.Update();
         }
 
@@ -225,7 +225,7 @@ namespace valleza.Plugins
         /// <summary>With usedefault, the saved place of the main menu's other button set goes back to the first button.</summary>
         private void setButtonDefaultLocations(bool usedefault)
         {
-            if (usedefault) eTfbw5uyGP = 1;
+            if (usedefault) savedButtonLocation = 1;
         }
 
         #endregion
@@ -237,7 +237,7 @@ namespace valleza.Plugins
         {
             if (CF_displayHooks.sectionIdOverride != null && CF_displayHooks.sectionIdOverride != "")
                 return CF_displayHooks.sectionIdOverride;
-            return eS6Sk2IKMF;
+            return currentSection;
         }
         protected string GetControlBaseName() { return getSection(); }
         protected string getSkinPanelName() { return getSection(); }
@@ -285,7 +285,7 @@ namespace valleza.Plugins
             // scrollers end with it.
             CF_moveButtonOff();
             CF_stopAutoHideTimer(false);
-            if (eGdS01xH9X != null) eGdS01xH9X.Enabled = false;
+            if (delayHideTimer != null) delayHideTimer.Enabled = false;
             foreach (CFLabel l in labelArray) if (l.scroller != null) l.scroller.Stop();
 
             foreach (Control c in advancedlistArray) RemoveChild(c);
@@ -302,7 +302,7 @@ namespace valleza.Plugins
             buttonSelected = false;
             // The keyboard starts at the new section's first entry, also after a click (which
             // cleared buttonSelected, so CF_moveButtonOff left the step flags).
-            egoS105yRj = es7SNIF122 = false;
+            locationStepped = keyboardHighlight = false;
             this.Invalidate();
         }
 
@@ -336,16 +336,16 @@ namespace valleza.Plugins
         /// <summary>Stops the auto-hide timer; with restart it starts counting again.</summary>
         internal void CF_stopAutoHideTimer(bool restart)
         {
-            if (eGnSLMe3Qx == null) return;
-            eGnSLMe3Qx.Enabled = false;
-            if (restart) eGnSLMe3Qx.Enabled = true;
+            if (autoHideTimer == null) return;
+            autoHideTimer.Enabled = false;
+            if (restart) autoHideTimer.Enabled = true;
         }
 
         /// <summary>The section's autohide time ran out: the form hides.</summary>
         private void AutoHideTimer_Tick(object sender, EventArgs e)
         {
-            eGnSLMe3Qx.Enabled = false;
-            eIgSm54gYg = true;
+            autoHideTimer.Enabled = false;
+            autoHidden = true;
             CF_pluginHide();
         }
 
@@ -375,7 +375,7 @@ namespace valleza.Plugins
         /// <summary>One tick of the press timer, run on release of a press.</summary>
         private void CF_systemTick()
         {
-            CF_pluginProgressTimer_Tick(e8dSBjUmBK, EventArgs.Empty);
+            CF_pluginProgressTimer_Tick(pressTimer, EventArgs.Empty);
         }
 
         #endregion

@@ -24,8 +24,8 @@ namespace valleza.Plugins
         public static bool disableRearScreen;
 
         // The last front and rear plugin forms shown.
-        internal static CFPlugin eQZbelrcRJ;
-        internal static CFPlugin eyebva0pRQ;
+        internal static CFPlugin lastFrontPlugin;
+        internal static CFPlugin lastRearPlugin;
 
         #endregion
 
@@ -78,15 +78,15 @@ namespace valleza.Plugins
         protected ConfigReader pluginConfig;
 
         /// <summary>Current section ID, upper case (set by CF3_initSection).</summary>
-        internal string eS6Sk2IKMF = "";
+        internal string currentSection = "";
         /// <summary>Name of the section attribute that holds the bounds.</summary>
-        internal string ei4GJMkf93 = "bounds";
+        internal string boundsAttribute = "bounds";
         /// <summary>Skin controls are loaded by CF3_initSection.</summary>
-        internal bool eg5GsAAKop = true;
+        internal bool loadSkinControls = true;
         /// <summary>Re-run CF3_initPlugin on the next section (resolution change).</summary>
         public static bool reinitPlugins;
         /// <summary>Fallback icon path (generic.png of the skin).</summary>
-        internal string eirGIehJPl = "";
+        internal string genericIconPath = "";
 
         // Width and height ratio per display.
         internal double[] widthRatios;
@@ -96,14 +96,14 @@ namespace valleza.Plugins
         internal Image pagebackground;
         internal Image pagepressedbackground;
         /// <summary>A background image was missing and a placeholder was used.</summary>
-        internal bool eEFGcTGPQc;
+        internal bool placeholderBackground;
 
         // Icon path caches.
-        internal Dictionary<string, string> exGbSJZKaO = new Dictionary<string, string>();
-        internal Dictionary<SkinReader, Dictionary<string, string>> eLUbGy1hyu = new Dictionary<SkinReader, Dictionary<string, string>>();
+        internal Dictionary<string, string> iconPathCache = new Dictionary<string, string>();
+        internal Dictionary<SkinReader, Dictionary<string, string>> readerIconPathCaches = new Dictionary<SkinReader, Dictionary<string, string>>();
 
         /// <summary>The first line of the plugin log is still to be written in this run.</summary>
-        internal bool e5ESXFQAnm = true;
+        internal bool firstPluginLog = true;
 
         #endregion
 
@@ -138,30 +138,30 @@ namespace valleza.Plugins
         internal CFButton currButton;
         internal bool buttonSelected;
         internal bool EnterSpaceKeyUp;
-        internal bool eNSbbOUeXD;
-        internal int eTfbw5uyGP;
-        internal bool eU5bgWaGJX;
-        internal bool egoS105yRj;
-        internal bool es7SNIF122;
-        internal bool egiSz3TgL9;
-        internal bool ey7S7OIQMj;
-        internal bool eLwSnqMyFR;
+        internal bool secondButtonSet;
+        internal int savedButtonLocation;
+        internal bool ignoreNextTab;
+        internal bool locationStepped;
+        internal bool keyboardHighlight;
+        internal bool highlightAlwaysDraw;
+        internal bool enterSpaceKeyDown;
+        internal bool keysDisabled;
 
         // Press state.
-        internal bool ensSA93p4n;
-        internal int eosSPMRX4W;
-        internal MouseEventArgs ehxS820j2Z;
-        internal MouseEventArgs eM4S3Xv6p8;
-        internal bool e4gSJxfTik;
-        internal CFPictureBox eZlS2D14jn;
-        internal bool etESIFk5P4;
+        internal bool pressActive;
+        internal int holdTicks;
+        internal MouseEventArgs mouseDownArgs;
+        internal MouseEventArgs lastMouseEvent;
+        internal bool pictureBoxSelected;
+        internal CFPictureBox currPictureBox;
+        internal bool carouselSelected;
         private object pressedCarousel;
-        internal CFCarousel erZSKDhXvP { get => (CFCarousel)pressedCarousel; set => pressedCarousel = value; }
-        internal bool eTGScVqj8L;
-        internal CFLabel ebaSFu3oMU;
-        internal bool ep0Sq9OtF4;
-        internal CFAdvancedListIndexer eYySsNwh9g;
-        internal bool e0ZbfdcjKF;
+        internal CFCarousel currCarousel { get => (CFCarousel)pressedCarousel; set => pressedCarousel = value; }
+        internal bool labelSelected;
+        internal CFLabel currLabel;
+        internal bool indexerSelected;
+        internal CFAdvancedListIndexer currIndexer;
+        internal bool reenableGestureArea;
 
         // Drawing and refresh flags.
         internal bool rebuildLabelsButtons;
@@ -182,23 +182,21 @@ namespace valleza.Plugins
         }
 
         // Auto-hide, focus and control sets.
-        internal int edmSuCfT0d;
-        internal Timer eGnSLMe3Qx;
-        /// <summary>The auto-hide timer, under the name CF_resetAutoHideTimer uses.</summary>
-        internal Timer pluginTimer { get => eGnSLMe3Qx; set => eGnSLMe3Qx = value; }
-        internal bool eS6SZaRIgS;
-        internal Timer eGdS01xH9X;
-        internal bool eIgSm54gYg;
-        internal bool eP5SVYg2Nc;
-        internal bool elrG5vD970;
+        internal int autoHideInterval;
+        internal Timer autoHideTimer;
+        internal bool lostFocusHide;
+        internal Timer delayHideTimer;
+        internal bool autoHidden;
+        internal bool mainControlsChanged;
+        internal bool useRouteControlSets;
 
         // Timers created by the constructor.
-        internal Timer e8dSBjUmBK;
-        internal Timer eS9SayRKC1;
-        internal Timer egjSyscXji;
-        internal Timer exOGPlquIo;
-        internal Timer evQS63iyHQ;
-        internal Timer eC5SUipqO6;
+        internal Timer pressTimer;
+        internal Timer holdActionTimer;
+        internal Timer pressRepeatTimer;
+        internal Timer keyboardHighlightTimer;
+        internal Timer focusTimer;
+        internal Timer updateTextTimer;
 
         #endregion
 
@@ -280,20 +278,20 @@ namespace valleza.Plugins
             EmptyControlArrays();
 
             // Press/hold progress, hold action, keyboard highlight, focus return and CML text refresh.
-            e8dSBjUmBK = new Timer();
-            e8dSBjUmBK.Interval = 100;
-            e8dSBjUmBK.Tick += new EventHandler(CF_pluginProgressTimer_Tick);
-            eS9SayRKC1 = new Timer();
-            egjSyscXji = new Timer();
-            exOGPlquIo = new Timer();
-            exOGPlquIo.Interval = 5000;
-            exOGPlquIo.Tick += delegate { CF_moveButtonOff(); };
-            evQS63iyHQ = new Timer();
-            evQS63iyHQ.Interval = 100;
-            evQS63iyHQ.Tick += new EventHandler(CF_pluginFocusTimer_Tick);
-            eC5SUipqO6 = new Timer();
-            eC5SUipqO6.Interval = 1000;
-            eC5SUipqO6.Tick += new EventHandler(CF_pluginUpdateText_Tick);
+            pressTimer = new Timer();
+            pressTimer.Interval = 100;
+            pressTimer.Tick += new EventHandler(CF_pluginProgressTimer_Tick);
+            holdActionTimer = new Timer();
+            pressRepeatTimer = new Timer();
+            keyboardHighlightTimer = new Timer();
+            keyboardHighlightTimer.Interval = 5000;
+            keyboardHighlightTimer.Tick += delegate { CF_moveButtonOff(); };
+            focusTimer = new Timer();
+            focusTimer.Interval = 100;
+            focusTimer.Tick += new EventHandler(CF_pluginFocusTimer_Tick);
+            updateTextTimer = new Timer();
+            updateTextTimer.Interval = 1000;
+            updateTextTimer.Tick += new EventHandler(CF_pluginUpdateText_Tick);
 
             this.MouseDown += new MouseEventHandler(CF_mousedown);
             this.MouseUp += new MouseEventHandler(CF_mouseup);

@@ -485,10 +485,10 @@ namespace valleza.Plugins
             {
                 // Switching the timer off and on again restarts its interval. It is only restarted
                 // while WindowUnderMouse is non-zero.
-                if (WindowUnderMouse != 0 && pluginTimer != null)
+                if (WindowUnderMouse != 0 && autoHideTimer != null)
                 {
-                    pluginTimer.Enabled = false;
-                    pluginTimer.Enabled = true;
+                    autoHideTimer.Enabled = false;
+                    autoHideTimer.Enabled = true;
                 }
             }
             catch (Exception e) { CFTools.writeError(e.Message, e.StackTrace); }

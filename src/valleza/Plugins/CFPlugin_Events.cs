@@ -21,13 +21,13 @@ namespace valleza.Plugins
         public void CFPlugin_VisibleChanged(object sender, System.EventArgs e)
         {
             if (Functions.IsAllowed(204) == false) { return; }
-            CFTools.writeLog("CFPLUGIN", "CFPlugin_VisibleChanged", "sectionID = " + eS6Sk2IKMF + ", visible = " + this.Visible);
+            CFTools.writeLog("CFPLUGIN", "CFPlugin_VisibleChanged", "sectionID = " + currentSection + ", visible = " + this.Visible);
             if (this.Visible == true)
             {
                 CF_updateCMLText();
                 this.Visible = true; //show the form:
                 // Which of the two fields holds this form depends on rearScreen.
-                if (!rearScreen) { eQZbelrcRJ = this; } else { eyebva0pRQ = this; }
+                if (!rearScreen) { lastFrontPlugin = this; } else { lastRearPlugin = this; }
 
                 // Win32 (user32) is missing off Windows (Mono on Linux): the rest of the handler still runs.
                 try {
@@ -89,27 +89,27 @@ namespace valleza.Plugins
                 CF_setListFocus();
                 // Turning the control off and then on again makes it start fresh instead of
                 // carrying on from its current state.
-                if (edmSuCfT0d != 0 && eGnSLMe3Qx != null)
+                if (autoHideInterval != 0 && autoHideTimer != null)
                 {
-                    eGnSLMe3Qx.Enabled = false;
-                    eGnSLMe3Qx.Enabled = true;
+                    autoHideTimer.Enabled = false;
+                    autoHideTimer.Enabled = true;
                 }
 
-                if (eP5SVYg2Nc)
+                if (mainControlsChanged)
                 {
                     CF3_mainControlsCreate(); //refresh the plugin controls since PnP may have been enabled
-                    CF3_mainControlsCreate(eS6Sk2IKMF, "SHOWNOWPLAYINGCONTROLS", "HIDENOWPLAYINGCONTROLS");
+                    CF3_mainControlsCreate(currentSection, "SHOWNOWPLAYINGCONTROLS", "HIDENOWPLAYINGCONTROLS");
                 }
             }
             else
             {
                 // While hidden it stays disabled, and showing the plugin again turns it back on.
-                if (edmSuCfT0d != 0 && eGnSLMe3Qx != null)
+                if (autoHideInterval != 0 && autoHideTimer != null)
                 {
-                    eGnSLMe3Qx.Enabled = false;
+                    autoHideTimer.Enabled = false;
                 }
 
-                if (eP5SVYg2Nc)
+                if (mainControlsChanged)
                 {
 
                     CF3_mainControlsRestore(); //restore main controls when the plugin is closed
@@ -117,7 +117,7 @@ namespace valleza.Plugins
             }
             // This is enabled only while the plugin is visible, for both the show path and the
             // hide path.
-            eC5SUipqO6.Enabled = this.Visible;
+            updateTextTimer.Enabled = this.Visible;
 
 
             CFTools.writeLog("CFPLUGIN", "CFPlugin_VisibleChanged", "Exiting", CFTools.DebugLevel.THREE);
@@ -147,9 +147,9 @@ namespace valleza.Plugins
                 // When an alternate bounds attribute name is set, its value replaces the
                 // definition's bounds. An empty result keeps the bounds already read from the
                 // skin.
-                if (ei4GJMkf93 != "" && ei4GJMkf93 != "bounds")
+                if (boundsAttribute != "" && boundsAttribute != "bounds")
                 {
-                    String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), controlDef.info.Id, ei4GJMkf93, pluginSkinReader);
+                    String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), controlDef.info.Id, boundsAttribute, pluginSkinReader);
                     if (tempbounds != "" )
                     {
                        controlDef.info.Bounds = SkinReader.ParseBounds(tempbounds); 
@@ -387,9 +387,9 @@ namespace valleza.Plugins
                panelArray = new CFControls.CFPanel[cnt + 1];
                newPanelArray.CopyTo(panelArray, 0);
                panelArray[cnt] = new CFControls.CFPanel();
-               if (ei4GJMkf93 != "" && ei4GJMkf93 != "bounds")
+               if (boundsAttribute != "" && boundsAttribute != "bounds")
                {
-                   String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), controlDef.info.Id, ei4GJMkf93, pluginSkinReader);
+                   String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), controlDef.info.Id, boundsAttribute, pluginSkinReader);
                    if (tempbounds != "")
                    {
                        controlDef.info.Bounds = SkinReader.ParseBounds(tempbounds); 
@@ -422,9 +422,9 @@ namespace valleza.Plugins
                 visArray = new CFControls.CFVis[cnt + 1];
                 newVisArray.CopyTo(visArray, 0);
                 visArray[cnt] = new CFControls.CFVis();
-                if (ei4GJMkf93 != "" && ei4GJMkf93 != "bounds")
+                if (boundsAttribute != "" && boundsAttribute != "bounds")
                 {
-                    String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), controlDef.info.Id, ei4GJMkf93, pluginSkinReader);
+                    String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), controlDef.info.Id, boundsAttribute, pluginSkinReader);
                     if (tempbounds != "")
                     {
                         controlDef.info.Bounds = SkinReader.ParseBounds(tempbounds); 
@@ -467,9 +467,9 @@ namespace valleza.Plugins
                 carouselArray[cnt].Panel = panelArray[CF_getPanelID(controlDef.info.Id)];
                 carouselArray[cnt].Panel.BackColor = System.Drawing.Color.Transparent;
 
-                if (ei4GJMkf93 != "" && ei4GJMkf93 != "bounds")
+                if (boundsAttribute != "" && boundsAttribute != "bounds")
                 {
-                    String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), controlDef.info.Id, ei4GJMkf93, pluginSkinReader);
+                    String tempbounds = SkinReader.GetControlAttribute(getSkinPanelName(), controlDef.info.Id, boundsAttribute, pluginSkinReader);
                     if (tempbounds != "")
                     {
                         controlDef.info.Bounds = SkinReader.ParseBounds(tempbounds);

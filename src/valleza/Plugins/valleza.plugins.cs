@@ -36,7 +36,7 @@ namespace valleza.Plugins
                 // Clear the icon path cache.
                 this.ClearIconPathCache();
 
-                eS6Sk2IKMF = sectionID.ToUpper();
+                currentSection = sectionID.ToUpper();
 
                 CF_params.pluginName = savedPluginName;
 
@@ -44,7 +44,7 @@ namespace valleza.Plugins
 
                 // Every later lookup uses the upper-cased ID, so the string compares with "VOLUME"
                 // and "MAIN" below are case-insensitive with respect to the caller's input.
-                sectionID = eS6Sk2IKMF;
+                sectionID = currentSection;
 
                 try
                 {
@@ -124,7 +124,7 @@ namespace valleza.Plugins
                         CF_loadImages(offImagePath, downImagePath, sectionID);
                     }
 
-                    eirGIehJPl = CFTools.StartupPath + Path.DirectorySeparatorChar + "Skins" + Path.DirectorySeparatorChar + CF_params.pluginSkin + Path.DirectorySeparatorChar + "Icons" + Path.DirectorySeparatorChar + "generic.png";
+                    genericIconPath = CFTools.StartupPath + Path.DirectorySeparatorChar + "Skins" + Path.DirectorySeparatorChar + CF_params.pluginSkin + Path.DirectorySeparatorChar + "Icons" + Path.DirectorySeparatorChar + "generic.png";
                 }
                 catch (Exception ex)
                 {
@@ -143,7 +143,7 @@ namespace valleza.Plugins
 
                     // Controls load only when this flag is set. Otherwise skinControls stays an
                     // empty array and the loop below does nothing.
-                    if (eg5GsAAKop)
+                    if (loadSkinControls)
                     {
                         // An unset controls ID is written back into the shared display hooks as
                         // "CONTROLS", so it persists for later calls.
@@ -277,9 +277,9 @@ namespace valleza.Plugins
                     {
                     }
 
-                    // The attribute named by ei4GJMkf93 takes priority, and the plain "bounds"
+                    // The attribute named by boundsAttribute takes priority, and the plain "bounds"
                     // attribute is used only when that one is empty.
-                    String skinBounds = SkinReader.GetSectionAttribute(sectionID, ei4GJMkf93, pluginSkinReader);
+                    String skinBounds = SkinReader.GetSectionAttribute(sectionID, boundsAttribute, pluginSkinReader);
                     if (skinBounds == "")
                     {
                         skinBounds = SkinReader.GetSectionAttribute(sectionID, "bounds", pluginSkinReader);
@@ -346,31 +346,31 @@ namespace valleza.Plugins
                         String skinLostFocusHide = SkinReader.GetSectionAttribute(sectionID, "lostfocushide", pluginSkinReader);
 
                         // Parse autohide value
-                        try { edmSuCfT0d = Int32.Parse(skinAutoHide); }
-                        catch { edmSuCfT0d = 0; }
+                        try { autoHideInterval = Int32.Parse(skinAutoHide); }
+                        catch { autoHideInterval = 0; }
 
                         // Parse lostfocushide value
-                        try { eS6SZaRIgS = Boolean.Parse(skinLostFocusHide); }
-                        catch { eS6SZaRIgS = false; }
+                        try { lostFocusHide = Boolean.Parse(skinLostFocusHide); }
+                        catch { lostFocusHide = false; }
 
                         // Autohide setup
-                        if (edmSuCfT0d != 0)
+                        if (autoHideInterval != 0)
                         {
-                            if (eGnSLMe3Qx != null) eGnSLMe3Qx.Dispose();
-                            eGnSLMe3Qx = new System.Windows.Forms.Timer();
-                            eGnSLMe3Qx.Enabled = false;
-                            eGnSLMe3Qx.Interval = edmSuCfT0d;
-                            eGnSLMe3Qx.Tick += new EventHandler(AutoHideTimer_Tick);
+                            if (autoHideTimer != null) autoHideTimer.Dispose();
+                            autoHideTimer = new System.Windows.Forms.Timer();
+                            autoHideTimer.Enabled = false;
+                            autoHideTimer.Interval = autoHideInterval;
+                            autoHideTimer.Tick += new EventHandler(AutoHideTimer_Tick);
                         }
 
                         // LostFocusHide setup
-                        if (eS6SZaRIgS)
+                        if (lostFocusHide)
                         {
-                            if (eGdS01xH9X != null) eGdS01xH9X.Dispose();
-                            eGdS01xH9X = new System.Windows.Forms.Timer();
-                            eGdS01xH9X.Enabled = false;
-                            eGdS01xH9X.Interval = 500;
-                            eGdS01xH9X.Tick += new EventHandler(DelayHideTimer_Tick);
+                            if (delayHideTimer != null) delayHideTimer.Dispose();
+                            delayHideTimer = new System.Windows.Forms.Timer();
+                            delayHideTimer.Enabled = false;
+                            delayHideTimer.Interval = 500;
+                            delayHideTimer.Tick += new EventHandler(DelayHideTimer_Tick);
                             this.LostFocus -= new EventHandler(DelayHideForm);
                             this.LostFocus += new EventHandler(DelayHideForm);
                         }
@@ -385,7 +385,7 @@ namespace valleza.Plugins
                 // here.
                 if (!useCustomSkinReader && sectionID == "MAIN")
                 {
-                    eNSbbOUeXD = true;
+                    secondButtonSet = true;
                 }
 
                 CFTools.writeLog("made it to end of init");
@@ -660,7 +660,7 @@ namespace valleza.Plugins
 
         protected void CF3_mainControlsCreate()
         {
-            CF3_mainControlsCreate(eS6Sk2IKMF);
+            CF3_mainControlsCreate(currentSection);
         }
 
         protected void CF3_mainControlsCreate(string sectionID)
@@ -679,7 +679,7 @@ namespace valleza.Plugins
                 {
                     // Route-dependent sets are applied only when this flag is set. A non-boolean
                     // InRoute value makes Parse throw, and the error is logged.
-                    if (elrG5vD970)
+                    if (useRouteControlSets)
                     {
                         if (Boolean.Parse(CF_navGetInfo(CFNavInfo.InRoute)))
                         {
@@ -694,7 +694,7 @@ namespace valleza.Plugins
                         // Sets for the plugin's own controls go through ControlsCreate. The
                         // MAIN-prefixed sets go to the host through CF3_mainControlsCreate. Both
                         // use the stored section ID rather than the parameter.
-                        ControlsCreate(eS6Sk2IKMF, controlSetShow, controlSetHide);
+                        ControlsCreate(currentSection, controlSetShow, controlSetHide);
 
                         if (Boolean.Parse(CF_navGetInfo(CFNavInfo.InRoute)))
                         {
@@ -706,7 +706,7 @@ namespace valleza.Plugins
                             controlSetShow = "SHOWMAINCONTROLSNOROUTE";
                             controlSetHide = "HIDEMAINCONTROLSNOROUTE";
                         }
-                        CF3_mainControlsCreate(eS6Sk2IKMF, controlSetShow, controlSetHide);
+                        CF3_mainControlsCreate(currentSection, controlSetShow, controlSetHide);
                     }
                 }
                 catch (Exception ex)
@@ -835,7 +835,7 @@ namespace valleza.Plugins
             {
                 // The plugin has changed the main controls: they are sent again on show and
                 // restored on hide (CFPlugin_VisibleChanged).
-                eP5SVYg2Nc = true;
+                mainControlsChanged = true;
                 if (controlSetHide != null && controlSetHide != "")
                 {
                     // Remove any MAIN controls.
@@ -883,7 +883,7 @@ namespace valleza.Plugins
 
         protected void CF3_mainControlsRestore()
         {
-            CF3_mainControlsRestore(eS6Sk2IKMF);
+            CF3_mainControlsRestore(currentSection);
         }
 
         protected void CF3_mainControlsRestore(string sectionID)
@@ -893,7 +893,7 @@ namespace valleza.Plugins
                 // Close any button sets.
                 try
                 {
-                    if (elrG5vD970)
+                    if (useRouteControlSets)
                     {
                         string controlSetShow;
                         string controlSetHide;
@@ -911,7 +911,7 @@ namespace valleza.Plugins
                             controlSetHide = "DO_NOT_SHOW";
                         }
 
-                        ControlsRestore(eS6Sk2IKMF, controlSetShow, controlSetHide);
+                        ControlsRestore(currentSection, controlSetShow, controlSetHide);
 
                         if (Boolean.Parse(CF_navGetInfo(CFNavInfo.InRoute)))
                         {
@@ -924,7 +924,7 @@ namespace valleza.Plugins
                             controlSetHide = "DO_NOT_SHOW";
                         }
 
-                        CF3_mainControlsRestore(eS6Sk2IKMF, controlSetShow, controlSetHide);
+                        CF3_mainControlsRestore(currentSection, controlSetShow, controlSetHide);
                     }
                 }
                 catch (Exception ex)
