@@ -9,7 +9,7 @@ namespace SkinControls
 {
 	/// <summary>
 	/// Holds every setting a skin can give one control (SkinReader.GetControls fills it). The
-	/// constructor creates the nested settings objects; valleza.plugins.cs calls this record
+	/// constructor creates the nested settings objects; CFPlugin.Sections.cs calls this record
 	/// SkinReader_Control and reads it through the CF_* names below.
 	/// </summary>
 	internal class SkinControlInfo
@@ -222,7 +222,7 @@ namespace SkinControls
 
 		public SkinControlInfo.CarouselPathSettings CarouselPath;
 
-		// The names valleza.plugins.cs reads. CF_Options.setFlag is the control's action: empty
+		// The names CFPlugin.Sections.cs reads. CF_Options.setFlag is the control's action: empty
 		// means the control is removed, anything else that it is only disabled.
 		public string CF_ControlName { get => Id; set => Id = value; }
 

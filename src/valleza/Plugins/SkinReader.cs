@@ -638,7 +638,7 @@ namespace valleza.Plugins
         }
 
         /// <summary>
-        /// GetControls under the name CFPlugin.4.cs uses, each control as a ControlDescription.
+        /// GetControls under the name CFPlugin.CreateControls.cs uses, each control as a ControlDescription.
         /// </summary>
         internal static ControlDescription[] GetSkinControlType(string sectionid, string controlid,
                                         SkinReader pluginSkinReader, string controlSection, bool useSectionOverride)
@@ -651,7 +651,7 @@ namespace valleza.Plugins
         }
 
         /// <summary>
-        /// GetControl under the name CFPlugin.4.cs uses; null when the control is not found.
+        /// GetControl under the name CFPlugin.CreateControls.cs uses; null when the control is not found.
         /// </summary>
         internal static ControlDescription GetSkinControlDesc(string sectionid, string controlid,
                                        SkinReader pluginSkinReader)
@@ -661,7 +661,7 @@ namespace valleza.Plugins
         }
 
         /// <summary>
-        /// One parsed control (SkinControls.SkinControlInfo) under the names CFPlugin.4.cs uses.
+        /// One parsed control (SkinControls.SkinControlInfo) under the names CFPlugin.CreateControls.cs uses.
         /// Every member reads and writes the control it was made from.
         /// </summary>
         public class ControlDescription
@@ -705,7 +705,7 @@ namespace valleza.Plugins
         }
 
         /// <summary>
-        /// One parsed control (SkinControls.SkinControlInfo) under the names CFPlugin.5.cs uses.
+        /// One parsed control (SkinControls.SkinControlInfo) under the names CFPlugin.Loaders.cs uses.
         /// Every member reads and writes the control it was made from.
         /// </summary>
         public class Control

@@ -6,9 +6,9 @@ using static valleza.Plugins.CFControls;
 namespace valleza.Plugins
 {
     /// <summary>
-    /// The CFPlugin members that the partial files call but that none of them holds: the plugin
-    /// init hook, control lookups by name, enable flags, text and image setters, the section and
-    /// scale helpers, and the handlers the constructor and CF3_initSection wire.
+    /// Helpers of CFPlugin: the plugin init hook, control lookups by name, enable flags, text and
+    /// image setters, the section and scale helpers, and the handlers the constructor and
+    /// CF3_initSection wire.
     /// </summary>
     public abstract partial class CFPlugin : CFForm
     {
